@@ -1,0 +1,9 @@
+using zaltanix.corebase;
+
+namespace zaltanix.killshow
+{
+	public class EmptyLoadingScreen : LoadingScreen
+	{
+
+	}
+}

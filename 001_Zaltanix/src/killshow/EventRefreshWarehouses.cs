@@ -1,0 +1,11 @@
+using Zaltanix.Messaging;
+
+namespace zaltanix.killshow
+{
+    /// <summary>
+    /// Message bus signal with no payload.
+    /// </summary>
+    public class EventRefreshWarehouses : IMessageBusEvent
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace zaltanix.killshow
+{
+    /// <summary>
+    /// A placeholder component with no behaviour.
+    /// </summary>
+    public class MainTutorialResumeActions : MonoBehaviour
+    {
+        
+    }
+}
