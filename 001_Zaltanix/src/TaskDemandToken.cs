@@ -9,8 +9,9 @@ public class TaskDemandToken : zaltanix.taskmanager.Task {
 	
 	protected override void DoStart () {
 		// The push token is requested by an event on the global message bus rather than by a
-		// direct call.
+		// direct call; the boot does not wait for the token.
 		_messageBus.Notify(new zaltanix.game.remotepush.EventRequestToken());
+		Complete ();
 	}
 
 }

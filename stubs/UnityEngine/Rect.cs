@@ -1,0 +1,127 @@
+// Stand-in for the Unity engine (UnityEngine): Rect, a 2D rectangle from a corner (x, y) and a size.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect : IEquatable<Rect>
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
+        {
+        }
+
+        public static Rect zero
+        {
+            get { return new Rect(0f, 0f, 0f, 0f); }
+        }
+
+        public Vector2 position
+        {
+            get { return new Vector2(x, y); }
+            set
+            {
+                x = value.x;
+                y = value.y;
+            }
+        }
+
+        public Vector2 size
+        {
+            get { return new Vector2(width, height); }
+            set
+            {
+                width = value.x;
+                height = value.y;
+            }
+        }
+
+        public Vector2 center
+        {
+            get { return new Vector2(x + width / 2f, y + height / 2f); }
+        }
+
+        public float xMin
+        {
+            get { return Math.Min(x, x + width); }
+        }
+
+        public float xMax
+        {
+            get { return Math.Max(x, x + width); }
+        }
+
+        public float yMin
+        {
+            get { return Math.Min(y, y + height); }
+        }
+
+        public float yMax
+        {
+            get { return Math.Max(y, y + height); }
+        }
+
+        public Vector2 min
+        {
+            get { return new Vector2(xMin, yMin); }
+        }
+
+        public Vector2 max
+        {
+            get { return new Vector2(xMax, yMax); }
+        }
+
+        public bool Contains(Vector2 point)
+        {
+            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+        }
+
+        public bool Overlaps(Rect other)
+        {
+            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+        }
+
+        public static bool operator ==(Rect a, Rect b)
+        {
+            return a.Equals(b);
+        }
+
+        public static bool operator !=(Rect a, Rect b)
+        {
+            return !a.Equals(b);
+        }
+
+        public bool Equals(Rect other)
+        {
+            return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Rect r && Equals(r);
+        }
+
+        public override int GetHashCode()
+        {
+            return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+        }
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for the Unity engine (UnityEngine.SceneManagement): Scene, a handle to a loaded scene;
+// LoadSceneMode, whether a load replaces the loaded scenes or adds to them.
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    public struct Scene
+    {
+        private readonly int m_Handle;
+
+        internal Scene(int handle)
+        {
+            m_Handle = handle;
+        }
+
+        public int handle
+        {
+            get { return m_Handle; }
+        }
+
+        /// <summary>Whether this names a scene that is (or was) loaded; default(Scene) is not valid.</summary>
+        public bool IsValid()
+        {
+            return SceneManager.Info(m_Handle) != null;
+        }
+
+        public string name
+        {
+            get { return SceneManager.Info(m_Handle)?.Name; }
+        }
+
+        public string path
+        {
+            get { return IsValid() ? "Assets/Scenes/" + name + ".unity" : null; }
+        }
+
+        public int buildIndex
+        {
+            get { return SceneManager.Info(m_Handle)?.BuildIndex ?? -1; }
+        }
+
+        public bool isLoaded
+        {
+            get { return SceneManager.Info(m_Handle)?.Loaded ?? false; }
+        }
+
+        public int rootCount
+        {
+            get { return GetRootGameObjects().Length; }
+        }
+
+        /// <summary>The live root GameObjects of this scene, in creation order.</summary>
+        public GameObject[] GetRootGameObjects()
+        {
+            var roots = new List<GameObject>();
+            foreach (Object o in Object.FindAll(typeof(GameObject), true))
+            {
+                var go = (GameObject)o;
+                if (go.m_Transform.parentRaw is null && go.m_SceneHandle == m_Handle)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots.ToArray();
+        }
+
+        public static bool operator ==(Scene a, Scene b)
+        {
+            return a.m_Handle == b.m_Handle;
+        }
+
+        public static bool operator !=(Scene a, Scene b)
+        {
+            return a.m_Handle != b.m_Handle;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene s && s.m_Handle == m_Handle;
+        }
+
+        public override int GetHashCode()
+        {
+            return m_Handle;
+        }
+    }
+}
