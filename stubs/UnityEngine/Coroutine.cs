@@ -22,6 +22,8 @@ namespace UnityEngine
         private object m_Wait;
         private int m_ReadyFrame;
         private double m_ResumeTime;
+        // A CustomYieldInstruction is checked once when yielded, then once a frame.
+        private bool m_CustomDone;
 
         private Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -67,7 +69,19 @@ namespace UnityEngine
             }
             m_Wait = yielded;
             m_ReadyFrame = Time.frameCount + 1;
-            if (yielded is WaitForSeconds seconds)
+            if (yielded is CustomYieldInstruction custom)
+            {
+                try
+                {
+                    m_CustomDone = !custom.keepWaiting;
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e, m_Owner);
+                    Finish();
+                }
+            }
+            else if (yielded is WaitForSeconds seconds)
             {
                 m_ResumeTime = Time.s_Time + seconds.m_Seconds;
             }
@@ -75,7 +89,7 @@ namespace UnityEngine
             {
                 other.m_Waiter = this;
             }
-            else if (yielded is IEnumerator nested && !(yielded is CustomYieldInstruction))
+            else if (yielded is IEnumerator nested)
             {
                 m_Nested = Start(m_Owner, nested);
                 m_Wait = m_Nested;
@@ -106,7 +120,7 @@ namespace UnityEngine
                 case WaitForSeconds _:
                     return Time.s_Time >= m_ResumeTime;
                 case CustomYieldInstruction custom:
-                    return !custom.keepWaiting;
+                    return m_CustomDone || !custom.keepWaiting;
                 case AsyncOperation operation:
                     return operation.isDone;
                 case Coroutine other:

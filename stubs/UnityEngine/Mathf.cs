@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -107,26 +106,6 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
-        public static float InverseLerp(float a, float b, float value)
-        {
-            return a == b ? 0f : Clamp01((value - a) / (b - a));
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        }
-
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
-        }
-
         public static float Sin(float f)
         {
             return (float)Math.Sin(f);
@@ -137,26 +116,6 @@ namespace UnityEngine
             return (float)Math.Cos(f);
         }
 
-        public static float Tan(float f)
-        {
-            return (float)Math.Tan(f);
-        }
-
-        public static float Asin(float f)
-        {
-            return (float)Math.Asin(f);
-        }
-
-        public static float Acos(float f)
-        {
-            return (float)Math.Acos(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return (float)Math.Atan2(y, x);
-        }
-
         public static float Sqrt(float f)
         {
             return (float)Math.Sqrt(f);
@@ -165,21 +124,6 @@ namespace UnityEngine
         public static float Pow(float f, float p)
         {
             return (float)Math.Pow(f, p);
-        }
-
-        public static float Floor(float f)
-        {
-            return (float)Math.Floor(f);
-        }
-
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
-        }
-
-        public static float Round(float f)
-        {
-            return (float)Math.Round(f);
         }
 
         public static int FloorToInt(float f)

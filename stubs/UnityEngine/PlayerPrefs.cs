@@ -85,7 +85,7 @@ namespace UnityEngine
                     string value = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
                     text.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
                 }
-                File.WriteAllText(s_LoadedFrom, text.ToString(), Encoding.UTF8);
+                File.WriteAllText(s_LoadedFrom, text.ToString(), new UTF8Encoding(false));
             }
         }
 

@@ -31,33 +31,9 @@ namespace UnityEngine
             get { return new Vector2(0f, 1f); }
         }
 
-        public static Vector2 down
-        {
-            get { return new Vector2(0f, -1f); }
-        }
-
         public static Vector2 right
         {
             get { return new Vector2(1f, 0f); }
-        }
-
-        public static Vector2 left
-        {
-            get { return new Vector2(-1f, 0f); }
-        }
-
-        public float this[int index]
-        {
-            get { return index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException("Invalid Vector2 index!"); }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-                }
-            }
         }
 
         public float sqrMagnitude
@@ -79,17 +55,6 @@ namespace UnityEngine
             }
         }
 
-        public void Normalize()
-        {
-            this = normalized;
-        }
-
-        public void Set(float newX, float newY)
-        {
-            x = newX;
-            y = newY;
-        }
-
         public static float Dot(Vector2 a, Vector2 b)
         {
             return a.x * b.x + a.y * b.y;
@@ -98,11 +63,6 @@ namespace UnityEngine
         public static float Distance(Vector2 a, Vector2 b)
         {
             return (a - b).magnitude;
-        }
-
-        public static Vector2 Scale(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
         }
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
@@ -152,11 +112,6 @@ namespace UnityEngine
         public static Vector2 operator *(float d, Vector2 a)
         {
             return a * d;
-        }
-
-        public static Vector2 operator *(Vector2 a, Vector2 b)
-        {
-            return Scale(a, b);
         }
 
         public static Vector2 operator /(Vector2 a, float d)

@@ -51,34 +51,9 @@ namespace UnityEngine
             get { return new Vector3(1f, 0f, 0f); }
         }
 
-        public static Vector3 left
-        {
-            get { return new Vector3(-1f, 0f, 0f); }
-        }
-
         public static Vector3 forward
         {
             get { return new Vector3(0f, 0f, 1f); }
-        }
-
-        public static Vector3 back
-        {
-            get { return new Vector3(0f, 0f, -1f); }
-        }
-
-        public float this[int index]
-        {
-            get { return index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
         }
 
         public float sqrMagnitude
@@ -101,22 +76,10 @@ namespace UnityEngine
             this = Normalize(this);
         }
 
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
-
         public static Vector3 Normalize(Vector3 value)
         {
             float length = value.magnitude;
             return length > 1E-05f ? value / length : zero;
-        }
-
-        public static float Magnitude(Vector3 vector)
-        {
-            return vector.magnitude;
         }
 
         public static float SqrMagnitude(Vector3 vector)
@@ -183,13 +146,6 @@ namespace UnityEngine
             }
             Vector3 direction = Quaternion.AngleAxis(Angle(a, b) * t, axis) * (a / lengthA);
             return direction * Mathf.LerpUnclamped(lengthA, lengthB, t);
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 delta = target - current;
-            float distance = delta.magnitude;
-            return distance <= maxDistanceDelta || distance == 0f ? target : current + delta / distance * maxDistanceDelta;
         }
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
@@ -306,10 +262,5 @@ namespace UnityEngine
             return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
         }
 
-        public string ToString(string format)
-        {
-            return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture)
-                + ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")";
-        }
     }
 }

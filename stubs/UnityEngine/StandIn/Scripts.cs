@@ -120,10 +120,6 @@ namespace UnityEngine.StandIn
         /// <summary>The GameObject's activeInHierarchy changed: wake or enable its scripts and its active children's, or disable them.</summary>
         public static void HierarchyActivationChanged(GameObject go, bool nowActive)
         {
-            if (!go.m_ActiveSelf)
-            {
-                return;
-            }
             foreach (Component component in go.m_Components.ToArray())
             {
                 if (component is MonoBehaviour behaviour)
@@ -141,7 +137,11 @@ namespace UnityEngine.StandIn
             }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
-                HierarchyActivationChanged(child.gameObject, nowActive);
+                // An inactive child was not active before and is not now.
+                if (child.gameObject.m_ActiveSelf)
+                {
+                    HierarchyActivationChanged(child.gameObject, nowActive);
+                }
             }
         }
 
