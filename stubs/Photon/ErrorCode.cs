@@ -1,0 +1,6 @@
+// Stand-in for Photon PUN: the operation error codes the game compares with.
+public static class ErrorCode
+{
+    public const short GameFull = 32765;
+    public const short GameDoesNotExist = 32758;
+}

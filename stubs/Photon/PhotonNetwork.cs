@@ -1,0 +1,385 @@
+// Stand-in for Photon PUN: PhotonNetwork, in-process. Connecting, creating and joining always
+// succeed, into one local room whose only player is the local one, who is its master client; no
+// other player ever joins, so views are never serialized (Photon sends no view updates to an empty
+// room). As with the real service, the result arrives later: on a following frame the callbacks
+// (OnConnectedToPhoton, OnJoinedLobby or OnConnectedToMaster, OnCreatedRoom, OnJoinedRoom,
+// OnLeftRoom, OnDisconnectedFromPhoton) are sent by name to the scripts of the active GameObjects,
+// as Unity's SendMessage does, while isMessageQueueRunning. Instantiate sends OnPhotonInstantiate
+// to the new object's scripts at once. Network time is the engine's real time.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class PhotonNetwork
+{
+    private static readonly Queue<Action> s_Incoming = new Queue<Action>();
+    private static readonly List<GameObject> s_Instantiated = new List<GameObject>();
+    private static readonly PhotonPlayer s_Player = new PhotonPlayer(true, -1);
+    private static bool s_OfflineMode;
+    private static bool s_Busy;
+    private static PhotonHandler s_Handler;
+
+    public static int sendRate { get; set; } = 20;
+    public static int sendRateOnSerialize { get; set; } = 10;
+    public static bool isMessageQueueRunning { get; set; } = true;
+    public static bool autoJoinLobby { get; set; } = true;
+
+    public static bool connected { get; private set; }
+    public static bool insideLobby { get; private set; }
+    public static Room room { get; private set; }
+
+    public static bool inRoom
+    {
+        get { return room != null; }
+    }
+
+    public static PhotonPlayer player
+    {
+        get { return s_Player; }
+    }
+
+    public static PhotonPlayer masterClient
+    {
+        get { return inRoom ? s_Player : null; }
+    }
+
+    public static bool isMasterClient
+    {
+        get { return s_OfflineMode || inRoom; }
+    }
+
+    public static PhotonPlayer[] playerList
+    {
+        get { return inRoom ? new[] { s_Player } : new PhotonPlayer[0]; }
+    }
+
+    public static PhotonPlayer[] otherPlayers
+    {
+        get { return new PhotonPlayer[0]; }
+    }
+
+    public static double time
+    {
+        get { return Time.realtimeSinceStartup; }
+    }
+
+    /// <summary>Setting it while disconnected "connects" to the offline server (OnConnectedToMaster follows); clearing it leaves.</summary>
+    public static bool offlineMode
+    {
+        get { return s_OfflineMode; }
+        set
+        {
+            if (value == s_OfflineMode)
+            {
+                return;
+            }
+            if (value && connected)
+            {
+                Debug.LogError("PhotonNetwork.offlineMode can't be set while connected.");
+                return;
+            }
+            s_OfflineMode = value;
+            if (value)
+            {
+                connected = true;
+                Post(() => Send("OnConnectedToMaster"));
+            }
+            else
+            {
+                ExitRoom();
+                connected = false;
+            }
+        }
+    }
+
+    public static int GetPing()
+    {
+        return 0;
+    }
+
+    public static PhotonPlayer FindPlayer(int id)
+    {
+        return inRoom && id == s_Player.ID ? s_Player : null;
+    }
+
+    public static bool ConnectUsingSettings(string gameVersion)
+    {
+        if (connected && !s_OfflineMode)
+        {
+            Debug.LogWarning("PhotonNetwork.ConnectUsingSettings: already connected.");
+            return false;
+        }
+        if (string.IsNullOrEmpty(s_Player.UserId))
+        {
+            s_Player.UserId = Guid.NewGuid().ToString();
+        }
+        Post(() =>
+        {
+            connected = true;
+            Send("OnConnectedToPhoton");
+            ArriveOnMaster();
+        });
+        return true;
+    }
+
+    public static void Disconnect()
+    {
+        s_Busy = false;
+        bool wasOffline = s_OfflineMode;
+        s_OfflineMode = false;
+        if (!connected && !wasOffline)
+        {
+            return;
+        }
+        bool wasInRoom = inRoom;
+        ExitRoom();
+        connected = false;
+        insideLobby = false;
+        Post(() =>
+        {
+            if (wasInRoom)
+            {
+                Send("OnLeftRoom");
+            }
+            Send("OnDisconnectedFromPhoton");
+        });
+    }
+
+    public static bool CreateRoom(string roomName)
+    {
+        return CreateRoom(roomName, null, null);
+    }
+
+    public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
+    {
+        return EnterRoom("CreateRoom", roomName, roomOptions, true);
+    }
+
+    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
+    {
+        return EnterRoom("JoinOrCreateRoom", roomName, roomOptions, true);
+    }
+
+    public static bool JoinRoom(string roomName)
+    {
+        return EnterRoom("JoinRoom", roomName, null, false);
+    }
+
+    /// <summary>The local room found matches what was asked: it has those properties and that player limit.</summary>
+    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0,
+        MatchmakingMode matchingType = MatchmakingMode.FillRoom, TypedLobby typedLobby = null, string sqlLobbyFilter = null,
+        string[] expectedUsers = null)
+    {
+        var options = new RoomOptions { MaxPlayers = expectedMaxPlayers, CustomRoomProperties = expectedCustomRoomProperties };
+        return EnterRoom("JoinRandomRoom", null, options, false);
+    }
+
+    public static bool LeaveRoom()
+    {
+        if (!inRoom)
+        {
+            Debug.LogWarning("PhotonNetwork.LeaveRoom: not in a room.");
+            return false;
+        }
+        ExitRoom();
+        Post(() =>
+        {
+            Send("OnLeftRoom");
+            if (connected)
+            {
+                ArriveOnMaster();
+            }
+        });
+        return true;
+    }
+
+    /// <summary>Only the local player can be master: true when it is asked for and in a room.</summary>
+    public static bool SetMasterClient(PhotonPlayer masterClientPlayer)
+    {
+        return inRoom && masterClientPlayer == s_Player;
+    }
+
+    /// <summary>A copy of the prefab registered as a resource under prefabName, its views owned by the local player; removed when the room is left.</summary>
+    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
+    {
+        if (!inRoom)
+        {
+            Debug.LogError("PhotonNetwork.Instantiate '" + prefabName + "': the client should be in a room.");
+            return null;
+        }
+        var prefab = Resources.Load<GameObject>(prefabName);
+        if (prefab == null)
+        {
+            Debug.LogError("PhotonNetwork.Instantiate: no prefab '" + prefabName + "' in Resources.");
+            return null;
+        }
+        GameObject go = Object.Instantiate(prefab, position, rotation);
+        PhotonView[] views = go.GetComponentsInChildren<PhotonView>(true);
+        foreach (PhotonView view in views)
+        {
+            view.ownerId = s_Player.ID;
+            view.instantiationData = data;
+        }
+        s_Instantiated.Add(go);
+        var info = new PhotonMessageInfo(s_Player, time, views.Length > 0 ? views[0] : null);
+        foreach (UnityEngine.MonoBehaviour script in go.GetComponents<UnityEngine.MonoBehaviour>())
+        {
+            Invoke(script, "OnPhotonInstantiate", info);
+        }
+        return go;
+    }
+
+    public static void Destroy(PhotonView targetView)
+    {
+        if (targetView)
+        {
+            Destroy(targetView.gameObject);
+        }
+    }
+
+    public static void Destroy(GameObject targetGo)
+    {
+        s_Instantiated.Remove(targetGo);
+        Object.Destroy(targetGo);
+    }
+
+    #region In-process service
+
+    /// <summary>Queues what the service answers; it is handled on a following frame.</summary>
+    internal static void Post(Action incoming)
+    {
+        s_Incoming.Enqueue(incoming);
+        if (!s_Handler)
+        {
+            var go = new GameObject("PhotonMono");
+            Object.DontDestroyOnLoad(go);
+            s_Handler = go.AddComponent<PhotonHandler>();
+        }
+    }
+
+    /// <summary>Handles what was queued before this call, while the message queue runs.</summary>
+    internal static void Dispatch()
+    {
+        for (int count = s_Incoming.Count; count > 0 && isMessageQueueRunning; count--)
+        {
+            try
+            {
+                s_Incoming.Dequeue()();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+    }
+
+    private static bool EnterRoom(string operation, string roomName, RoomOptions options, bool create)
+    {
+        if (!connected || inRoom || s_Busy)
+        {
+            Debug.LogError("PhotonNetwork." + operation + ": the client must be connected and not in or entering a room.");
+            return false;
+        }
+        s_Busy = true;
+        Post(() =>
+        {
+            if (!s_Busy)
+            {
+                return;
+            }
+            s_Busy = false;
+            insideLobby = false;
+            room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, options);
+            s_Player.ID = 1;
+            if (create)
+            {
+                Send("OnCreatedRoom");
+            }
+            Send("OnJoinedRoom");
+        });
+        return true;
+    }
+
+    private static void ExitRoom()
+    {
+        if (!inRoom)
+        {
+            return;
+        }
+        foreach (GameObject go in s_Instantiated)
+        {
+            if (go)
+            {
+                Object.Destroy(go);
+            }
+        }
+        s_Instantiated.Clear();
+        room = null;
+        s_Player.ID = -1;
+    }
+
+    private static void ArriveOnMaster()
+    {
+        if (autoJoinLobby && !s_OfflineMode)
+        {
+            insideLobby = true;
+            Send("OnJoinedLobby");
+        }
+        else
+        {
+            Send("OnConnectedToMaster");
+        }
+    }
+
+    /// <summary>Calls the method of that name on every script of the active GameObjects that has it.</summary>
+    private static void Send(string methodName, object argument = null)
+    {
+        foreach (UnityEngine.MonoBehaviour script in Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
+        {
+            Invoke(script, methodName, argument);
+        }
+    }
+
+    /// <summary>Like SendMessage: a method with no parameter, or one that takes the argument.</summary>
+    private static void Invoke(UnityEngine.MonoBehaviour script, string methodName, object argument)
+    {
+        for (Type type = script.GetType(); type != null && type != typeof(UnityEngine.MonoBehaviour); type = type.BaseType)
+        {
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (method.Name != methodName)
+                {
+                    continue;
+                }
+                ParameterInfo[] parameters = method.GetParameters();
+                object[] args;
+                if (parameters.Length == 0)
+                {
+                    args = null;
+                }
+                else if (parameters.Length == 1 && argument != null && parameters[0].ParameterType.IsInstanceOfType(argument))
+                {
+                    args = new[] { argument };
+                }
+                else
+                {
+                    continue;
+                }
+                try
+                {
+                    method.Invoke(script, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException ?? e, script);
+                }
+                return;
+            }
+        }
+    }
+
+    #endregion
+}
