@@ -1,17 +1,20 @@
 using Zaltanix.Kernel;
 using Zaltanix.Messaging;
+using zaltanix.json;
 using Zenject;
 
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The bindings of the kernel's prefab in the boot scene: the game's message bus.
+    /// The bindings of the kernel's prefab in the boot scene: the game's message bus and its JSON
+    /// system.
     /// </summary>
     public class KernelInstaller : MonoInstaller
     {
         public override void InstallBindings()
         {
             Container.BindAllInterfacesAndSelf<MessageBus>().To<MessageBus>().AsSingle();
+            Container.BindAllInterfacesAndSelf<JsonSystem>().To<JsonSystem>().AsSingle();
         }
     }
 }

@@ -1,7 +1,14 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Zenject;
+using Zaltanix.Frameworks.MVC;
+using Zaltanix.Game;
+using Zaltanix.Test.MVC;
+using Zaltanix.Test.Statistics;
+using Zaltanix.Tests.Warehouses;
+using Game.Scripts.Installers;
 using zaltanix.taskmanager;
 
 namespace Zaltanix.Host
@@ -15,6 +22,19 @@ namespace Zaltanix.Host
         public static readonly Dictionary<string, Action> TestScenes = new Dictionary<string, Action>
         {
             { "TestTasks", TestTasks },
+            { "TestJson", () => { Project(); Scene().Run(); } },
+            { "TestGameData", () => { Project(); Scene(typeof(DIGameDataInstaller)).Run(); } },
+            { "TestStatistics", () => { Project(); Scene(typeof(DITestStatisticsInstaller), typeof(StatisticsInstaller)).Run(); } },
+        };
+
+        /// <summary>
+        /// Scenes of the first commit whose tests are no DynamicTest: they run when something calls
+        /// them (TestPooledController.DoTest) or as boot tasks (TestChildBuildingWarehouseTask).
+        /// </summary>
+        public static readonly Dictionary<string, Action> OtherScenes = new Dictionary<string, Action>
+        {
+            { "TestMVC", TestMVC },
+            { "TestWarehouses", TestWarehouses },
         };
 
         /// <summary>
@@ -23,9 +43,7 @@ namespace Zaltanix.Host
         /// </summary>
         public static ITaskManager Boot()
         {
-            var project = new GameObject("ProjectContext").AddComponent<ProjectContext>();
-            project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
-            project.Run();
+            Project();
 
             var manager = new GameObject("TaskManager").AddComponent<TaskManager>();
             AddTask<TaskDemandToken>(manager);
@@ -55,6 +73,110 @@ namespace Zaltanix.Host
             var cacheable = new GameObject("TestTaskManagerCacheable").AddComponent<TaskManager>();
             AddTask<TestTaskCacheable>(cacheable);
             AddTask<TestTaskCacheableDefault>(cacheable);
+        }
+
+        /// <summary>
+        /// The animals and lasers of test/MVC: a pool for each, a by-type pool for cats, dogs and
+        /// monkeys, and the TestPooledController that shows them.
+        /// </summary>
+        private static void TestMVC()
+        {
+            Project();
+            var laserView = new GameObject("LaserView").AddComponent<LaserView>();
+            laserView.Particles = laserView.gameObject.AddComponent<ParticleSystem>();
+            var lasers = Pool<LaserController>("LaserController", Asset(laserView), null);
+            var animals = Pool<AnimalsController>("AnimalsController", Asset(AnimalView<AnimalView>("AnimalView")), null);
+            var catView = AnimalView<CatView>("CatView");
+            catView.ExtraText = new GameObject("ExtraText").AddComponent<TextMesh>();
+            catView.ExtraText.transform.SetParent(catView.transform);
+            var generics = new[]
+            {
+                Pool<GenericPooledController>("CatPool", Asset(catView), "Cat"),
+                Pool<GenericPooledController>("DogPool", Asset(AnimalView<AnimalView>("DogView")), "Dog"),
+                Pool<GenericPooledController>("MonkeyPool", Asset(AnimalView<AnimalView>("MonkeyView")), "Monkey"),
+            };
+            var byType = new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
+            byType.Controllers = generics;
+
+            var test = new GameObject("TestPooledController").AddComponent<TestPooledController>();
+            test.Controller = byType;
+            test.AnimalsController = animals;
+            test.LaserController = lasers;
+            test.GenericControllers = generics;
+            test.ByTypeControllers = new[] { byType };
+            test.AnimalAmount = 2;
+            test.CatAmount = 2;
+            test.DogAmount = 1;
+            test.MonkeyAmount = 1;
+
+            var context = Scene(typeof(DIAnimalsInstaller));
+            var installer = context.GetComponent<DIAnimalsInstaller>();
+            installer.AnimalsController = animals;
+            installer.LaserController = lasers;
+            context.Run();
+        }
+
+        /// <summary>
+        /// The warehouses of the game with the test's child warehouses, and the task that asks for
+        /// the building warehouse.
+        /// </summary>
+        private static void TestWarehouses()
+        {
+            Project();
+            var manager = new GameObject("TaskManager").AddComponent<TaskManager>();
+            AddTask<TestChildBuildingWarehouseTask>(manager);
+            Scene(typeof(DIWarehousesInstaller), typeof(DIChildWarehousesInstaller)).Run();
+            manager.StartTasks();
+        }
+
+        /// <summary>
+        /// The project context with the kernel's bindings.
+        /// </summary>
+        private static void Project()
+        {
+            var project = new GameObject("ProjectContext").AddComponent<ProjectContext>();
+            project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
+            project.Run();
+        }
+
+        /// <summary>
+        /// A scene context with these installers; the caller runs it once the scene's objects are
+        /// in place.
+        /// </summary>
+        private static SceneContext Scene(params Type[] installers)
+        {
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            foreach (Type installer in installers)
+            {
+                context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
+            }
+            return context;
+        }
+
+        /// <summary>
+        /// Takes the object out of the scene, as a prefab.
+        /// </summary>
+        private static T Asset<T>(T prefab) where T : Component
+        {
+            Engine.RegisterResource(prefab.name, prefab.gameObject);
+            return prefab;
+        }
+
+        private static T AnimalView<T>(string name) where T : AnimalView
+        {
+            var view = new GameObject(name).AddComponent<T>();
+            view.Renderer = view.gameObject.AddComponent<SpriteRenderer>();
+            view.Text = view.gameObject.AddComponent<TextMesh>();
+            return view;
+        }
+
+        private static T Pool<T>(string name, View prefab, string type) where T : GenericPooledController
+        {
+            var pool = new GameObject(name).AddComponent<T>();
+            pool.Prefab = prefab;
+            pool.Type = type;
+            pool.InitialSize = 1;
+            return pool;
         }
 
         private static T AddTask<T>(TaskManager manager) where T : Task

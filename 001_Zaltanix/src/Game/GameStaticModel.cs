@@ -1,16 +1,13 @@
 using Zaltanix.Core.Game.Arenas;
 using Zaltanix.Core.Game.Base.Model.Quests;
-using Zaltanix.Core.Game.Base.Model.Seasons;
 using zaltanix.resources;
 using zaltanix.ranking;
 using zaltanix.corebase;
-using zaltanix.coreserver.calls.inbox;
 using zaltanix.buildings;
 using Zaltanix.Core.Game.Base.Model.IncrementalSales;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using zaltanix.core.model.character;
-using zaltanix.corebase.Bundles;
 using UnityEngine;
 
 namespace Zaltanix.Game

@@ -1,20 +1,12 @@
 using Zaltanix.Assets.Game.Scripts.Warehouses;
-using Zaltanix.coreserver.tournaments;
-using Zaltanix.Core.Game.Base.Assets;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Game.Cards;
-using Zaltanix.Core.Game.Cards.Model;
-using Zaltanix.Frameworks.Quests.Warehouses;
 using Zaltanix.Frameworks.Statistics;
-using Zaltanix.Game.Rush.Quests.Model;
-using Zaltanix.Game.Rush.Quests.Warehouses;
 using zaltanix.buildings;
 using zaltanix.core.model.character;
 using zaltanix.corebase;
 using zaltanix.game;
 using Zaltanix.Game.Warehouses;
-using Game.Scripts.Warehouses;
 using UnityEngine;
 using Zenject;
 

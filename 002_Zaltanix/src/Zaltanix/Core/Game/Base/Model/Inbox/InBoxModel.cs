@@ -1,0 +1,9 @@
+namespace Zaltanix.Core.Game.Base.Model.Inbox
+{
+    /// <summary>
+    /// The player's inbox.
+    /// </summary>
+    public class InBoxModel
+    {
+    }
+}

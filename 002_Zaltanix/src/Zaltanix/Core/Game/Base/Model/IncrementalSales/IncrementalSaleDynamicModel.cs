@@ -1,0 +1,7 @@
+namespace Zaltanix.Core.Game.Base.Model.IncrementalSales
+{
+    public class IncrementalSaleDynamicModel
+    {
+        public string id;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltanix.Core.Game.Base.Model.Quests
+{
+    public class QuestGroupDynamicModel
+    {
+        public string id;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltanix.Core.Game.Base.Model.Quests
+{
+    public class QuestGroupStaticModel
+    {
+        public string id;
+    }
+}

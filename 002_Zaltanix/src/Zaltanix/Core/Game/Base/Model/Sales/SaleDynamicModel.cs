@@ -1,0 +1,7 @@
+namespace Zaltanix.Core.Game.Base.Model.Sales
+{
+    public class SaleDynamicModel
+    {
+        public string id;
+    }
+}

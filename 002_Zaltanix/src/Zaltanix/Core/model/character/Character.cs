@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Zaltanix.RPG.Stats;
+using zaltanix.corebase;
+
+namespace zaltanix.core.model.character
+{
+    /// <summary>
+    /// A character of the player: its template, its data, its stats and the items it wears.
+    /// </summary>
+    public class Character
+    {
+        protected readonly Dictionary<string, LevelingStaticModel> leveling;
+        protected readonly Dictionary<string, Inventory> inventories;
+
+        public Character(CharacterStaticModel template, CharacterDynamicModel data,
+            Dictionary<string, LevelingStaticModel> leveling, Dictionary<string, Inventory> inventories)
+        {
+            Template = template;
+            Data = data;
+            this.leveling = leveling;
+            this.inventories = inventories;
+            statsCollection = new StatsCollection();
+            EquippedItems = new Item[0];
+        }
+
+        public CharacterStaticModel Template { get; private set; }
+        public CharacterDynamicModel Data { get; private set; }
+        public StatsCollection statsCollection { get; private set; }
+        public Item[] EquippedItems { get; private set; }
+
+        /// <summary>
+        /// Set when the warehouse resolves the character's references.
+        /// </summary>
+        public Character EvolutionTarget { get; set; }
+
+        public string Id
+        {
+            get { return Data.id; }
+        }
+
+        public string TemplateId
+        {
+            get { return Data.templateId; }
+        }
+
+        public int Level
+        {
+            get { return Data.level; }
+        }
+
+        /// <summary>
+        /// Subclasses add their stats to statsCollection here.
+        /// </summary>
+        public virtual void SetupStats()
+        {
+        }
+
+        public void EquipItems(Item[] items)
+        {
+            EquippedItems = items;
+        }
+    }
+}

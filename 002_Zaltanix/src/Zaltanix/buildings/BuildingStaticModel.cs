@@ -1,0 +1,7 @@
+namespace zaltanix.buildings
+{
+    public class BuildingStaticModel
+    {
+        public string id;
+    }
+}

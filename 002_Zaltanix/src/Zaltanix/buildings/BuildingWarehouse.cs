@@ -1,0 +1,8 @@
+using zaltanix.corebase;
+
+namespace zaltanix.buildings
+{
+    public class BuildingWarehouse : DataWarehouse<Building>
+    {
+    }
+}

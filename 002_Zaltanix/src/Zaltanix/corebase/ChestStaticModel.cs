@@ -1,0 +1,7 @@
+namespace zaltanix.corebase
+{
+    public class ChestStaticModel
+    {
+        public string id;
+    }
+}

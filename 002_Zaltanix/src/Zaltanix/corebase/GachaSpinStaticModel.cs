@@ -1,0 +1,7 @@
+namespace zaltanix.corebase
+{
+    public class GachaSpinStaticModel
+    {
+        public string id;
+    }
+}

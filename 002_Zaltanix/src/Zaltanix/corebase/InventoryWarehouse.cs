@@ -1,0 +1,6 @@
+namespace zaltanix.corebase
+{
+    public class InventoryWarehouse : DataWarehouse<Inventory>
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+
+namespace zaltanix.json
+{
+    /// <summary>
+    /// The game's JSON reader and writer.
+    /// </summary>
+    public interface IJsonSystem
+    {
+        string SerializeObject(object value);
+        T DeserializeObject<T>(string json);
+        /// <summary>
+        /// Fills an existing object from the JSON; members absent from the JSON keep their values.
+        /// </summary>
+        void PopulateObject(string json, object target);
+        /// <summary>
+        /// Copies every entry of source into target, replacing entries of the same key and keeping
+        /// the others.
+        /// </summary>
+        void PopulateDictionary<TKey, TValue>(Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source);
+    }
+}
