@@ -1,4 +1,3 @@
-using ZaltaNixPackages.Core;
 
 namespace zaltanix.killshow
 {
