@@ -9,12 +9,13 @@ namespace Zaltanix.Tests
         [Fact]
         public void BootRunsItsTasksToCompletion()
         {
-            UnityEngine.StandIn.PlayerLoop.Reset();
-            var boot = Scenes.Boot();
+            using (new ServerSandbox())
+            {
+                var boot = Scenes.Boot();
 
-            Assert.True(Loop.RunUntil(() => boot.bootCompleted, 10f));
-            Assert.All(UnityEngine.Object.FindObjectsOfType<zaltanix.taskmanager.Task>(), task => Assert.True(task.completed, task.name));
-            UnityEngine.StandIn.PlayerLoop.Reset();
+                Assert.True(Loop.RunUntil(() => boot.bootCompleted, 10f));
+                Assert.All(UnityEngine.Object.FindObjectsOfType<zaltanix.taskmanager.Task>(), task => Assert.True(task.completed, task.name));
+            }
         }
 
         [Fact]

@@ -1,19 +1,10 @@
 using UniRx;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 using Zenject;
-using Zaltanix.Frameworks.DebugSystem;
-using zaltanix.core.accounts;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
-using zaltanix.coreserver.calls.accounts;
-using zaltanix.coreserver.calls.social;
 using zaltanix.corebase;
-using zaltanix.corebase.factories;
-using zaltanix.core.analytics;
-using zaltanix.core.model.user;
-using zaltanix.coreserver.controllers.user;
 
 namespace zaltanix.corebase.user
 {

@@ -9,7 +9,6 @@ namespace zaltanix.game.remotepush
     using zaltanix.coreserver.calls;
     using zaltanix.coreserver.calls.user;
     using zaltanix.kernel;
-    using zaltanix.push;
     using UnityEngine;
     using Zenject;
     using Prime31;

@@ -1,4 +1,3 @@
-using GooglePlayGames.OurUtils;
 
 namespace Com.Google.Android.Gms.Common.Api
 {

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Zaltanix.Core.Analytics
+{
+    /// <summary>
+    /// Analytics that goes to the log.
+    /// </summary>
+    public class LogAnalyticsProvider : IAnalyticsProvider
+    {
+        public void SendEvent(ErrorEvent errorEvent)
+        {
+            Debug.Log("#analytics# " + errorEvent);
+        }
+    }
+}

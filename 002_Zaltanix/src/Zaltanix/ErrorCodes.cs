@@ -1,0 +1,21 @@
+using Zaltanix.Server.Engine;
+
+namespace zaltanix
+{
+    /// <summary>
+    /// The game server's error codes that the client compares a call's errorCode with.
+    /// </summary>
+    public static class ErrorCodes
+    {
+        public const int ConnectionError = (int)ECallServerError.ConnectionError;
+        public const int ServerUnderMaintenance = (int)ECallServerError.ServerUnderMaintenance;
+        /// <summary>
+        /// The session was replaced by a login on another device.
+        /// </summary>
+        public const int ResultSessionAnotherDevice = 101;
+        public const int UnableToLoadUser = (int)ECallServerError.UnableToLoadUser;
+        public const int UsedOrInvalidNick = (int)ECallServerError.UsedOrInvalidNick;
+        public const int UserAlreadyHasNick = (int)ECallServerError.UserAlreadyHasNick;
+        public const int SocialNetworkLinkDoesNotExist = (int)ECallServerError.SocialNetworkLinkDoesNotExist;
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the game server: one player's account.
+namespace Zaltanix.GameServer
+{
+    public class Account
+    {
+        public string Id;
+        public string Password;
+        public string Nick = "guest";
+        public string Device;
+        public string Country;
+        /// <summary>
+        /// The last session given; an older session of this account answers ResultSessionAnotherDevice.
+        /// </summary>
+        public string Session;
+        public string PushToken;
+        public string Language;
+        public string SocialId;
+        public string SocialNetwork;
+
+        /// <summary>
+        /// The "player" object of the replies.
+        /// </summary>
+        public object ToPlayer()
+        {
+            return new { id_user = Id, nick = Nick, linked = SocialId != null };
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the game server: the console program. Listens on 127.0.0.1 at the port of its
+// argument (default 8085, the port of the client's CoreServerSettings) until it is stopped.
+using System;
+using System.Threading;
+
+namespace Zaltanix.GameServer
+{
+    public static class Program
+    {
+        public const int DefaultPort = 8085;
+
+        public static int Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
+            var server = new Server(port) { Log = Console.Out };
+            server.Start();
+            Console.WriteLine("#gameserver# listening on " + server.Url);
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+    }
+}
