@@ -106,6 +106,21 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+        }
+
+        public static float InverseLerp(float a, float b, float value)
+        {
+            return a != b ? Clamp01((value - a) / (b - a)) : 0f;
+        }
+
+        public static float Round(float f)
+        {
+            return (float)Math.Round(f);
+        }
+
         public static float Sin(float f)
         {
             return (float)Math.Sin(f);
@@ -114,6 +129,11 @@ namespace UnityEngine
         public static float Cos(float f)
         {
             return (float)Math.Cos(f);
+        }
+
+        public static float Tan(float f)
+        {
+            return (float)Math.Tan(f);
         }
 
         public static float Sqrt(float f)

@@ -1,0 +1,82 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): ExecuteEvents, which sends an event to
+// the enabled components of an object that implement its handler interface. Tests and the host
+// use it to click, press or drag what no player can touch here.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter((PointerEventData)e);
+        public static EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
+        public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
+        public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
+        public static EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
+        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag = (h, e) => h.OnInitializePotentialDrag((PointerEventData)e);
+        public static EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData)e);
+        public static EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData)e);
+        public static EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData)e);
+        public static EventFunction<IDropHandler> dropHandler = (h, e) => h.OnDrop((PointerEventData)e);
+        public static EventFunction<IScrollHandler> scrollHandler = (h, e) => h.OnScroll((PointerEventData)e);
+        public static EventFunction<ISelectHandler> selectHandler = (h, e) => h.OnSelect(e);
+        public static EventFunction<IDeselectHandler> deselectHandler = (h, e) => h.OnDeselect(e);
+        public static EventFunction<ISubmitHandler> submitHandler = (h, e) => h.OnSubmit(e);
+        public static EventFunction<ICancelHandler> cancelHandler = (h, e) => h.OnCancel(e);
+        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler = (h, e) => h.OnUpdateSelected(e);
+
+        /// <summary>Calls functor on each active handler of type T on target; true if there was one.</summary>
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            if (target == null)
+            {
+                return false;
+            }
+            var handlers = new List<T>();
+            foreach (T handler in target.GetComponents<T>())
+            {
+                if (!(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled)
+                {
+                    handlers.Add(handler);
+                }
+            }
+            foreach (T handler in handlers)
+            {
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            return handlers.Count > 0;
+        }
+
+        /// <summary>The first object from root upwards that has an active handler of type T.</summary>
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+            {
+                foreach (T handler in t.gameObject.GetComponents<T>())
+                {
+                    if (!(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled)
+                    {
+                        return t.gameObject;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Executes on the first object from root upwards that handles T; that object, or null.</summary>
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+        {
+            GameObject handler = GetEventHandler<T>(root);
+            Execute(handler, eventData, callbackFunction);
+            return handler;
+        }
+    }
+}

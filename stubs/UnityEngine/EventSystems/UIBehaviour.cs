@@ -1,0 +1,49 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): UIBehaviour, the base of the UI
+// components, whose lifecycle messages subclasses override.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake()
+        {
+        }
+
+        protected virtual void OnEnable()
+        {
+        }
+
+        protected virtual void Start()
+        {
+        }
+
+        protected virtual void OnDisable()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+
+        public bool IsDestroyed()
+        {
+            return this == null;
+        }
+
+        protected virtual void OnRectTransformDimensionsChange()
+        {
+        }
+
+        protected virtual void OnTransformParentChanged()
+        {
+        }
+
+        protected virtual void OnCanvasGroupChanged()
+        {
+        }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the Unity engine (UnityEngine): RectOffset, the padding on the four sides of a
+// rectangle.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public class RectOffset
+    {
+        public int left;
+        public int right;
+        public int top;
+        public int bottom;
+
+        public RectOffset()
+        {
+        }
+
+        public RectOffset(int left, int right, int top, int bottom)
+        {
+            this.left = left;
+            this.right = right;
+            this.top = top;
+            this.bottom = bottom;
+        }
+
+        public int horizontal
+        {
+            get { return left + right; }
+        }
+
+        public int vertical
+        {
+            get { return top + bottom; }
+        }
+    }
+}

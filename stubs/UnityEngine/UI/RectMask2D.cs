@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine (UnityEngine.UI): RectMask2D, which would clip the UI below it to
+// its rectangle; nothing is drawn here.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class RectMask2D : UIBehaviour
+    {
+        public RectTransform rectTransform
+        {
+            get { return transform as RectTransform; }
+        }
+    }
+}

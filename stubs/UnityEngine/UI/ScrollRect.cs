@@ -1,0 +1,221 @@
+// Stand-in for the Unity engine (UnityEngine.UI): ScrollRect, a viewport over a larger content
+// rectangle. The normalized position is computed from the two rectangles (0 at the content's
+// left/bottom edge, 1 at its right/top edge); setting it or dragging moves the content and tells
+// the onValueChanged listeners. There is no inertia or elastic motion: nothing moves on its own.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        public enum MovementType
+        {
+            Unrestricted = 0,
+            Elastic = 1,
+            Clamped = 2
+        }
+
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        [SerializeField]
+        private RectTransform m_Content;
+        [SerializeField]
+        private RectTransform m_Viewport;
+        [SerializeField]
+        private bool m_Horizontal = true;
+        [SerializeField]
+        private bool m_Vertical = true;
+        [SerializeField]
+        private MovementType m_MovementType = MovementType.Elastic;
+        [SerializeField]
+        private float m_Elasticity = 0.1f;
+        [SerializeField]
+        private bool m_Inertia = true;
+        [SerializeField]
+        private float m_DecelerationRate = 0.135f;
+        [SerializeField]
+        private float m_ScrollSensitivity = 1f;
+        [SerializeField]
+        private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+
+        private Vector2 m_Velocity;
+        private readonly Vector3[] m_Corners = new Vector3[4];
+
+        public RectTransform content
+        {
+            get { return m_Content; }
+            set { m_Content = value; }
+        }
+
+        public RectTransform viewport
+        {
+            get { return m_Viewport; }
+            set { m_Viewport = value; }
+        }
+
+        public bool horizontal
+        {
+            get { return m_Horizontal; }
+            set { m_Horizontal = value; }
+        }
+
+        public bool vertical
+        {
+            get { return m_Vertical; }
+            set { m_Vertical = value; }
+        }
+
+        public MovementType movementType
+        {
+            get { return m_MovementType; }
+            set { m_MovementType = value; }
+        }
+
+        public float elasticity
+        {
+            get { return m_Elasticity; }
+            set { m_Elasticity = value; }
+        }
+
+        public bool inertia
+        {
+            get { return m_Inertia; }
+            set { m_Inertia = value; }
+        }
+
+        public float decelerationRate
+        {
+            get { return m_DecelerationRate; }
+            set { m_DecelerationRate = value; }
+        }
+
+        public float scrollSensitivity
+        {
+            get { return m_ScrollSensitivity; }
+            set { m_ScrollSensitivity = value; }
+        }
+
+        public Vector2 velocity
+        {
+            get { return m_Velocity; }
+            set { m_Velocity = value; }
+        }
+
+        public ScrollRectEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        private RectTransform ViewRect
+        {
+            get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; }
+        }
+
+        public void StopMovement()
+        {
+            m_Velocity = Vector2.zero;
+        }
+
+        public Vector2 normalizedPosition
+        {
+            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+            set
+            {
+                SetNormalizedPosition(value.x, 0);
+                SetNormalizedPosition(value.y, 1);
+            }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get { return GetNormalizedPosition(0); }
+            set { SetNormalizedPosition(value, 0); }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return GetNormalizedPosition(1); }
+            set { SetNormalizedPosition(value, 1); }
+        }
+
+        /// <summary>The content's lower and upper edge on the axis, in the view's local space.</summary>
+        private void ContentEdges(int axis, out float min, out float max)
+        {
+            m_Content.GetWorldCorners(m_Corners);
+            Vector3 a = ViewRect.InverseTransformPoint(m_Corners[0]);
+            Vector3 b = ViewRect.InverseTransformPoint(m_Corners[2]);
+            min = Mathf.Min(axis == 0 ? a.x : a.y, axis == 0 ? b.x : b.y);
+            max = Mathf.Max(axis == 0 ? a.x : a.y, axis == 0 ? b.x : b.y);
+        }
+
+        private float GetNormalizedPosition(int axis)
+        {
+            if (m_Content == null)
+            {
+                return 0f;
+            }
+            Rect view = ViewRect.rect;
+            float viewMin = axis == 0 ? view.xMin : view.yMin;
+            float viewSize = axis == 0 ? view.width : view.height;
+            ContentEdges(axis, out float min, out float max);
+            float hidden = max - min - viewSize;
+            if (hidden <= 0f)
+            {
+                return viewMin > min ? 1f : 0f;
+            }
+            return (viewMin - min) / hidden;
+        }
+
+        private void SetNormalizedPosition(float value, int axis)
+        {
+            if (m_Content == null)
+            {
+                return;
+            }
+            Rect view = ViewRect.rect;
+            float viewMin = axis == 0 ? view.xMin : view.yMin;
+            float viewSize = axis == 0 ? view.width : view.height;
+            ContentEdges(axis, out float min, out float max);
+            float hidden = max - min - viewSize;
+            float shift = viewMin - value * hidden - min;
+            if (Mathf.Abs(shift) > 0.01f)
+            {
+                MoveContent(axis == 0 ? new Vector2(shift, 0f) : new Vector2(0f, shift));
+            }
+        }
+
+        private void MoveContent(Vector2 delta)
+        {
+            m_Content.anchoredPosition += delta;
+            m_OnValueChanged.Invoke(normalizedPosition);
+        }
+
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
+        {
+            m_Velocity = Vector2.zero;
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+        }
+
+        /// <summary>Moves the content by the drag's delta on the enabled axes.</summary>
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (m_Content != null && IsActive())
+            {
+                MoveContent(new Vector2(m_Horizontal ? eventData.delta.x : 0f, m_Vertical ? eventData.delta.y : 0f));
+            }
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+        }
+    }
+}
