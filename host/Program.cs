@@ -30,6 +30,7 @@ namespace Zaltanix.Host
                 return 1;
             }
             Console.WriteLine("#host# boot completed");
+            Scenes.ShowLobby();
 
             var input = new Thread(() => { while (Console.In.ReadLine() != null) { } });
             input.IsBackground = true;

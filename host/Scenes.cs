@@ -17,6 +17,10 @@ using zaltanix.game;
 using zaltanix.game.remotepush;
 using zaltanix.kernel;
 using zaltanix.taskmanager;
+using zaltanix.ui;
+using zaltanix.killshow;
+using Zaltanix.Core.Game.Utils;
+using Object = UnityEngine.Object;
 
 namespace Zaltanix.Host
 {
@@ -67,9 +71,39 @@ namespace Zaltanix.Host
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
 
-            new GameObject("SceneContext").AddComponent<SceneContext>().Run();
+            var context = Scene(typeof(UIInstaller));
+            UI(context.GetComponent<UIInstaller>());
+            context.Run();
             manager.StartTasks();
             return manager;
+        }
+
+        /// <summary>
+        /// The scene's UI: the root that holds the menus, with their provider and controller, and
+        /// the music system.
+        /// </summary>
+        private static void UI(UIInstaller installer)
+        {
+            var ui = new GameObject("UI");
+            installer.menuProvider = ui.AddComponent<MenuProvider>();
+            installer.menuController = ui.AddComponent<MenuController>();
+            installer.audioSystem = new GameObject("FMODAudioSystem").AddComponent<FMODAudioSystem>();
+        }
+
+        /// <summary>
+        /// What the game does once the boot is done: the lobby (MainMenu) is asked for and shown as
+        /// the main menu, with the top and side bars over it.
+        /// </summary>
+        public static void ShowLobby()
+        {
+            var provider = Object.FindObjectOfType<MenuProvider>();
+            var controller = Object.FindObjectOfType<MenuController>();
+            Debug.Log("#host# lobby asked for: MainMenu");
+            provider.GetMenu<BasicMenu>("MainMenu", menu => controller.ShowMainMenu(menu, true));
+            foreach (string bar in new[] { "TopWidgetBar", "SideWidgetBar" })
+            {
+                provider.GetMenuNow<BasicMenu>(bar)?.Show();
+            }
         }
 
         /// <summary>
@@ -102,6 +136,9 @@ namespace Zaltanix.Host
             project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
+            var uiSettings = project.gameObject.AddComponent<UISettingsInstaller>();
+            uiSettings.colorLibrary = ScriptableObject.CreateInstance<ColorLibrary>();
+            project.Installers.Add(uiSettings);
             project.Run();
             return project;
         }

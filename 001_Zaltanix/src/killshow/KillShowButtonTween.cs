@@ -4,12 +4,7 @@ using UnityEngine;
 using Zenject;
 using Zaltanix.Core.Game.Utils;
 using UnityEngine.UI; 
-using DG.Tweening.Core;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Plugins;
-using DG.Tweening.Core.Enums;
-using DG.Tweening.Plugins.Core.PathCore;
 
 public class KillShowButtonTween : MonoBehaviour
 {

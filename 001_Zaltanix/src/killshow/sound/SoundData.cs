@@ -1,4 +1,3 @@
-using ZaltaNixPlugins.Sound;
 using FMODUnity;
 using UnityEngine;
 
