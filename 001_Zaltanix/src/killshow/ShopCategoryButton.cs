@@ -1,5 +1,4 @@
 using zaltanix.ui;
-using Zaltanix.Core.Game.UI;
 using Zaltanix.Core.Game.Utils;
 using DG.Tweening;
 using TMPro;

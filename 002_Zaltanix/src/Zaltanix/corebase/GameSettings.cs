@@ -11,5 +11,10 @@ namespace zaltanix.corebase
         public float APP_VERSION = 1f;
 
         public string GOOGLE_SENDER_ID = string.Empty;
+
+        /// <summary>
+        /// The game's store page, opened when the installed version is too old to play.
+        /// </summary>
+        public string URL_GOOGLE_PLAY = string.Empty;
     }
 }
