@@ -113,5 +113,13 @@ namespace UnityEngine
         {
             return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
         }
+
+        /// <summary>From the screen point on the near plane out through the same point on the far plane.</summary>
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
+            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, m_FarClipPlane));
+            return new Ray(near, far - near);
+        }
     }
 }

@@ -256,6 +256,12 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 inParent = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, point);

@@ -31,9 +31,10 @@ namespace UnityEngine.StandIn
         public static bool QuitRequested { get; private set; }
 
         /// <summary>
-        /// One frame: advances Time, then for the active and enabled scripts, in creation order:
-        /// pending Start, Update, coroutines, LateUpdate, end-of-frame waits; then the destroys
-        /// that are due and the scene loads asked for during the frame.
+        /// One frame: advances Time and runs the work other threads handed to the loop (finished
+        /// web requests), then for the active and enabled scripts, in creation order: pending
+        /// Start, the physics step (trigger messages), Update, coroutines, LateUpdate, end-of-frame
+        /// waits; then the destroys that are due and the scene loads asked for during the frame.
         /// </summary>
         public static void RunFrame(float deltaTime = 1f / 60f)
         {
@@ -45,6 +46,7 @@ namespace UnityEngine.StandIn
             try
             {
                 Time.Advance(deltaTime);
+                MainThread.RunPending();
                 foreach (MonoBehaviour behaviour in s_Behaviours.ToArray())
                 {
                     if (!behaviour.m_Started && behaviour.isActiveAndEnabled)
@@ -52,6 +54,7 @@ namespace UnityEngine.StandIn
                         Scripts.SendStart(behaviour);
                     }
                 }
+                Physics.Simulate();
                 SendToStarted("Update");
                 ResumeCoroutines(false);
                 SendToStarted("LateUpdate");

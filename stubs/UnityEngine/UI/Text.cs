@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI): Text, a Graphic that shows a string in a font.
-// Nothing is laid out; the preferred size is an estimate from the font size and the longest line.
+// Nothing is drawn; the preferred size comes from the TextGenerator's estimate.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -24,6 +24,8 @@ namespace UnityEngine.UI
         private HorizontalWrapMode m_HorizontalOverflow;
         [SerializeField]
         private VerticalWrapMode m_VerticalOverflow;
+
+        private TextGenerator m_Generator;
 
         public virtual string text
         {
@@ -89,23 +91,43 @@ namespace UnityEngine.UI
             set { m_VerticalOverflow = value; }
         }
 
-        /// <summary>About half the font size per character of the longest line.</summary>
+        public TextGenerator cachedTextGenerator
+        {
+            get { return m_Generator ?? (m_Generator = new TextGenerator()); }
+        }
+
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents)
+        {
+            return new TextGenerationSettings
+            {
+                font = m_Font,
+                fontSize = m_FontSize,
+                lineSpacing = m_LineSpacing,
+                richText = m_RichText,
+                fontStyle = m_FontStyle,
+                textAnchor = m_Alignment,
+                resizeTextForBestFit = m_BestFit,
+                horizontalOverflow = m_HorizontalOverflow,
+                verticalOverflow = m_VerticalOverflow,
+                generationExtents = extents,
+                pivot = rectTransform != null ? rectTransform.pivot : new Vector2(0.5f, 0.5f),
+                scaleFactor = 1f
+            };
+        }
+
         public virtual float preferredWidth
+        {
+            get { return cachedTextGenerator.GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero)); }
+        }
+
+        /// <summary>The height of the text wrapped to the rectangle's width.</summary>
+        public virtual float preferredHeight
         {
             get
             {
-                int longest = 0;
-                foreach (string line in m_Text.Split('\n'))
-                {
-                    longest = Mathf.Max(longest, line.Length);
-                }
-                return longest * m_FontSize * 0.5f;
+                float width = rectTransform != null ? rectTransform.rect.width : 0f;
+                return cachedTextGenerator.GetPreferredHeight(m_Text, GetGenerationSettings(new Vector2(width, 0f)));
             }
-        }
-
-        public virtual float preferredHeight
-        {
-            get { return m_Text.Split('\n').Length * m_FontSize * m_LineSpacing; }
         }
     }
 }

@@ -1,0 +1,62 @@
+// Stand-in for the Unity engine (UnityEngine): Hash128, a 128-bit hash written as 32 hex digits
+// (the version of a cached AssetBundle).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Hash128 : IEquatable<Hash128>
+    {
+        private ulong m_High;
+        private ulong m_Low;
+
+        public bool isValid
+        {
+            get { return m_High != 0 || m_Low != 0; }
+        }
+
+        /// <summary>Up to 32 hex digits; anything unreadable gives the zero (invalid) hash.</summary>
+        public static Hash128 Parse(string hashString)
+        {
+            string hex = (hashString ?? "").Trim().PadRight(32, '0');
+            if (hex.Length > 32
+                || !ulong.TryParse(hex.Substring(0, 16), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out ulong high)
+                || !ulong.TryParse(hex.Substring(16), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out ulong low))
+            {
+                return new Hash128();
+            }
+            return new Hash128 { m_High = high, m_Low = low };
+        }
+
+        public override string ToString()
+        {
+            return m_High.ToString("x16") + m_Low.ToString("x16");
+        }
+
+        public bool Equals(Hash128 other)
+        {
+            return m_High == other.m_High && m_Low == other.m_Low;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Hash128 other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return (m_High ^ m_Low).GetHashCode();
+        }
+
+        public static bool operator ==(Hash128 a, Hash128 b)
+        {
+            return a.Equals(b);
+        }
+
+        public static bool operator !=(Hash128 a, Hash128 b)
+        {
+            return !a.Equals(b);
+        }
+    }
+}
