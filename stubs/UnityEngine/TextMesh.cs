@@ -1,9 +1,15 @@
-// Stand-in for the Unity engine (UnityEngine): TextMesh, 3D text. It holds its text; nothing is
-// drawn.
+// Stand-in for the Unity engine (UnityEngine): TextMesh, text shown in the scene; it holds its string.
 namespace UnityEngine
 {
-    public class TextMesh : Component
+    public sealed class TextMesh : Component
     {
-        public string text { get; set; }
+        [SerializeField]
+        private string m_Text = "";
+
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value; }
+        }
     }
 }
