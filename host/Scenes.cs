@@ -7,6 +7,7 @@ using Zaltanix.Frameworks.MVC;
 using Zaltanix.Game;
 using Zaltanix.Test.MVC;
 using Zaltanix.Test.Statistics;
+using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
 using zaltanix.corebase;
@@ -31,8 +32,11 @@ namespace Zaltanix.Host
             { "TestTasks", TestTasks },
             { "TestWebEngine", TestWebEngine },
             { "TestJson", () => { Project(); Scene().Run(); } },
-            { "TestGameData", () => { Project(); Scene(typeof(DIGameDataInstaller)).Run(); } },
+            { "TestGameData", () => { Project(); Scene().Run(); } },
             { "TestStatistics", () => { Project(); Scene(typeof(DITestStatisticsInstaller), typeof(StatisticsInstaller)).Run(); } },
+            { "TestExpirablePartialList", () => { Project(); Scene(typeof(DiExpirablePartialListTestInstaller)).Run(); } },
+            { "TestItem", () => { Project(); GameScene().Run(); } },
+            { "TestBuilding", () => { Project(); GameScene().Run(); } },
         };
 
         /// <summary>
@@ -53,9 +57,9 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// scene context and the task manager with the boot tasks, started once everything is
-        /// injected. Sign-in comes first, so that it hears the login; the push token is asked
-        /// for once the player has a session.
+        /// game's scene context and the task manager with the boot tasks, started once everything
+        /// is injected. Sign-in comes first, so that it hears the login; the push token is asked
+        /// for, and the warehouses filled, once the player has a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -66,15 +70,17 @@ namespace Zaltanix.Host
             var login = AddTask<TaskLogin>(manager);
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitControllers>(manager);
+            AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
 
-            new GameObject("SceneContext").AddComponent<SceneContext>().Run();
+            GameScene().Run();
             manager.StartTasks();
             return manager;
         }
 
         /// <summary>
         /// The project context and the objects of its prefab: the settings, the call engine, the
-        /// local player and the push token service.
+        /// local player, the push token service and the game's data.
         /// </summary>
         public static ProjectContext Project()
         {
@@ -102,6 +108,7 @@ namespace Zaltanix.Host
             project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
+            project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
             project.Run();
             return project;
         }
@@ -196,6 +203,18 @@ namespace Zaltanix.Host
             AddTask<TestChildBuildingWarehouseTask>(manager);
             Scene(typeof(DIWarehousesInstaller), typeof(DIChildWarehousesInstaller)).Run();
             manager.StartTasks();
+        }
+
+        /// <summary>
+        /// The game's scene: its warehouses, items, players, statistics and own objects.
+        /// </summary>
+        private static SceneContext GameScene()
+        {
+            var context = Scene(typeof(DIWarehousesInstaller), typeof(DIItemInstaller), typeof(DIPlayerInstaller),
+                typeof(StatisticsInstaller), typeof(GameInstaller));
+            context.GetComponent<GameInstaller>().pooledByTypeController =
+                new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
+            return context;
         }
 
         /// <summary>

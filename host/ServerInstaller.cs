@@ -4,6 +4,8 @@ using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.buildingservice;
+using zaltanix.coreserver.calls.itemservice;
 using zaltanix.coreserver.calls.user;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.engine;
@@ -45,6 +47,19 @@ namespace Zaltanix.Host
             Container.BindFactory<CallUserChangeNick, CallUserChangeNick.Factory>().NonLazy();
             Container.BindFactory<CallCheckLink, CallCheckLink.Factory>().NonLazy();
             Container.BindFactory<CallUpdateLink, CallUpdateLink.Factory>().NonLazy();
+            Container.BindFactory<CallCreate, CallCreate.Factory>().NonLazy();
+            Container.BindFactory<CallFinishLevelUp, CallFinishLevelUp.Factory>().NonLazy();
+            Container.BindFactory<CallFinishLevelUpInstantly, CallFinishLevelUpInstantly.Factory>().NonLazy();
+            Container.BindFactory<CallLevelUp, CallLevelUp.Factory>().NonLazy();
+            Container.BindFactory<CallLevelUpInstantly, CallLevelUpInstantly.Factory>().NonLazy();
+            Container.BindFactory<CallBoost, CallBoost.Factory>().NonLazy();
+            Container.BindFactory<CallProduce, CallProduce.Factory>().NonLazy();
+            Container.BindFactory<CallCollect, CallCollect.Factory>().NonLazy();
+            Container.BindFactory<CallItemMove, CallItemMove.Factory>().NonLazy();
+            Container.BindFactory<CallItemSwap, CallItemSwap.Factory>().NonLazy();
+            Container.BindFactory<CallItemRemove, CallItemRemove.Factory>().NonLazy();
+            Container.BindFactory<CallItemImprove, CallItemImprove.Factory>().NonLazy();
+            Container.BindFactory<CallItemCraft, CallItemCraft.Factory>().NonLazy();
 
             Container.Bind<UserModel>().FromInstance(localUserView.Model).AsCached();
             Container.Bind<UserModel>().WithId("localplayer").FromInstance(localUserView.Model).AsCached();

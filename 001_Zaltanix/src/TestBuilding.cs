@@ -1,7 +1,7 @@
 using System.Collections;
 using zaltanix;
 using zaltanix.buildings;
-using zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.corebase;
 using zaltanix.game;
 using Zaltanix.Kernel;

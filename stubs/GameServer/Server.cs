@@ -38,6 +38,9 @@ namespace Zaltanix.GameServer
             EchoCommands.AddTo(_commands);
             UserCommands.AddTo(_commands);
             SocialCommands.AddTo(_commands);
+            GameDataCommands.AddTo(_commands);
+            ItemCommands.AddTo(_commands);
+            BuildingCommands.AddTo(_commands);
         }
 
         public void Start()

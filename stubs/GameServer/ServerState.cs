@@ -21,5 +21,12 @@ namespace Zaltanix.GameServer
         /// Social network account id to the account it is linked to.
         /// </summary>
         public readonly Dictionary<string, Account> SocialLinks = new Dictionary<string, Account>();
+
+        public readonly StaticData Static = StaticData.Load(StaticData.DefaultPath);
+
+        /// <summary>
+        /// Each account's game data, by the account's id.
+        /// </summary>
+        public readonly Dictionary<string, PlayerData> Players = new Dictionary<string, PlayerData>();
     }
 }

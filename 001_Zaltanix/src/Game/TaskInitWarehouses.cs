@@ -23,7 +23,7 @@ namespace zaltanix.game
         [Inject] IWarehouse<Character> _characterWarehouse;
         [Inject] IWarehouse<Item> _itemWarehouse;
         [Inject] IWarehouse<Inventory> _inventoryWarehouse;
-        [Inject] IWarehouse<Building> _buildingWarehouse;
+        [Inject] BuildingSystem _buildingSystem;
         [Inject] IWarehouse<Statistic> _statisticWarehouse;
         [Inject] IWarehouse<Arena> _arenaWarehouse;
         [Inject] ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel> _characterFactory;
@@ -40,7 +40,7 @@ namespace zaltanix.game
             InitCharacterWarehouse(_gameDynamicModel, _gameStaticModel, _characterWarehouse, _characterFactory);
             InitItemWarehouse(_gameDynamicModel, _gameStaticModel, _itemWarehouse, _container);
             InitInventoryWarehouse(_gameDynamicModel, _gameStaticModel, _inventoryWarehouse, _itemWarehouse, _container);
-            InitBuildingWarehouse(_gameDynamicModel, _gameStaticModel, _buildingWarehouse, _container);
+            _buildingSystem.Init();
             foreach (var id in _gameDynamicModel.Statistics)
             {
                 _statisticWarehouse.Register(id, new Statistic(_gameDynamicModel.GetStatistic(id)));
@@ -88,19 +88,6 @@ namespace zaltanix.game
                 var inventory = container.Resolve<Inventory>();
                 inventory.Init(gameStaticModel.GetInventory(data.templateId), data, items, gameDynamicModel);
                 warehouse.Register(id, inventory);
-            }
-            warehouse.ResolvePending();
-        }
-
-        public static void InitBuildingWarehouse(IGameDynamicModel gameDynamicModel, IGameStaticModel gameStaticModel,
-            IWarehouse<Building> warehouse, DiContainer container)
-        {
-            foreach (var id in gameDynamicModel.Buildings)
-            {
-                var data = gameDynamicModel.GetBuilding(id);
-                var building = container.Instantiate<Building>();
-                building.Init(gameStaticModel.GetBuilding(data.templateId), data);
-                warehouse.Register(id, building);
             }
             warehouse.ResolvePending();
         }

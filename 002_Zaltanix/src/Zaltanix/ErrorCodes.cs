@@ -13,6 +13,8 @@ namespace zaltanix
         /// The session was replaced by a login on another device.
         /// </summary>
         public const int ResultSessionAnotherDevice = 101;
+        public const int BuildingsNone = (int)ECallServerError.BuildingsNone;
+        public const int ItemsNone = (int)ECallServerError.ItemsNone;
         public const int UnableToLoadUser = (int)ECallServerError.UnableToLoadUser;
         public const int UsedOrInvalidNick = (int)ECallServerError.UsedOrInvalidNick;
         public const int UserAlreadyHasNick = (int)ECallServerError.UserAlreadyHasNick;

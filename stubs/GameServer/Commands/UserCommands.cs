@@ -27,7 +27,7 @@ namespace Zaltanix.GameServer.Commands
             {
                 Id = (FirstUserId + request.State.Accounts.Count).ToString(),
                 Password = Guid.NewGuid().ToString("N"),
-                Device = request.Get("device"),
+                Device = request.Optional("device"),
                 Country = request.Optional("country")
             };
             request.State.Accounts[account.Id] = account;

@@ -1,14 +1,18 @@
+using System;
 using System.Linq;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Kernel;
 using Zaltanix.Server.Engine;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.itemservice;
 using Zenject;
 
 namespace zaltanix.corebase
 {
     /// <summary>
     /// Changes the local player's items and inventories at once, then has the server make the
-    /// same change. Each operation answers ItemsNone, or the error code that refused it with
-    /// nothing changed.
+    /// same change; a call the server refuses publishes SyncErrorEvent. Each operation answers
+    /// ItemsNone, or the error code that refused it with nothing changed.
     /// </summary>
     public class ItemSystem
     {
@@ -17,6 +21,8 @@ namespace zaltanix.corebase
         [Inject(Id = "localplayer")] private IGameDynamicModel _gameDynamicModel;
         [Inject] private IGameStaticModel _gameStaticModel;
         [Inject] private DiContainer _container;
+        [Inject] private CallFactory _callFactory;
+        [Inject] private IMessageBusGlobalSubscriber _messageBus;
 
         /// <summary>
         /// Moves the item of one slot into an empty slot, of the same inventory or another.
@@ -36,6 +42,13 @@ namespace zaltanix.corebase
             }
             to.Data.slots[toSlot] = from.Data.slots[fromSlot];
             from.Data.slots[fromSlot] = null;
+            Send<CallItemMove>(call =>
+            {
+                call.Inventory = fromInventoryId;
+                call.Slot = fromSlot;
+                call.ToInventory = toInventoryId;
+                call.ToSlot = toSlot;
+            });
             return error;
         }
 
@@ -58,6 +71,12 @@ namespace zaltanix.corebase
             string itemId = slots[slot];
             slots[slot] = slots[otherSlot];
             slots[otherSlot] = itemId;
+            Send<CallItemSwap>(call =>
+            {
+                call.Inventory = inventoryId;
+                call.Slot = slot;
+                call.OtherSlot = otherSlot;
+            });
             return error;
         }
 
@@ -78,6 +97,12 @@ namespace zaltanix.corebase
                 return (int)ECallServerError.ItemsNoQuantity;
             }
             TakeFromStack(inventory, slot, item, quantity);
+            Send<CallItemRemove>(call =>
+            {
+                call.Inventory = inventoryId;
+                call.Slot = slot;
+                call.Quantity = quantity;
+            });
             return error;
         }
 
@@ -96,6 +121,11 @@ namespace zaltanix.corebase
                 return (int)ECallServerError.ItemsNotUpgradable;
             }
             item.Data.level++;
+            Send<CallItemImprove>(call =>
+            {
+                call.Item = itemId;
+                call.Inventory = inventory.Id;
+            });
             return (int)ECallServerError.ItemsNone;
         }
 
@@ -141,26 +171,33 @@ namespace zaltanix.corebase
                     Item item = inventory.GetItemBySlotPosition(slot);
                     if (item != null && item.TemplateId == template.craft_items[i])
                     {
-                        int taken = System.Math.Min(missing, item.Quantity);
+                        int taken = Math.Min(missing, item.Quantity);
                         TakeFromStack(inventory, slot, item, taken);
                         missing -= taken;
                     }
                 }
             }
 
+            string newId = NewItemId(templateId);
             if (stackSlot >= 0)
             {
                 _items.Find(inventory.Data.slots[stackSlot]).Data.quantity++;
             }
             else
             {
-                var data = new ItemDynamicModel { id = NewItemId(templateId), templateId = templateId };
+                var data = new ItemDynamicModel { id = newId, templateId = templateId };
                 _gameDynamicModel.SetItem(data.id, data);
                 var item = _container.Resolve<Item>();
                 item.Init(template, data);
                 _items.RegisterAndResolve(data.id, item);
                 inventory.Data.slots[emptySlot] = data.id;
             }
+            Send<CallItemCraft>(call =>
+            {
+                call.StaticId = templateId;
+                call.Inventory = inventory.Id;
+                call.Id = newId;
+            });
             return (int)ECallServerError.ItemsNone;
         }
 
@@ -204,9 +241,9 @@ namespace zaltanix.corebase
             return count;
         }
 
-        private static int FindSlot(Inventory inventory, System.Func<string, bool> match)
+        private static int FindSlot(Inventory inventory, Func<string, bool> match)
         {
-            return System.Array.FindIndex(inventory.Data.slots, slot => match(slot));
+            return Array.FindIndex(inventory.Data.slots, slot => match(slot));
         }
 
         private void TakeFromStack(Inventory inventory, int slot, Item item, int quantity)
@@ -231,6 +268,13 @@ namespace zaltanix.corebase
                 number++;
             }
             return templateId + "_" + number;
+        }
+
+        private void Send<T>(Action<T> configure) where T : CallBase
+        {
+            T call = _callFactory.Create<T>();
+            configure(call);
+            call.Call(null, failed => _messageBus.Notify(new SyncErrorEvent()));
         }
     }
 }

@@ -1,17 +1,20 @@
 using System;
+using UnityEngine;
+using Zaltanix.Core.Game.Utils;
 
 namespace zaltanix.coreserver.controllers
 {
     /// <summary>
     /// The server's clock as the client sees it: the server time last received (Unix seconds)
-    /// plus the real time passed since then. Until a reply sets it, it is the device's clock.
+    /// plus the player loop's unscaled time passed since then, so it holds still within a frame.
+    /// Until a reply sets it, it starts from the device's clock.
     /// </summary>
-    public class ServerTimeController
+    public class ServerTimeController : ITimeProvider
     {
         private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         private double _serverReferenceTime = (DateTime.UtcNow - Epoch).TotalSeconds;
-        private DateTime _localReferenceTime = DateTime.UtcNow;
+        private float _localReferenceTime = Time.unscaledTime;
 
         public double ServerReferenceTime
         {
@@ -19,13 +22,13 @@ namespace zaltanix.coreserver.controllers
             set
             {
                 _serverReferenceTime = value;
-                _localReferenceTime = DateTime.UtcNow;
+                _localReferenceTime = Time.unscaledTime;
             }
         }
 
         public DateTime GetServerTime()
         {
-            return Epoch.AddSeconds(_serverReferenceTime + (DateTime.UtcNow - _localReferenceTime).TotalSeconds);
+            return Epoch.AddTicks((long)((_serverReferenceTime + (Time.unscaledTime - _localReferenceTime)) * TimeSpan.TicksPerSecond));
         }
 
         public int GetServerTimestamp()

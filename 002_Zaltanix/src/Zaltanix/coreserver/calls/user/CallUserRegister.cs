@@ -1,4 +1,6 @@
+using System.Runtime.Serialization;
 using Newtonsoft.Json;
+using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zenject;
 
@@ -6,7 +8,8 @@ namespace zaltanix.coreserver.calls.user
 {
     /// <summary>
     /// Creates a new player on the server. The reply holds the player, the password that later
-    /// logins send, the session and the server's time; the session and time are kept at once.
+    /// logins send, the session and the server's time, which are kept at once, and the new
+    /// player's game data with the game's static data.
     /// </summary>
     public class CallUserRegister : CallBase
     {
@@ -15,6 +18,20 @@ namespace zaltanix.coreserver.calls.user
 
         [Inject]
         private CoreServerSettings _serverSettings;
+
+        /// <summary>
+        /// The player's game data, which the reply's game_data replaces.
+        /// </summary>
+        [Inject(Id = "localplayer")]
+        [JsonProperty("game_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        public IGameDynamicModel gameData;
+
+        /// <summary>
+        /// The game's static data, which the reply's static_data fills.
+        /// </summary>
+        [Inject]
+        [JsonProperty("static_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        public IGameStaticModel staticData;
 
         public string session;
         public string password;
@@ -35,6 +52,12 @@ namespace zaltanix.coreserver.calls.user
         public string country
         {
             set { AddParameter("country", value); }
+        }
+
+        [OnDeserializing]
+        private void OnReply(StreamingContext context)
+        {
+            gameData.Clear();
         }
 
         protected override void OnTerminatedOk()
