@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zaltanix.Server.Engine;
-using zaltanix.corebase;
 
 namespace Zaltanix.GameServer.Commands
 {
@@ -25,9 +24,9 @@ namespace Zaltanix.GameServer.Commands
         private static Dictionary<string, object> Move(Request request)
         {
             PlayerData player = GameDataCommands.Player(request);
-            InventoryDynamicModel from = Inventory(player, request.Get("inventory"));
+            PlayerData.Inventory from = Inventory(player, request.Get("inventory"));
             int fromSlot = Slot(from, request.Get("slot"), true);
-            InventoryDynamicModel to = Inventory(player, request.Get("to_inventory"));
+            PlayerData.Inventory to = Inventory(player, request.Get("to_inventory"));
             int toSlot = Slot(to, request.Get("to_slot"), false);
             if (to.slots[toSlot] != null)
             {
@@ -40,7 +39,7 @@ namespace Zaltanix.GameServer.Commands
 
         private static Dictionary<string, object> Swap(Request request)
         {
-            InventoryDynamicModel inventory = Inventory(GameDataCommands.Player(request), request.Get("inventory"));
+            PlayerData.Inventory inventory = Inventory(GameDataCommands.Player(request), request.Get("inventory"));
             int slot = Slot(inventory, request.Get("slot"), true);
             int other = Slot(inventory, request.Get("other_slot"), false);
             string itemId = inventory.slots[slot];
@@ -52,7 +51,7 @@ namespace Zaltanix.GameServer.Commands
         private static Dictionary<string, object> Remove(Request request)
         {
             PlayerData player = GameDataCommands.Player(request);
-            InventoryDynamicModel inventory = Inventory(player, request.Get("inventory"));
+            PlayerData.Inventory inventory = Inventory(player, request.Get("inventory"));
             int slot = Slot(inventory, request.Get("slot"), true);
             int quantity = int.Parse(request.Get("quantity"));
             if (quantity <= 0 || quantity > player.items[inventory.slots[slot]].quantity)
@@ -66,8 +65,8 @@ namespace Zaltanix.GameServer.Commands
         private static Dictionary<string, object> Improve(Request request)
         {
             PlayerData player = GameDataCommands.Player(request);
-            InventoryDynamicModel inventory;
-            ItemDynamicModel item;
+            PlayerData.Inventory inventory;
+            PlayerData.Item item;
             player.inventories.TryGetValue(request.Get("inventory"), out inventory);
             if (!player.items.TryGetValue(request.Get("item"), out item) || inventory == null || !inventory.slots.Contains(item.id))
             {
@@ -84,12 +83,12 @@ namespace Zaltanix.GameServer.Commands
         private static Dictionary<string, object> Craft(Request request)
         {
             PlayerData player = GameDataCommands.Player(request);
-            ItemStaticModel template;
+            StaticData.Item template;
             if (!request.State.Static.items.TryGetValue(request.Get("static_id"), out template))
             {
                 throw new CallError(ECallServerError.ItemsInvalidTemplateId);
             }
-            InventoryDynamicModel inventory = Inventory(player, request.Get("inventory"));
+            PlayerData.Inventory inventory = Inventory(player, request.Get("inventory"));
             if (template.craft_items.Length == 0)
             {
                 throw new CallError(ECallServerError.ItemsInvalidOperation);
@@ -134,15 +133,15 @@ namespace Zaltanix.GameServer.Commands
             }
             else
             {
-                player.items[newId] = new ItemDynamicModel { id = newId, templateId = template.id };
+                player.items[newId] = new PlayerData.Item { id = newId, templateId = template.id };
                 inventory.slots[empty] = newId;
             }
             return new Dictionary<string, object>();
         }
 
-        private static InventoryDynamicModel Inventory(PlayerData player, string id)
+        private static PlayerData.Inventory Inventory(PlayerData player, string id)
         {
-            InventoryDynamicModel inventory;
+            PlayerData.Inventory inventory;
             if (!player.inventories.TryGetValue(id, out inventory))
             {
                 throw new CallError(ECallServerError.InventoryInvalidInstanceId);
@@ -150,7 +149,7 @@ namespace Zaltanix.GameServer.Commands
             return inventory;
         }
 
-        private static int Slot(InventoryDynamicModel inventory, string value, bool mustHoldItem)
+        private static int Slot(PlayerData.Inventory inventory, string value, bool mustHoldItem)
         {
             int slot = int.Parse(value);
             if (slot < 0 || slot >= inventory.slots.Length)
@@ -164,9 +163,9 @@ namespace Zaltanix.GameServer.Commands
             return slot;
         }
 
-        private static void Take(PlayerData player, InventoryDynamicModel inventory, int slot, int quantity)
+        private static void Take(PlayerData player, PlayerData.Inventory inventory, int slot, int quantity)
         {
-            ItemDynamicModel item = player.items[inventory.slots[slot]];
+            PlayerData.Item item = player.items[inventory.slots[slot]];
             item.quantity -= quantity;
             if (item.quantity == 0)
             {

@@ -3,8 +3,7 @@ using System;
 namespace zaltanix.buildings
 {
     /// <summary>
-    /// A building of the player, and the rules of its construction and production, which the
-    /// client and the server both follow.
+    /// A building of the player, and the rules of its construction and production.
     /// </summary>
     public class Building
     {
