@@ -13,7 +13,15 @@ namespace Zaltanix.GameServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
             var server = new Server(port) { Log = Console.Out };
-            server.Start();
+            try
+            {
+                server.Start();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("#gameserver# cannot listen on " + server.Url + ": " + e.Message);
+                return 1;
+            }
             Console.WriteLine("#gameserver# listening on " + server.Url);
             Thread.Sleep(Timeout.Infinite);
             return 0;
