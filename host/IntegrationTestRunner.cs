@@ -39,10 +39,20 @@ namespace Zaltanix.Host
             return tests.Select(test => RunOne(test.type, test.scene)).ToList();
         }
 
+        /// <summary>
+        /// The first commit's integration tests that name no DynamicTest scene, with the scene
+        /// they were placed in.
+        /// </summary>
+        private static readonly Dictionary<string, string> PlacedTests = new Dictionary<string, string>
+        {
+            { "TestCallCreate", "TestWebEngine" },
+        };
+
         private static string SceneOf(Type type)
         {
             var attribute = (IntegrationTest.DynamicTestAttribute)Attribute.GetCustomAttribute(type, typeof(IntegrationTest.DynamicTestAttribute));
-            return attribute == null ? null : attribute.SceneName;
+            string placed;
+            return attribute != null ? attribute.SceneName : PlacedTests.TryGetValue(type.FullName, out placed) ? placed : null;
         }
 
         private static Result RunOne(Type testType, string sceneName)
