@@ -41,14 +41,12 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// Scenes of the first commit whose tests are no DynamicTest: they run when something calls
-        /// them (TestPooledController.DoTest), as boot tasks (TestChildBuildingWarehouseTask), or
-        /// from the scene's start (TestCallCreate, which reports to IntegrationTest).
+        /// them (TestPooledController.DoTest) or as boot tasks (TestChildBuildingWarehouseTask).
         /// </summary>
         public static readonly Dictionary<string, Action> OtherScenes = new Dictionary<string, Action>
         {
             { "TestMVC", TestMVC },
             { "TestWarehouses", TestWarehouses },
-            { "TestCallCreate", () => { Project(); new GameObject("TestCallCreate").AddComponent<TestCallCreate>(); Scene().Run(); } },
         };
 
         /// <summary>

@@ -51,11 +51,9 @@ namespace Zaltanix.Tests
         {
             using (new ServerSandbox())
             {
-                IntegrationTest.Begin();
-                Scenes.OtherScenes["TestCallCreate"]();
+                var result = IntegrationTestRunner.Run("TestCallCreate").Single();
 
-                Assert.True(Loop.RunUntil(() => IntegrationTest.Result != IntegrationTest.Outcome.Running, 20f));
-                Assert.Equal(IntegrationTest.Outcome.Passed, IntegrationTest.Result);
+                Assert.True(result.Passed, result.ToString());
             }
         }
 
