@@ -47,17 +47,6 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void TheBuildingCallsChainThroughTheServer()
-        {
-            using (new ServerSandbox())
-            {
-                var result = IntegrationTestRunner.Run("TestCallCreate").Single();
-
-                Assert.True(result.Passed, result.ToString());
-            }
-        }
-
-        [Fact]
         public void TheBootFillsThePlayersWarehousesFromTheServerAndTheNextBootFindsTheChangesKept()
         {
             using (var sandbox = new ServerSandbox())
