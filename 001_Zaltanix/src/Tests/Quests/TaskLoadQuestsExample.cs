@@ -4,7 +4,6 @@ using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Frameworks.MVC;
 using Zenject;
-using Debug = Zaltanix.Utils.Debug;
 
 namespace Zaltanix.Tests.Quests
 {

@@ -11,5 +11,10 @@ namespace zaltanix.corebase
         public float APP_VERSION = 1f;
 
         public string GOOGLE_SENDER_ID = string.Empty;
+
+        /// <summary>
+        /// When on, quests that come in a server reply are not added to the quest warehouses.
+        /// </summary>
+        public bool DISABLE_REBUILD_WAREHOUSES_IN_QUESTS;
     }
 }

@@ -11,5 +11,15 @@ namespace Zaltanix.Core.Analytics
         {
             Debug.Log("#analytics# " + errorEvent);
         }
+
+        public void SendEvent(DesignEvent designEvent)
+        {
+            Debug.Log("#analytics# " + designEvent);
+        }
+
+        public void SendEvent(ResourceEvent resourceEvent)
+        {
+            Debug.Log("#analytics# " + resourceEvent);
+        }
     }
 }

@@ -18,5 +18,27 @@ namespace zaltanix.corebase.user
         {
             return View.Model.nick.Value;
         }
+
+        public int GetElo()
+        {
+            return View.Model.elo.Value;
+        }
+
+        /// <summary>
+        /// 0 for a resource the player has none of.
+        /// </summary>
+        public int GetResourceAmount(string resourceId)
+        {
+            int amount;
+            return View.Model.resources.TryGetValue(resourceId, out amount) ? amount : 0;
+        }
+
+        /// <summary>
+        /// Changes the amount held here only; the server keeps its own count.
+        /// </summary>
+        public void AddResourceAmount(string resourceId, int amount)
+        {
+            View.Model.resources[resourceId] = GetResourceAmount(resourceId) + amount;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using UniRx;
 
@@ -26,5 +27,21 @@ namespace zaltanix.corebase.user
         /// </summary>
         [JsonProperty("linked")]
         public bool IsUserModelLinked { get; private set; }
+
+        /// <summary>
+        /// The amount the player holds of each resource, by resource id.
+        /// </summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
+        public Dictionary<string, int> resources = new Dictionary<string, int>();
+
+        [JsonIgnore]
+        public ReactiveProperty<int> elo = new ReactiveProperty<int>(0);
+
+        [JsonProperty("elo")]
+        private int EloValue
+        {
+            get { return elo.Value; }
+            set { elo.Value = value; }
+        }
     }
 }

@@ -1,0 +1,42 @@
+using Newtonsoft.Json;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.quests
+{
+    /// <summary>
+    /// Claims a completed quest of a group. The server gives the quest's rewards, so the reply's
+    /// player holds the resources as the server counts them, and its game_data the quests left.
+    /// </summary>
+    public class CallQuestsClaim : CallSessionBinded
+    {
+        [Inject(Id = "localplayer")]
+        public UserModel player;
+
+        [Inject(Id = "localplayer")]
+        [JsonProperty("game_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        public IGameDynamicModel gameData;
+
+        public CallQuestsClaim()
+        {
+            command = "/Quests/Claim";
+        }
+
+        [JsonIgnore]
+        public string QuestGroup
+        {
+            set { AddParameter("questGroup", value); }
+        }
+
+        [JsonIgnore]
+        public string QuestId
+        {
+            set { AddParameter("questId", value); }
+        }
+
+        public class Factory : CallCreator<CallQuestsClaim>
+        {
+        }
+    }
+}
