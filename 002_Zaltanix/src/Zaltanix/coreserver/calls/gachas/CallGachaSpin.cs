@@ -1,0 +1,33 @@
+using Newtonsoft.Json;
+using zaltanix.corebase.user;
+using Zenject;
+
+namespace zaltanix.coreserver.calls.gachas
+{
+    /// <summary>
+    /// Spins a prize wheel; the server picks the prizes and gives them, so the reply's player
+    /// holds the resources as the server counts them.
+    /// </summary>
+    public class CallGachaSpin : CallSessionBinded
+    {
+        [Inject(Id = "localplayer")]
+        public UserModel player;
+
+        public GachaPrizesModel[] prizes;
+
+        public CallGachaSpin()
+        {
+            command = "/Gacha/Spin";
+        }
+
+        [JsonIgnore]
+        public string spinId
+        {
+            set { AddParameter("spinId", value); }
+        }
+
+        public class Factory : CallCreator<CallGachaSpin>
+        {
+        }
+    }
+}

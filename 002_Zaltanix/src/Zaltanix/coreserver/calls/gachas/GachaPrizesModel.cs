@@ -1,0 +1,13 @@
+namespace zaltanix.coreserver.calls.gachas
+{
+    /// <summary>
+    /// One prize the server gave: json is the id of what was won (a resource, an item...), value
+    /// the amount, characters_created the characters it made for the player.
+    /// </summary>
+    public class GachaPrizesModel
+    {
+        public string json;
+        public int value;
+        public string[] characters_created;
+    }
+}
