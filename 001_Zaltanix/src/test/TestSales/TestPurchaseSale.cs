@@ -1,6 +1,6 @@
 using Zaltanix.Assets.Game.Scripts.Warehouses;
 using Zaltanix.Core.Game.Base.Model.Sales;
-using Zaltanix.Core.Game.Server.Calls.Inbox;
+using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Core.Game.Server.Calls.InApp.Sales;
 using Zaltanix.Game;
 using Zaltanix.Messaging;

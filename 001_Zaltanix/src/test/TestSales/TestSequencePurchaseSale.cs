@@ -5,7 +5,7 @@ using Zaltanix.Game;
 using Zaltanix.Messaging;
 using Zaltanix.Tests;
 using static IntegrationTest;
-using Utils.EditorUtils;
+using Zaltanix.Core.Game.Base.Warehouses;
 using zaltanix.coreserver.calls.user;
 using zaltanix.inapp;
 using Zenject;

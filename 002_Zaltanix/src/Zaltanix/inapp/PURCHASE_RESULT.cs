@@ -1,0 +1,10 @@
+namespace zaltanix.inapp
+{
+    public enum PURCHASE_RESULT
+    {
+        NONE,
+        SUCCESS,
+        CANCELED,
+        FAILED
+    }
+}
