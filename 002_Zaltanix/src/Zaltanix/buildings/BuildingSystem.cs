@@ -74,7 +74,10 @@ namespace zaltanix.buildings
             return building != null && (!building.IsBuilding || _now >= building.Data.buildEndTime);
         }
 
-        public int Create(string id, string templateId)
+        /// <summary>
+        /// With sendToServer false, the methods that take it change the building here only.
+        /// </summary>
+        public int Create(string id, string templateId, bool sendToServer = true)
         {
             UpdateTime();
             BuildingStaticModel template = _gameStaticModel.GetBuilding(templateId);
@@ -92,20 +95,23 @@ namespace zaltanix.buildings
             building.StartBuilding(0, _now);
             _gameDynamicModel.SetBuilding(id, data);
             _buildings.RegisterAndResolve(id, building);
-            Send<CallCreate>(id, call => call.StaticId = templateId);
+            if (sendToServer)
+            {
+                Send<CallCreate>(id, call => call.StaticId = templateId);
+            }
             return (int)ECallServerError.BuildingsNone;
         }
 
-        public int CreateInstantly(string id, string templateId)
+        public int CreateInstantly(string id, string templateId, bool sendToServer = true)
         {
-            int error = Create(id, templateId);
-            return error == (int)ECallServerError.BuildingsNone ? FinishBuildInstantly(id) : error;
+            int error = Create(id, templateId, sendToServer);
+            return error == (int)ECallServerError.BuildingsNone ? FinishBuildInstantly(id, sendToServer) : error;
         }
 
         /// <summary>
         /// Refused with BuildingsInvalidTime before the construction is done.
         /// </summary>
-        public int FinishBuild(string id)
+        public int FinishBuild(string id, bool sendToServer = true)
         {
             Building building;
             int error = Find(id, true, out building);
@@ -116,19 +122,25 @@ namespace zaltanix.buildings
             if (error == (int)ECallServerError.BuildingsNone)
             {
                 building.FinishBuilding(_now);
-                Send<CallFinishLevelUp>(id);
+                if (sendToServer)
+                {
+                    Send<CallFinishLevelUp>(id);
+                }
             }
             return error;
         }
 
-        public int FinishBuildInstantly(string id)
+        public int FinishBuildInstantly(string id, bool sendToServer = true)
         {
             Building building;
             int error = Find(id, true, out building);
             if (error == (int)ECallServerError.BuildingsNone)
             {
                 building.FinishBuilding(_now);
-                Send<CallFinishLevelUpInstantly>(id);
+                if (sendToServer)
+                {
+                    Send<CallFinishLevelUpInstantly>(id);
+                }
             }
             return error;
         }
@@ -136,7 +148,7 @@ namespace zaltanix.buildings
         /// <summary>
         /// Starts building the level after the given one, which must be the building's level.
         /// </summary>
-        public int Build(string id, int level)
+        public int Build(string id, int level, bool sendToServer = true)
         {
             Building building;
             int error = Find(id, false, out building);
@@ -154,7 +166,10 @@ namespace zaltanix.buildings
             }
             building.Produce(_now);
             building.StartBuilding(level + 1, _now);
-            Send<CallLevelUp>(id);
+            if (sendToServer)
+            {
+                Send<CallLevelUp>(id);
+            }
             return error;
         }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Zenject;
 
 namespace zaltanix.corebase.user
 {
@@ -8,6 +9,8 @@ namespace zaltanix.corebase.user
     public class UserController : MonoBehaviour
     {
         public UserView InitialView;
+
+        [Inject(Id = "localplayer")] private IGameDynamicModel _gameDynamicModel;
 
         public UserView View
         {
@@ -25,20 +28,25 @@ namespace zaltanix.corebase.user
         }
 
         /// <summary>
-        /// 0 for a resource the player has none of.
+        /// The amount of the resource in the player's data; 0 for none.
         /// </summary>
         public int GetResourceAmount(string resourceId)
         {
+            PlayerDynamicModel player = _gameDynamicModel.GetPlayer(View.Model.id_user);
             int amount;
-            return View.Model.resources.TryGetValue(resourceId, out amount) ? amount : 0;
+            return player != null && player.resources.TryGetValue(resourceId, out amount) ? amount : 0;
         }
 
         /// <summary>
-        /// Changes the amount held here only; the server keeps its own count.
+        /// Changes the amount in the player's data here only; the server keeps its own count.
         /// </summary>
         public void AddResourceAmount(string resourceId, int amount)
         {
-            View.Model.resources[resourceId] = GetResourceAmount(resourceId) + amount;
+            PlayerDynamicModel player = _gameDynamicModel.GetPlayer(View.Model.id_user);
+            if (player != null)
+            {
+                player.resources[resourceId] = GetResourceAmount(resourceId) + amount;
+            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using UniRx;
 
@@ -22,18 +21,6 @@ namespace zaltanix.corebase.user
             set { nick.Value = value; }
         }
 
-        /// <summary>
-        /// Whether a social network account is linked to this player.
-        /// </summary>
-        [JsonProperty("linked")]
-        public bool IsUserModelLinked { get; private set; }
-
-        /// <summary>
-        /// The amount the player holds of each resource, by resource id.
-        /// </summary>
-        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
-        public Dictionary<string, int> resources = new Dictionary<string, int>();
-
         [JsonIgnore]
         public ReactiveProperty<int> elo = new ReactiveProperty<int>(0);
 
@@ -43,5 +30,11 @@ namespace zaltanix.corebase.user
             get { return elo.Value; }
             set { elo.Value = value; }
         }
+
+        /// <summary>
+        /// Whether a social network account is linked to this player.
+        /// </summary>
+        [JsonProperty("linked")]
+        public bool IsUserModelLinked { get; private set; }
     }
 }

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using zaltanix.corebase.user;
+using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using Zenject;
 
@@ -12,7 +12,8 @@ namespace zaltanix.coreserver.calls.inapp
     public class CallInGame : CallSessionBinded
     {
         [Inject(Id = "localplayer")]
-        public UserModel player;
+        [JsonProperty("game_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        public IGameDynamicModel gameData;
 
         public GachaPrizesModel[] prizes;
 

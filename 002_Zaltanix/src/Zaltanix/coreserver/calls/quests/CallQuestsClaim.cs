@@ -1,19 +1,15 @@
 using Newtonsoft.Json;
 using zaltanix.corebase;
-using zaltanix.corebase.user;
 using Zenject;
 
 namespace zaltanix.coreserver.calls.quests
 {
     /// <summary>
-    /// Claims a completed quest of a group. The server gives the quest's rewards, so the reply's
-    /// player holds the resources as the server counts them, and its game_data the quests left.
+    /// Claims a completed quest of a group. The server gives the quest's rewards; the reply's
+    /// game_data holds the player's resources as the server counts them and the quests left.
     /// </summary>
     public class CallQuestsClaim : CallSessionBinded
     {
-        [Inject(Id = "localplayer")]
-        public UserModel player;
-
         [Inject(Id = "localplayer")]
         [JsonProperty("game_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
         public IGameDynamicModel gameData;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using zaltanix.corebase;
-using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.gachas;
 using Zenject;
@@ -13,9 +12,6 @@ namespace Zaltanix.Core.Game.Server.Calls.InApp.Sales
     /// </summary>
     public class CallPurchaseSale : CallSessionBinded
     {
-        [Inject(Id = "localplayer")]
-        public UserModel player;
-
         [Inject(Id = "localplayer")]
         [JsonProperty("game_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
         public IGameDynamicModel gameData;
