@@ -9,6 +9,8 @@ using Zaltanix.Test.MVC;
 using Zaltanix.Test.Statistics;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
+using Zaltanix.Tests.Chat;
+using zaltanix.core.game.chat;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
@@ -33,6 +35,7 @@ namespace Zaltanix.Host
             { "TestJson", () => { Project(); Scene().Run(); } },
             { "TestGameData", () => { Project(); Scene(typeof(DIGameDataInstaller)).Run(); } },
             { "TestStatistics", () => { Project(); Scene(typeof(DITestStatisticsInstaller), typeof(StatisticsInstaller)).Run(); } },
+            { "TestChat", TestChat },
         };
 
         /// <summary>
@@ -53,9 +56,9 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// scene context and the task manager with the boot tasks, started once everything is
-        /// injected. Sign-in comes first, so that it hears the login; the push token is asked
-        /// for once the player has a session.
+        /// scene context with the game's data and the chat, and the task manager with the boot
+        /// tasks, started once everything is injected. Sign-in comes first, so that it hears the
+        /// login; the push token and the chat's region are set once the player has a session.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -66,10 +69,29 @@ namespace Zaltanix.Host
             var login = AddTask<TaskLogin>(manager);
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
 
-            new GameObject("SceneContext").AddComponent<SceneContext>().Run();
+            var scene = Scene(typeof(DIGameDataInstaller), typeof(DIWarehousesInstaller), typeof(DIChatInstaller), typeof(ChatSceneInstaller));
+            var chat = scene.GetComponent<DIChatInstaller>();
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            scene.Run();
             manager.StartTasks();
             return manager;
+        }
+
+        /// <summary>
+        /// The chat test's scene: its installer with the chat's scene object and settings asset
+        /// (the code's defaults), and the game's data that the chat controller reads.
+        /// </summary>
+        private static void TestChat()
+        {
+            Project();
+            var scene = Scene(typeof(TestChatInstaller), typeof(DIGameDataInstaller), typeof(DIWarehousesInstaller), typeof(ChatSceneInstaller));
+            var chat = scene.GetComponent<TestChatInstaller>();
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            scene.Run();
         }
 
         /// <summary>

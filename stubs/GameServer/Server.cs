@@ -38,6 +38,7 @@ namespace Zaltanix.GameServer
             EchoCommands.AddTo(_commands);
             UserCommands.AddTo(_commands);
             SocialCommands.AddTo(_commands);
+            ChatCommands.AddTo(_commands);
         }
 
         public void Start()

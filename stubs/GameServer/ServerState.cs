@@ -21,5 +21,10 @@ namespace Zaltanix.GameServer
         /// Social network account id to the account it is linked to.
         /// </summary>
         public readonly Dictionary<string, Account> SocialLinks = new Dictionary<string, Account>();
+
+        /// <summary>
+        /// Each chat channel's stored messages, oldest first.
+        /// </summary>
+        public readonly Dictionary<string, List<string>> ChatHistory = new Dictionary<string, List<string>>();
     }
 }

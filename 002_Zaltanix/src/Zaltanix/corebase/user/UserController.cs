@@ -18,5 +18,10 @@ namespace zaltanix.corebase.user
         {
             return View.Model.nick.Value;
         }
+
+        public int GetElo()
+        {
+            return View.Model.elo.Value;
+        }
     }
 }

@@ -21,6 +21,22 @@ namespace zaltanix.corebase.user
             set { nick.Value = value; }
         }
 
+        [JsonIgnore]
+        public ReactiveProperty<int> elo = new ReactiveProperty<int>(0);
+
+        [JsonProperty("elo")]
+        private int EloValue
+        {
+            get { return elo.Value; }
+            set { elo.Value = value; }
+        }
+
+        /// <summary>
+        /// Empty while the player is in no clan; clanName is what the chat shows.
+        /// </summary>
+        public string clanId = string.Empty;
+        public string clanName = string.Empty;
+
         /// <summary>
         /// Whether a social network account is linked to this player.
         /// </summary>

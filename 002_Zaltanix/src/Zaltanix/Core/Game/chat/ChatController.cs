@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.controllers;
 using zaltanix.corebase.user;
-using zaltanix.core.gameguards;
 using zaltanix.core.model.character;
 using zaltanix.corebase;
 using zaltanix.kernel;
