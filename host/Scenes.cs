@@ -7,6 +7,7 @@ using Zaltanix.Frameworks.MVC;
 using Zaltanix.Game;
 using Zaltanix.Test.MVC;
 using Zaltanix.Test.Statistics;
+using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
 using Zaltanix.Tests.Chat;
@@ -33,8 +34,11 @@ namespace Zaltanix.Host
             { "TestTasks", TestTasks },
             { "TestWebEngine", TestWebEngine },
             { "TestJson", () => { Project(); Scene().Run(); } },
-            { "TestGameData", () => { Project(); Scene(typeof(DIGameDataInstaller)).Run(); } },
+            { "TestGameData", () => { Project(); Scene().Run(); } },
             { "TestStatistics", () => { Project(); Scene(typeof(DITestStatisticsInstaller), typeof(StatisticsInstaller)).Run(); } },
+            { "TestExpirablePartialList", () => { Project(); Scene(typeof(DiExpirablePartialListTestInstaller)).Run(); } },
+            { "TestItem", () => { Project(); GameScene().Run(); } },
+            { "TestBuilding", () => { Project(); GameScene().Run(); } },
             { "TestChat", TestChat },
         };
 
@@ -56,9 +60,10 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// scene context with the game's data and the chat, and the task manager with the boot
-        /// tasks, started once everything is injected. Sign-in comes first, so that it hears the
-        /// login; the push token and the chat's region are set once the player has a session.
+        /// game's scene context with the chat, and the task manager with the boot tasks, started
+        /// once everything is injected. Sign-in comes first, so that it hears the login; the push
+        /// token is asked for, the warehouses filled and the chat's region set once the player has
+        /// a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -69,12 +74,15 @@ namespace Zaltanix.Host
             var login = AddTask<TaskLogin>(manager);
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitControllers>(manager);
+            AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
             AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
 
-            var scene = Scene(typeof(DIGameDataInstaller), typeof(DIWarehousesInstaller), typeof(DIChatInstaller), typeof(ChatSceneInstaller));
-            var chat = scene.GetComponent<DIChatInstaller>();
+            var scene = GameScene();
+            var chat = AddInstaller<DIChatInstaller>(scene);
             chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
             chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            AddInstaller<ChatSceneInstaller>(scene);
             scene.Run();
             manager.StartTasks();
             return manager;
@@ -82,12 +90,12 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The chat test's scene: its installer with the chat's scene object and settings asset
-        /// (the code's defaults), and the game's data that the chat controller reads.
+        /// (the code's defaults), and the warehouses and bindings the chat controller asks for.
         /// </summary>
         private static void TestChat()
         {
             Project();
-            var scene = Scene(typeof(TestChatInstaller), typeof(DIGameDataInstaller), typeof(DIWarehousesInstaller), typeof(ChatSceneInstaller));
+            var scene = Scene(typeof(TestChatInstaller), typeof(DIWarehousesInstaller), typeof(ChatSceneInstaller));
             var chat = scene.GetComponent<TestChatInstaller>();
             chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
             chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
@@ -96,7 +104,7 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The project context and the objects of its prefab: the settings, the call engine, the
-        /// local player and the push token service.
+        /// local player, the push token service and the game's data.
         /// </summary>
         public static ProjectContext Project()
         {
@@ -124,6 +132,7 @@ namespace Zaltanix.Host
             project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
+            project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
             project.Run();
             return project;
         }
@@ -221,6 +230,18 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
+        /// The game's scene: its warehouses, items, players, statistics and own objects.
+        /// </summary>
+        private static SceneContext GameScene()
+        {
+            var context = Scene(typeof(DIWarehousesInstaller), typeof(DIItemInstaller), typeof(DIPlayerInstaller),
+                typeof(StatisticsInstaller), typeof(GameInstaller));
+            context.GetComponent<GameInstaller>().pooledByTypeController =
+                new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
+            return context;
+        }
+
+        /// <summary>
         /// A scene context with these installers; the caller runs it once the scene's objects are
         /// in place.
         /// </summary>
@@ -232,6 +253,13 @@ namespace Zaltanix.Host
                 context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
             }
             return context;
+        }
+
+        private static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
+        {
+            var installer = context.gameObject.AddComponent<T>();
+            context.Installers.Add(installer);
+            return installer;
         }
 
         /// <summary>

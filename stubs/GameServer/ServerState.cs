@@ -22,6 +22,13 @@ namespace Zaltanix.GameServer
         /// </summary>
         public readonly Dictionary<string, Account> SocialLinks = new Dictionary<string, Account>();
 
+        public readonly StaticData Static = StaticData.Load(StaticData.DefaultPath);
+
+        /// <summary>
+        /// Each account's game data, by the account's id.
+        /// </summary>
+        public readonly Dictionary<string, PlayerData> Players = new Dictionary<string, PlayerData>();
+
         /// <summary>
         /// Each chat channel's stored messages, oldest first.
         /// </summary>
