@@ -10,7 +10,6 @@ using zaltanix.core.game.chat;
 using zaltanix.core.game.chat.events;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.json;
 using zaltanix.taskmanager;
 using ChatStatus = zaltanix.core.game.chat.ChatController.ChatStatus;
 
@@ -29,19 +28,14 @@ namespace Zaltanix.Tests
         private readonly List<IMessageBusEvent> _bobEvents = new List<IMessageBusEvent>();
 
         /// <summary>
-        /// Boots against the sandbox's server with the game data the chat reads (a configuration and
-        /// a main character; the friends given) in place before the login connects the chat.
+        /// Boots against the sandbox's server, which brings the player's data (its main character)
+        /// and the static data (the chat's history length); the login connects the chat.
         /// </summary>
-        private ChatController Boot(params string[] friends)
+        private ChatController Boot()
         {
             ChatServer.Reset();
             ITaskManager boot = Scenes.Boot();
-            DiContainer scene = Object.FindObjectOfType<SceneContext>().Container;
-            string friendsJson = string.Join(",", friends.Select(f => "\"" + f + "\":{\"Nick\":\"" + f + "\"}"));
-            scene.Resolve<IJsonSystem>().PopulateObject("{\"configurations\":{\"DEFAULT\":{\"id\":\"DEFAULT\",\"max_history_messages\":50}}}", scene.Resolve<IGameStaticModel>());
-            scene.Resolve<IJsonSystem>().PopulateObject("{\"main_player_id\":\"c1\",\"characters\":{\"c1\":{\"id\":\"c1\",\"templateId\":\"KNIGHT\",\"level\":3}},"
-                + "\"friends\":{\"friends\":{" + friendsJson + "}}}", scene.Resolve<IGameDynamicModel>("localplayer"));
-            Listen(scene.Resolve<IMessageBus>(), _guestEvents);
+            Listen(Object.FindObjectOfType<SceneContext>().Container.Resolve<IMessageBus>(), _guestEvents);
             Assert.True(Loop.RunUntil(() => boot.bootCompleted, 10f));
             var chat = Object.FindObjectOfType<ChatController>();
             Assert.True(Loop.RunUntil(() => chat.IsConnected && chat.GetChannel(chat.chatRegion) != null, 5f));
@@ -105,7 +99,8 @@ namespace Zaltanix.Tests
                 guest.PublishMessage("hello");
                 Assert.True(Loop.RunUntil(() => bob.GetMessages().Count == 1, 5f));
                 IChatMessage received = bob.GetMessages()[0].Message;
-                Assert.Equal(new object[] { "guest", "hello", 3 }, new object[] { received.SenderId, received.MessageText, received.Level });
+                int level = Object.FindObjectOfType<SceneContext>().Container.Resolve<IGameDynamicModel>("localplayer").GetMainCharacter().level;
+                Assert.Equal(new object[] { "guest", "hello", level }, new object[] { received.SenderId, received.MessageText, received.Level });
                 Assert.Equal(new[] { "hello" }, Texts(guest.GetMessages()));
                 Assert.True(Loop.RunUntil(() => sandbox.Server.State.ChatHistory.ContainsKey("English"), 5f));
 
@@ -142,7 +137,8 @@ namespace Zaltanix.Tests
         {
             using (new ServerSandbox())
             {
-                ChatController guest = Boot(Bob);
+                ChatController guest = Boot();
+                guest.AddFriend(Bob, false);
                 var changes = new List<ChatStatus>();
                 guest.onFriendStatusChanged += (user, status) => changes.Add(status);
                 Assert.Equal(ChatStatus.OFFLINE, guest.GetFriendStatus(Bob));
