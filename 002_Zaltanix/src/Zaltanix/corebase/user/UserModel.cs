@@ -32,6 +32,12 @@ namespace zaltanix.corebase.user
         }
 
         /// <summary>
+        /// Empty while the player is in no clan; clanName is what the chat shows.
+        /// </summary>
+        public string clanId = string.Empty;
+        public string clanName = string.Empty;
+
+        /// <summary>
         /// Whether a social network account is linked to this player.
         /// </summary>
         [JsonProperty("linked")]
