@@ -19,5 +19,6 @@ namespace zaltanix
         public const int UsedOrInvalidNick = (int)ECallServerError.UsedOrInvalidNick;
         public const int UserAlreadyHasNick = (int)ECallServerError.UserAlreadyHasNick;
         public const int SocialNetworkLinkDoesNotExist = (int)ECallServerError.SocialNetworkLinkDoesNotExist;
+        public const int FriendsNotFriends = (int)ECallServerError.FriendsNotFriends;
     }
 }
