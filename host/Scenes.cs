@@ -10,6 +10,8 @@ using Zaltanix.Test.Statistics;
 using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
+using Zaltanix.Tests.Chat;
+using zaltanix.core.game.chat;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
@@ -41,6 +43,7 @@ namespace Zaltanix.Host
             { "TestExpirablePartialList", () => { Project(); Scene(typeof(DiExpirablePartialListTestInstaller)).Run(); } },
             { "TestItem", () => { Project(); GameScene().Run(); } },
             { "TestBuilding", () => { Project(); GameScene().Run(); } },
+            { "TestChat", TestChat },
         };
 
         /// <summary>
@@ -61,9 +64,10 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// game's scene context and the task manager with the boot tasks, started once everything
-        /// is injected. Sign-in comes first, so that it hears the login; the push token is asked
-        /// for, and the warehouses filled, once the player has a session and its data.
+        /// game's scene context with the chat, and the task manager with the boot tasks, started
+        /// once everything is injected. Sign-in comes first, so that it hears the login; the push
+        /// token is asked for, the warehouses filled and the chat's region set once the player has
+        /// a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -76,12 +80,15 @@ namespace Zaltanix.Host
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
             AddTask<TaskInitControllers>(manager);
             AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
 
-            var context = GameScene();
-            var ui = context.gameObject.AddComponent<UIInstaller>();
-            context.Installers.Add(ui);
-            UI(ui);
-            context.Run();
+            var scene = GameScene();
+            var chat = AddInstaller<DIChatInstaller>(scene);
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            AddInstaller<ChatSceneInstaller>(scene);
+            UI(AddInstaller<UIInstaller>(scene));
+            scene.Run();
             manager.StartTasks();
             return manager;
         }
@@ -112,6 +119,20 @@ namespace Zaltanix.Host
             {
                 provider.GetMenuNow<BasicMenu>(bar)?.Show();
             }
+        }
+
+        /// <summary>
+        /// The chat test's scene: its installer with the chat's scene object and settings asset
+        /// (the code's defaults), and the warehouses and bindings the chat controller asks for.
+        /// </summary>
+        private static void TestChat()
+        {
+            Project();
+            var scene = Scene(typeof(TestChatInstaller), typeof(DIWarehousesInstaller), typeof(ChatSceneInstaller));
+            var chat = scene.GetComponent<TestChatInstaller>();
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            scene.Run();
         }
 
         /// <summary>
@@ -268,6 +289,13 @@ namespace Zaltanix.Host
                 context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
             }
             return context;
+        }
+
+        private static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
+        {
+            var installer = context.gameObject.AddComponent<T>();
+            context.Installers.Add(installer);
+            return installer;
         }
 
         /// <summary>
