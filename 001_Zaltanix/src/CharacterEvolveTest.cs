@@ -1,6 +1,5 @@
 using UnityEngine;
  using UnityEngine.Networking;
- using Zaltanix.Core.Game.Bundles;
  
  /// <summary>
  /// Start and Update are empty, so attaching this component does nothing.

@@ -1,8 +1,6 @@
 namespace zaltanix.killshow
 {
 	using Zaltanix.Core.Game.AssetsProviders;
-	using Zaltanix.Core.Game.Model;
-	using zaltanix.localization.utils;
 	using TMPro;
 	using UnityEngine;
 	using UnityEngine.UI;

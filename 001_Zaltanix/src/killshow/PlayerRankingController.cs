@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zaltanix.RPG.Ui.Dialogs;
 using zaltanix.ranking;
 using Newtonsoft.Json;
 using Zenject;
