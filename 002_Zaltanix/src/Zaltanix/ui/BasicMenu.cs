@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using Zenject;
@@ -8,8 +9,10 @@ namespace zaltanix.ui
     /// A screen of the UI, found by its object's name through MenuProvider. A main menu is shown
     /// through MenuController, bars and popups show themselves. Showing and hiding raise the
     /// menu's animation hooks by name (OnInAnimationStart, OnInAnimationFinish, OnOutAnimationStart,
-    /// OnOutAnimationFinish), as the menu's prefab wires them to its animations; with no animation
-    /// to play, each hook follows the previous one at once.
+    /// OnOutAnimationFinish), as the menu's prefab wires them to its animations. There is no
+    /// animation to play: a menu is shown at once, and a hidden one is turned off on the next
+    /// frame, where its out animation would end (so what runs right after Hide still runs before
+    /// the menu's OnDisable).
     /// </summary>
     public class BasicMenu : MonoBehaviour
     {
@@ -34,8 +37,14 @@ namespace zaltanix.ui
             }
             isVisible = false;
             RaiseHook("OnOutAnimationStart");
-            RaiseHook("OnOutAnimationFinish");
-            gameObject.SetActive(false);
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine(FinishHide());
+            }
+            else
+            {
+                FinishHideNow();
+            }
         }
 
         public void ShowNow()
@@ -46,6 +55,23 @@ namespace zaltanix.ui
         public void HideNow()
         {
             Hide();
+            FinishHideNow();
+        }
+
+        private IEnumerator FinishHide()
+        {
+            yield return null;
+            FinishHideNow();
+        }
+
+        private void FinishHideNow()
+        {
+            if (isVisible || !gameObject.activeSelf)
+            {
+                return;
+            }
+            RaiseHook("OnOutAnimationFinish");
+            gameObject.SetActive(false);
         }
 
         /// <summary>

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Zenject;
+using zaltanix.ui;
+using Object = UnityEngine.Object;
+
+namespace Zaltanix.Host
+{
+    /// <summary>
+    /// The game's prefabs are not in the repository: a prefab is built from its script instead.
+    /// Every serialized field that refers to a game object or a component gets a child object of
+    /// the field's name holding that component, itself built the same way a few levels down;
+    /// arrays and lists are empty; a field typed as a menu is left to the menu of the scene.
+    /// </summary>
+    public static class Prefabs
+    {
+        private const int Depth = 4;
+
+        /// <summary>
+        /// Under this parent, one inactive object per menu type of the game, named as the code
+        /// asks for it (the type's name).
+        /// </summary>
+        public static void BuildMenus(Transform parent)
+        {
+            foreach (Type type in typeof(BasicMenu).Assembly.GetTypes())
+            {
+                if (typeof(BasicMenu).IsAssignableFrom(type) && !type.IsAbstract)
+                {
+                    var menu = new GameObject(type.Name);
+                    menu.SetActive(false);
+                    menu.transform.SetParent(parent, false);
+                    Fill(menu.AddComponent(type), Depth);
+                }
+            }
+        }
+
+        private static Component Build(Type type, string name, Transform parent, int depth)
+        {
+            var gameObject = new GameObject(name);
+            gameObject.transform.SetParent(parent, false);
+            Component component = type == typeof(Transform) ? gameObject.transform : gameObject.AddComponent(type);
+            Fill(component, depth);
+            return component;
+        }
+
+        private static void Fill(Component component, int depth)
+        {
+            for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    if (IsSerialized(field) && IsEmpty(field.GetValue(component)))
+                    {
+                        object value = Make(field.FieldType, field.Name, component.transform, depth);
+                        if (value != null)
+                        {
+                            field.SetValue(component, value);
+                        }
+                    }
+                }
+            }
+        }
+
+        private static bool IsSerialized(FieldInfo field)
+        {
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
+                && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false)
+                && !field.IsDefined(typeof(InjectAttribute), false);
+        }
+
+        private static bool IsEmpty(object value)
+        {
+            return value == null || (value is Object unityObject && unityObject == null);
+        }
+
+        private static object Make(Type type, string name, Transform parent, int depth)
+        {
+            if (type.IsArray && IsReference(type.GetElementType()))
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsReference(type.GetGenericArguments()[0]))
+            {
+                return Activator.CreateInstance(type);
+            }
+            if (depth == 0 || typeof(BasicMenu).IsAssignableFrom(type))
+            {
+                return null;
+            }
+            if (type == typeof(GameObject))
+            {
+                var child = new GameObject(name);
+                child.transform.SetParent(parent, false);
+                return child;
+            }
+            if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                return Build(type, name, parent, depth - 1);
+            }
+            return null;
+        }
+
+        private static bool IsReference(Type type)
+        {
+            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+        }
+    }
+}
