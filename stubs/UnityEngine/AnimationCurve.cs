@@ -56,16 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public int length
-        {
-            get { return m_Keys.Length; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
-        }
-
         public float Evaluate(float time)
         {
             if (m_Keys.Length == 0)
@@ -87,11 +77,6 @@ namespace UnityEngine
                 }
             }
             return m_Keys[m_Keys.Length - 1].value;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
     }
 }

@@ -95,11 +95,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool Contains(string name)
-        {
-            return FindPath(name) != null;
-        }
-
         public Object LoadAsset(string name)
         {
             return LoadAsset(name, typeof(Object));

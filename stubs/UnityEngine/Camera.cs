@@ -1,16 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine): Camera. It renders nothing; its projection is plain
-// math from its transform (looking along its forward axis), field of view or orthographic size,
-// and the fixed screen's aspect.
+// math from its transform (looking along its forward axis), its perspective field of view and
+// the fixed screen's aspect.
 namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
         [SerializeField]
         private float m_FieldOfView = 60f;
-        [SerializeField]
-        private bool m_Orthographic;
-        [SerializeField]
-        private float m_OrthographicSize = 5f;
         [SerializeField]
         private float m_NearClipPlane = 0.3f;
         [SerializeField]
@@ -37,18 +33,6 @@ namespace UnityEngine
         {
             get { return m_FieldOfView; }
             set { m_FieldOfView = value; }
-        }
-
-        public bool orthographic
-        {
-            get { return m_Orthographic; }
-            set { m_Orthographic = value; }
-        }
-
-        public float orthographicSize
-        {
-            get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
         }
 
         public float nearClipPlane
@@ -81,7 +65,7 @@ namespace UnityEngine
         /// <summary>Half the height of the view at distance depth in front of the camera.</summary>
         internal float HalfHeightAt(float depth)
         {
-            return m_Orthographic ? m_OrthographicSize : Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
+            return Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
         }
 
         /// <summary>(0,0) is the view's lower left, (1,1) its upper right; z is the distance along the view direction.</summary>
@@ -101,12 +85,6 @@ namespace UnityEngine
             float halfHeight = HalfHeightAt(position.z);
             var local = new Vector3((position.x - 0.5f) * 2f * halfHeight * aspect, (position.y - 0.5f) * 2f * halfHeight, position.z);
             return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * pixelWidth, viewport.y * pixelHeight, viewport.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)

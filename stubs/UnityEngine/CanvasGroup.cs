@@ -10,8 +10,6 @@ namespace UnityEngine
         private bool m_Interactable = true;
         [SerializeField]
         private bool m_BlocksRaycasts = true;
-        [SerializeField]
-        private bool m_IgnoreParentGroups;
 
         public float alpha
         {
@@ -29,12 +27,6 @@ namespace UnityEngine
         {
             get { return m_BlocksRaycasts; }
             set { m_BlocksRaycasts = value; }
-        }
-
-        public bool ignoreParentGroups
-        {
-            get { return m_IgnoreParentGroups; }
-            set { m_IgnoreParentGroups = value; }
         }
     }
 }

@@ -32,16 +32,11 @@ namespace UnityEngine
             set { m_Height = value; }
         }
 
-        public bool isGrounded
-        {
-            get { return true; }
-        }
-
-        /// <summary>Moves by speed (units per second, the vertical part dropped) over this frame's time.</summary>
+        /// <summary>Moves by speed (units per second, the vertical part dropped) over this frame's time; always grounded.</summary>
         public bool SimpleMove(Vector3 speed)
         {
             transform.position += new Vector3(speed.x, 0f, speed.z) * Time.deltaTime;
-            return isGrounded;
+            return true;
         }
 
         internal override Vector3 WorldCenter

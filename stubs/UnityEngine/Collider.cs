@@ -36,11 +36,6 @@ namespace UnityEngine
         }
 
         /// <summary>The point of the shape nearest to position; position itself if it is inside.</summary>
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            return ClosestPointOfShape(position);
-        }
-
         internal virtual Vector3 ClosestPointOfShape(Vector3 position)
         {
             return WorldCenter;

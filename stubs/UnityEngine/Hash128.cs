@@ -6,17 +6,12 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Hash128 : IEquatable<Hash128>
+    public struct Hash128
     {
         private ulong m_High;
         private ulong m_Low;
 
-        public bool isValid
-        {
-            get { return m_High != 0 || m_Low != 0; }
-        }
-
-        /// <summary>Up to 32 hex digits; anything unreadable gives the zero (invalid) hash.</summary>
+        /// <summary>Up to 32 hex digits; anything unreadable gives the zero hash.</summary>
         public static Hash128 Parse(string hashString)
         {
             string hex = (hashString ?? "").Trim().PadRight(32, '0');
@@ -32,31 +27,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return m_High.ToString("x16") + m_Low.ToString("x16");
-        }
-
-        public bool Equals(Hash128 other)
-        {
-            return m_High == other.m_High && m_Low == other.m_Low;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Hash128 other && Equals(other);
-        }
-
-        public override int GetHashCode()
-        {
-            return (m_High ^ m_Low).GetHashCode();
-        }
-
-        public static bool operator ==(Hash128 a, Hash128 b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(Hash128 a, Hash128 b)
-        {
-            return !a.Equals(b);
         }
     }
 }

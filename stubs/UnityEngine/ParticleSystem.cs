@@ -1,23 +1,13 @@
 // Stand-in for the Unity engine (UnityEngine): ParticleSystem, which would emit particles. No
 // particle is simulated: it holds its settings and whether it plays; Play and Stop reach the
 // particle systems of the children too, as in Unity.
-using System;
-
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
         public struct Particle
         {
-            public Vector3 position { get; set; }
-
-            public Vector3 velocity { get; set; }
-
             public float remainingLifetime { get; set; }
-
-            public float startLifetime { get; set; }
-
-            public Color32 startColor { get; set; }
         }
 
         [SerializeField]
@@ -36,16 +26,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return m_Playing; }
-        }
-
-        public bool isStopped
-        {
-            get { return !m_Playing; }
-        }
-
-        public int particleCount
-        {
-            get { return 0; }
         }
 
         public float duration
@@ -79,29 +59,15 @@ namespace UnityEngine
 
         public void Play()
         {
-            Play(true);
-        }
-
-        public void Play(bool withChildren)
-        {
-            ForEach(withChildren, system => system.m_Playing = true);
+            SetPlaying(true);
         }
 
         public void Stop()
         {
-            Stop(true);
-        }
-
-        public void Stop(bool withChildren)
-        {
-            ForEach(withChildren, system => system.m_Playing = false);
+            SetPlaying(false);
         }
 
         public void Clear()
-        {
-        }
-
-        public void Clear(bool withChildren)
         {
         }
 
@@ -115,16 +81,11 @@ namespace UnityEngine
         {
         }
 
-        private void ForEach(bool withChildren, Action<ParticleSystem> action)
+        private void SetPlaying(bool playing)
         {
-            if (!withChildren)
-            {
-                action(this);
-                return;
-            }
             foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
             {
-                action(system);
+                system.m_Playing = playing;
             }
         }
     }

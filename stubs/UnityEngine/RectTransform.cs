@@ -7,20 +7,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         [SerializeField]
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField]
@@ -85,20 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector3(a.x, a.y, localPosition.z);
-            }
-            set
-            {
-                anchoredPosition = value;
-                localPosition = new Vector3(localPosition.x, localPosition.y, value.z);
-            }
-        }
-
         /// <summary>The rectangle in local space: its size is the anchors' share of the parent's plus sizeDelta; the pivot is at the origin.</summary>
         public Rect rect
         {
@@ -116,50 +88,6 @@ namespace UnityEngine
                 }
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        /// <summary>The lower left corner relative to the lower left anchor.</summary>
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 shift = value - offsetMin;
-                Vector2 position = anchoredPosition;
-                m_SizeDelta -= shift;
-                anchoredPosition = position + Scale(shift, Vector2.one - m_Pivot);
-            }
-        }
-
-        /// <summary>The upper right corner relative to the upper right anchor.</summary>
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                Vector2 shift = value - offsetMax;
-                Vector2 position = anchoredPosition;
-                m_SizeDelta += shift;
-                anchoredPosition = position + Scale(shift, m_Pivot);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 delta = m_SizeDelta;
-            Rect p = ParentRect;
-            float parentSize = i == 0 ? p.width : p.height;
-            float share = parentSize * (i == 0 ? m_AnchorMax.x - m_AnchorMin.x : m_AnchorMax.y - m_AnchorMin.y);
-            if (i == 0)
-            {
-                delta.x = size - share;
-            }
-            else
-            {
-                delta.y = size - share;
-            }
-            m_SizeDelta = delta;
         }
 
         /// <summary>Bottom left, top left, top right, bottom right, in local space.</summary>
@@ -188,11 +116,6 @@ namespace UnityEngine
             {
                 fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
             }
-        }
-
-        private static Vector2 Scale(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
         }
     }
 }

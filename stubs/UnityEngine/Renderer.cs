@@ -18,16 +18,6 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set
-            {
-                m_SharedMaterial = value;
-                m_Instance = null;
-            }
-        }
-
         public Material material
         {
             get
@@ -40,7 +30,11 @@ namespace UnityEngine
                 }
                 return m_Instance;
             }
-            set { sharedMaterial = value; }
+            set
+            {
+                m_SharedMaterial = value;
+                m_Instance = null;
+            }
         }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private Texture2D m_Texture;
         private Rect m_Rect;
-        private Vector2 m_Pivot;
-        private float m_PixelsPerUnit = 100f;
 
         private Sprite()
         {
@@ -14,12 +12,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+            return new Sprite { m_Texture = texture, m_Rect = rect };
         }
 
         public Texture2D texture
@@ -30,17 +23,6 @@ namespace UnityEngine
         public Rect rect
         {
             get { return m_Rect; }
-        }
-
-        /// <summary>The pivot in pixels from the rectangle's lower left corner (Create takes it as a fraction).</summary>
-        public Vector2 pivot
-        {
-            get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return m_PixelsPerUnit; }
         }
     }
 }

@@ -5,16 +5,6 @@ namespace UnityEngine
 {
     public sealed class TextGenerator
     {
-        public float GetPreferredWidth(string str, TextGenerationSettings settings)
-        {
-            int longest = 0;
-            foreach (string line in (str ?? "").Split('\n'))
-            {
-                longest = Mathf.Max(longest, line.Length);
-            }
-            return longest * CharWidth(settings);
-        }
-
         public float GetPreferredHeight(string str, TextGenerationSettings settings)
         {
             return CountLines(str ?? "", settings) * settings.fontSize * settings.lineSpacing;

@@ -9,14 +9,8 @@ namespace UnityEngine.EventSystems
         /// <summary>The last enabled event system.</summary>
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return m_CurrentSelected; }
-        }
-
+        /// <summary>True while a selection change sends its OnDeselect and OnSelect.</summary>
         public bool alreadySelecting { get; private set; }
-
-        public int pixelDragThreshold { get; set; } = 10;
 
         protected override void OnEnable()
         {
@@ -31,13 +25,8 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            SetSelectedGameObject(selected, new BaseEventData(this));
-        }
-
         /// <summary>Deselects the old object and selects the new one, sending their handlers OnDeselect and OnSelect.</summary>
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        public void SetSelectedGameObject(GameObject selected)
         {
             if (alreadySelecting || selected == m_CurrentSelected)
             {
@@ -46,24 +35,15 @@ namespace UnityEngine.EventSystems
             alreadySelecting = true;
             try
             {
-                ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
+                var eventData = new BaseEventData(this);
+                ExecuteEvents.Execute(m_CurrentSelected, eventData, ExecuteEvents.deselectHandler);
                 m_CurrentSelected = selected;
-                ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
+                ExecuteEvents.Execute(m_CurrentSelected, eventData, ExecuteEvents.selectHandler);
             }
             finally
             {
                 alreadySelecting = false;
             }
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
         }
     }
 }

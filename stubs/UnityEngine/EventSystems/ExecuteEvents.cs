@@ -54,29 +54,5 @@ namespace UnityEngine.EventSystems
             }
             return handlers.Count > 0;
         }
-
-        /// <summary>The first object from root upwards that has an active handler of type T.</summary>
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-            {
-                foreach (T handler in t.gameObject.GetComponents<T>())
-                {
-                    if (!(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled)
-                    {
-                        return t.gameObject;
-                    }
-                }
-            }
-            return null;
-        }
-
-        /// <summary>Executes on the first object from root upwards that handles T; that object, or null.</summary>
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            GameObject handler = GetEventHandler<T>(root);
-            Execute(handler, eventData, callbackFunction);
-            return handler;
-        }
     }
 }

@@ -28,22 +28,5 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
-
-        public bool IsDestroyed()
-        {
-            return this == null;
-        }
-
-        protected virtual void OnRectTransformDimensionsChange()
-        {
-        }
-
-        protected virtual void OnTransformParentChanged()
-        {
-        }
-
-        protected virtual void OnCanvasGroupChanged()
-        {
-        }
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine.Networking
     {
         private byte[] m_Data;
 
-        public bool isDone { get; private set; }
-
         public virtual byte[] data
         {
             get { return m_Data; }
@@ -25,7 +23,6 @@ namespace UnityEngine.Networking
         internal virtual string Receive(byte[] received)
         {
             m_Data = received;
-            isDone = true;
             return null;
         }
     }

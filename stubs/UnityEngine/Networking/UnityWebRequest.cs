@@ -3,7 +3,6 @@
 // fills in the response, gives the bytes to the download handler and completes the operation, so
 // `yield return request.SendWebRequest()` resumes on a later frame as in Unity.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -12,49 +11,30 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
-        public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
-
-        private readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>();
-        private Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
+        private readonly byte[] m_Body;
+        private readonly string m_ContentType;
         private UnityWebRequestAsyncOperation m_Operation;
-        private volatile bool m_Aborted;
 
-        public UnityWebRequest() : this(null, kHttpVerbGET)
-        {
-        }
-
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET)
-        {
-        }
-
-        public UnityWebRequest(string url, string method)
+        private UnityWebRequest(string url, string method, DownloadHandler downloadHandler, byte[] body, string contentType)
         {
             this.url = url;
             this.method = method;
-        }
-
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-        {
             this.downloadHandler = downloadHandler;
-            this.uploadHandler = uploadHandler;
+            m_Body = body;
+            m_ContentType = contentType;
         }
 
-        public string url { get; set; }
+        public string url { get; private set; }
 
-        public string method { get; set; }
+        public string method { get; private set; }
 
-        public DownloadHandler downloadHandler { get; set; }
-
-        public UploadHandler uploadHandler { get; set; }
-
-        /// <summary>Seconds before the request gives up; 0 waits as long as it takes.</summary>
-        public int timeout { get; set; }
+        public DownloadHandler downloadHandler { get; private set; }
 
         public bool isDone { get; private set; }
 
+        /// <summary>No response came (or the file is missing).</summary>
         public bool isNetworkError { get; private set; }
 
         public bool isHttpError
@@ -64,23 +44,19 @@ namespace UnityEngine.Networking
 
         public string error { get; private set; }
 
+        /// <summary>The HTTP status; 200 for a file read; -1 before a response.</summary>
         public long responseCode { get; private set; } = -1;
-
-        public float downloadProgress { get; private set; }
-
-        public ulong downloadedBytes { get; private set; }
 
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+            return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null, null);
         }
 
         /// <summary>Sends postData URL-encoded as a form body.</summary>
         public static UnityWebRequest Post(string uri, string postData)
         {
             byte[] body = Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? "").Replace("%20", "+"));
-            var upload = new UploadHandlerRaw(body) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
+            return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), body, "application/x-www-form-urlencoded");
         }
 
         public static UnityWebRequest GetAssetBundle(string uri)
@@ -88,9 +64,10 @@ namespace UnityEngine.Networking
             return GetAssetBundle(uri, 0u);
         }
 
+        /// <summary>A crc other than 0 must match the downloaded bundle's.</summary>
         public static UnityWebRequest GetAssetBundle(string uri, uint crc)
         {
-            return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
+            return new UnityWebRequest(uri, "GET", new DownloadHandlerAssetBundle(uri, crc), null, null);
         }
 
         public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
@@ -98,36 +75,10 @@ namespace UnityEngine.Networking
             return GetAssetBundle(uri, crc);
         }
 
+        /// <summary>Nothing is cached here, so the hash (the cached version) is not used.</summary>
         public static UnityWebRequest GetAssetBundle(string uri, Hash128 hash, uint crc)
         {
             return GetAssetBundle(uri, crc);
-        }
-
-        public void SetRequestHeader(string name, string value)
-        {
-            m_RequestHeaders[name] = value;
-        }
-
-        public string GetRequestHeader(string name)
-        {
-            return m_RequestHeaders.TryGetValue(name, out string value) ? value : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            foreach (KeyValuePair<string, string> pair in m_ResponseHeaders)
-            {
-                if (string.Equals(pair.Key, name, StringComparison.OrdinalIgnoreCase))
-                {
-                    return pair.Value;
-                }
-            }
-            return null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return new Dictionary<string, string>(m_ResponseHeaders);
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -147,21 +98,11 @@ namespace UnityEngine.Networking
             return SendWebRequest();
         }
 
-        public void Abort()
-        {
-            m_Aborted = true;
-        }
-
-        public void Dispose()
-        {
-        }
-
         private sealed class Result
         {
             public long Code = -1;
             public byte[] Body;
             public string Error;
-            public Dictionary<string, string> Headers = new Dictionary<string, string>();
         }
 
         private void Perform(Result result)
@@ -200,28 +141,14 @@ namespace UnityEngine.Networking
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.Method = method;
-            request.Timeout = timeout > 0 ? timeout * 1000 : System.Threading.Timeout.Infinite;
-            foreach (KeyValuePair<string, string> header in m_RequestHeaders)
+            request.Timeout = System.Threading.Timeout.Infinite;
+            if (m_Body != null)
             {
-                switch (header.Key.ToLowerInvariant())
-                {
-                    case "content-type": request.ContentType = header.Value; break;
-                    case "user-agent": request.UserAgent = header.Value; break;
-                    case "accept": request.Accept = header.Value; break;
-                    default: request.Headers[header.Key] = header.Value; break;
-                }
-            }
-            byte[] body = uploadHandler?.data;
-            if (body != null)
-            {
-                if (request.ContentType == null)
-                {
-                    request.ContentType = uploadHandler.contentType;
-                }
-                request.ContentLength = body.Length;
+                request.ContentType = m_ContentType;
+                request.ContentLength = m_Body.Length;
                 using (Stream stream = request.GetRequestStream())
                 {
-                    stream.Write(body, 0, body.Length);
+                    stream.Write(m_Body, 0, m_Body.Length);
                 }
             }
             HttpWebResponse response;
@@ -238,7 +165,6 @@ namespace UnityEngine.Networking
             {
                 result.Error = e.Status == WebExceptionStatus.NameResolutionFailure ? "Cannot resolve destination host"
                     : e.Status == WebExceptionStatus.ConnectFailure ? "Cannot connect to destination host"
-                    : e.Status == WebExceptionStatus.Timeout ? "Request timeout"
                     : e.Message;
                 return;
             }
@@ -246,10 +172,6 @@ namespace UnityEngine.Networking
             using (var buffer = new MemoryStream())
             {
                 result.Code = (int)response.StatusCode;
-                foreach (string key in response.Headers.AllKeys)
-                {
-                    result.Headers[key] = response.Headers[key];
-                }
                 response.GetResponseStream()?.CopyTo(buffer);
                 result.Body = buffer.ToArray();
             }
@@ -258,24 +180,17 @@ namespace UnityEngine.Networking
         /// <summary>On the player loop's thread: the response is filled in and the operation completes.</summary>
         private void Finish(Result result)
         {
-            if (m_Aborted)
-            {
-                result = new Result { Error = "Request aborted" };
-            }
             responseCode = result.Code;
-            m_ResponseHeaders = result.Headers;
             isNetworkError = result.Body == null;
             error = result.Error;
             if (result.Body != null)
             {
-                downloadedBytes = (ulong)result.Body.Length;
                 string handlerError = downloadHandler?.Receive(result.Body);
                 if (handlerError != null)
                 {
                     error = handlerError;
                 }
             }
-            downloadProgress = 1f;
             isDone = true;
             m_Operation.Complete();
         }

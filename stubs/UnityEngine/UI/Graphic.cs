@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI): Graphic, the base of the UI components that draw:
-// a colour, a material and whether pointers hit it. Nothing is drawn; colour fades end at once at
-// their end value on the CanvasRenderer.
+// a colour and a material. Nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -15,20 +14,6 @@ namespace UnityEngine.UI
         protected Material m_Material;
         [SerializeField]
         private Color m_Color = Color.white;
-        [SerializeField]
-        private bool m_RaycastTarget = true;
-
-        public static Material defaultGraphicMaterial
-        {
-            get
-            {
-                if (!s_DefaultMaterial)
-                {
-                    s_DefaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
-                }
-                return s_DefaultMaterial;
-            }
-        }
 
         public virtual Color color
         {
@@ -43,30 +28,22 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
-        public virtual Material defaultMaterial
-        {
-            get { return defaultGraphicMaterial; }
-        }
-
+        /// <summary>The material set, else the shared default UI material.</summary>
         public virtual Material material
         {
-            get { return m_Material ? m_Material : defaultMaterial; }
-            set
+            get
             {
-                m_Material = value;
-                SetMaterialDirty();
+                if (m_Material)
+                {
+                    return m_Material;
+                }
+                if (!s_DefaultMaterial)
+                {
+                    s_DefaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
+                }
+                return s_DefaultMaterial;
             }
-        }
-
-        public virtual Texture mainTexture
-        {
-            get { return null; }
+            set { m_Material = value; }
         }
 
         public RectTransform rectTransform
@@ -74,51 +51,18 @@ namespace UnityEngine.UI
             get { return transform as RectTransform; }
         }
 
-        public CanvasRenderer canvasRenderer
-        {
-            get { return GetComponent<CanvasRenderer>(); }
-        }
-
         public Canvas canvas
         {
             get { return GetComponentInParent<Canvas>(); }
         }
 
-        public virtual void SetAllDirty()
-        {
-            SetLayoutDirty();
-            SetVerticesDirty();
-            SetMaterialDirty();
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-        }
-
+        /// <summary>Would rebuild the drawn mesh; subclasses that derive state from their values hook in here.</summary>
         public virtual void SetVerticesDirty()
-        {
-        }
-
-        public virtual void SetMaterialDirty()
         {
         }
 
         public virtual void SetNativeSize()
         {
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            CanvasRenderer target = canvasRenderer;
-            if (target != null)
-            {
-                target.SetColor(useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, target.GetAlpha()));
-            }
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            canvasRenderer?.SetAlpha(alpha);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI): GraphicRaycaster, which would find the Graphics of
-// its Canvas under a pointer; no pointer touches anything here (see BaseRaycaster).
+// its Canvas under a pointer; no pointer touches anything here.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,13 +7,5 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        [SerializeField]
-        private bool m_IgnoreReversedGraphics = true;
-
-        public bool ignoreReversedGraphics
-        {
-            get { return m_IgnoreReversedGraphics; }
-            set { m_IgnoreReversedGraphics = value; }
-        }
     }
 }

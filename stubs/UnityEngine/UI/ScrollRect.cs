@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.UI): ScrollRect, a viewport over a larger content
 // rectangle. The normalized position is computed from the two rectangles (0 at the content's
 // left/bottom edge, 1 at its right/top edge); setting it or dragging moves the content and tells
-// the onValueChanged listeners. There is no inertia or elastic motion: nothing moves on its own.
+// the onValueChanged listeners. Nothing moves on its own (no inertia or elastic motion).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,13 +11,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType
-        {
-            Unrestricted = 0,
-            Elastic = 1,
-            Clamped = 2
-        }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
@@ -31,16 +24,6 @@ namespace UnityEngine.UI
         private bool m_Horizontal = true;
         [SerializeField]
         private bool m_Vertical = true;
-        [SerializeField]
-        private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField]
-        private float m_Elasticity = 0.1f;
-        [SerializeField]
-        private bool m_Inertia = true;
-        [SerializeField]
-        private float m_DecelerationRate = 0.135f;
-        [SerializeField]
-        private float m_ScrollSensitivity = 1f;
         [SerializeField]
         private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -71,36 +54,6 @@ namespace UnityEngine.UI
             set { m_Vertical = value; }
         }
 
-        public MovementType movementType
-        {
-            get { return m_MovementType; }
-            set { m_MovementType = value; }
-        }
-
-        public float elasticity
-        {
-            get { return m_Elasticity; }
-            set { m_Elasticity = value; }
-        }
-
-        public bool inertia
-        {
-            get { return m_Inertia; }
-            set { m_Inertia = value; }
-        }
-
-        public float decelerationRate
-        {
-            get { return m_DecelerationRate; }
-            set { m_DecelerationRate = value; }
-        }
-
-        public float scrollSensitivity
-        {
-            get { return m_ScrollSensitivity; }
-            set { m_ScrollSensitivity = value; }
-        }
-
         public Vector2 velocity
         {
             get { return m_Velocity; }
@@ -125,18 +78,12 @@ namespace UnityEngine.UI
 
         public Vector2 normalizedPosition
         {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+            get { return new Vector2(GetNormalizedPosition(0), GetNormalizedPosition(1)); }
             set
             {
                 SetNormalizedPosition(value.x, 0);
                 SetNormalizedPosition(value.y, 1);
             }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return GetNormalizedPosition(0); }
-            set { SetNormalizedPosition(value, 0); }
         }
 
         public float verticalNormalizedPosition

@@ -13,8 +13,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public Graphic graphic;
-
         [SerializeField]
         private bool m_IsOn;
         [SerializeField]
@@ -29,23 +27,13 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return m_IsOn; }
-            set { Set(value, true); }
-        }
-
-        private void Set(bool value, bool sendCallback)
-        {
-            if (m_IsOn == value)
+            set
             {
-                return;
-            }
-            m_IsOn = value;
-            if (graphic != null)
-            {
-                graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
-            }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_IsOn);
+                if (m_IsOn != value)
+                {
+                    m_IsOn = value;
+                    m_OnValueChanged.Invoke(m_IsOn);
+                }
             }
         }
 
