@@ -1,7 +1,7 @@
-// Stand-in for the game server: answers each POST to a command's path. The form parameters go to
-// the command's handler, whose fields become the JSON reply with result 1 (OK) and errorCode 99
-// (None); a refused call answers result 2 and its error code; an unknown command or a failure of
-// the server answers result 0.
+// Stand-in for the game server: answers each POST to a command's path (and each GET of a bundle
+// file). The form parameters go to the command's handler, whose fields become the JSON reply with
+// result 1 (OK) and errorCode 99 (None); a refused call answers result 2 and its error code; an
+// unknown command or a failure of the server answers result 0.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,6 +75,15 @@ namespace Zaltanix.GameServer
         private void Answer(HttpListenerContext context)
         {
             string command = context.Request.Url.AbsolutePath.Trim('/');
+            if (context.Request.HttpMethod == "GET")
+            {
+                byte[] bundle = BundleFiles.Read(command);
+                context.Response.StatusCode = bundle == null ? 404 : 200;
+                context.Response.OutputStream.Write(bundle ?? new byte[0], 0, bundle == null ? 0 : bundle.Length);
+                context.Response.Close();
+                Log?.WriteLine("#gameserver# GET " + command + " -> " + context.Response.StatusCode);
+                return;
+            }
             string body;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
             {

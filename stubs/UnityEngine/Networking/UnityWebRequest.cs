@@ -198,7 +198,7 @@ namespace UnityEngine.Networking
 
         private void RequestHttp(Result result)
         {
-            var request = (HttpWebRequest)WebRequest.Create(url);
+            var request = (HttpWebRequest)WebRequest.Create(WebHosts.Resolve(url));
             request.Method = method;
             request.Timeout = timeout > 0 ? timeout * 1000 : System.Threading.Timeout.Infinite;
             foreach (KeyValuePair<string, string> header in m_RequestHeaders)

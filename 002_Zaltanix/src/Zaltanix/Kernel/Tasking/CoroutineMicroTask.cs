@@ -7,7 +7,8 @@ namespace Zaltanix.Kernel.Tasking
 
     /// <summary>
     /// A microtask whose action is a coroutine run on a MonoBehaviour. The coroutine gets the
-    /// error handler, and an exception thrown by any of its steps reaches that handler too.
+    /// error handler, and an exception thrown by any of its steps reaches that handler too. The
+    /// actions chained with Then run once the coroutine has ended without an exception.
     /// </summary>
     public class CoroutineMicroTask : MicroTask
     {
@@ -48,9 +49,21 @@ namespace Zaltanix.Kernel.Tasking
                     {
                         onError(e);
                     }
-                    break;
+                    this.Dispose();
+                    yield break;
                 }
                 yield return routine.Current;
+            }
+            try
+            {
+                base.taskToRun();
+            }
+            catch (Exception e)
+            {
+                if (onError != null)
+                {
+                    onError(e);
+                }
             }
             this.Dispose();
         }
