@@ -16,13 +16,14 @@ namespace Zaltanix.GameServer
         public string Language;
         public string SocialId;
         public string SocialNetwork;
+        public int Elo;
 
         /// <summary>
         /// The "player" object of the replies.
         /// </summary>
         public object ToPlayer()
         {
-            return new { id_user = Id, nick = Nick, linked = SocialId != null };
+            return new { id_user = Id, nick = Nick, linked = SocialId != null, elo = Elo };
         }
     }
 }

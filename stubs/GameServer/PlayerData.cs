@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Zaltanix.GameServer
 {
-    public class PlayerData
+    public partial class PlayerData
     {
         public class Record
         {

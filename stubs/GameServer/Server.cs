@@ -42,6 +42,11 @@ namespace Zaltanix.GameServer
             ItemCommands.AddTo(_commands);
             BuildingCommands.AddTo(_commands);
             ChatCommands.AddTo(_commands);
+            QuestCommands.AddTo(_commands);
+            ShopCommands.AddTo(_commands);
+            InBoxCommands.AddTo(_commands);
+            RankingCommands.AddTo(_commands);
+            FriendCommands.AddTo(_commands);
         }
 
         public void Start()

@@ -53,6 +53,79 @@ namespace Zaltanix.GameServer
             public Dictionary<string, int> initial_resources = new Dictionary<string, int>();
         }
 
+        public class Quest
+        {
+            public string id;
+            public string[] reward_resource = new string[0];
+            public int[] reward_amount = new int[0];
+            public bool resolved_at_server;
+        }
+
+        public class QuestGroup
+        {
+            public string id;
+            public int start_date;
+            public int end_date;
+            public bool active_on_register;
+            public int active_quests;
+            public string[] quests = new string[0];
+        }
+
+        /// <summary>
+        /// A prize wheel, and what a spin costs (nothing when amount is 0).
+        /// </summary>
+        public class GachaSpin
+        {
+            public string resource;
+            public int amount;
+            public string[] prizes = new string[0];
+            public int[] amounts = new int[0];
+            public int[] weights = new int[0];
+        }
+
+        public class InApp
+        {
+            public string id;
+            public string sku;
+            public string resource1;
+            public int amount1;
+            public string resource2;
+            public int amount2;
+        }
+
+        public class InGame
+        {
+            public string resource;
+            public int amount;
+            public string result_resource;
+            public int amount_result;
+        }
+
+        /// <summary>
+        /// A sale of an in-app that the server offers each new player for duration seconds; only
+        /// the server reads it.
+        /// </summary>
+        public class Sale
+        {
+            public string id;
+            public string in_app;
+            public int duration;
+        }
+
+        /// <summary>
+        /// A message that the server sends each new player, claimable for duration seconds; only
+        /// the server reads it.
+        /// </summary>
+        public class InBoxMessage
+        {
+            public string id;
+            public string from;
+            public string title;
+            public string text;
+            public PlayerData.Prize[] loot = new PlayerData.Prize[0];
+            public int duration;
+        }
+
         /// <summary>
         /// The data as the client receives it.
         /// </summary>
@@ -62,6 +135,13 @@ namespace Zaltanix.GameServer
         public Dictionary<string, Inventory> inventories = new Dictionary<string, Inventory>();
         public Dictionary<string, Building> buildings = new Dictionary<string, Building>();
         public Dictionary<string, Configuration> configurations = new Dictionary<string, Configuration>();
+        public Dictionary<string, Quest> quests = new Dictionary<string, Quest>();
+        public Dictionary<string, QuestGroup> questGroups = new Dictionary<string, QuestGroup>();
+        public Dictionary<string, GachaSpin> gachaSpins = new Dictionary<string, GachaSpin>();
+        public Dictionary<string, InApp> inApps = new Dictionary<string, InApp>();
+        public Dictionary<string, InGame> inGames = new Dictionary<string, InGame>();
+        public Dictionary<string, Sale> sales = new Dictionary<string, Sale>();
+        public Dictionary<string, InBoxMessage> inbox = new Dictionary<string, InBoxMessage>();
 
         /// <summary>
         /// The first configuration, as the client reads it.

@@ -1,0 +1,115 @@
+// Stand-in for the game server: the player's quests. A new player gets the groups that are open
+// and active on register. A group holds its active_quests quests at a time, taken in the order of
+// its template's list, skipping those it holds; a claimed quest leaves its group, which then takes
+// the next. A claim gives the quest's rewards once; a quest resolved at the server must be
+// completed first.
+using System.Collections.Generic;
+using System.Linq;
+using Zaltanix.Server.Engine;
+
+namespace Zaltanix.GameServer.Commands
+{
+    public static class QuestCommands
+    {
+        public static void AddTo(Dictionary<string, Handler> commands)
+        {
+            Handler register = commands["User/Register"];
+            commands["User/Register"] = request =>
+            {
+                Dictionary<string, object> reply = register(request);
+                PlayerData player = (PlayerData)reply["game_data"];
+                foreach (StaticData.QuestGroup group in request.State.Static.questGroups.Values.Where(group => group.active_on_register))
+                {
+                    Open(player, group, request.State.Static);
+                }
+                return reply;
+            };
+            commands["Quests/Refresh"] = Refresh;
+            commands["Quests/Claim"] = Claim;
+        }
+
+        private static Dictionary<string, object> Refresh(Request request)
+        {
+            PlayerData player = GameDataCommands.Player(request);
+            foreach (PlayerData.QuestGroup group in player.questsGroups.Values)
+            {
+                Fill(player, group, request.State.Static);
+            }
+            return Reply(player);
+        }
+
+        private static Dictionary<string, object> Claim(Request request)
+        {
+            PlayerData player = GameDataCommands.Player(request);
+            PlayerData.QuestGroup group;
+            if (!player.questsGroups.TryGetValue(request.Get("questGroup"), out group))
+            {
+                throw new CallError(ECallServerError.QuestsNotFound);
+            }
+            string questId = request.Get("questId");
+            if (player.ClaimedQuests.Contains(questId))
+            {
+                throw new CallError(ECallServerError.QuestsAlreadyClaimed);
+            }
+            PlayerData.Quest quest;
+            if (!group.quests.Contains(questId) || !player.quests.TryGetValue(questId, out quest))
+            {
+                throw new CallError(ECallServerError.QuestsUnableToClaimUnknown);
+            }
+            StaticData.Quest template = request.State.Static.quests[quest.template_id];
+            if (template.resolved_at_server && !quest.is_completed)
+            {
+                throw new CallError(ECallServerError.QuestsNotComplete);
+            }
+            for (int i = 0; i < template.reward_resource.Length; i++)
+            {
+                player.Give(template.reward_resource[i], template.reward_amount[i]);
+            }
+            player.ClaimedQuests.Add(questId);
+            player.quests.Remove(questId);
+            group.quests.Remove(questId);
+            Fill(player, group, request.State.Static);
+            return Reply(player);
+        }
+
+        private static void Open(PlayerData player, StaticData.QuestGroup template, StaticData data)
+        {
+            int now = (int)Request.Now;
+            if (now < template.start_date || now > template.end_date || player.questsGroups.ContainsKey(template.id + "-001"))
+            {
+                return;
+            }
+            var group = new PlayerData.QuestGroup { id = template.id + "-001", template_id = template.id, start_date = now };
+            player.questsGroups[group.id] = group;
+            Fill(player, group, data);
+        }
+
+        private static void Fill(PlayerData player, PlayerData.QuestGroup group, StaticData data)
+        {
+            StaticData.QuestGroup template = data.questGroups[group.template_id];
+            var held = group.quests.Select(id => player.quests[id].template_id).ToList();
+            foreach (string questTemplate in template.quests.Where(id => !held.Contains(id)))
+            {
+                if (group.quests.Count >= template.active_quests)
+                {
+                    break;
+                }
+                player.QuestsMade++;
+                var quest = new PlayerData.Quest { id = questTemplate + "-" + player.QuestsMade.ToString("000"), template_id = questTemplate, start_time = (int)Request.Now };
+                player.quests[quest.id] = quest;
+                group.quests.Add(quest.id);
+            }
+        }
+
+        private static Dictionary<string, object> Reply(PlayerData player)
+        {
+            var gameData = new Dictionary<string, object>
+            {
+                { "players", player.players },
+                { "quests", player.quests },
+                { "questsGroups", player.questsGroups }
+            };
+            return new Dictionary<string, object> { { "game_data", gameData } };
+        }
+    }
+}
