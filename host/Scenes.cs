@@ -11,6 +11,14 @@ using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
 using Zaltanix.Tests.Chat;
+using Zaltanix.Tests.Quests;
+using Zaltanix.Tests.Seasons;
+using Zaltanix.Test.TestSales;
+using Zaltanix.Assets.Game.Scripts.Installers;
+using Zaltanix.Game.Installers;
+using zaltanix.ranking;
+using TMPro;
+using UnityEngine.UI;
 using zaltanix.core.game.chat;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
@@ -40,6 +48,12 @@ namespace Zaltanix.Host
             { "TestItem", () => { Project(); GameScene().Run(); } },
             { "TestBuilding", () => { Project(); GameScene().Run(); } },
             { "TestChat", TestChat },
+            { "TestQuests", TestQuests },
+            { "TestSeasons", () => { Project(); Scene(typeof(DITestSeasonsInstaller)).Run(); } },
+            { "TestSales", () => { Project(); Scene(typeof(DiTestSalesInstaller)).Run(); } },
+            { "TestInBox", () => { Project(); Scene(typeof(DIInboxSystemInstaller)).Run(); } },
+            { "TestGacha", () => { Project(); Scene(typeof(ShopInstaller)).Run(); } },
+            { "TestBundles", TestBundles },
         };
 
         /// <summary>
@@ -52,6 +66,7 @@ namespace Zaltanix.Host
             { "TestMVC", TestMVC },
             { "TestWarehouses", TestWarehouses },
             { "TestCallCreate", () => { Project(); new GameObject("TestCallCreate").AddComponent<TestCallCreate>(); Scene().Run(); } },
+            { "TestVideoSystem", () => { Project(); new GameObject("TestVideoSystem").AddComponent<TestVideoSystem>(); Scene(typeof(ShopInstaller)).Run(); } },
         };
 
         /// <summary>
@@ -79,6 +94,7 @@ namespace Zaltanix.Host
             AddTask<TaskInitControllers>(manager);
             AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
             AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitSales>(manager).dependencies = new Task[] { login };
 
             var scene = GameScene();
             var chat = AddInstaller<DIChatInstaller>(scene);
@@ -135,6 +151,10 @@ namespace Zaltanix.Host
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
             project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
+            var rankingSettings = project.gameObject.AddComponent<zaltanix.ranking.DIRankingInstaller>();
+            rankingSettings.rankingSettings = ScriptableObject.CreateInstance<RankingSettings>();
+            project.Installers.Add(rankingSettings);
+            project.Installers.Add(project.gameObject.AddComponent<Zaltanix.Game.DIRankingInstaller>());
             project.Run();
             return project;
         }
@@ -232,15 +252,70 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The game's scene: its warehouses, items, players, statistics and own objects.
+        /// The game's scene: its warehouses, items, players, statistics, quests, seasons, sales,
+        /// inbox, friends, shop and own objects.
         /// </summary>
         private static SceneContext GameScene()
         {
             var context = Scene(typeof(DIWarehousesInstaller), typeof(DIItemInstaller), typeof(DIPlayerInstaller),
-                typeof(StatisticsInstaller), typeof(GameInstaller));
+                typeof(StatisticsInstaller), typeof(GameInstaller), typeof(DIQuestsSystemInstaller), typeof(DISeasonsInstaller),
+                typeof(DISalesInstaller), typeof(DIInboxSystemInstaller), FriendSystemInstaller, typeof(ShopInstaller));
             context.GetComponent<GameInstaller>().pooledByTypeController =
                 new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
             return context;
+        }
+
+        /// <summary>
+        /// The friends' installer, which is internal to the game's assembly: Unity finds it by name.
+        /// </summary>
+        private static readonly Type FriendSystemInstaller =
+            typeof(DIQuestsSystemInstaller).Assembly.GetType("Zaltanix.Assets.Game.Scripts.Installers.DIFriendSystemInstaller", true);
+
+        /// <summary>
+        /// The quests' test scene: its installer with the scene's quest and quest group pools and
+        /// the quests menu, and the warehouses and statistics the quests system asks for.
+        /// </summary>
+        private static void TestQuests()
+        {
+            Project();
+            var questView = new GameObject("QuestView").AddComponent<QuestView>();
+            Inspector.Set(questView, "_backgroundImage", questView.gameObject.AddComponent<Image>());
+            Inspector.Set(questView, "_titleLabel", Label(questView, "Title"));
+            Inspector.Set(questView, "_definitionLabel", Label(questView, "Definition"));
+            Inspector.Set(questView, "_rewardsLabel", Label(questView, "Rewards"));
+            Inspector.Set(questView, "_progressLabel", new[] { Label(questView, "Progress") });
+            Inspector.Set(questView, "_progressBar", new[] { Child(questView, "ProgressBar").AddComponent<Slider>() });
+            var groupView = new GameObject("QuestsGroupView").AddComponent<QuestsGroupView>();
+            Inspector.Set(groupView, "_titleLabel", Label(groupView, "Title"));
+            Inspector.Set(groupView, "_questsContainer", Child(groupView, "Quests").transform);
+            var menu = new GameObject("QuestsMenu").AddComponent<QuestsMenu>();
+            Inspector.Set(menu, "_groupsContainer", menu.transform);
+
+            var context = Scene(typeof(DIQuestsTestInstaller), typeof(StatisticsInstaller), typeof(DIWarehousesInstaller));
+            var installer = context.GetComponent<DIQuestsTestInstaller>();
+            Inspector.Set(installer, "_questController", Pool<QuestController>("QuestController", Asset(questView), null));
+            Inspector.Set(installer, "_questsGroupController", Pool<QuestsGroupController>("QuestsGroupController", Asset(groupView), null));
+            Inspector.Set(installer, "_questsMenu", menu);
+            context.Run();
+        }
+
+        /// <summary>
+        /// The bundles' test scene: the assets that the demo bundle was built from, and the
+        /// bundles' web host (bundles.example) pointed at the game server, which serves them.
+        /// </summary>
+        private static void TestBundles()
+        {
+            var icon = new GameObject("redGoldIcon");
+            var sprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+            sprite.name = "GoldIcon";
+            icon.AddComponent<SpriteRenderer>().sprite = sprite;
+            Engine.RegisterResource("assets/demobundle/icons/redgoldicon.prefab", icon);
+            WebHosts.Map("bundles.example", (ServerUrl ?? ScriptableObject.CreateInstance<CoreServerSettings>().serverUrl) + "/bundles");
+        }
+
+        private static TextMeshProUGUI Label(Component parent, string name)
+        {
+            return Child(parent, name).AddComponent<TextMeshProUGUI>();
         }
 
         /// <summary>

@@ -6,7 +6,12 @@ using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.buildingservice;
 using zaltanix.coreserver.calls.itemservice;
+using zaltanix.coreserver.calls.gachas;
+using zaltanix.coreserver.calls.inapp;
+using zaltanix.coreserver.calls.inbox;
+using zaltanix.coreserver.calls.quests;
 using zaltanix.coreserver.calls.user;
+using Zaltanix.Core.Game.Server.Calls.InApp.Sales;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.engine;
 using zaltanix.kernel;
@@ -60,6 +65,15 @@ namespace Zaltanix.Host
             Container.BindFactory<CallItemRemove, CallItemRemove.Factory>().NonLazy();
             Container.BindFactory<CallItemImprove, CallItemImprove.Factory>().NonLazy();
             Container.BindFactory<CallItemCraft, CallItemCraft.Factory>().NonLazy();
+
+            Container.BindFactory<CallQuestsRefresh, CallQuestsRefresh.Factory>().NonLazy();
+            Container.BindFactory<CallQuestsClaim, CallQuestsClaim.Factory>().NonLazy();
+            Container.BindFactory<CallInBoxClaim, CallInBoxClaim.Factory>().NonLazy();
+            Container.BindFactory<CallGachaSpin, CallGachaSpin.Factory>().NonLazy();
+            Container.BindFactory<CallPurchaseSale, CallPurchaseSale.Factory>().NonLazy();
+            Container.BindFactory<CallInApp, CallInApp.Factory>().NonLazy();
+            Container.BindFactory<CallInGame, CallInGame.Factory>().NonLazy();
+            Container.BindFactory<CallRefreshRanking, CallRefreshRanking.Factory>().NonLazy();
 
             Container.Bind<UserModel>().FromInstance(localUserView.Model).AsCached();
             Container.Bind<UserModel>().WithId("localplayer").FromInstance(localUserView.Model).AsCached();
