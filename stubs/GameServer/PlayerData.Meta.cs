@@ -31,6 +31,10 @@ namespace Zaltanix.GameServer
             public string template_id;
             public int start_date;
             public List<string> quests = new List<string>();
+            /// <summary>
+            /// The templates of the group's quests claimed.
+            /// </summary>
+            [JsonIgnore] public HashSet<string> Claimed = new HashSet<string>();
         }
 
         public class Sale

@@ -1,8 +1,8 @@
 // Stand-in for the game server: the player's quests. A new player gets the groups that are open
 // and active on register. A group holds its active_quests quests at a time, taken in the order of
-// its template's list, skipping those it holds; a claimed quest leaves its group, which then takes
-// the next. A claim gives the quest's rewards once; a quest resolved at the server must be
-// completed first.
+// its template's list, each template once: a claimed quest leaves its group, which then takes the
+// next. A claim gives the quest's rewards once; a quest resolved at the server must be completed
+// first.
 using System.Collections.Generic;
 using System.Linq;
 using Zaltanix.Server.Engine;
@@ -66,6 +66,7 @@ namespace Zaltanix.GameServer.Commands
                 player.Give(template.reward_resource[i], template.reward_amount[i]);
             }
             player.ClaimedQuests.Add(questId);
+            group.Claimed.Add(quest.template_id);
             player.quests.Remove(questId);
             group.quests.Remove(questId);
             Fill(player, group, request.State.Static);
@@ -88,7 +89,7 @@ namespace Zaltanix.GameServer.Commands
         {
             StaticData.QuestGroup template = data.questGroups[group.template_id];
             var held = group.quests.Select(id => player.quests[id].template_id).ToList();
-            foreach (string questTemplate in template.quests.Where(id => !held.Contains(id)))
+            foreach (string questTemplate in template.quests.Where(id => !held.Contains(id) && !group.Claimed.Contains(id)))
             {
                 if (group.quests.Count >= template.active_quests)
                 {
