@@ -1,0 +1,8 @@
+using zaltanix.corebase;
+
+namespace zaltanix.killshow
+{
+    public class IncrementalFlashSalesWarehouse : DataWarehouse<IncrementalFlashSaleModel>
+    {
+    }
+}
