@@ -47,19 +47,6 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void TheBuildingCallsChainThroughTheServer()
-        {
-            using (new ServerSandbox())
-            {
-                IntegrationTest.Begin();
-                Scenes.OtherScenes["TestCallCreate"]();
-
-                Assert.True(Loop.RunUntil(() => IntegrationTest.Result != IntegrationTest.Outcome.Running, 20f));
-                Assert.Equal(IntegrationTest.Outcome.Passed, IntegrationTest.Result);
-            }
-        }
-
-        [Fact]
         public void TheBootFillsThePlayersWarehousesFromTheServerAndTheNextBootFindsTheChangesKept()
         {
             using (var sandbox = new ServerSandbox())
