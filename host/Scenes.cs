@@ -58,7 +58,8 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// Scenes of the first commit whose tests are no DynamicTest: they run when something calls
-        /// them (TestPooledController.DoTest) or as boot tasks (TestChildBuildingWarehouseTask).
+        /// them (TestPooledController.DoTest, TestVideoSystem's buttons) or as boot tasks
+        /// (TestChildBuildingWarehouseTask).
         /// </summary>
         public static readonly Dictionary<string, Action> OtherScenes = new Dictionary<string, Action>
         {
