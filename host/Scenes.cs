@@ -1,7 +1,15 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Zenject;
+using Zaltanix.Frameworks.MVC;
+using Zaltanix.Game;
+using Zaltanix.Test.MVC;
+using Zaltanix.Test.Statistics;
+using Zaltanix.Tests.ExpirablePartialList;
+using Zaltanix.Tests.Warehouses;
+using Game.Scripts.Installers;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
@@ -23,6 +31,22 @@ namespace Zaltanix.Host
         {
             { "TestTasks", TestTasks },
             { "TestWebEngine", TestWebEngine },
+            { "TestJson", () => { Project(); Scene().Run(); } },
+            { "TestGameData", () => { Project(); Scene().Run(); } },
+            { "TestStatistics", () => { Project(); Scene(typeof(DITestStatisticsInstaller), typeof(StatisticsInstaller)).Run(); } },
+            { "TestExpirablePartialList", () => { Project(); Scene(typeof(DiExpirablePartialListTestInstaller)).Run(); } },
+            { "TestItem", () => { Project(); GameScene().Run(); } },
+            { "TestBuilding", () => { Project(); GameScene().Run(); } },
+        };
+
+        /// <summary>
+        /// Scenes of the first commit whose tests are no DynamicTest: they run when something calls
+        /// them (TestPooledController.DoTest) or as boot tasks (TestChildBuildingWarehouseTask).
+        /// </summary>
+        public static readonly Dictionary<string, Action> OtherScenes = new Dictionary<string, Action>
+        {
+            { "TestMVC", TestMVC },
+            { "TestWarehouses", TestWarehouses },
         };
 
         /// <summary>
@@ -33,9 +57,9 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// scene context and the task manager with the boot tasks, started once everything is
-        /// injected. Sign-in comes first, so that it hears the login; the push token is asked
-        /// for once the player has a session.
+        /// game's scene context and the task manager with the boot tasks, started once everything
+        /// is injected. Sign-in comes first, so that it hears the login; the push token is asked
+        /// for, and the warehouses filled, once the player has a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -46,15 +70,17 @@ namespace Zaltanix.Host
             var login = AddTask<TaskLogin>(manager);
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitControllers>(manager);
+            AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
 
-            new GameObject("SceneContext").AddComponent<SceneContext>().Run();
+            GameScene().Run();
             manager.StartTasks();
             return manager;
         }
 
         /// <summary>
         /// The project context and the objects of its prefab: the settings, the call engine, the
-        /// local player and the push token service.
+        /// local player, the push token service and the game's data.
         /// </summary>
         public static ProjectContext Project()
         {
@@ -82,6 +108,7 @@ namespace Zaltanix.Host
             project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
+            project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
             project.Run();
             return project;
         }
@@ -122,6 +149,112 @@ namespace Zaltanix.Host
             var cacheable = new GameObject("TestTaskManagerCacheable").AddComponent<TaskManager>();
             AddTask<TestTaskCacheable>(cacheable);
             AddTask<TestTaskCacheableDefault>(cacheable);
+        }
+
+        /// <summary>
+        /// The animals and lasers of test/MVC: a pool for each, a by-type pool for cats, dogs and
+        /// monkeys, and the TestPooledController that shows them.
+        /// </summary>
+        private static void TestMVC()
+        {
+            Project();
+            var laserView = new GameObject("LaserView").AddComponent<LaserView>();
+            laserView.Particles = laserView.gameObject.AddComponent<ParticleSystem>();
+            var lasers = Pool<LaserController>("LaserController", Asset(laserView), null);
+            var animals = Pool<AnimalsController>("AnimalsController", Asset(AnimalView<AnimalView>("AnimalView")), null);
+            var catView = AnimalView<CatView>("CatView");
+            catView.ExtraText = new GameObject("ExtraText").AddComponent<TextMesh>();
+            catView.ExtraText.transform.SetParent(catView.transform);
+            var generics = new[]
+            {
+                Pool<GenericPooledController>("CatPool", Asset(catView), "Cat"),
+                Pool<GenericPooledController>("DogPool", Asset(AnimalView<AnimalView>("DogView")), "Dog"),
+                Pool<GenericPooledController>("MonkeyPool", Asset(AnimalView<AnimalView>("MonkeyView")), "Monkey"),
+            };
+            var byType = new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
+            byType.Controllers = generics;
+
+            var test = new GameObject("TestPooledController").AddComponent<TestPooledController>();
+            test.Controller = byType;
+            test.AnimalsController = animals;
+            test.LaserController = lasers;
+            test.GenericControllers = generics;
+            test.ByTypeControllers = new[] { byType };
+            test.AnimalAmount = 2;
+            test.CatAmount = 2;
+            test.DogAmount = 1;
+            test.MonkeyAmount = 1;
+
+            var context = Scene(typeof(DIAnimalsInstaller));
+            var installer = context.GetComponent<DIAnimalsInstaller>();
+            installer.AnimalsController = animals;
+            installer.LaserController = lasers;
+            context.Run();
+        }
+
+        /// <summary>
+        /// The warehouses of the game with the test's child warehouses, and the task that asks for
+        /// the building warehouse.
+        /// </summary>
+        private static void TestWarehouses()
+        {
+            Project();
+            var manager = new GameObject("TaskManager").AddComponent<TaskManager>();
+            AddTask<TestChildBuildingWarehouseTask>(manager);
+            Scene(typeof(DIWarehousesInstaller), typeof(DIChildWarehousesInstaller)).Run();
+            manager.StartTasks();
+        }
+
+        /// <summary>
+        /// The game's scene: its warehouses, items, players, statistics and own objects.
+        /// </summary>
+        private static SceneContext GameScene()
+        {
+            var context = Scene(typeof(DIWarehousesInstaller), typeof(DIItemInstaller), typeof(DIPlayerInstaller),
+                typeof(StatisticsInstaller), typeof(GameInstaller));
+            context.GetComponent<GameInstaller>().pooledByTypeController =
+                new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
+            return context;
+        }
+
+        /// <summary>
+        /// A scene context with these installers; the caller runs it once the scene's objects are
+        /// in place.
+        /// </summary>
+        private static SceneContext Scene(params Type[] installers)
+        {
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            foreach (Type installer in installers)
+            {
+                context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
+            }
+            return context;
+        }
+
+        /// <summary>
+        /// Takes the object out of the scene, as a prefab.
+        /// </summary>
+        private static T Asset<T>(T prefab) where T : Component
+        {
+            Engine.RegisterResource(prefab.name, prefab.gameObject);
+            return prefab;
+        }
+
+        private static T AnimalView<T>(string name) where T : AnimalView
+        {
+            var view = new GameObject(name).AddComponent<T>();
+            view.Renderer = view.gameObject.AddComponent<SpriteRenderer>();
+            view.Text = view.gameObject.AddComponent<TextMesh>();
+            return view;
+        }
+
+        private static T Pool<T>(string name, View prefab, string type) where T : GenericPooledController
+        {
+            var pool = new GameObject(name).AddComponent<T>();
+            pool.Prefab = prefab;
+            pool.Type = type;
+            pool.InitialSize = 1;
+            return pool;
         }
 
         private static T AddTask<T>(TaskManager manager) where T : Task
