@@ -10,6 +10,8 @@ using Zaltanix.Test.Statistics;
 using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
+using Zaltanix.Tests.Chat;
+using zaltanix.core.game.chat;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
@@ -37,6 +39,7 @@ namespace Zaltanix.Host
             { "TestExpirablePartialList", () => { Project(); Scene(typeof(DiExpirablePartialListTestInstaller)).Run(); } },
             { "TestItem", () => { Project(); GameScene().Run(); } },
             { "TestBuilding", () => { Project(); GameScene().Run(); } },
+            { "TestChat", TestChat },
         };
 
         /// <summary>
@@ -57,9 +60,10 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// game's scene context and the task manager with the boot tasks, started once everything
-        /// is injected. Sign-in comes first, so that it hears the login; the push token is asked
-        /// for, and the warehouses filled, once the player has a session and its data.
+        /// game's scene context with the chat, and the task manager with the boot tasks, started
+        /// once everything is injected. Sign-in comes first, so that it hears the login; the push
+        /// token is asked for, the warehouses filled and the chat's region set once the player has
+        /// a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -72,10 +76,30 @@ namespace Zaltanix.Host
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
             AddTask<TaskInitControllers>(manager);
             AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
 
-            GameScene().Run();
+            var scene = GameScene();
+            var chat = AddInstaller<DIChatInstaller>(scene);
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            AddInstaller<ChatSceneInstaller>(scene);
+            scene.Run();
             manager.StartTasks();
             return manager;
+        }
+
+        /// <summary>
+        /// The chat test's scene: its installer with the chat's scene object and settings asset
+        /// (the code's defaults), and the warehouses and bindings the chat controller asks for.
+        /// </summary>
+        private static void TestChat()
+        {
+            Project();
+            var scene = Scene(typeof(TestChatInstaller), typeof(DIWarehousesInstaller), typeof(ChatSceneInstaller));
+            var chat = scene.GetComponent<TestChatInstaller>();
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            scene.Run();
         }
 
         /// <summary>
@@ -229,6 +253,13 @@ namespace Zaltanix.Host
                 context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
             }
             return context;
+        }
+
+        private static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
+        {
+            var installer = context.gameObject.AddComponent<T>();
+            context.Installers.Add(installer);
+            return installer;
         }
 
         /// <summary>

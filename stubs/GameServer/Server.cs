@@ -41,6 +41,7 @@ namespace Zaltanix.GameServer
             GameDataCommands.AddTo(_commands);
             ItemCommands.AddTo(_commands);
             BuildingCommands.AddTo(_commands);
+            ChatCommands.AddTo(_commands);
         }
 
         public void Start()

@@ -28,5 +28,10 @@ namespace Zaltanix.GameServer
         /// Each account's game data, by the account's id.
         /// </summary>
         public readonly Dictionary<string, PlayerData> Players = new Dictionary<string, PlayerData>();
+
+        /// <summary>
+        /// Each chat channel's stored messages, oldest first.
+        /// </summary>
+        public readonly Dictionary<string, List<string>> ChatHistory = new Dictionary<string, List<string>>();
     }
 }
