@@ -1,4 +1,5 @@
 using UnityEngine;
+using Zenject;
 
 namespace zaltanix.corebase.user
 {
@@ -8,6 +9,8 @@ namespace zaltanix.corebase.user
     public class UserController : MonoBehaviour
     {
         public UserView InitialView;
+
+        [Inject(Id = "localplayer")] private IGameDynamicModel _gameDynamicModel;
 
         public UserView View
         {
@@ -22,6 +25,28 @@ namespace zaltanix.corebase.user
         public int GetElo()
         {
             return View.Model.elo.Value;
+        }
+
+        /// <summary>
+        /// The amount of the resource in the player's data; 0 for none.
+        /// </summary>
+        public int GetResourceAmount(string resourceId)
+        {
+            PlayerDynamicModel player = _gameDynamicModel.GetPlayer(View.Model.id_user);
+            int amount;
+            return player != null && player.resources.TryGetValue(resourceId, out amount) ? amount : 0;
+        }
+
+        /// <summary>
+        /// Changes the amount in the player's data here only; the server keeps its own count.
+        /// </summary>
+        public void AddResourceAmount(string resourceId, int amount)
+        {
+            PlayerDynamicModel player = _gameDynamicModel.GetPlayer(View.Model.id_user);
+            if (player != null)
+            {
+                player.resources[resourceId] = GetResourceAmount(resourceId) + amount;
+            }
         }
     }
 }
