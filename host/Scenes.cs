@@ -7,8 +7,11 @@ using Zaltanix.Frameworks.MVC;
 using Zaltanix.Game;
 using Zaltanix.Test.MVC;
 using Zaltanix.Test.Statistics;
+using Zaltanix.Tests.ExpirablePartialList;
 using Zaltanix.Tests.Warehouses;
 using Game.Scripts.Installers;
+using Zaltanix.Tests.Chat;
+using zaltanix.core.game.chat;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
@@ -17,6 +20,10 @@ using zaltanix.game;
 using zaltanix.game.remotepush;
 using zaltanix.kernel;
 using zaltanix.taskmanager;
+using zaltanix.ui;
+using zaltanix.killshow;
+using Zaltanix.Core.Game.Utils;
+using Object = UnityEngine.Object;
 
 namespace Zaltanix.Host
 {
@@ -31,8 +38,12 @@ namespace Zaltanix.Host
             { "TestTasks", TestTasks },
             { "TestWebEngine", TestWebEngine },
             { "TestJson", () => { Project(); Scene().Run(); } },
-            { "TestGameData", () => { Project(); Scene(typeof(DIGameDataInstaller)).Run(); } },
+            { "TestGameData", () => { Project(); Scene().Run(); } },
             { "TestStatistics", () => { Project(); Scene(typeof(DITestStatisticsInstaller), typeof(StatisticsInstaller)).Run(); } },
+            { "TestExpirablePartialList", () => { Project(); Scene(typeof(DiExpirablePartialListTestInstaller)).Run(); } },
+            { "TestItem", () => { Project(); GameScene().Run(); } },
+            { "TestBuilding", () => { Project(); GameScene().Run(); } },
+            { "TestChat", TestChat },
         };
 
         /// <summary>
@@ -53,9 +64,10 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// scene context and the task manager with the boot tasks, started once everything is
-        /// injected. Sign-in comes first, so that it hears the login; the push token is asked
-        /// for once the player has a session.
+        /// game's scene context with the chat, and the task manager with the boot tasks, started
+        /// once everything is injected. Sign-in comes first, so that it hears the login; the push
+        /// token is asked for, the warehouses filled and the chat's region set once the player has
+        /// a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
@@ -66,15 +78,67 @@ namespace Zaltanix.Host
             var login = AddTask<TaskLogin>(manager);
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitControllers>(manager);
+            AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
 
-            new GameObject("SceneContext").AddComponent<SceneContext>().Run();
+            var scene = GameScene();
+            var chat = AddInstaller<DIChatInstaller>(scene);
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            AddInstaller<ChatSceneInstaller>(scene);
+            UI(AddInstaller<UIInstaller>(scene));
+            scene.Run();
             manager.StartTasks();
             return manager;
         }
 
         /// <summary>
+        /// The scene's UI: the root that holds the game's menus, with their provider and
+        /// controller, and the music system.
+        /// </summary>
+        private static void UI(UIInstaller installer)
+        {
+            var ui = new GameObject("UI");
+            Prefabs.BuildMenus(ui.transform);
+            installer.menuProvider = ui.AddComponent<MenuProvider>();
+            installer.menuController = ui.AddComponent<MenuController>();
+            installer.audioSystem = new GameObject("FMODAudioSystem").AddComponent<FMODAudioSystem>();
+        }
+
+        /// <summary>
+        /// What the game does once the boot is done: the lobby (MainMenu) is asked for and shown as
+        /// the main menu, with the top and side bars over it.
+        /// </summary>
+        public static void ShowLobby()
+        {
+            var provider = Object.FindObjectOfType<MenuProvider>();
+            var controller = Object.FindObjectOfType<MenuController>();
+            Debug.Log("#host# lobby asked for: MainMenu");
+            provider.GetMenu<BasicMenu>("MainMenu", menu => controller.ShowMainMenu(menu, true));
+            foreach (string bar in new[] { "TopWidgetBar", "SideWidgetBar" })
+            {
+                provider.GetMenuNow<BasicMenu>(bar)?.Show();
+            }
+        }
+
+        /// <summary>
+        /// The chat test's scene: its installer with the chat's scene object and settings asset
+        /// (the code's defaults), and the warehouses and bindings the chat controller asks for.
+        /// </summary>
+        private static void TestChat()
+        {
+            Project();
+            var scene = Scene(typeof(TestChatInstaller), typeof(DIWarehousesInstaller), typeof(ChatSceneInstaller));
+            var chat = scene.GetComponent<TestChatInstaller>();
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            scene.Run();
+        }
+
+        /// <summary>
         /// The project context and the objects of its prefab: the settings, the call engine, the
-        /// local player and the push token service.
+        /// local player, the push token service and the game's data.
         /// </summary>
         public static ProjectContext Project()
         {
@@ -102,6 +166,10 @@ namespace Zaltanix.Host
             project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
+            project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
+            var uiSettings = project.gameObject.AddComponent<UISettingsInstaller>();
+            uiSettings.colorLibrary = ScriptableObject.CreateInstance<ColorLibrary>();
+            project.Installers.Add(uiSettings);
             project.Run();
             return project;
         }
@@ -199,6 +267,18 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
+        /// The game's scene: its warehouses, items, players, statistics and own objects.
+        /// </summary>
+        private static SceneContext GameScene()
+        {
+            var context = Scene(typeof(DIWarehousesInstaller), typeof(DIItemInstaller), typeof(DIPlayerInstaller),
+                typeof(StatisticsInstaller), typeof(GameInstaller));
+            context.GetComponent<GameInstaller>().pooledByTypeController =
+                new GameObject("PooledByTypeController").AddComponent<PooledByTypeController>();
+            return context;
+        }
+
+        /// <summary>
         /// A scene context with these installers; the caller runs it once the scene's objects are
         /// in place.
         /// </summary>
@@ -210,6 +290,13 @@ namespace Zaltanix.Host
                 context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(installer));
             }
             return context;
+        }
+
+        private static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
+        {
+            var installer = context.gameObject.AddComponent<T>();
+            context.Installers.Add(installer);
+            return installer;
         }
 
         /// <summary>

@@ -38,6 +38,10 @@ namespace Zaltanix.GameServer
             EchoCommands.AddTo(_commands);
             UserCommands.AddTo(_commands);
             SocialCommands.AddTo(_commands);
+            GameDataCommands.AddTo(_commands);
+            ItemCommands.AddTo(_commands);
+            BuildingCommands.AddTo(_commands);
+            ChatCommands.AddTo(_commands);
         }
 
         public void Start()
