@@ -66,6 +66,8 @@ namespace zaltanix.killshow
     TargetPosition,
     AimHoldable,
     Weapon,
+    FixedPosition,
+    Tap,
   }
 
   public enum ESkillMinimapType

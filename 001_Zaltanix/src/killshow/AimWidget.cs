@@ -17,7 +17,7 @@ namespace zaltanix.killshow
         /// </summary>
         public const float AIM_WIDGET_POS_Y = 0.1f;
 
-        public abstract void Refresh(float range, float width, Transform targetTransform);
+        public abstract void Refresh(float range, float width = 0, Transform targetTransform = null);
 
         public virtual void Enable(SkillModel skillModel, Transform creatorTransform)
         {

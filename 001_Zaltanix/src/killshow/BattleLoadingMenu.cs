@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
-using Zaltanix.Network.Data;
 using Zaltanix.Messaging;
 using Zaltanix.Kernel;
 using Zaltanix.Core.Game.Utils;

@@ -8,6 +8,7 @@ using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using zaltanix.gameeditor;
+using zaltanix.corebase;
 using zaltanix.killshow.sound;
 using DG.Tweening;
 using UniRx;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Zenject;
-using Zaltanix.Core.V2.Systems;
 
 namespace zaltanix.killshow
 {

@@ -1,6 +1,4 @@
 using Zaltanix.Messaging;
-using zaltanix.core.contants;
-using zaltanix.core.json;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.json;

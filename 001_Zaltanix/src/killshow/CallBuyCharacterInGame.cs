@@ -1,6 +1,5 @@
 using Zaltanix.Kernel;
 using Zaltanix.Messaging;
-using zaltanix.core.contants;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using Zenject;

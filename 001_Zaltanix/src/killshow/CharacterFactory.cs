@@ -16,7 +16,7 @@ namespace zaltanix.killshow
         [Inject]
         private IGameStaticModel _gameStaticModel;
 
-        public zaltanix.core.model.character.Character Create(CharacterStaticModel template, CharacterDynamicModel dynamicModel)
+        public zaltanix.core.model.character.Character Create(zaltanix.core.model.character.CharacterStaticModel template, zaltanix.core.model.character.CharacterDynamicModel dynamicModel)
         {
             Dictionary<string, Inventory> inventory = new Dictionary<string, Inventory>();
             ConfigurationStaticModel configurationModel = (ConfigurationStaticModel)_gameStaticModel.GetConfiguration();            

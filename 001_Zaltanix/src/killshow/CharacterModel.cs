@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Zaltanix.RPG.Stats;
-using Zaltanix.RPG.Common;
 using System.Linq;
 using zaltanix.core.model.character;
 using zaltanix.corebase;

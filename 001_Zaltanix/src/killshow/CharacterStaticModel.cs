@@ -38,6 +38,8 @@ namespace zaltanix.killshow
 
 		[JsonProperty]
 		public string icon;
+		[JsonProperty]
+		public string view;
 
 		#region KillShow Atributes
 		//-----------------BALANCE and STRATEGY ATRIBUTES------------------------

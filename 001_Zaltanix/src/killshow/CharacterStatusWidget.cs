@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Core.Game.Entities;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.RPG.Stats;
-using Zaltanix.RPG.Health;
 using UniRx;
 using UnityEngine.UI;
 using UnityEngine;

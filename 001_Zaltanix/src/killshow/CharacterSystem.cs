@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Zenject;
-using Zaltanix.RPG.Common;
 using zaltanix.core.model;
+using zaltanix.corebase;
 using zaltanix.killshow.sound;
 
 namespace zaltanix.killshow

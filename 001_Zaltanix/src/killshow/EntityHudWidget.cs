@@ -1,5 +1,4 @@
 using Zaltanix.Core.Game.AssetsProviders;
-using zaltanix.runtime.constants;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,7 +67,7 @@ namespace zaltanix.killshow {
             _targetTransform = _entityController.meshController.entityHudTransform;
             EntityModel entityModel = _entityController.model;
             int roomPlayerId = entityModel.roomPlayerId;
-            if(entityModel.type == EntityType.Player) {
+            if(entityModel.type == eEntityType.CHARACTER) {
                 RoomPlayerModel roomPlayerModel = _lobbySystem.model.playersByRoomPlayerId[roomPlayerId];
                 // Only the text before the first '#' of the user name is shown.
                 string[] userNameParts = roomPlayerModel.userName.Split('#');

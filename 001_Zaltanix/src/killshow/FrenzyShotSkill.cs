@@ -1,4 +1,3 @@
-using zaltanix.killshow.ai;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,6 @@
 using zaltanix.buildings;
 using zaltanix.corebase;
+using Zaltanix.Core.Game.Arenas;
 using Zaltanix.Assets.Game.Scripts.Warehouses;
 using Zaltanix.Core.Game.Base.Model.Inbox;
 using Zaltanix.Core.Game.Base.Model.IncrementalSales;

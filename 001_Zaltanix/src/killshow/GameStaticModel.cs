@@ -3,6 +3,7 @@ using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Model.Seasons;
 using zaltanix.corebase;
+using Zaltanix.Core.Game.Arenas;
 using zaltanix.killshow.api.static_data.model;
 using zaltanix.resources;
 using Newtonsoft.Json;

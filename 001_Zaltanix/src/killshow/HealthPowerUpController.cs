@@ -32,7 +32,7 @@ namespace zaltanix.killshow
             float maxHp = healthController.model.maxHpStat.GetCurrentValue();
             int hpToGain = Mathf.FloorToInt(GetStatValue(eStat.HEAL) * maxHp);
             int maxHPToGain = Mathf.FloorToInt(GetStatValue(eStat.MAX_LIFE) * maxHp);
-            healthController.model.maxHpStat.AddValue ((Zaltanix.RPG.Stats.EStatValueType)StatEnums.StatValueType.BASE, maxHPToGain);
+            healthController.model.maxHpStat.AddValue (Zaltanix.RPG.Stats.EStatValueType.Character, maxHPToGain);
             healthController.ReceiveHeal(entityController.model.id, hpToGain + maxHPToGain);
 
             GameObject particle = GameObjectPool.instance.getObject(_model.staticModel.effect_name);

@@ -175,7 +175,7 @@ namespace zaltanix.killshow {
                 // Bot characters run AI only when the game mode allows it; bot entities that are
                 // not characters always do.
                 if (playerModel.isBot) {
-                    if (_battleConfig.gameMode.allow_ai || entityModel.type != Zaltanix.RPG.Stats.EntityType.Character) {
+                    if (_battleConfig.gameMode.allow_ai || entityModel.type != eEntityType.CHARACTER) {
                         aiModel.controller.Enable();
                     }
                 }

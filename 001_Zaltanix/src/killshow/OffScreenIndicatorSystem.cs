@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Zaltanix.Core.Game.Base.Model.Map;
 using Zenject;
 using GeometryUtility = UnityEngine.GeometryUtility;
-using Zaltanix.Frameworks.Signals;
 using zaltanix.ui;
 
 namespace zaltanix.killshow

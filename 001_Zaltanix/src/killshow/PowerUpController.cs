@@ -79,7 +79,7 @@ namespace zaltanix.killshow
                 return;
             }
             RoomPlayerModel room = lm.playersByRoomPlayerId[entityController.model.roomPlayerId];
-            if (entityRef != null && entityRef.entityController.model.type == ClassEnums.EntityType.CHARACTER)
+            if (entityRef != null && entityRef.entityController.model.type == eEntityType.CHARACTER)
 			{
                 PhotonView photonView = entityController.photonView;
 				// Only the owning client reports to the server; every client applies the pickup.

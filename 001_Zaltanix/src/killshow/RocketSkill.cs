@@ -1,5 +1,4 @@
 using UnityEngine;
-using EntityStorage;
 
 namespace zaltanix.killshow
 {

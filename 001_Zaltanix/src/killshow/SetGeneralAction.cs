@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using BehaviorDesigner.Runtime.Tasks.Movement;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityMecanim;
 using UnityEngine;
 
 namespace zaltanix.killshow

@@ -1,4 +1,3 @@
-using zaltanix.killshow.ai;
 using UnityEngine;
 using System;
 

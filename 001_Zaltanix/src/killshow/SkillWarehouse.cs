@@ -1,5 +1,4 @@
 using UnityEngine;
-using zaltanix.killshow.ai;
 
 namespace zaltanix.killshow
 {

@@ -34,7 +34,7 @@ namespace zaltanix.killshow
             // BOOST is a total multiplier and the modifier takes only the extra part, so 1.3
             // becomes 0.3, which is 30% faster.
             float value = GetStatValue(eStat.BOOST) - 1f;
-            StatModifier statMod = smFactory.CreateMultModifier(KillShowStatType.MOVE_SPEED, "move_speed_boost", value, false, (EStatValueType)StatEnums.StatValueType.BONUS_MULT);
+            StatModifier statMod = smFactory.CreateMultModifier(KillShowStatType.MOVE_SPEED, "move_speed_boost", value, false, EStatValueType.Modified);
 
             GameObject particle = GameObjectPool.instance.getObject(_model.staticModel.effect_name);
             particle.GetComponent<ParticleSystem>().Play();

@@ -79,7 +79,7 @@ namespace zaltanix.killshow
         void OnTriggerStay(Collider other)
         {
             AttackController attackController = other.GetComponent<AttackController>();
-            if (attackController != null && attackController.model.entityModel.type == eEntityType.ENTITY)
+            if (attackController != null && attackController.model.entityModel.type == eEntityType.CHARACTER)
             {
                 // The collider is disabled first so that repeated stay callbacks cannot apply the
                 // drop twice.

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): how Instantiate copies an object. A GameObject is
 // copied with its children and components; each component gets the values of its serialized
 // fields (public or [SerializeField], not [NonSerialized] or readonly), and references to objects
-// inside the copied hierarchy point to their copies, as Unity does. Other values are shallow
-// copies, except arrays and lists, which the clone gets its own copy of.
+// inside the copied hierarchy point to their copies, as Unity does. Arrays, lists and objects of
+// [Serializable] classes are copied too, as Unity's serialization does; other values are shallow
+// copies.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -203,6 +204,10 @@ namespace UnityEngine.StandIn
                         listCopy.Add(CopyValue(item, map));
                     }
                     return listCopy;
+                case object plain when !(plain is string) && IsSerializable(plain.GetType()) && plain.GetType().IsClass:
+                    object plainCopy = Activator.CreateInstance(plain.GetType(), true);
+                    CopyFields(plain, plainCopy, map);
+                    return plainCopy;
                 default:
                     return value;
             }

@@ -33,7 +33,8 @@ namespace UnityEngine.StandIn
         /// <summary>
         /// One frame: advances Time and runs the work other threads handed to the loop (finished
         /// web requests), then for the active and enabled scripts, in creation order: pending
-        /// Start, the physics step (trigger messages), Update, coroutines, LateUpdate, end-of-frame
+        /// Start, one fixed step (FixedUpdate, then the physics step's trigger messages), Update,
+        /// coroutines, LateUpdate, end-of-frame
         /// waits; then the destroys that are due and the scene loads asked for during the frame.
         /// </summary>
         public static void RunFrame(float deltaTime = 1f / 60f)
@@ -54,6 +55,7 @@ namespace UnityEngine.StandIn
                         Scripts.SendStart(behaviour);
                     }
                 }
+                SendToStarted("FixedUpdate");
                 Physics.Simulate();
                 SendToStarted("Update");
                 ResumeCoroutines(false);

@@ -5,7 +5,8 @@ using zaltanix.corebase;
 namespace zaltanix.core.model.character
 {
     /// <summary>
-    /// A character of the player: its template, its data, its stats and the items it wears.
+    /// A character of the player: its template, its data, its stats and the items it wears. Its
+    /// HP and MAX_HP start at the template's HP for its level (the last one past the table's end).
     /// </summary>
     public class Character
     {
@@ -19,7 +20,9 @@ namespace zaltanix.core.model.character
             Data = data;
             this.leveling = leveling;
             this.inventories = inventories;
-            statsCollection = new StatsCollection();
+            int[] hps = template.HP;
+            float hp = hps.Length > 0 ? hps[System.Math.Max(0, System.Math.Min(data.level, hps.Length - 1))] : 0f;
+            statsCollection = new StatsCollection(new Stat(StatType.MAX_HP, hp), new Stat(StatType.HP, hp));
             EquippedItems = new Item[0];
         }
 
@@ -32,6 +35,11 @@ namespace zaltanix.core.model.character
         /// Set when the warehouse resolves the character's references.
         /// </summary>
         public Character EvolutionTarget { get; set; }
+
+        public float GetStatValue(StatType type)
+        {
+            return statsCollection.GetStat(type).GetCurrentValue();
+        }
 
         public string Id
         {
