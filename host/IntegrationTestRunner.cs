@@ -36,6 +36,7 @@ namespace Zaltanix.Host
             {
                 return new List<Result> { new Result { TestName = name, Message = "no such integration test" } };
             }
+            WarmUp.Once();
             return tests.Select(test => RunOne(test.type, test.scene)).ToList();
         }
 
