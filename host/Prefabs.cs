@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Zenject;
 using zaltanix.ui;
 using Object = UnityEngine.Object;
@@ -9,7 +10,7 @@ using Object = UnityEngine.Object;
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The game's prefabs are not in the repository: a prefab is built from its script instead.
+    /// The game's prefabs are not in the repository: a menu's prefab is built from its script.
     /// Every serialized field that refers to a game object or a component gets a child object of
     /// the field's name holding that component, itself built the same way a few levels down;
     /// arrays and lists are empty; a field typed as a menu is left to the menu of the scene.
@@ -19,10 +20,10 @@ namespace Zaltanix.Host
         private const int Depth = 4;
 
         /// <summary>
-        /// Under this parent, one inactive object per menu type of the game, named as the code
-        /// asks for it (the type's name).
+        /// The prefab of each menu type of the game, among the resources under the name the code
+        /// asks for it by (the type's name), inactive.
         /// </summary>
-        public static void BuildMenus(Transform parent)
+        public static void BuildMenus()
         {
             foreach (Type type in typeof(BasicMenu).Assembly.GetTypes())
             {
@@ -30,8 +31,8 @@ namespace Zaltanix.Host
                 {
                     var menu = new GameObject(type.Name);
                     menu.SetActive(false);
-                    menu.transform.SetParent(parent, false);
                     Fill(menu.AddComponent(type), Depth);
+                    Engine.RegisterResource(type.Name, menu);
                 }
             }
         }

@@ -111,13 +111,13 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The scene's UI: the root that holds the game's menus, with their provider and
-        /// controller, and the music system.
+        /// The scene's UI: the root that will hold the menus, with their provider and controller
+        /// (the menus' prefabs among the resources), and the music system.
         /// </summary>
         private static void UI(UIInstaller installer)
         {
+            Prefabs.BuildMenus();
             var ui = new GameObject("UI");
-            Prefabs.BuildMenus(ui.transform);
             installer.menuProvider = ui.AddComponent<MenuProvider>();
             installer.menuController = ui.AddComponent<MenuController>();
             installer.audioSystem = new GameObject("FMODAudioSystem").AddComponent<FMODAudioSystem>();

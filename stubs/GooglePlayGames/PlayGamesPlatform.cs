@@ -2,6 +2,7 @@
 // signed in on this machine, so Authenticate fails, unless a test has signed one in through
 // GooglePlayGames.StandIn.PlayGamesDevice.
 using System;
+using GooglePlayGames.BasicApi;
 using GooglePlayGames.StandIn;
 
 namespace GooglePlayGames
@@ -24,6 +25,15 @@ namespace GooglePlayGames
         public bool IsAuthenticated()
         {
             return _userId != null && _userId == PlayGamesDevice.Account;
+        }
+
+        /// <summary>
+        /// There is no achievements screen to show: the callback hears at once that it closed,
+        /// or that no one is signed in.
+        /// </summary>
+        public void ShowAchievementsUI(Action<UIStatus> callback)
+        {
+            callback(IsAuthenticated() ? UIStatus.Valid : UIStatus.NotAuthorized);
         }
 
         /// <summary>

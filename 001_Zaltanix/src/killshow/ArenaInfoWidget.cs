@@ -1,4 +1,3 @@
-using Zaltanix.Core.Unity.CommonMonoBehaviours;
 using zaltanix.corebase.user;
 using zaltanix.injection;
 using Zaltanix.Core.Game.AssetsProviders;

@@ -1,4 +1,3 @@
-using Zaltanix.Core.Unity.CommonMonoBehaviours;
 using DG.Tweening;
 using EnhancedUI.EnhancedScroller;
 using TMPro;

@@ -1,5 +1,4 @@
 using System.Collections;
-using zaltanix.Scripts.lobby;
 using zaltanix.killshow.sound;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;

@@ -75,6 +75,25 @@ namespace zaltanix.killshow
         /// </summary>
         public FinishBattleMenuModel finishBattleMenuModel { get; private set; }
 
+        /// <summary>
+        /// A character for a menu's preview: its entity is made as a battle character's, of that
+        /// team and player, at the origin; the caller places it.
+        /// </summary>
+        public CharacterController CreatePreviewCharacter(int teamId, CharacterModel characterModel, RoomPlayerModel roomPlayer)
+        {
+            int entityId = roomPlayer.nextEntityId++;
+            characterModel.id = entityId;
+            _characterSystem.AddModel(characterModel);
+            EntityModel entityModel = _characterSystem.CreateCharacterEntityModel(entityId, characterModel, roomPlayer.roomPlayerId, teamId, true);
+            _entitySystem.CreateEntity(entityModel, "CharacterEntity", Vector3.zero, Quaternion.identity);
+            return characterModel.controller;
+        }
+
+        public void RemovePreviewCharacter(CharacterController characterController)
+        {
+            _entitySystem.RequestRemoveEntity(characterController.model.id);
+        }
+
         public void InitializeBattle()
         {
             if (isBattleInitialized)

@@ -1,4 +1,3 @@
-using zaltanix.core.contants;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using Zenject;

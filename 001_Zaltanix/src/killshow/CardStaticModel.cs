@@ -3,7 +3,8 @@ using Newtonsoft.Json;
 namespace zaltanix.killshow
 {
     /// <summary>
-    /// An arsenal card's template: its rarity and kind, whether only tests use it, and per level
+    /// An arsenal card's template: its rarity and kind, its number of levels, whether only tests
+    /// use it, and per level
     /// what its next level costs (evolution_items fragments in evolution_quantity, and
     /// evolution_amounts of evolution_resources) and the experience it gives the player.
     /// </summary>
@@ -21,6 +22,8 @@ namespace zaltanix.killshow
         public int rarity;
         [JsonProperty]
         public EArsenalType type;
+        [JsonProperty]
+        public int max_level;
         [JsonProperty]
         public bool is_test;
         [JsonProperty]

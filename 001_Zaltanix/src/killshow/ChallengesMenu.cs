@@ -3,7 +3,6 @@ using Zaltanix.Core.Game.Base.Model.Quests;
 using DoozyUI;
 using Zaltanix.Core.Game.Base.Systems;
 using Zenject;
-using Zaltanix.Core.Game.CallObjects.Server;
 
 namespace zaltanix.killshow
 {

@@ -1,11 +1,8 @@
 using UnityEngine;
 using TMPro;
-using Zaltanix.Core.Cross.Base.Service.Result;
-using Zaltanix.Core.Cross.Service.Decorators;
 using Zenject;
 using zaltanix.ui;
 using zaltanix.killshow.sound;
-using Zaltanix.Core.Game.Base.RemoteAccess;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Frameworks.Quests.Warehouses;
 

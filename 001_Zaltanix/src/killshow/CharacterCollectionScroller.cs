@@ -75,7 +75,7 @@ namespace zaltanix.killshow
                 if (characterTemplateId == "MAIN_PLAYER") { continue; }
 
                 // Otherwise, add static model.
-                CharacterStaticModel staticModel = _gameStaticModel.GetCharacter(characterTemplateId);
+                CharacterStaticModel staticModel = (CharacterStaticModel)_gameStaticModel.GetCharacter(characterTemplateId);
                 _characterStaticModels.Add(staticModel);
             }
 

@@ -3,15 +3,12 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using Zenject;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using System;
 using TMPro;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.Messaging;
-using zaltanix.assets;
 using zaltanix.corebase;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.calls;
@@ -19,8 +16,6 @@ using zaltanix.inapp;
 using zaltanix.resources;
 using zaltanix.ui;
 using zaltanix.corebase.user;
-using zaltanix.generics.controllers;
-using zaltanix.statescontrol.systems;
 using Zaltanix.RPG.Stats;
 
 namespace zaltanix.killshow

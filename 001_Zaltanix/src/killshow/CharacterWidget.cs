@@ -2,7 +2,6 @@ using System;
 using Zaltanix.Core.Game;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
-using Zaltanix.RPG.Items;
 using EnhancedUI.EnhancedScroller;
 using TMPro;
 using UnityEngine;

@@ -16,7 +16,6 @@ using zaltanix.ui;
 using System;
 using zaltanix.coreserver.calls.quests;
 using Zaltanix.Core.Game.Base.Systems;
-using zaltanix.corelink.types;
 
 namespace zaltanix.killshow
 {

@@ -6,7 +6,6 @@ using Color = UnityEngine.Color;
 using zaltanix.corebase.user;
 using System;
 using zaltanix.resources;
-using zaltanix.coreserver.types;
 using Zaltanix.Core.Game.Base.Systems;
 using Zenject;
 using Zaltanix.Core.Game.AssetsProviders;

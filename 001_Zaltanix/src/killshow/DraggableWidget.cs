@@ -40,7 +40,7 @@ namespace zaltanix.killshow
         {
             if(_deltaFactor == 0f)
             {
-                if(IpadCanvasScaler.matchWidthOrHeight == 0f)
+                if(_canvasScaler.matchWidthOrHeight == 0f)
                 {
                     // Converts screen pixels to reference units on the axis the scaler matches.
                     // For example, a reference width of 1920 on a 960 px screen gives a factor of

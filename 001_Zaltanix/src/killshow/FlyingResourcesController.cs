@@ -4,7 +4,6 @@ namespace zaltanix.killshow
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core.PathCore;
 using Zaltanix.Killshow.UI.Tweens;
 using Zenject;
 

@@ -57,6 +57,9 @@ namespace zaltanix.killshow
 
         public Camera gameCamera;
         public Camera minimapCamera;
+        public Camera previewCamera;
+        public OpenGachaMenuCameraWidget openGachaMenuCameraWidget;
+        public CharacterPreviewMenuCamerasWidget[] characterPreviewMenuCameraWidgets;
         public RectTransform battleCanvasRect;
         public Transform gameTransform;
         public Material grayUIMaterial;

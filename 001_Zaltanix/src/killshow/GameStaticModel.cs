@@ -59,7 +59,7 @@ namespace zaltanix.killshow
         /// written.
         /// </summary>
         [JsonIgnore] public IEnumerable<string> Obstacles => obstacles.Keys;
-        [JsonIgnore] public IEnumerable<string> Arsenal => arsenal.Keys;
+        [JsonIgnore] public List<string> Arsenal => arsenal.Keys.ToList();
         [JsonIgnore] public IEnumerable<string> Skills => skills.Keys;
         [JsonIgnore] public IEnumerable<string> Matchmaking => matchmaking.Keys;
         [JsonIgnore] public IEnumerable<string> DeathArea => deathArea.Keys;

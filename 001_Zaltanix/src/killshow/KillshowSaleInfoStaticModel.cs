@@ -2,7 +2,7 @@ namespace zaltanix.killshow
 {
     /// <summary>
     /// How a sale is shown: its banner, title and subtitle keys, its background colour (a
-    /// ColorLibrary name) and effect, the value it is worth (xvalue times its price) and its gold
+    /// ColorLibrary name) and effect, the label of what it is worth (xvalue, as "x3") and its gold
     /// bonus.
     /// </summary>
     public class KillshowSaleInfoStaticModel
@@ -13,7 +13,7 @@ namespace zaltanix.killshow
         public string subtitle_key;
         public string background_color_library_name;
         public string background_fx_name;
-        public float xvalue;
+        public string xvalue;
         public int gold_bonus;
     }
 }

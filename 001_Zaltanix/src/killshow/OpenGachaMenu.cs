@@ -259,7 +259,7 @@ namespace zaltanix.killshow
 
                 switch( prize.Type )
                 {
-                    case GachaType.resource:
+                    case GachaType.RESOURCES:
                         skinPrizeWidget.Hide();
                         cardPrizeWidget.Hide();
                         characterPrizeWidget.Hide();
@@ -270,7 +270,7 @@ namespace zaltanix.killshow
                         resourcePrizeWidget.Show();
 
                         break;
-                    case GachaType.item:
+                    case GachaType.ITEMS:
                         skinPrizeWidget.Hide();
                         ItemStaticModel itemStaticModel = (ItemStaticModel)_gameStaticModel.GetItem( prize.json );
                         string itemId = itemStaticModel.entity_id;
@@ -301,7 +301,7 @@ namespace zaltanix.killshow
                         resourcePrizeWidget.Hide();
 
                         break;
-                    case GachaType.avatar:
+                    case GachaType.SKINS:
                         skinPrizeWidget.SetPrize( prize );
                         skinPrizeWidget.SetCameraWidget( cameraWidget );
                         skinPrizeWidget.SetIndex( i );

@@ -3,7 +3,6 @@ namespace zaltanix.killshow
     using Zaltanix.Core.Game.AssetsProviders;
     using Zaltanix.Core.Game.Base.Model.Seasons;
     using Zaltanix.Core.Game.Base.System;
-    using Zaltanix.Core.Game.Model.Persistence;
     using zaltanix.corebase.user;
     using zaltanix.ui;
     using TMPro;

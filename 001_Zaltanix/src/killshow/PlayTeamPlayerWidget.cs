@@ -2,8 +2,6 @@ namespace zaltanix.killshow
 {
 	using Zaltanix.Core.Game.AssetsProviders;
 	using Zaltanix.Core.Game.Model;
-	using Zaltanix.Core.Game.Model.Player.Party;
-	using Zaltanix.Core.Game.ScriptableObjects;
 	using Zaltanix.Core.Game.Utils;
 	using Zaltanix.Core.Game.Utils.ExtensionMethods;
     using TMPro;

@@ -1,26 +1,14 @@
-using Zaltanix.Core.Game.Base.Model.RealTime;
 using zaltanix.corebase.user;
-using zaltanix.killshow.powerups;
 using Zaltanix.RPG.Stats;
-using Zaltanix.Utils;
-using Zaltanix.Utils.Audio;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
-using zaltanix.killshow.consumables;
-using zaltanix.coreserver.models;
 using UnityEngine.UI;
 using Zenject;
 using PreviewCellView = zaltanix.killshow.PreviewCellView;
 using PreviewActionsScroller = zaltanix.killshow.PreviewActionsScroller;
 using PreviewArsenalScroller = zaltanix.killshow.PreviewArsenalScroller;
 using PreviewCharactersScroller = zaltanix.killshow.PreviewCharactersScroller;
-using Zaltanix.Core.Game.Game.Animation;
-using Zaltanix.Core.Engine.Behavior;
-using Zaltanix.Core.Engine.Entity;
-using Zaltanix.Core.Engine.Game;
-using Zaltanix.Core.Game.Character;
-using Zaltanix.Core.Game.Game;
 using zaltanix.ui;
 
 namespace zaltanix.killshow

@@ -1,11 +1,7 @@
 namespace zaltanix.killshow
 {
-    using Zaltanix.Core.Base.Model;
     using Zaltanix.Core.Game.AssetsProviders;
-    using Zaltanix.Core.Game.Base.Model.Inventory;
-    using Zaltanix.Core.Game.Base.Model.PaymentProviders;
     using Zaltanix.Core.Game.Base.Model.Sales;
-    using Zaltanix.Core.Game.Model;
     using Zaltanix.Core.Game.Utils;
     using zaltanix.coreserver.controllers;
     using zaltanix.ui;
@@ -16,7 +12,6 @@ namespace zaltanix.killshow
     using UnityEngine.UI;
     using Zenject;
     using UI   = UnityEngine.UI;
-    using Type = Zaltanix.Core.Game.Base.Model.Inventory.Type;
 
     /// <summary>
     /// Gallery in the promo area; currently drives only the sale banner.

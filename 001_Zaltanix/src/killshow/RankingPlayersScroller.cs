@@ -1,6 +1,5 @@
 namespace zaltanix.killshow
 {
-	using Zaltanix.Core.Game.Model;
 	using zaltanix.corebase.user;
 	using zaltanix.injection;
 	using DG.Tweening;

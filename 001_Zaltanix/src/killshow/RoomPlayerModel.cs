@@ -30,6 +30,13 @@ namespace zaltanix.killshow
 
         public CharacterModel character;
 
+        /// <summary>
+        /// A player of no room: the menus' previews number their characters as player 0.
+        /// </summary>
+        public RoomPlayerModel() : this(0)
+        {
+        }
+
         public RoomPlayerModel(int newRoomPlayerId)
         {
             roomPlayerId = newRoomPlayerId;

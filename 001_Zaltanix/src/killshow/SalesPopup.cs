@@ -3,7 +3,6 @@ using Zenject;
 using TMPro;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.Core.Game.Server.Calls.InApp.Sales;
-using Zaltanix.Core.Game.Server.Calls.Stores;
 using Zaltanix.Kernel;
 using Zaltanix.Messaging;
 using System;
@@ -14,7 +13,6 @@ using zaltanix.coreserver.calls.gachas;
 using zaltanix.inapp;
 using zaltanix.ui;
 using UnityEngine.UI;
-using zaltanix.coreserver.calls.sales;
 
 namespace zaltanix.killshow
 {

@@ -1,6 +1,7 @@
 using Zaltanix.Core.Game.Base.Model.Seasons;
 using Zaltanix.Core.Game.Base.System;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
+using zaltanix.ui;
 using TMPro;
 using UnityEngine;
 using Zenject;

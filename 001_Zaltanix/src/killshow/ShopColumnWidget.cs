@@ -1,12 +1,7 @@
 using Zenject;
 using UnityEngine;
-using zaltanix.coreserver.models;
-using Zaltanix.Core.Game.UI;
 using zaltanix.ui;
-using Zaltanix.Core.Geometry;
-using Zaltanix.Core.Game.Helpers.HUD.Enums;
 using zaltanix.inapp;
-using zaltanix.games;
 
 namespace zaltanix.killshow {
     /// <summary>

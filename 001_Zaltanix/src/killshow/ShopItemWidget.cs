@@ -7,6 +7,7 @@ using zaltanix.resources;
 using zaltanix.ui;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
+using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.Kernel;
 using TMPro;
 using UnityEngine;

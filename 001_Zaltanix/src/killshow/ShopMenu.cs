@@ -1,6 +1,5 @@
 using UnityEngine;
 using zaltanix.coreserver.calls;
-using zaltanix.coreserver.calls.purchases;
 using zaltanix.corebase;
 using Zenject;
 using Zaltanix.Messaging;

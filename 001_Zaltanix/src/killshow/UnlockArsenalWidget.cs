@@ -1,5 +1,4 @@
 using zaltanix.injection;
-using zaltanix.sound;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using zaltanix.corebase.user;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.Frameworks.Statistics;
-using HoneyTween;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Zaltanix.Core.Game.Utils;
-using Zaltanix.Frameworks.UI.Base.View;
 using Zaltanix.Frameworks.Quests.Warehouses;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Game.Warehouses;
@@ -294,7 +293,7 @@ namespace zaltanix.killshow
 			var halfSecond = new System.TimeSpan(0, 0, 0, 0, 500);
 			while (timeLeft.TotalSeconds > 0)
 			{
-				timeLeftLabel.text = timeLeft.ToShortReadableTime(2, ExtensionMethods.TIME_UNIT.DAY, ExtensionMethods.TIME_UNIT.SECOND);
+				timeLeftLabel.text = timeLeft.ToShortReadableTime(2, TIME_UNIT.DAY, TIME_UNIT.SECOND);
 
 				yield return waitHalfSecond;
 

@@ -1,8 +1,5 @@
 using zaltanix.corebase;
-using zaltanix.coreserver.calls.player;
 using zaltanix.injection;
-using zaltanix.Scripts;
-using zaltanix.sound;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Model.Quests;
 using Zaltanix.Core.Game.Utils;
@@ -10,7 +7,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using Zenject;
 
 namespace zaltanix.killshow

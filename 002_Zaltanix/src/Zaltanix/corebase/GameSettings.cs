@@ -10,6 +10,11 @@ namespace zaltanix.corebase
         /// </summary>
         public float APP_VERSION = 1f;
 
+        /// <summary>
+        /// The game's name, as its notifications show it.
+        /// </summary>
+        public string APP_NAME = string.Empty;
+
         public string GOOGLE_SENDER_ID = string.Empty;
 
         /// <summary>

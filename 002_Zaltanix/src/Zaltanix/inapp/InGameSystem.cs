@@ -1,3 +1,4 @@
+using Zaltanix.Core.Analytics;
 using zaltanix.corebase;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.inapp;
@@ -12,6 +13,7 @@ namespace zaltanix.inapp
     public class InGameSystem : IInGameSystem
     {
         [Inject] private CallFactory _callFactory;
+        [Inject] private IAnalyticsProvider _analytics;
 
         public InGameStaticModel InGame { get; private set; }
         public PURCHASE_RESULT LastPurchaseResult { get; private set; }
@@ -29,6 +31,19 @@ namespace zaltanix.inapp
             call.context = context;
             call.Call(callObject => End(PURCHASE_RESULT.SUCCESS, call, purchaseFinishedAction),
                 callObject => End(PURCHASE_RESULT.FAILED, call, purchaseFinishedAction));
+        }
+
+        /// <summary>
+        /// Tells analytics of a purchase made in game: price of resourceId spent on purchaseId,
+        /// and the amount of a resource it gave, if any.
+        /// </summary>
+        public void SendEvents(string purchaseId, int price, string resourceId, int receivedAmount = 0, string receivedResourceId = null)
+        {
+            _analytics.SendEvent(new ResourceEvent(ResourceEvent.EType.Subtraction, "InGame", purchaseId, price, resourceId));
+            if (receivedAmount > 0)
+            {
+                _analytics.SendEvent(new ResourceEvent(ResourceEvent.EType.Addition, "InGame", purchaseId, receivedAmount, receivedResourceId));
+            }
         }
 
         private void End(PURCHASE_RESULT result, CallInGame call, OnPurchase purchaseFinishedAction)

@@ -19,6 +19,8 @@ namespace zaltanix.ui
         [Inject]
         protected MenuController _menuController;
 
+        public Canvas canvas;
+
         public bool isVisible { get; private set; }
 
         public virtual void Show()

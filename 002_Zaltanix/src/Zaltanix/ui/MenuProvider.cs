@@ -7,10 +7,11 @@ using Zenject;
 namespace zaltanix.ui
 {
     /// <summary>
-    /// Finds a menu by name among the menus under this object (the scene's UI). The menus' prefabs
-    /// cannot be loaded here: a menu that the scene does not hold is made as a new object with the
-    /// component of the game's type of that name, injected and hidden; when no such type exists or it
-    /// cannot be made, the menu is reported missing.
+    /// Finds a menu by name among the menus under this object (the scene's UI). A menu that the
+    /// scene does not hold is made from the prefab of that name in the resources, or, when there
+    /// is none, as a new object with the component of the game's type of that name; it is put
+    /// under this object, injected and hidden. When neither can be made, the menu is reported
+    /// missing.
     /// </summary>
     public class MenuProvider : MonoBehaviour
     {
@@ -48,19 +49,30 @@ namespace zaltanix.ui
 
         private BasicMenu Create(string menuName)
         {
+            GameObject prefab = Resources.Load<GameObject>(menuName);
             Type type = typeof(BasicMenu).Assembly.GetTypes().FirstOrDefault(t => t.Name == menuName && typeof(BasicMenu).IsAssignableFrom(t) && !t.IsAbstract);
-            if (type == null)
+            if ((prefab == null || prefab.GetComponent<BasicMenu>() == null) && type == null)
             {
                 return null;
             }
-            var menuObject = new GameObject(menuName);
-            menuObject.SetActive(false);
-            menuObject.transform.SetParent(transform, false);
+            GameObject menuObject = null;
             try
             {
-                var menu = (BasicMenu)menuObject.AddComponent(type);
+                if (prefab != null && prefab.GetComponent<BasicMenu>() != null)
+                {
+                    menuObject = Instantiate(prefab, transform, false);
+                    menuObject.name = menuName;
+                    menuObject.SetActive(false);
+                }
+                else
+                {
+                    menuObject = new GameObject(menuName);
+                    menuObject.SetActive(false);
+                    menuObject.transform.SetParent(transform, false);
+                    menuObject.AddComponent(type);
+                }
                 _container.InjectGameObject(menuObject);
-                return menu;
+                return menuObject.GetComponent<BasicMenu>();
             }
             catch (Exception e)
             {

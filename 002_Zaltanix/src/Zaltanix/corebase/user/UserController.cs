@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
 
@@ -11,6 +13,8 @@ namespace zaltanix.corebase.user
         public UserView InitialView;
 
         [Inject(Id = "localplayer")] private IGameDynamicModel _gameDynamicModel;
+
+        private readonly List<ResourceSubscription> _subscriptions = new List<ResourceSubscription>();
 
         public UserView View
         {
@@ -46,6 +50,61 @@ namespace zaltanix.corebase.user
             if (player != null)
             {
                 player.resources[resourceId] = GetResourceAmount(resourceId) + amount;
+            }
+        }
+
+        /// <summary>
+        /// Calls onChange with the resource's amount in the player's data now, and again each
+        /// frame it has changed (here or by a server's reply), until unsubscribed.
+        /// </summary>
+        public IDisposable SubscribeLocal(string resourceId, Action<int> onChange)
+        {
+            var subscription = new ResourceSubscription(this, resourceId, onChange);
+            _subscriptions.Add(subscription);
+            subscription.Check();
+            return subscription;
+        }
+
+        public void UnSubscribeLocal(IDisposable subscription)
+        {
+            subscription.Dispose();
+        }
+
+        private void Update()
+        {
+            foreach (ResourceSubscription subscription in _subscriptions.ToArray())
+            {
+                subscription.Check();
+            }
+        }
+
+        private class ResourceSubscription : IDisposable
+        {
+            private readonly UserController _owner;
+            private readonly string _resourceId;
+            private readonly Action<int> _onChange;
+            private int? _amount;
+
+            public ResourceSubscription(UserController owner, string resourceId, Action<int> onChange)
+            {
+                _owner = owner;
+                _resourceId = resourceId;
+                _onChange = onChange;
+            }
+
+            public void Check()
+            {
+                int amount = _owner.GetResourceAmount(_resourceId);
+                if (_amount != amount)
+                {
+                    _amount = amount;
+                    _onChange(amount);
+                }
+            }
+
+            public void Dispose()
+            {
+                _owner._subscriptions.Remove(this);
             }
         }
     }

@@ -12,6 +12,12 @@ namespace zaltanix.corebase.user
         public string id_user;
 
         [JsonIgnore]
+        public string Id
+        {
+            get { return id_user; }
+        }
+
+        [JsonIgnore]
         public ReactiveProperty<string> nick = new ReactiveProperty<string>(string.Empty);
 
         [JsonProperty("nick")]

@@ -20,8 +20,7 @@ namespace zaltanix.core.model.character
             Data = data;
             this.leveling = leveling;
             this.inventories = inventories;
-            int[] hps = template.HP;
-            float hp = hps.Length > 0 ? hps[System.Math.Max(0, System.Math.Min(data.level, hps.Length - 1))] : 0f;
+            float hp = HpAtLevel();
             statsCollection = new StatsCollection(new Stat(StatType.MAX_HP, hp), new Stat(StatType.HP, hp));
             EquippedItems = new Item[0];
         }
@@ -54,6 +53,31 @@ namespace zaltanix.core.model.character
         public int Level
         {
             get { return Data.level; }
+            set { Data.level = value; }
+        }
+
+        /// <summary>
+        /// How many levels the character has: one HP value per level in its template.
+        /// </summary>
+        public int MaxLevel
+        {
+            get { return Template.HP.Length; }
+        }
+
+        /// <summary>
+        /// Brings the HP stats to the current level's, after the level changed.
+        /// </summary>
+        public void Init()
+        {
+            float hp = HpAtLevel();
+            ((Stat)statsCollection.GetStat(StatType.MAX_HP)).SetModifiedValue(hp);
+            ((Stat)statsCollection.GetStat(StatType.HP)).SetModifiedValue(hp);
+        }
+
+        private float HpAtLevel()
+        {
+            int[] hps = Template.HP;
+            return hps.Length > 0 ? hps[System.Math.Max(0, System.Math.Min(Data.level, hps.Length - 1))] : 0f;
         }
 
         /// <summary>

@@ -1,12 +1,32 @@
+using Newtonsoft.Json;
+using UniRx;
+
 namespace zaltanix.core.model.character
 {
     /// <summary>
-    /// One character the player owns.
+    /// One character the player owns. Its level and experience are held by reactive properties,
+    /// so the screens that show them follow each change.
     /// </summary>
     public class CharacterDynamicModel
     {
         public string id;
         public string templateId;
-        public int level;
+
+        [JsonIgnore]
+        public readonly ReactiveProperty<int> rxLevel = new ReactiveProperty<int>();
+        [JsonIgnore]
+        public readonly ReactiveProperty<float> rxXp = new ReactiveProperty<float>();
+
+        public int level
+        {
+            get { return rxLevel.Value; }
+            set { rxLevel.Value = value; }
+        }
+
+        public float xp
+        {
+            get { return rxXp.Value; }
+            set { rxXp.Value = value; }
+        }
     }
 }

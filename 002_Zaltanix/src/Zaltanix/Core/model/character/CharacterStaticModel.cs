@@ -7,6 +7,7 @@ namespace zaltanix.core.model.character
     {
         public string id;
         public string name;
+        public int rarity;
         /// <summary>
         /// The template this character evolves into; empty when it does not evolve.
         /// </summary>

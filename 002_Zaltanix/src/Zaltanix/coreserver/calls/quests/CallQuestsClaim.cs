@@ -14,6 +14,11 @@ namespace zaltanix.coreserver.calls.quests
         [JsonProperty("game_data", ObjectCreationHandling = ObjectCreationHandling.Reuse)]
         public IGameDynamicModel gameData;
 
+        /// <summary>
+        /// The prizes of the chest the quest gives, if it gives one.
+        /// </summary>
+        public QuestGachaReward questGachaReward;
+
         public CallQuestsClaim()
         {
             command = "/Quests/Claim";

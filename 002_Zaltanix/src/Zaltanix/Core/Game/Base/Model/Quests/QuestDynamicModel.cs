@@ -16,6 +16,8 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
         public int[] goal_start_amount;
         public bool is_completed;
         public bool is_claimed;
+        public float[] progress;
+        public string[] visual_progress;
 
         private readonly ReactiveProperty<bool> _completed = new ReactiveProperty<bool>();
         private readonly ReactiveProperty<bool> _claimed = new ReactiveProperty<bool>();

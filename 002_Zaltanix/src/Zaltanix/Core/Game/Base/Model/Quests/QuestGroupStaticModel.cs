@@ -12,6 +12,7 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
         public bool active_on_register;
         public int active_quests;
         public string manager;
+        public string manager_parameter;
         public string[] quests;
     }
 }

@@ -11,6 +11,9 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
         public string description;
         public string[] reward_resource;
         public int[] reward_amount;
+        public string[] token_reward;
+        public int[] token_amount;
+        public string reward_chest;
         public string[] goal_check;
         public string[] goal_context;
         public string[] goal_parameter;
