@@ -4,14 +4,18 @@ using System.Threading;
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// With no argument: boots the game and runs frames until standard input closes. With a test
-    /// name (a DynamicTest scene name or a test class name): runs those integration tests and
-    /// prints each pass or fail.
+    /// With no argument: boots the game and runs frames until standard input closes. With the name
+    /// of a scene to play (Battle): boots and plays it. With a test name (a DynamicTest scene name
+    /// or a test class name): runs those integration tests and prints each pass or fail.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && Scenes.PlayScenes.ContainsKey(args[0]))
+            {
+                return Scenes.PlayScenes[args[0]]();
+            }
             if (args.Length > 0)
             {
                 bool passed = true;

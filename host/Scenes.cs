@@ -72,6 +72,14 @@ namespace Zaltanix.Host
         };
 
         /// <summary>
+        /// Scenes the start can play to their end, after the boot; each returns the exit code.
+        /// </summary>
+        public static readonly Dictionary<string, Func<int>> PlayScenes = new Dictionary<string, Func<int>>
+        {
+            { "Battle", BattleScene.Run },
+        };
+
+        /// <summary>
         /// The game server's address, when not the one CoreServerSettings holds (env
         /// ZALTANIX_SERVER_URL).
         /// </summary>
@@ -113,7 +121,7 @@ namespace Zaltanix.Host
         /// The scene's UI: the root that holds the game's menus, with their provider and
         /// controller, and the music system.
         /// </summary>
-        private static void UI(UIInstaller installer)
+        internal static void UI(UIInstaller installer)
         {
             var ui = new GameObject("UI");
             Prefabs.BuildMenus(ui.transform);

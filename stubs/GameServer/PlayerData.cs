@@ -18,6 +18,7 @@ namespace Zaltanix.GameServer
             public string id;
             public string templateId;
             public int level;
+            public int xp;
         }
 
         public class Item
@@ -54,11 +55,18 @@ namespace Zaltanix.GameServer
             public int lastProductionTime;
         }
 
+        public class Chest
+        {
+            public string id;
+            public string templateId;
+        }
+
         public Dictionary<string, Record> players = new Dictionary<string, Record>();
         public Dictionary<string, Character> characters = new Dictionary<string, Character>();
         public Dictionary<string, Item> items = new Dictionary<string, Item>();
         public Dictionary<string, Inventory> inventories = new Dictionary<string, Inventory>();
         public Dictionary<string, Building> buildings = new Dictionary<string, Building>();
+        public Dictionary<string, Chest> playerChests = new Dictionary<string, Chest>();
         public string main_player_id;
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace Zaltanix.GameServer
             InBoxCommands.AddTo(_commands);
             RankingCommands.AddTo(_commands);
             FriendCommands.AddTo(_commands);
+            MatchmakingCommands.AddTo(_commands);
         }
 
         public void Start()

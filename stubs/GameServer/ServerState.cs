@@ -33,5 +33,10 @@ namespace Zaltanix.GameServer
         /// Each chat channel's stored messages, oldest first.
         /// </summary>
         public readonly Dictionary<string, List<string>> ChatHistory = new Dictionary<string, List<string>>();
+
+        /// <summary>
+        /// The battles started, by battle id.
+        /// </summary>
+        public readonly Dictionary<string, Battle> Battles = new Dictionary<string, Battle>();
     }
 }

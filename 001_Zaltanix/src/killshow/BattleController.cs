@@ -60,11 +60,16 @@ namespace zaltanix.killshow
         private OffScreenIndicatorSystem _offScreenIndicatorSystem;
         [Inject]
         private ServerBattleController _serverBattleController;
+        [Inject(Id = "localplayer")]
+        private GameDynamicModel _gameDynamicModel;
+        [Inject(Id = "localplayer")]
+        private zaltanix.corebase.user.UserModel _userModel;
 
         public MapController mapController;
         public SmoothFollowing smoothFollow;
 
         private bool _isBattleEndSent;
+        private FinishBattleMenuModel _before;
 
         public float roundDuration { get; private set; }
         public bool isBattleInitialized { get; private set; }
@@ -126,17 +131,29 @@ namespace zaltanix.killshow
             _isBattleEndSent = true;
             _inputSystem.Disable();
             _aiSystem.DisableAll();
+            var account = (CharacterDynamicModel)_gameDynamicModel.GetMainCharacter();
+            _before = new FinishBattleMenuModel
+            {
+                previousLevel = account != null ? account.level : 0,
+                previousExperience = account != null ? account.xp : 0,
+                previousElo = _userModel.elo.Value
+            };
             _serverBattleController.BattleEnd(OnBattleEndReply);
         }
 
+        /// <summary>
+        /// The reply has already updated the player's data: its account's level and experience
+        /// now are the "original" ones the finish screen animates to from the previous ones.
+        /// </summary>
         private void OnBattleEndReply(CallBattleEnd callBattleEnd)
         {
-            finishBattleMenuModel = new FinishBattleMenuModel
-            {
-                localRoomPlayerModel = _lobbySystem.model.localPlayer,
-                callBattleEnd = callBattleEnd,
-                showResultAnimation = true
-            };
+            var account = (CharacterDynamicModel)_gameDynamicModel.GetMainCharacter();
+            _before.localRoomPlayerModel = _lobbySystem.model.localPlayer;
+            _before.callBattleEnd = callBattleEnd;
+            _before.showResultAnimation = true;
+            _before.originalLevel = account != null ? account.level : 0;
+            _before.originalExperience = account != null ? account.xp : 0;
+            finishBattleMenuModel = _before;
         }
 
         public void EndBattle()

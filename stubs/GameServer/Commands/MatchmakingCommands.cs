@@ -1,0 +1,159 @@
+// Stand-in for the game server: battles. BattleStart records a battle's teams and answers each
+// player's battle data (the character it plays, at the level the player has it, and its elo);
+// KillReport records a kill, once however many of its players report it; BattleEnd pays a player
+// once for its battle: elo for its place (+15 for each team it beat, -15 for each team that beat
+// it), experience for its main character by source (10 for finishing, 20 for winning, 5 a kill,
+// 1 for each 100 damage, 1 for each 10 seconds), gold (10 for each team it placed level with or
+// above, 2 a kill) and, for a win, a chest of the game's first chest template. Kills count as far
+// as they were reported. Each 100 × (level + 1) experience makes a level. The reply holds the
+// player and the game data that changed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Zaltanix.Server.Engine;
+
+namespace Zaltanix.GameServer.Commands
+{
+    public static class MatchmakingCommands
+    {
+        public static void AddTo(Dictionary<string, Handler> commands)
+        {
+            commands["Matchmaking/BattleStart"] = BattleStart;
+            commands["Matchmaking/KillReport"] = KillReport;
+            commands["Matchmaking/BattleEnd"] = BattleEnd;
+        }
+
+        private static Dictionary<string, object> BattleStart(Request request)
+        {
+            request.SessionAccount();
+            var teams = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(request.Get("teams"));
+            Battle battle;
+            if (!request.State.Battles.TryGetValue(request.Get("battleId"), out battle))
+            {
+                battle = request.State.Battles[request.Get("battleId")] = new Battle { Id = request.Get("battleId") };
+            }
+            battle.Teams = teams;
+
+            var players = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, string> player in teams.Values.SelectMany(team => team))
+            {
+                Account account;
+                if (!request.State.Accounts.TryGetValue(player.Key, out account))
+                {
+                    throw new CallError(ECallServerError.BadParameters);
+                }
+                PlayerData.Character owned;
+                request.State.Players[account.Id].characters.TryGetValue(player.Value, out owned);
+                players[account.Id] = new Dictionary<string, object>
+                {
+                    { "characters", new Dictionary<string, object> { { player.Value, new { id = player.Value, templateId = player.Value, level = owned != null ? owned.level : 0, elo = account.Elo } } } },
+                    { "cards", new Dictionary<string, object>() },
+                    { "player", account.ToPlayer() }
+                };
+            }
+            return new Dictionary<string, object> { { "players", players } };
+        }
+
+        private static Dictionary<string, object> KillReport(Request request)
+        {
+            request.SessionAccount();
+            Battle battle = BattleOf(request);
+            var kill = new KeyValuePair<string, string>(request.Get("killerId"), request.Get("deadId") + "@" + request.Get("time"));
+            if (!battle.Kills.Contains(kill))
+            {
+                battle.Kills.Add(kill);
+            }
+            return new Dictionary<string, object>();
+        }
+
+        private static Dictionary<string, object> BattleEnd(Request request)
+        {
+            Account account = request.SessionAccount();
+            Battle battle = BattleOf(request);
+            if (!battle.Ended.Add(account.Id))
+            {
+                throw new CallError(ECallServerError.BadParameters);
+            }
+            int teams = Math.Max(battle.Teams.Count, 1);
+            int position = Math.Min(Math.Max(Number(request, "position"), 1), teams);
+            int kills = Math.Min(Number(request, "kills"), battle.KillsBy(account.Id));
+            bool won = position == 1;
+
+            int oldElo = account.Elo;
+            account.Elo = Math.Max(0, account.Elo + 15 * (teams + 1 - 2 * position));
+
+            int finishXP = 10;
+            int winXP = won ? 20 : 0;
+            int killXP = 5 * kills;
+            int damageXP = Number(request, "damagePoints") / 100;
+            int timeXP = Number(request, "time") / 10;
+            int xpDelta = finishXP + winXP + killXP + damageXP + timeXP;
+            PlayerData data = GameDataCommands.Player(request);
+            PlayerData.Character main = data.characters[data.main_player_id];
+            main.xp += xpDelta;
+            while (main.xp >= 100 * (main.level + 1))
+            {
+                main.xp -= 100 * (main.level + 1);
+                main.level++;
+            }
+
+            int goldEarned = 10 * (teams - position + 1) + 2 * kills;
+            PlayerData.Record record = data.Player();
+            int gold;
+            record.resources.TryGetValue("gold", out gold);
+            record.resources["gold"] = gold + goldEarned;
+            var chests = new Dictionary<string, object>();
+            string victoryChest = null;
+            if (won)
+            {
+                victoryChest = "chest_" + battle.Id;
+                string template = ((JObject)request.State.Static.Json["chests"]).Properties().First().Name;
+                chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template };
+            }
+
+            return new Dictionary<string, object>
+            {
+                { "position", position },
+                { "eloDelta", account.Elo - oldElo },
+                { "xpDelta", xpDelta },
+                { "timeXP", timeXP },
+                { "finishXP", finishXP },
+                { "winXP", winXP },
+                { "killXP", killXP },
+                { "damageXP", damageXP },
+                { "victoryChest", victoryChest },
+                { "goldEarned", goldEarned },
+                { "player", account.ToPlayer() },
+                { "dynamicData", new Dictionary<string, object>
+                    {
+                        { "players", new Dictionary<string, object> { { record.id, record } } },
+                        { "characters", new Dictionary<string, object> { { main.id, main } } },
+                        { "playerChests", chests }
+                    }
+                }
+            };
+        }
+
+        private static Battle BattleOf(Request request)
+        {
+            Battle battle;
+            if (!request.State.Battles.TryGetValue(request.Get("battleId"), out battle))
+            {
+                throw new CallError(ECallServerError.BadParameters);
+            }
+            return battle;
+        }
+
+        private static int Number(Request request, string name)
+        {
+            int value;
+            if (!int.TryParse(request.Get(name), out value))
+            {
+                throw new CallError(ECallServerError.BadParameters);
+            }
+            return value;
+        }
+    }
+}

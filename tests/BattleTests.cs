@@ -1,0 +1,233 @@
+using System.Collections.Generic;
+using System.Linq;
+using BehaviorDesigner.Runtime;
+using UnityEngine;
+using Xunit;
+using Zaltanix.GameServer;
+using Zaltanix.Host;
+using zaltanix.corebase.user;
+using zaltanix.killshow;
+using Zenject;
+
+namespace Zaltanix.Tests
+{
+    /// <summary>
+    /// The battle, through the host's battle scene against a server stand-in: a whole battle with
+    /// bots, and the rules it rests on in a started match whose bots and player stand still.
+    /// </summary>
+    public class BattleTests : System.IDisposable
+    {
+        /// <summary>
+        /// Out of the battle's room, which outlives the scene.
+        /// </summary>
+        public void Dispose()
+        {
+            PhotonNetwork.Disconnect();
+        }
+
+        [Fact]
+        public void ABattleWithBotsPlaysToItsEndAndTheServersReplyGoesToThePlayersData()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                var log = new List<string>();
+                Application.LogCallback record = (message, trace, type) => log.Add(message);
+                Application.logMessageReceived += record;
+                int exit = BattleScene.Run();
+                Application.logMessageReceived -= record;
+
+                Assert.True(exit == 0, string.Join("\n", log.Skip(log.Count - 20)));
+                Assert.Contains("#battle# the match starts", log);
+                Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
+                FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
+                CallBattleEnd reply = finish.callBattleEnd;
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                GameDynamicModel data = Container.Resolve<GameDynamicModel>("localplayer");
+                var account = (CharacterDynamicModel)data.GetMainCharacter();
+                Assert.Equal(finish.previousElo + reply.eloDelta, ProjectContext.Instance.Container.Resolve<UserModel>("localplayer").elo.Value);
+                Assert.Equal(500 + reply.goldEarned, data.players.Values.Single().resources["gold"]);
+                Assert.Equal(server.characters[account.id].xp, account.xp);
+                Assert.Equal(server.characters[account.id].level, account.level);
+                Assert.Equal(reply.finishXP + reply.winXP + reply.killXP + reply.damageXP + reply.timeXP, reply.xpDelta);
+            }
+        }
+
+        [Fact]
+        public void ASkillUsedWaitsOutItsCooldownBeforeItCanBeUsedAgain()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                SkillModel rocket = Skill(local, "rocket");
+                var skills = Get<SkillSystem>();
+
+                skills.UseSkill(rocket, Vector3.forward);
+                // The rocket sets its own cooldown when it fires.
+                float cooldown = rocket.cooldownLeft.Value;
+                Assert.True(cooldown > 0f);
+                BattleScene.Play(() => false, cooldown / 2f);
+                skills.UseSkill(rocket, Vector3.forward);
+                Assert.InRange(rocket.cooldownLeft.Value, cooldown / 2f - 0.1f, cooldown / 2f + 0.1f);
+
+                Assert.True(BattleScene.Play(() => rocket.cooldownLeft.Value <= 0f, cooldown));
+                skills.UseSkill(rocket, Vector3.forward);
+                Assert.Equal(cooldown, rocket.cooldownLeft.Value);
+            }
+        }
+
+        [Fact]
+        public void UnderADamageBuffHitsDoMoreDamageAndAnImmuneTargetTakesNone()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch("explosive_grenade", "damage_buff");
+                EntityModel enemy = Enemies(local).First();
+                var grenade = (ExplosiveGrenadeCard)Get<SkillSystem>().GetInitializedSkillUse(Skill(local, "explosive_grenade"));
+                var point = new Vector3(0f, 0f, 16f);
+                Place(enemy, point + Vector3.right);
+
+                float unbuffed = Damage(enemy, () => grenade.Impact(point));
+                Get<SkillSystem>().UseSkill(Skill(local, "damage_buff"), Vector3.zero);
+                Assert.True(BattleScene.Play(() => local.state.GetActive(EEntityState.DamageBuff), 1f));
+                float buffed = Damage(enemy, () => grenade.Impact(point));
+                enemy.state.SetActive(EEntityState.Immune, true);
+                float immune = Damage(enemy, () => grenade.Impact(point));
+
+                Assert.Equal(300f, unbuffed, 3);
+                Assert.Equal(300f * 1.5f, buffed, 3);
+                Assert.Equal(0f, immune);
+            }
+        }
+
+        [Fact]
+        public void AGrenadeHitsOnlyTheEnemiesWithinItsRadius()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                var grenade = (ExplosiveGrenadeCard)Get<SkillSystem>().GetInitializedSkillUse(Skill(local, "explosive_grenade"));
+                EntityModel[] enemies = Enemies(local).Take(2).ToArray();
+                EntityModel ally = Characters().First(e => e.teamId == local.teamId && e != local);
+                var point = new Vector3(0f, 0f, 16f);
+                Place(enemies[0], point + new Vector3(2.5f, 0f, 0f));
+                Place(enemies[1], point + new Vector3(-4f, 0f, 0f));
+                Place(ally, point + new Vector3(0f, 0f, 1f));
+
+                float[] hp = new[] { enemies[0], enemies[1], ally }.Select(Hp).ToArray();
+                grenade.Impact(point);
+
+                Assert.True(Hp(enemies[0]) < hp[0]);
+                Assert.Equal(hp[1], Hp(enemies[1]));
+                Assert.Equal(hp[2], Hp(ally));
+            }
+        }
+
+        [Fact]
+        public void ASpeedPowerUpSpeedsItsTakerUpForItsDurationOnly()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                SpeedPowerUpController powerUp = Get<PowerUpSystem>().powerUps.OfType<SpeedPowerUpController>().Single();
+                float speed = local.GetStatValue(KillShowStatType.MOVE_SPEED);
+                Assert.True(BattleScene.Play(() => powerUp.boxCollider.enabled, 10f));
+
+                Place(local, powerUp.cachedTransform.position);
+                Assert.True(BattleScene.Play(() => local.state.GetActive(EEntityState.MoveSpeedBuff), 1f));
+                Assert.Equal(speed * 1.3f, local.GetStatValue(KillShowStatType.MOVE_SPEED), 3);
+                Place(local, Vector3.zero);
+                Assert.False(BattleScene.Play(() => !local.state.GetActive(EEntityState.MoveSpeedBuff), 2.5f));
+                Assert.True(BattleScene.Play(() => !local.state.GetActive(EEntityState.MoveSpeedBuff), 1f));
+
+                Assert.Equal(speed, local.GetStatValue(KillShowStatType.MOVE_SPEED), 3);
+                Assert.False(powerUp.boxCollider.enabled);
+            }
+        }
+
+        [Fact]
+        public void ABotTargetsTheClosestEnemyItSeesNotAHiddenOneOrAnAlly()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                EntityModel bot = Characters().First(e => e.teamId != local.teamId);
+                EntityModel ally = Characters().First(e => e.teamId == bot.teamId && e != bot);
+                EntityModel[] enemies = Characters().Where(e => e.teamId != bot.teamId).Take(3).ToArray();
+                // The wall stands at (0, 1, -8), 4 wide: the enemy behind it is the closest.
+                Place(bot, new Vector3(0f, 0f, -11f));
+                Place(ally, new Vector3(1f, 0f, -11f));
+                Place(enemies[0], new Vector3(0f, 0f, -6f));
+                Place(enemies[1], new Vector3(8f, 0f, -11f));
+                Place(enemies[2], new Vector3(-6f, 0f, -11f));
+                BattleScene.Play(() => false, BattleScene.FrameTime);
+
+                var target = new SharedEntityController();
+                var tree = bot.controller.GetComponent<BehaviorTree>();
+                tree.RootTask = new GetClosestEnemyInSight { targetEntity = target };
+                tree.EnableBehavior();
+                tree.Tick();
+
+                Assert.Same(enemies[2].controller, target.Value);
+            }
+        }
+
+        private static DiContainer Container
+        {
+            get { return Object.FindObjectOfType<BattleInstaller>().GetComponent<SceneContext>().Container; }
+        }
+
+        private static T Get<T>()
+        {
+            return Container.Resolve<T>();
+        }
+
+        /// <summary>
+        /// Plays up to the match's start, with the player taking these cards; then the bots' AI is
+        /// off and the player stands still. Returns the player's character.
+        /// </summary>
+        private static EntityModel StartMatch(params string[] arsenal)
+        {
+            BattlePlayer player = BattleScene.Start();
+            player.fights = false;
+            if (arsenal.Length > 0)
+            {
+                player.arsenal = arsenal;
+            }
+            Assert.True(BattleScene.Play(() => player.isMatchStarted, 30f));
+            Get<AISystem>().DisableAll();
+            return Get<InputSystem>().localCharacter.entityController.model;
+        }
+
+        private static IEnumerable<EntityModel> Characters()
+        {
+            return Get<EntitySystem>().modelManager.models.Where(e => e.type == eEntityType.CHARACTER);
+        }
+
+        private static IEnumerable<EntityModel> Enemies(EntityModel of)
+        {
+            return Characters().Where(e => e.teamId != of.teamId);
+        }
+
+        private static SkillModel Skill(EntityModel entity, string templateId)
+        {
+            return entity.skillModels.First(skill => skill != null && skill.templateId == templateId);
+        }
+
+        private static void Place(EntityModel entity, Vector3 position)
+        {
+            entity.controller.rootTransform.position = position;
+        }
+
+        private static float Hp(EntityModel entity)
+        {
+            return entity.controller.entityReferences.healthController.model.currentHpStat.GetCurrentValue();
+        }
+
+        private static float Damage(EntityModel entity, System.Action hit)
+        {
+            float before = Hp(entity);
+            hit();
+            return before - Hp(entity);
+        }
+    }
+}
