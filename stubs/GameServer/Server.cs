@@ -48,6 +48,7 @@ namespace Zaltanix.GameServer
             RankingCommands.AddTo(_commands);
             FriendCommands.AddTo(_commands);
             MatchmakingCommands.AddTo(_commands);
+            BuyCommands.AddTo(_commands);
         }
 
         public void Start()

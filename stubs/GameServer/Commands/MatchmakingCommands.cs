@@ -100,10 +100,7 @@ namespace Zaltanix.GameServer.Commands
             }
 
             int goldEarned = 10 * (teams - position + 1) + 2 * kills;
-            PlayerData.Record record = data.Player();
-            int gold;
-            record.resources.TryGetValue("gold", out gold);
-            record.resources["gold"] = gold + goldEarned;
+            data.Give("gold", goldEarned);
             var chests = new Dictionary<string, object>();
             string victoryChest = null;
             if (won)
@@ -128,7 +125,7 @@ namespace Zaltanix.GameServer.Commands
                 { "player", account.ToPlayer() },
                 { "dynamicData", new Dictionary<string, object>
                     {
-                        { "players", new Dictionary<string, object> { { record.id, record } } },
+                        { "players", data.players },
                         { "characters", new Dictionary<string, object> { { main.id, main } } },
                         { "playerChests", chests }
                     }
