@@ -1,14 +1,15 @@
 namespace zaltanix.killshow
 {
     /// <summary>
-    /// A flash sale offered to the player: of which template, for which character, since when
-    /// (Unix seconds) and whether it is shown.
+    /// One flash sale offered to the player: the character whose tokens it sells, from startTime
+    /// to endTime (Unix seconds), and whether the shop shows it.
     /// </summary>
     public class IncrementalFlashSaleDynamicModel
     {
         public string templateId;
         public string characterId;
-        public long startTime;
+        public int startTime;
+        public int endTime;
         public bool show;
     }
 }

@@ -4,32 +4,34 @@ using Zaltanix.Core.Game.Base.Model.FlashSales;
 namespace zaltanix.killshow
 {
     /// <summary>
-    /// A flash sale offered to the player, which ends its template's duration after it started.
+    /// A flash sale of the player: its template with its dynamic data.
     /// </summary>
     public class IncrementalFlashSaleModel
     {
+        private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        public IncrementalFlashSaleModel(IncrementalFlashSaleStaticModel staticModel, IncrementalFlashSaleDynamicModel dynamicModel)
+        {
+            Init(staticModel, dynamicModel);
+        }
+
         public IncrementalFlashSaleStaticModel staticModel { get; private set; }
         public IncrementalFlashSaleDynamicModel dynamicModel { get; private set; }
 
-        public IncrementalFlashSaleModel(IncrementalFlashSaleStaticModel newStaticModel, IncrementalFlashSaleDynamicModel newDynamicModel)
+        public string templateId => dynamicModel.templateId;
+
+        public void Init(IncrementalFlashSaleStaticModel staticModel, IncrementalFlashSaleDynamicModel dynamicModel)
         {
-            Init(newStaticModel, newDynamicModel);
+            this.staticModel = staticModel;
+            this.dynamicModel = dynamicModel;
         }
 
-        public string templateId
-        {
-            get { return dynamicModel.templateId; }
-        }
-
-        public void Init(IncrementalFlashSaleStaticModel newStaticModel, IncrementalFlashSaleDynamicModel newDynamicModel)
-        {
-            staticModel = newStaticModel;
-            dynamicModel = newDynamicModel;
-        }
-
+        /// <summary>
+        /// The sale's end, in UTC.
+        /// </summary>
         public DateTime GetEndDate()
         {
-            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(dynamicModel.startTime + staticModel.duration);
+            return Epoch.AddSeconds(dynamicModel.endTime);
         }
     }
 }

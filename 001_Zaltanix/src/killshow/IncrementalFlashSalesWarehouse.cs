@@ -1,9 +1,8 @@
+using zaltanix.corebase;
+
 namespace zaltanix.killshow
 {
-    /// <summary>
-    /// The flash sales offered to the player, by sale number.
-    /// </summary>
-    public class IncrementalFlashSalesWarehouse : zaltanix.corebase.DataWarehouse<IncrementalFlashSaleModel>
+    public class IncrementalFlashSalesWarehouse : DataWarehouse<IncrementalFlashSaleModel>
     {
     }
 }

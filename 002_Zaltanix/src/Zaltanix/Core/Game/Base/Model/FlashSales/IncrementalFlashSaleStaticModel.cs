@@ -1,13 +1,11 @@
 namespace Zaltanix.Core.Game.Base.Model.FlashSales
 {
     /// <summary>
-    /// A flash sale of characters: it lasts duration seconds and sells for price of resource,
-    /// giving tokens.
+    /// A flash sale of character tokens: tokens of the offered character for price of resource.
     /// </summary>
     public class IncrementalFlashSaleStaticModel
     {
         public string id;
-        public int duration;
         public string resource;
         public int price;
         public int tokens;
