@@ -11,6 +11,15 @@ namespace Zaltanix.Core.Analytics
         public Dictionary<string, string> CustomParams { get; private set; }
         public string[] Tags { get; private set; }
 
+        /// <summary>
+        /// The number the event measures (a count, a time), if any.
+        /// </summary>
+        public float? Value { get; private set; }
+
+        public DesignEvent(string id) : this(id, null, null)
+        {
+        }
+
         public DesignEvent(string id, Dictionary<string, string> customParams, string[] tags)
         {
             Id = id;
@@ -18,9 +27,14 @@ namespace Zaltanix.Core.Analytics
             Tags = tags;
         }
 
+        public DesignEvent(string id, Dictionary<string, string> customParams, string[] tags, float value) : this(id, customParams, tags)
+        {
+            Value = value;
+        }
+
         public override string ToString()
         {
-            return "design " + Id + " [" + string.Join(",", Tags) + "]";
+            return "design " + Id + (Value.HasValue ? " " + Value.Value : "") + " [" + string.Join(",", Tags ?? new string[0]) + "]";
         }
     }
 }
