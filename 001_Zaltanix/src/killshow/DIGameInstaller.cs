@@ -1,21 +1,14 @@
 using zaltanix.core;
-using zaltanix.core.common;
 using zaltanix.core.game;
 using zaltanix.core.model.character;
-using zaltanix.fti.zenject;
 using zaltanix.buildings;
-using zaltanix.buildings.inventory;
-using zaltanix.character;
 using zaltanix.corebase;
-using zaltanix.corebase.analytics;
 using Zaltanix.Core.Game.Arenas;
 using Zenject;
 using Zaltanix.Core.Game.Base.Model.Seasons;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Game.Base.Model.Arena;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Model.Statistics;
-using Zaltanix.Core.Game.Base.Network;
 using Zaltanix.Core.Game.Base.System;
 using Zaltanix.Assets.Game.Scripts.Warehouses;
 using Zaltanix.Frameworks.Statistics;
@@ -73,7 +66,7 @@ namespace zaltanix.killshow
 			Container.Bind<Character>()
 				.To<CharacterModel>();
 		
-			Container.Bind<ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel>>()
+			Container.Bind<ICharacterFactory<Character, zaltanix.core.model.character.CharacterStaticModel, zaltanix.core.model.character.CharacterDynamicModel>>()
 				.To<CharacterFactory>();
         
 			//Buildings
