@@ -47,6 +47,8 @@ namespace Zaltanix.GameServer
             InBoxCommands.AddTo(_commands);
             RankingCommands.AddTo(_commands);
             FriendCommands.AddTo(_commands);
+            MatchmakingCommands.AddTo(_commands);
+            BuyCommands.AddTo(_commands);
         }
 
         public void Start()
