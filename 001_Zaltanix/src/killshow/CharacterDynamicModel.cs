@@ -6,7 +6,7 @@ namespace zaltanix.killshow
 {
     /// <summary>
     /// Extends the core character data with the battle fields sent by the server: arsenal card ids,
-    /// elo, experience toward the next level and skins.
+    /// elo and skins.
     /// </summary>
     public class CharacterDynamicModel : zaltanix.core.model.character.CharacterDynamicModel
     {
@@ -15,9 +15,6 @@ namespace zaltanix.killshow
 
         [JsonProperty]
         public int elo;
-
-        [JsonProperty]
-        public int xp;
 
         [JsonProperty]
         public string[] skins;

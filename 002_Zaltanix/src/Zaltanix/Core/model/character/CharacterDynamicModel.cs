@@ -15,7 +15,7 @@ namespace zaltanix.core.model.character
         [JsonIgnore]
         public readonly ReactiveProperty<int> rxLevel = new ReactiveProperty<int>();
         [JsonIgnore]
-        public readonly ReactiveProperty<float> rxXp = new ReactiveProperty<float>();
+        public readonly ReactiveProperty<int> rxXp = new ReactiveProperty<int>();
 
         public int level
         {
@@ -23,7 +23,7 @@ namespace zaltanix.core.model.character
             set { rxLevel.Value = value; }
         }
 
-        public float xp
+        public int xp
         {
             get { return rxXp.Value; }
             set { rxXp.Value = value; }
