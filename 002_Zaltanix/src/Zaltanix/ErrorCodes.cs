@@ -20,5 +20,13 @@ namespace zaltanix
         public const int UserAlreadyHasNick = (int)ECallServerError.UserAlreadyHasNick;
         public const int SocialNetworkLinkDoesNotExist = (int)ECallServerError.SocialNetworkLinkDoesNotExist;
         public const int FriendsNotFriends = (int)ECallServerError.FriendsNotFriends;
+
+        /// <summary>
+        /// A chest command refused: no such chest of the player, the chest is not in the state the
+        /// command needs (or another chest is opening), the player lacks the price.
+        /// </summary>
+        public const int ChestsInvalidInstanceId = 1800;
+        public const int ChestsInvalidState = 1801;
+        public const int ChestsNotEnoughResources = 1802;
     }
 }
