@@ -19,6 +19,7 @@ namespace Zaltanix.GameServer
             public string templateId;
             public int level;
             public int xp;
+            public List<string> arsenal = new List<string>();
         }
 
         public class Item
@@ -55,10 +56,16 @@ namespace Zaltanix.GameServer
             public int lastProductionTime;
         }
 
+        /// <summary>
+        /// An opening chest has status OPENING until finish_time (Unix seconds).
+        /// </summary>
         public class Chest
         {
             public string id;
             public string templateId;
+            public string arena;
+            public string status;
+            public int finish_time;
         }
 
         public Dictionary<string, Record> players = new Dictionary<string, Record>();
@@ -67,6 +74,7 @@ namespace Zaltanix.GameServer
         public Dictionary<string, Inventory> inventories = new Dictionary<string, Inventory>();
         public Dictionary<string, Building> buildings = new Dictionary<string, Building>();
         public Dictionary<string, Chest> playerChests = new Dictionary<string, Chest>();
+        public Dictionary<string, Chest> freeChests = new Dictionary<string, Chest>();
         public string main_player_id;
 
         /// <summary>

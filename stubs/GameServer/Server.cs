@@ -42,6 +42,9 @@ namespace Zaltanix.GameServer
             ItemCommands.AddTo(_commands);
             BuildingCommands.AddTo(_commands);
             ChatCommands.AddTo(_commands);
+            CardCommands.AddTo(_commands);
+            CharacterCommands.AddTo(_commands);
+            ChestCommands.AddTo(_commands);
             QuestCommands.AddTo(_commands);
             ShopCommands.AddTo(_commands);
             InBoxCommands.AddTo(_commands);

@@ -24,6 +24,8 @@ namespace Zaltanix.GameServer
 
         public readonly StaticData Static = StaticData.Load(StaticData.DefaultPath);
 
+        public readonly KillshowData Killshow = KillshowData.Load(KillshowData.DefaultPath);
+
         /// <summary>
         /// Each account's game data, by the account's id.
         /// </summary>

@@ -1,0 +1,85 @@
+// Stand-in for the game server: KillShow's static data that its meta commands read (the arsenal's
+// cards, the characters' levels, chests, the gacha views of their prizes, arenas), from the
+// Killshow/game_data.json that the client reads too.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace Zaltanix.GameServer
+{
+    public class KillshowData
+    {
+        public static readonly string DefaultPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Killshow", "game_data.json");
+
+        /// <summary>
+        /// A card's or a character's levels: what reaching each level costs (fragments of an item,
+        /// an amount of a resource) and the experience it gives the player's main character.
+        /// </summary>
+        public class Levels
+        {
+            public int max_level;
+            public string[] evolution_items = new string[0];
+            public int[] evolution_quantity = new int[0];
+            public string[] evolution_resources = new string[0];
+            public int[] evolution_amounts = new int[0];
+            public int[] experience_obtained = new int[0];
+        }
+
+        public class Character
+        {
+            public int[] HP = new int[0];
+            public int[] ExperienceRequired = new int[0];
+            public string[] EvolutionItems = new string[0];
+            public int[] EvolutionQuantity = new int[0];
+            public string[] EvolutionResources = new string[0];
+            public int[] EvolutionAmount = new int[0];
+            public int[] experience_obtained = new int[0];
+        }
+
+        public class Chest
+        {
+            public string gacha;
+            public int time_to_open;
+            public int open_price;
+        }
+
+        public class GachaView
+        {
+            public int min_gold;
+            public int max_gold;
+            public int tokens;
+        }
+
+        public class Arena
+        {
+            public int variant;
+            public string[] arsenal = new string[0];
+        }
+
+        public class Item
+        {
+            public string entity_id;
+        }
+
+        public Dictionary<string, Levels> arsenal = new Dictionary<string, Levels>();
+        public Dictionary<string, Character> characters = new Dictionary<string, Character>();
+        public Dictionary<string, Chest> chests = new Dictionary<string, Chest>();
+        public Dictionary<string, GachaView> gachaViews = new Dictionary<string, GachaView>();
+        public Dictionary<string, Arena> arenas = new Dictionary<string, Arena>();
+        public Dictionary<string, Item> items = new Dictionary<string, Item>();
+
+        public static KillshowData Load(string path)
+        {
+            return JsonConvert.DeserializeObject<KillshowData>(File.ReadAllText(path));
+        }
+
+        /// <summary>
+        /// The entry of a level's table, the last serving past its end.
+        /// </summary>
+        public static T At<T>(T[] values, int level)
+        {
+            return values[Math.Max(0, Math.Min(level, values.Length - 1))];
+        }
+    }
+}
