@@ -34,6 +34,7 @@ namespace Zaltanix.Host
                 return 1;
             }
             Console.WriteLine("#host# boot completed");
+            LobbyScene.Enter();
             Scenes.ShowLobby();
 
             var input = new Thread(() => { while (Console.In.ReadLine() != null) { } });

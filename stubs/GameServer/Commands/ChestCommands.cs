@@ -95,7 +95,8 @@ namespace Zaltanix.GameServer.Commands
             data.Give("gold", gold);
             prizes.Add(new PlayerData.Prize { json = "gold", value = gold });
             string[] cards = arena != null && arena.arsenal.Length > 0 ? arena.arsenal : killshow.arsenal.Keys.ToArray();
-            string fragment = killshow.items.FirstOrDefault(i => i.Value.entity_id == cards[Random.Next(cards.Length)]).Key;
+            string card = cards[Random.Next(cards.Length)];
+            string fragment = killshow.items.FirstOrDefault(i => i.Value.entity_id == card).Key;
             if (view.tokens > 0 && fragment != null)
             {
                 string stack = fragment + "_" + chest.id;

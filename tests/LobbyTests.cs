@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zaltanix.GameServer;
+using Zaltanix.Host;
+using zaltanix.chests;
+using zaltanix.corebase;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.gachas;
+using zaltanix.inapp;
+using zaltanix.killshow;
+using Zenject;
+using GameDynamicModel = zaltanix.killshow.GameDynamicModel;
+
+namespace Zaltanix.Tests
+{
+    /// <summary>
+    /// What the lobby's buttons do (level a card or a character up, equip a loadout, open a box,
+    /// buy in the shop) through the calls and systems they use, in the lobby's scene against a
+    /// server stand-in; the boxes' reminders scheduled when the game goes to the background.
+    /// </summary>
+    public class LobbyTests
+    {
+        private const int ItemsNoQuantity = 304;
+        private const int BadParameters = 11;
+
+        [Fact]
+        public void ACardLevelsUpForItsFragmentsAndGoldAndGivesExperienceButNotWithoutFragments()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data =>
+                {
+                    data.cards["card_1"] = new PlayerData.Card { id = "card_1", templateId = "explosive_grenade" };
+                    data.items["frags"] = new PlayerData.Item { id = "frags", templateId = "frag_explosive_grenade", quantity = 15 };
+                });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                int gold = server.Held("gold");
+
+                Assert.Null(Send(lobby.Resolve<CallCardLevelUp>(), c => c.cardId = "card_1"));
+
+                Assert.Equal(1, server.cards["card_1"].level);
+                Assert.Equal(5, server.ItemQuantity("frag_explosive_grenade"));
+                Assert.Equal(gold - 50, server.Held("gold"));
+                Assert.Equal(5, server.characters[server.main_player_id].xp);
+                GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
+                Assert.Equal(1, client.cards["card_1"].level);
+                Assert.Equal(gold - 50, client.players.Values.Single().resources["gold"]);
+
+                Assert.Equal(ItemsNoQuantity, Send(lobby.Resolve<CallCardLevelUp>(), c => c.cardId = "card_1"));
+                Assert.Equal(1, server.cards["card_1"].level);
+                Assert.Equal(5, server.ItemQuantity("frag_explosive_grenade"));
+            }
+        }
+
+        [Fact]
+        public void ACharacterLevelsUpForItsFragmentsAndGold()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data =>
+                {
+                    data.characters["blaze"] = new PlayerData.Character { id = "blaze", templateId = "blaze" };
+                    data.items["frags"] = new PlayerData.Item { id = "frags", templateId = "frag_blaze", quantity = 25 };
+                    data.Give("gold", 100);
+                });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                int gold = server.Held("gold");
+
+                Assert.Null(Send(lobby.Resolve<CallCharacterLevelUp>(), c => c.characterId = "blaze"));
+
+                Assert.Equal(1, server.characters["blaze"].level);
+                Assert.Equal(5, server.ItemQuantity("frag_blaze"));
+                Assert.Equal(gold - 100, server.Held("gold"));
+                Assert.Equal(1, lobby.Resolve<GameDynamicModel>("localplayer").characters["blaze"].level);
+            }
+        }
+
+        [Fact]
+        public void ALoadoutTakesOnlyCardsThePlayerOwns()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data =>
+                {
+                    data.characters["blaze"] = new PlayerData.Character { id = "blaze", templateId = "blaze" };
+                    data.cards["card_1"] = new PlayerData.Card { id = "card_1", templateId = "heal_small" };
+                });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+
+                Assert.Null(Send(lobby.Resolve<CallUpdateArsenal>(), c =>
+                {
+                    c.characterId = "blaze";
+                    c.arsenalCardIds = new List<string> { "card_1", null };
+                }));
+                Assert.Equal(new[] { "card_1" }, server.characters["blaze"].arsenal);
+                Assert.Equal(new[] { "card_1" }, lobby.Resolve<GameDynamicModel>("localplayer").characters["blaze"].arsenal);
+
+                Assert.Equal(BadParameters, Send(lobby.Resolve<CallUpdateArsenal>(), c =>
+                {
+                    c.characterId = "blaze";
+                    c.arsenalCardIds = new List<string> { "card_2" };
+                }));
+                Assert.Equal(new[] { "card_1" }, server.characters["blaze"].arsenal);
+            }
+        }
+
+        [Fact]
+        public void ABoxOpensOneAtATimeAndAtOnceForGemsGivingItsPrizes()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data =>
+                {
+                    data.playerChests["box_1"] = new PlayerData.Chest { id = "box_1", templateId = "WOODEN_CHEST", arena = "ARENA_1" };
+                    data.playerChests["box_2"] = new PlayerData.Chest { id = "box_2", templateId = "WOODEN_CHEST", arena = "ARENA_1" };
+                    data.Give("gems", 100);
+                });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
+                foreach (string id in server.playerChests.Keys)
+                {
+                    client.SetPlayerChest(id, new ChestDynamicModel { id = id, templateId = "WOODEN_CHEST", arena = "ARENA_1" });
+                }
+                var chests = lobby.Resolve<ChestSystem>();
+                int gold = server.Held("gold");
+                int gems = server.Held("gems");
+
+                Assert.Null(Chest(done => chests.StartOpen("box_1", () => done(null), code => done(code))));
+                Assert.True(client.GetPlayerChest("box_1").isOpening);
+                TimeSpan left;
+                Assert.InRange(chests.GetOpenInstantlyPriceQuantity(client.GetPlayerChest("box_1"), out left), 60, 61);
+                Assert.Equal(ErrorCodesChestsInvalidState, Chest(done => chests.StartOpen("box_2", () => done(null), code => done(code))));
+                Assert.Equal(ErrorCodesChestsInvalidState, Chest(done => chests.FinishOpen("box_1", "0", p => done(null), code => done(code))));
+
+                GachaPrizesModel[] prizes = null;
+                Assert.Null(Chest(done => chests.FinishOpenInstantly("box_1", "0", p => { prizes = p; done(null); }, code => done(code))));
+
+                Assert.InRange(server.Held("gems"), gems - 61, gems - 60);
+                Assert.False(server.playerChests.ContainsKey("box_1"));
+                Assert.Null(client.GetPlayerChest("box_1"));
+                GachaPrizesModel goldPrize = prizes.Single(p => p.json == "gold");
+                Assert.InRange(goldPrize.value, 20, 40);
+                Assert.Equal(gold + goldPrize.value, server.Held("gold"));
+                Assert.Equal(5, prizes.Single(p => p.json != "gold").value);
+                Assert.Equal(gold + goldPrize.value, client.players.Values.Single().resources["gold"]);
+            }
+        }
+
+        [Fact]
+        public void AShopOfferIsBoughtWithItsPriceAndGivesItsResource()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data => { });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                int gems = server.Held("gems");
+                int wood = server.Held("wood");
+                var offer = (zaltanix.killshow.InGameStaticModel)lobby.Resolve<GameStaticModel>().GetInGame("WOOD_PACK_1");
+                var shop = lobby.Resolve<InGameSystem>();
+                bool ended = false;
+
+                shop.Purchase(offer, "Shop", call => ended = true);
+
+                Assert.True(Loop.RunUntil(() => ended, 5f));
+                Assert.Equal(PURCHASE_RESULT.SUCCESS, shop.LastPurchaseResult);
+                Assert.Equal(gems - 10, server.Held("gems"));
+                Assert.Equal(wood + 100, server.Held("wood"));
+                Assert.Equal(wood + 100, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("wood"));
+            }
+        }
+
+        [Fact]
+        public void GoingToTheBackgroundSchedulesTheOpeningBoxesReminder()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data => { });
+                GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
+                int now = lobby.Resolve<zaltanix.coreserver.controllers.ServerTimeController>().GetServerTimestamp();
+                var box = new ChestDynamicModel { id = "box_1", templateId = "WOODEN_CHEST", status = ChestsConstants.OPENING, finish_time = now + 600 };
+                client.SetPlayerChest(box.id, box);
+                client.chestWarehouse.Register(box.id, Chest(box, lobby));
+                var generator = new GameObject("Notifications").AddComponent<KillshowLocalNotificationGenerator>();
+                lobby.InjectGameObject(generator.gameObject);
+
+                PlayerLoop.ApplicationPause(true);
+
+                var scheduled = generator.scheduled.Single();
+                Assert.Equal("Box open", scheduled.subtitle);
+                Assert.InRange(scheduled.delaySeconds, 590, 600);
+
+                PlayerLoop.ApplicationPause(false);
+                box.status = null;
+                PlayerLoop.ApplicationPause(true);
+
+                Assert.Equal("Boxes waiting", generator.scheduled.Single().subtitle);
+                Assert.Equal(300, generator.scheduled.Single().delaySeconds);
+            }
+        }
+
+        private const int ErrorCodesChestsInvalidState = zaltanix.ErrorCodes.ChestsInvalidState;
+
+        /// <summary>
+        /// Boots, gives the server's player what the test needs, and enters the lobby's scene.
+        /// </summary>
+        private static DiContainer Lobby(ServerSandbox sandbox, Action<PlayerData> seed)
+        {
+            var boot = Scenes.Boot();
+            Assert.True(Loop.RunUntil(() => boot.bootCompleted, 10f));
+            seed(sandbox.Server.State.Players.Values.Single());
+            return LobbyScene.Enter().Container;
+        }
+
+        /// <summary>
+        /// Sends the call and waits for its reply: null when it succeeded, else its error code.
+        /// </summary>
+        private static int? Send<T>(T call, Action<T> set) where T : CallBase
+        {
+            set(call);
+            int? result = -1;
+            call.Call(c => result = null, c => result = c.errorCode);
+            Assert.True(Loop.RunUntil(() => result != -1, 5f));
+            return result;
+        }
+
+        private static int? Chest(Action<Action<int?>> run)
+        {
+            int? result = -1;
+            run(code => result = code);
+            Assert.True(Loop.RunUntil(() => result != -1, 5f));
+            return result;
+        }
+
+        private static ChestModel Chest(ChestDynamicModel data, DiContainer lobby)
+        {
+            var chest = new ChestModel();
+            chest.Init(data, lobby.Resolve<GameStaticModel>().GetChest(data.templateId));
+            return chest;
+        }
+    }
+}
