@@ -114,6 +114,7 @@ namespace Zaltanix.Host
             AddInstaller<ChatSceneInstaller>(scene);
             UI(AddInstaller<UIInstaller>(scene));
             scene.Run();
+            ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().tasks = manager;
             manager.StartTasks();
             return manager;
         }
@@ -188,7 +189,9 @@ namespace Zaltanix.Host
 
             Child(project, "PushTokenRRequestService").AddComponent<PushTokenRRequestService>();
 
-            project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
+            var kernelInstaller = project.gameObject.AddComponent<KernelInstaller>();
+            kernelInstaller.kernel = Child(project, "Kernel").AddComponent<zaltanix.kernel.Kernel>();
+            project.Installers.Add(kernelInstaller);
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
             project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());

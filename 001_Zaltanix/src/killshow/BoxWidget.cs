@@ -8,6 +8,7 @@ using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using zaltanix.ui;
 using zaltanix.corebase;
+using zaltanix.resources;
 using zaltanix.chests;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.calls.gachas;

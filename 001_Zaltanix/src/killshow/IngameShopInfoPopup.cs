@@ -5,6 +5,7 @@ using zaltanix.coreserver;
 using zaltanix.ui;
 using zaltanix.corebase.user;
 using Zaltanix.Core.Game.Utils;
+using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using ExitGames.Client.Photon;
 
 using UnityEngine;
