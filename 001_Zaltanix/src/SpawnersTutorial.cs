@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using zaltanix.killshow.tutorial;
 using zaltanix.killshow.sound;
 using zaltanix.killshow.actions;
 

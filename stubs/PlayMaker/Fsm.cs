@@ -5,7 +5,8 @@
 // finished the state sends FINISHED. An event with a transition from the active state moves to its
 // target at once (after the current action's call returns, skipping the state's remaining
 // actions): the old state's entered actions get OnExit, the new state's OnEnter. An event with no
-// transition from the active state is ignored.
+// transition from the active state is ignored. StateEntered is raised as each state is entered,
+// before its actions run.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -41,6 +42,14 @@ namespace HutongGames.PlayMaker
         public bool Started { get; private set; }
 
         public FsmState ActiveState { get; private set; }
+
+        /// <summary>The states in the order they were added.</summary>
+        public FsmState[] States
+        {
+            get { return m_States.ToArray(); }
+        }
+
+        public event Action<FsmState> StateEntered;
 
         public string ActiveStateName
         {
@@ -177,6 +186,7 @@ namespace HutongGames.PlayMaker
                     action.Finished = false;
                     action.Entered = false;
                 }
+                StateEntered?.Invoke(state);
                 state = RunActions(true);
             }
         }

@@ -6,6 +6,7 @@ using zaltanix.corebase.user;
 using zaltanix.coreserver.controllers;
 using zaltanix.ui;
 using zaltanix.kernel;
+using zaltanix.killshow.actions;
 using DoozyUI;
 using Zenject;
 

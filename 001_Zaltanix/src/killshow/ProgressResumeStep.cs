@@ -1,3 +1,4 @@
+using zaltanix.tutorial;
 using zaltanix.tutorial.actions;
 
 using HutongGames.PlayMaker;

@@ -38,7 +38,7 @@ namespace zaltanix.killshow.actions {
 
             switch (condition) {
 
-                case BotCheckConditions.BOT_DEAD:
+                case BotCheckConditions.IS_DEAD:
                     if (tutorialController.ingameController.BotDead()) {
 
                         accomplished = true;

@@ -1,6 +1,7 @@
 using HutongGames.PlayMaker;
 using zaltanix.input;
 using UnityEngine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 namespace zaltanix.killshow.actions
 {

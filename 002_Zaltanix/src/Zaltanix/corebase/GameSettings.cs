@@ -21,5 +21,10 @@ namespace zaltanix.corebase
         /// When on, quests that come in a server reply are not added to the quest warehouses.
         /// </summary>
         public bool DISABLE_REBUILD_WAREHOUSES_IN_QUESTS;
+
+        /// <summary>
+        /// When on, the tutorial does not run, not even for a new player.
+        /// </summary>
+        public bool TUTORIAL_DISABLED;
     }
 }
