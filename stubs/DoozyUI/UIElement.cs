@@ -1,8 +1,11 @@
 // Stand-in for DoozyUI (DoozyUI): UIElement, a named part of the UI that is shown and hidden as a
 // whole. There are no show and hide animations: Show turns the object on at once, Hide turns it
 // off (unless told not to). Elements are found by name through UIManager once they have awoken.
+// The animation events that a scene wires to an element are raised where the animations would
+// run: onInAnimationsStart as it is shown, onOutAnimationsFinish once it is hidden.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace DoozyUI
 {
@@ -13,6 +16,10 @@ namespace DoozyUI
         public string elementName;
 
         public bool isVisible { get; private set; }
+
+        public UnityEvent onInAnimationsStart = new UnityEvent();
+
+        public UnityEvent onOutAnimationsFinish = new UnityEvent();
 
         private void Awake()
         {
@@ -29,6 +36,7 @@ namespace DoozyUI
         {
             gameObject.SetActive(true);
             isVisible = true;
+            onInAnimationsStart.Invoke();
         }
 
         public void Hide(bool instantAction = false, bool shouldDisable = true)
@@ -38,6 +46,7 @@ namespace DoozyUI
             {
                 gameObject.SetActive(false);
             }
+            onOutAnimationsFinish.Invoke();
         }
     }
 }
