@@ -139,7 +139,7 @@ namespace UnityEngine.Networking
 
         private void RequestHttp(Result result)
         {
-            var request = (HttpWebRequest)WebRequest.Create(url);
+            var request = (HttpWebRequest)WebRequest.Create(WebHosts.Resolve(url));
             request.Method = method;
             request.Timeout = System.Threading.Timeout.Infinite;
             if (m_Body != null)
