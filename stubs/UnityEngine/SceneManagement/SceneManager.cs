@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.SceneManagement): SceneManager, the loaded scenes.
 // Scenes have no content here: loading one makes an empty scene (the host builds what it should
 // hold, e.g. from sceneLoaded); a single load first destroys the objects of the loaded scenes,
-// except those kept with DontDestroyOnLoad.
+// except those kept with DontDestroyOnLoad. Unloading a scene destroys its objects.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.StandIn;
@@ -107,6 +107,26 @@ namespace UnityEngine.SceneManagement
         {
             Debug.Log("SceneManager.LoadScene: " + sceneName + " (" + mode + ")");
             PlayerLoop.AtFrameEnd(() => Load(sceneName, mode));
+        }
+
+        /// <summary>Unloads the scene at the end of the current frame, destroying its objects.</summary>
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            var operation = new AsyncOperation();
+            PlayerLoop.AtFrameEnd(() =>
+            {
+                foreach (GameObject root in scene.GetRootGameObjects())
+                {
+                    Object.DestroyImmediate(root);
+                }
+                if (s_Scenes.TryGetValue(scene.handle, out SceneInfo info))
+                {
+                    info.Loaded = false;
+                }
+                s_Loaded.Remove(scene.handle);
+                operation.Complete();
+            });
+            return operation;
         }
 
         private static void Load(string sceneName, LoadSceneMode mode)
