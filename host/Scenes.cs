@@ -73,6 +73,14 @@ namespace Zaltanix.Host
         };
 
         /// <summary>
+        /// Scenes the start can play to their end, after the boot; each returns the exit code.
+        /// </summary>
+        public static readonly Dictionary<string, Func<int>> PlayScenes = new Dictionary<string, Func<int>>
+        {
+            { "Battle", BattleScene.Run },
+        };
+
+        /// <summary>
         /// The game server's address, when not the one CoreServerSettings holds (env
         /// ZALTANIX_SERVER_URL).
         /// </summary>
@@ -111,13 +119,13 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The scene's UI: the root that holds the game's menus, with their provider and
-        /// controller, and the music system.
+        /// The scene's UI: the root that will hold the menus, with their provider and controller
+        /// (the menus' prefabs among the resources), and the music system.
         /// </summary>
-        private static void UI(UIInstaller installer)
+        internal static void UI(UIInstaller installer)
         {
+            Prefabs.BuildMenus();
             var ui = new GameObject("UI");
-            Prefabs.BuildMenus(ui.transform);
             installer.menuProvider = ui.AddComponent<MenuProvider>();
             installer.menuController = ui.AddComponent<MenuController>();
             installer.audioSystem = new GameObject("FMODAudioSystem").AddComponent<FMODAudioSystem>();

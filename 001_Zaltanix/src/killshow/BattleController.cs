@@ -60,11 +60,16 @@ namespace zaltanix.killshow
         private OffScreenIndicatorSystem _offScreenIndicatorSystem;
         [Inject]
         private ServerBattleController _serverBattleController;
+        [Inject(Id = "localplayer")]
+        private GameDynamicModel _gameDynamicModel;
+        [Inject(Id = "localplayer")]
+        private zaltanix.corebase.user.UserModel _userModel;
 
         public MapController mapController;
         public SmoothFollowing smoothFollow;
 
         private bool _isBattleEndSent;
+        private FinishBattleMenuModel _before;
 
         public float roundDuration { get; private set; }
         public bool isBattleInitialized { get; private set; }
@@ -74,6 +79,25 @@ namespace zaltanix.killshow
         /// What the finish screen shows, once the server answered the battle's end.
         /// </summary>
         public FinishBattleMenuModel finishBattleMenuModel { get; private set; }
+
+        /// <summary>
+        /// A character for a menu's preview: its entity is made as a battle character's, of that
+        /// team and player, at the origin; the caller places it.
+        /// </summary>
+        public CharacterController CreatePreviewCharacter(int teamId, CharacterModel characterModel, RoomPlayerModel roomPlayer)
+        {
+            int entityId = roomPlayer.nextEntityId++;
+            characterModel.id = entityId;
+            _characterSystem.AddModel(characterModel);
+            EntityModel entityModel = _characterSystem.CreateCharacterEntityModel(entityId, characterModel, roomPlayer.roomPlayerId, teamId, true);
+            _entitySystem.CreateEntity(entityModel, "CharacterEntity", Vector3.zero, Quaternion.identity);
+            return characterModel.controller;
+        }
+
+        public void RemovePreviewCharacter(CharacterController characterController)
+        {
+            _entitySystem.RequestRemoveEntity(characterController.model.id);
+        }
 
         public void InitializeBattle()
         {
@@ -126,17 +150,29 @@ namespace zaltanix.killshow
             _isBattleEndSent = true;
             _inputSystem.Disable();
             _aiSystem.DisableAll();
+            var account = (CharacterDynamicModel)_gameDynamicModel.GetMainCharacter();
+            _before = new FinishBattleMenuModel
+            {
+                previousLevel = account != null ? account.level : 0,
+                previousExperience = account != null ? account.xp : 0,
+                previousElo = _userModel.elo.Value
+            };
             _serverBattleController.BattleEnd(OnBattleEndReply);
         }
 
+        /// <summary>
+        /// The reply has already updated the player's data: its account's level and experience
+        /// now are the "original" ones the finish screen animates to from the previous ones.
+        /// </summary>
         private void OnBattleEndReply(CallBattleEnd callBattleEnd)
         {
-            finishBattleMenuModel = new FinishBattleMenuModel
-            {
-                localRoomPlayerModel = _lobbySystem.model.localPlayer,
-                callBattleEnd = callBattleEnd,
-                showResultAnimation = true
-            };
+            var account = (CharacterDynamicModel)_gameDynamicModel.GetMainCharacter();
+            _before.localRoomPlayerModel = _lobbySystem.model.localPlayer;
+            _before.callBattleEnd = callBattleEnd;
+            _before.showResultAnimation = true;
+            _before.originalLevel = account != null ? account.level : 0;
+            _before.originalExperience = account != null ? account.xp : 0;
+            finishBattleMenuModel = _before;
         }
 
         public void EndBattle()
