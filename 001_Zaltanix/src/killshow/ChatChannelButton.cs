@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game.Utils;
-using Zaltanix.Core.Game.FunctionalElements;
 
 using DG.Tweening;
 using Zenject;

@@ -8,7 +8,6 @@ using EnhancedUI.EnhancedScroller;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.AssetsProviders;
 using zaltanix.core.game.chat;
-using zaltanix.core.game.client.data.remote;
 using zaltanix.ui;
 
 using DG.Tweening;
@@ -235,17 +234,17 @@ namespace zaltanix.killshow
         {
             chatStatus = _chatController.GetFriendStatus(friend.Nick);
 
-            // PLAYING is shown as "in party" and PLAYING_GAME as "playing"; any other status,
+            // IN_PARTY is shown as "in party" and PLAYING as "playing"; any other status,
             // including unknown ones, is shown as offline.
             switch(chatStatus)
             {
-                case ChatController.ChatStatus.ONLINE:
+                case ChatController.ChatStatus.CONNECTED:
                     ShowOnLine();
                 break;
-                case ChatController.ChatStatus.PLAYING:
+                case ChatController.ChatStatus.IN_PARTY:
                     ShowInParty();
                 break;
-                case ChatController.ChatStatus.PLAYING_GAME:
+                case ChatController.ChatStatus.PLAYING:
                     ShowPlaying();
                 break;
                 default:

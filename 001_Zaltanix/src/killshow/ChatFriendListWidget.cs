@@ -3,9 +3,7 @@ using UnityEngine.UI;
 
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
-using Zaltanix.Core.Game.FunctionalElements;
 using zaltanix.core.game.chat;
-using zaltanix.core.game.client.data.remote;
 using zaltanix.coreserver;
 using zaltanix.coreserver.friends;
 

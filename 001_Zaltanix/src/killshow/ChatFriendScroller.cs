@@ -8,11 +8,9 @@ using EnhancedUI.EnhancedScroller;
 
 using Zaltanix.Core.Game.Utils;
 using zaltanix.core.game.chat;
-using zaltanix.core.game.client.data.remote;
 using zaltanix.coreserver;
 using zaltanix.injection;
 using zaltanix.ui;
-using zaltanix.coreserver.match;
 using zaltanix.coreserver.friends;
 
 namespace zaltanix.killshow

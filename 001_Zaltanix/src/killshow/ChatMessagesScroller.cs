@@ -181,7 +181,7 @@ namespace zaltanix.killshow
                     else
                     {
                         cellView.timeLapsedLabel.text = string.Format( timeLapsedFormat,
-                            timeLapsed.ToShortReadableTime( 2, ExtensionMethods.TIME_UNIT.Seconds, ExtensionMethods.TIME_UNIT.Minutes ) );
+                            timeLapsed.ToShortReadableTime( 2, TIME_UNIT.Seconds, TIME_UNIT.Minutes ) );
                     }
                 }
 

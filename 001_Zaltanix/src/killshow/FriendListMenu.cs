@@ -2,32 +2,15 @@ using zaltanix.coreserver.controllers;
 using zaltanix.corebase;
 using zaltanix.coreserver.controllers;
 using zaltanix.coreserver;
-using zaltanix.corebase.global_state;
-using zaltanix.corebase.shields;
-using zaltanix.corebase.announcements;
-using zaltanix.corebase.chats;
-using zaltanix.coreserver.calls.chats;
-using zaltanix.coreserver.calls.accounts;
-using zaltanix.coreserver.calls.global_state;
-using zaltanix.coreserver.calls.errors;
-using zaltanix.coreserver.calls.avatars;
-using zaltanix.coreserver.calls.titles;
-using zaltanix.coreserver.calls.announcements;
 using zaltanix.ui;
-using zaltanix.utils;
-using zaltanix.network;
-using zaltanix.corebase.utils;
 using zaltanix.corebase.user;
 using Zaltanix.Core.Game.Utils;
-using Photon.Chat;
 using ExitGames.Client.Photon;
 
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using zaltanix.corebase.advertising;
 
-using zaltanix.socialserver;
 using zaltanix.coreserver.controllers;
 
 using zaltanix.corebase;
@@ -103,7 +86,7 @@ namespace zaltanix.killshow{
 
             // Clicks are ignored while hidden or on friends who are not available, so the menu
             // stays open for another choice.
-            if (!isVisible || chatFriendButton.chatStatus != ChatDataController.eStatus.AVAILABLE)
+            if (!isVisible || chatFriendButton.chatStatus != zaltanix.core.game.chat.ChatController.ChatStatus.CONNECTED)
             {
                 return;
             }

@@ -83,6 +83,14 @@ namespace zaltanix.killshow
         }
 
         /// <summary>
+        /// A player in no party leads its own.
+        /// </summary>
+        public bool IsPartyHost()
+        {
+            return !model.partyPlayers.Exists(player => player.isPartyHost);
+        }
+
+        /// <summary>
         /// Connects and makes a room of one, as the tutorial plays in.
         /// </summary>
         public void Connect()

@@ -20,5 +20,11 @@ namespace zaltanix
         public const int UserAlreadyHasNick = (int)ECallServerError.UserAlreadyHasNick;
         public const int SocialNetworkLinkDoesNotExist = (int)ECallServerError.SocialNetworkLinkDoesNotExist;
         public const int FriendsNotFriends = (int)ECallServerError.FriendsNotFriends;
+        public const int FriendsInvalidUser = (int)ECallServerError.FriendsInvalidUser;
+        public const int FriendsMaxFriendsReached = (int)ECallServerError.FriendsMaxFriendsReached;
+        public const int FriendsUserAlreadyFriend = (int)ECallServerError.FriendsUserAlreadyFriend;
+        public const int FriendsUserAlreadyPending = (int)ECallServerError.FriendsUserAlreadyPending;
+        public const int FriendsOtherMaxFriendsReached = (int)ECallServerError.FriendsOtherMaxFriendsReached;
+        public const int FriendsTodayMaxFriendsReached = (int)ECallServerError.FriendsTodayMaxFriendsReached;
     }
 }

@@ -17,5 +17,15 @@ namespace zaltanix.coreserver.friends
 
         [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public Dictionary<string, Friend> invited = new Dictionary<string, Friend>();
+
+        /// <summary>
+        /// The friend of that nick; null when it is none of the player's friends.
+        /// </summary>
+        public Friend GetFriendByNick(string nick)
+        {
+            Friend friend;
+            friends.TryGetValue(nick, out friend);
+            return friend;
+        }
     }
 }
