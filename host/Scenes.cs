@@ -312,7 +312,7 @@ namespace Zaltanix.Host
         /// <summary>
         /// The friends' installer, which is internal to the game's assembly: Unity finds it by name.
         /// </summary>
-        private static readonly Type FriendSystemInstaller =
+        internal static readonly Type FriendSystemInstaller =
             typeof(DIQuestsSystemInstaller).Assembly.GetType("Zaltanix.Assets.Game.Scripts.Installers.DIFriendSystemInstaller", true);
 
         /// <summary>
@@ -376,7 +376,7 @@ namespace Zaltanix.Host
             return context;
         }
 
-        private static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
+        internal static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
         {
             var installer = context.gameObject.AddComponent<T>();
             context.Installers.Add(installer);

@@ -10,8 +10,11 @@ using zaltanix.core.game.chat;
 using zaltanix.core.game.chat.events;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
+using zaltanix.coreserver.friends;
+using zaltanix.killshow;
 using zaltanix.taskmanager;
 using ChatStatus = zaltanix.core.game.chat.ChatController.ChatStatus;
+using CommandType = zaltanix.killshow.ChatCommandController.ChatCommandType;
 
 namespace Zaltanix.Tests
 {
@@ -48,6 +51,14 @@ namespace Zaltanix.Tests
         /// </summary>
         private ChatController SecondPlayer(string nick, string region)
         {
+            return Player(nick, region, false).Resolve<ChatController>();
+        }
+
+        /// <summary>
+        /// Another player of the scene; with a party, its own lobby and party controller too.
+        /// </summary>
+        private DiContainer Player(string nick, string region, bool withParty)
+        {
             var container = new DiContainer(Object.FindObjectOfType<SceneContext>().Container);
             var user = new GameObject(nick);
             var userController = user.AddComponent<UserController>();
@@ -55,15 +66,26 @@ namespace Zaltanix.Tests
             userController.View.Model.nick.Value = nick;
             container.Bind<UserController>().FromInstance(userController).AsSingle();
             container.BindAllInterfacesAndSelf<MessageBus>().To<MessageBus>().AsSingle();
-            Listen(container.Resolve<IMessageBus>(), _bobEvents);
-
             var chat = user.AddComponent<ChatController>();
+            container.Bind<ChatController>().FromInstance(chat).AsSingle();
+            if (withParty)
+            {
+                user.AddComponent<PhotonView>();
+                container.Bind<LobbySystem>().FromInstance(user.AddComponent<LobbySystem>()).AsSingle();
+                container.BindAllInterfacesAndSelf<ChatCommandController>().To<ChatCommandController>().AsSingle();
+                container.Resolve<ChatCommandController>().Initialize();
+            }
+            else
+            {
+                Listen(container.Resolve<IMessageBus>(), _bobEvents);
+            }
+
             container.Inject(chat);
             chat.Initialize();
             chat.chatRegion = region;
             chat.Connect();
             Assert.True(Loop.RunUntil(() => chat.GetChannel(region) != null, 5f));
-            return chat;
+            return container;
         }
 
         private static void Listen(IMessageBus bus, List<IMessageBusEvent> events)
@@ -160,24 +182,109 @@ namespace Zaltanix.Tests
         }
 
         /// <summary>
-        /// A party invite travels as a private command: only the invited player hears it, and it
-        /// stays out of both histories.
+        /// The lobby's chat (the booted player, "guest") and the party controller of each player.
         /// </summary>
+        private static DiContainer Lobby()
+        {
+            SceneContext lobby = LobbyScene.Start();
+            var chat = lobby.Container.Resolve<ChatController>();
+            Assert.True(Loop.RunUntil(() => chat.IsConnected && chat.GetChannel(chat.chatRegion) != null, 5f));
+            return lobby.Container;
+        }
+
+        private static List<(PartyPlayerModel, CommandType)> Heard(DiContainer player)
+        {
+            var heard = new List<(PartyPlayerModel, CommandType)>();
+            player.Resolve<ChatCommandController>().onCommandReceived += (model, type) => heard.Add((model, type));
+            return heard;
+        }
+
+        private static string[] Party(DiContainer player)
+        {
+            return player.Resolve<LobbySystem>().model.partyPlayers.Select(p => p.friendModel.Nick + (p.isJoinConfirmed ? "" : "?")).ToArray();
+        }
+
         [Fact]
-        public void ACommandReachesOnlyTheNamedPlayerAndStaysOutOfTheHistory()
+        public void APartyInviteReachesTheInvitedPlayerWhoJoinsTheHostsPartyUntilTheHostLeaves()
         {
             using (new ServerSandbox())
             {
-                ChatController guest = Boot();
-                ChatController bob = SecondPlayer(Bob, guest.chatRegion);
+                DiContainer guest = Lobby();
+                var guestHeard = Heard(guest);
+                DiContainer bob = Player(Bob, guest.Resolve<ChatController>().chatRegion, true);
+                var bobHeard = Heard(bob);
+                var guestLobby = guest.Resolve<LobbySystem>();
+                var bobLobby = bob.Resolve<LobbySystem>();
 
-                guest.SendPrivateCommand(Bob, 1, "invite");
-                Assert.True(Loop.RunUntil(() => _bobEvents.OfType<ChatCommandReceivedEvent>().Any(), 5f));
-                ChatCommandReceivedEvent command = _bobEvents.OfType<ChatCommandReceivedEvent>().Single();
-                Assert.Equal(new object[] { "guest", 1, "invite" }, new object[] { command.Sender, command.Message.CommandValue, command.Message.MessageText });
-                Assert.Null(bob.GetMessageHistory("guest"));
-                Assert.Null(guest.GetMessageHistory(Bob));
-                Assert.DoesNotContain(_bobEvents, e => e is ChatMessageReceivedEvent);
+                var invited = new PartyPlayerModel(null, new Friend { Nick = Bob, Level = 3 });
+                guest.Resolve<ChatCommandController>().SendPartyInvite(invited);
+                Assert.Equal(new[] { "bob?" }, Party(guest));
+                Assert.True(guestLobby.IsPartyHost() && !guestLobby.model.AreAllPartyJoinConfirmed());
+                Assert.True(Loop.RunUntil(() => bobHeard.Count == 1, 5f));
+                (PartyPlayerModel host, CommandType invite) = bobHeard[0];
+                Assert.Equal(new object[] { CommandType.NEW_PARTY_INVITE, "guest" }, new object[] { invite, host.friendModel.Nick });
+                Assert.Empty(Party(bob));
+
+                bob.Resolve<ChatCommandController>().AcceptPartyInvite(host);
+                Assert.Equal(new[] { "guest" }, Party(bob));
+                Assert.False(bobLobby.IsPartyHost());
+                Assert.True(Loop.RunUntil(() => guestHeard.Count == 1, 5f));
+                Assert.Equal((invited, CommandType.PARTY_INVITE_ACCEPT), guestHeard[0]);
+                Assert.True(guestLobby.model.AreAllPartyJoinConfirmed());
+                Assert.Equal(ChatStatus.IN_PARTY, bob.Resolve<ChatController>().chatStatus);
+                Assert.Null(bob.Resolve<ChatController>().GetMessageHistory("guest"));
+
+                guest.Resolve<ChatCommandController>().LeaveParty();
+                Assert.True(Loop.RunUntil(() => bobHeard.Count == 2, 5f));
+                Assert.Equal((host, CommandType.PARTY_LEAVE), bobHeard[1]);
+                Assert.Empty(Party(bob));
+                Assert.True(bobLobby.IsPartyHost());
+                Assert.Equal(ChatStatus.CONNECTED, bob.Resolve<ChatController>().chatStatus);
+            }
+        }
+
+        /// <summary>
+        /// Who joins learns of the other members from the host, and they of it; an invite turned
+        /// down is a kick for them; a member who leaves goes from every list.
+        /// </summary>
+        [Fact]
+        public void WhoJoinsLearnsOfTheOthersAndATurnedDownInviteOrALeaverGoesFromEveryList()
+        {
+            using (new ServerSandbox())
+            {
+                DiContainer guest = Lobby();
+                string region = guest.Resolve<ChatController>().chatRegion;
+                DiContainer bob = Player(Bob, region, true);
+                DiContainer carol = Player("carol", region, true);
+                DiContainer dave = Player("dave", region, true);
+                var carolHeard = Heard(carol);
+                var daveHeard = Heard(dave);
+                var host = guest.Resolve<ChatCommandController>();
+
+                host.SendPartyInvite(new PartyPlayerModel(null, new Friend { Nick = Bob }));
+                host.SendPartyInvite(new PartyPlayerModel(null, new Friend { Nick = "carol" }));
+                Assert.True(Loop.RunUntil(() => carolHeard.Count == 1, 5f));
+                carol.Resolve<ChatCommandController>().AcceptPartyInvite(carolHeard[0].Item1);
+                Assert.True(Loop.RunUntil(() => Party(carol).Length == 2, 5f));
+                Assert.Equal(new[] { "guest", "bob?" }, Party(carol));
+
+                host.SendPartyInvite(new PartyPlayerModel(null, new Friend { Nick = "dave" }));
+                Assert.True(Loop.RunUntil(() => Party(carol).Length == 3 && daveHeard.Count == 1, 5f));
+                dave.Resolve<ChatCommandController>().AcceptPartyInvite(daveHeard[0].Item1);
+                Assert.True(Loop.RunUntil(() => Party(carol).Last() == "dave" && Party(dave).Length == 3, 5f));
+                Assert.Equal(new[] { "guest", "bob?", "carol" }, Party(dave));
+                Assert.Equal(new[] { "bob?", "carol", "dave" }, Party(guest));
+
+                bob.Resolve<ChatCommandController>().RejectPartyInvite(new PartyPlayerModel(null, new Friend { Nick = "guest" }));
+                Assert.True(Loop.RunUntil(() => Party(carol).Length == 2 && Party(dave).Length == 2, 5f));
+                Assert.Equal(CommandType.PARTY_KICK_PLAYER, carolHeard.Last().Item2);
+                Assert.Equal(new[] { "carol", "dave" }, Party(guest));
+                Assert.True(guest.Resolve<LobbySystem>().model.AreAllPartyJoinConfirmed());
+
+                dave.Resolve<ChatCommandController>().LeaveParty();
+                Assert.True(Loop.RunUntil(() => Party(guest).Length == 1 && Party(carol).Length == 1, 5f));
+                Assert.Equal(new[] { "guest" }, Party(carol));
+                Assert.Empty(Party(dave));
             }
         }
 

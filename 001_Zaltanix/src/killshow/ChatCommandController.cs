@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using zaltanix.core.game.chat;
 using zaltanix.core.game.chat.events;
 using zaltanix.corebase;
+using zaltanix.corebase.user;
 using zaltanix.coreserver.friends;
 using zaltanix.json;
 using Zaltanix.Kernel;
@@ -42,6 +44,8 @@ namespace zaltanix.killshow
         [Inject]
         private FriendsSystem _friendsSystem;
         [Inject]
+        private UserController _userController;
+        [Inject]
         private IJsonSystem _json;
         [Inject]
         private IMessageBusGlobalSubscriber _messageBus;
@@ -72,12 +76,11 @@ namespace zaltanix.killshow
         #region Party actions
         public void SendPartyInvite(PartyPlayerModel partyPlayerModel)
         {
-            LobbyModel lobbyModel = _lobbySystem.model;
-            foreach (PartyPlayerModel member in lobbyModel.partyPlayers)
+            foreach (PartyPlayerModel member in JoinedMembers())
             {
                 Send(member, ChatCommandType.PARTY_ADD_INVITED_PLAYER_INFO, partyPlayerModel);
             }
-            lobbyModel.partyPlayers.Add(partyPlayerModel);
+            _lobbySystem.model.partyPlayers.Add(partyPlayerModel);
             Send(partyPlayerModel, ChatCommandType.NEW_PARTY_INVITE, null);
             _chatController.SetStatus((int)ChatController.ChatStatus.IN_PARTY);
         }
@@ -114,6 +117,14 @@ namespace zaltanix.killshow
             _chatController.SendPrivateCommand(receiver.friendModel.Nick, (int)commandType, text);
         }
 
+        /// <summary>
+        /// Only who has joined hears of the party; an invited player learns of it on accepting.
+        /// </summary>
+        private List<PartyPlayerModel> JoinedMembers()
+        {
+            return _lobbySystem.model.partyPlayers.FindAll(member => member.isJoinConfirmed);
+        }
+
         private Friend FindFriend(string nick)
         {
             return _gameDynamicModel.GetFriends().GetFriendByNick(nick);
@@ -121,6 +132,12 @@ namespace zaltanix.killshow
 
         private void OnChatCommand(ChatCommandReceivedEvent chatCommand)
         {
+            // The chat hands a sender its own private messages back.
+            if (chatCommand.Sender == _userController.GetNick())
+            {
+                return;
+            }
+
             IChatMessage message = chatCommand.Message;
             var commandType = (ChatCommandType)message.CommandValue;
             if (commandType == ChatCommandType.REFRESH_FRIENDS)
@@ -182,15 +199,18 @@ namespace zaltanix.killshow
         /// </summary>
         private void OnInviteAccepted(PartyPlayerModel newPlayerModel)
         {
-            newPlayerModel.isJoinConfirmed = true;
             foreach (PartyPlayerModel member in _lobbySystem.model.partyPlayers)
             {
                 if (member != newPlayerModel)
                 {
                     Send(newPlayerModel, member.isJoinConfirmed ? ChatCommandType.PARTY_ADD_CONFIRMED_PLAYER_INFO : ChatCommandType.PARTY_ADD_INVITED_PLAYER_INFO, member);
-                    Send(member, ChatCommandType.PARTY_CONFIRM_PLAYER, newPlayerModel);
                 }
             }
+            foreach (PartyPlayerModel member in JoinedMembers())
+            {
+                Send(member, ChatCommandType.PARTY_CONFIRM_PLAYER, newPlayerModel);
+            }
+            newPlayerModel.isJoinConfirmed = true;
         }
 
         private void RemovePartyPlayer(PartyPlayerModel partyPlayerModel, ChatCommandType commandType)
@@ -207,7 +227,7 @@ namespace zaltanix.killshow
 
             if (commandType == ChatCommandType.PARTY_INVITE_REJECT)
             {
-                foreach (PartyPlayerModel member in lobbyModel.partyPlayers)
+                foreach (PartyPlayerModel member in JoinedMembers())
                 {
                     Send(member, ChatCommandType.PARTY_KICK_PLAYER, partyPlayerModel);
                 }

@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using zaltanix.core.game.chat;
+using Game.Scripts.Installers;
+using Zenject;
+
+namespace Zaltanix.Host
+{
+    /// <summary>
+    /// The game's lobby with its chat, as the game's one scene holds them: the battle's scene (the
+    /// lobby's systems, the game's models, the menus) with the chat, its party and the friends
+    /// beside it. The boot's chat goes with the boot's scene; the lobby's connects to the same
+    /// region, as the lobby connects it after a nick change.
+    /// </summary>
+    public static class LobbyScene
+    {
+        /// <summary>
+        /// Boots and goes to the lobby; null when the boot does not complete.
+        /// </summary>
+        public static SceneContext Start()
+        {
+            var boot = Scenes.Boot();
+            if (!Loop.RunUntil(() => boot.bootCompleted, 60f))
+            {
+                return null;
+            }
+            string region = Object.FindObjectOfType<ChatController>().chatRegion;
+            SceneManager.LoadScene("Battle");
+            PlayerLoop.RunFrame(BattleScene.FrameTime);
+
+            SceneContext context = BattleScene.Build();
+            var chat = Scenes.AddInstaller<DIChatInstaller>(context);
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            Scenes.AddInstaller<ChatSceneInstaller>(context);
+            Scenes.AddInstaller<DIWarehousesInstaller>(context);
+            context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(Scenes.FriendSystemInstaller));
+            Scenes.AddInstaller<PartyInstaller>(context);
+            context.Run();
+
+            chat.chatController.chatRegion = region;
+            chat.chatController.Connect();
+            return context;
+        }
+    }
+}
