@@ -12,6 +12,7 @@ using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.friends;
 using zaltanix.killshow;
+using zaltanix.ui;
 using zaltanix.taskmanager;
 using ChatStatus = zaltanix.core.game.chat.ChatController.ChatStatus;
 using CommandType = zaltanix.killshow.ChatCommandController.ChatCommandType;
@@ -285,6 +286,56 @@ namespace Zaltanix.Tests
                 Assert.True(Loop.RunUntil(() => Party(guest).Length == 1 && Party(carol).Length == 1, 5f));
                 Assert.Equal(new[] { "guest" }, Party(carol));
                 Assert.Empty(Party(dave));
+            }
+        }
+
+        /// <summary>
+        /// The lobby's friend picker, as the play screen opens it to invite: it lists the connected
+        /// friends out of the party and takes only one that is free; the matchmaking pop-up lets
+        /// only the party's host cancel.
+        /// </summary>
+        [Fact]
+        public void TheFriendPickerTakesOnlyAFreeFriendAndOnlyTheHostMayCancelMatchmaking()
+        {
+            using (new ServerSandbox())
+            {
+                DiContainer guest = Lobby();
+                const string bobNick = "Bob#2";
+                var data = guest.Resolve<GameDynamicModel>("localplayer");
+                data.friends = new FriendModel();
+                data.friends.friends[bobNick] = new Friend { Nick = bobNick, Avatar = "avatar_bob" };
+                // The battle's game data has no arenas; a friend's row shows the arena of its elo.
+                guest.Resolve<GameStaticModel>().arenas["arena_1"] = new ArenaStaticModel { min_elo = 0, max_elo = 1000, icon = "arena_1" };
+                guest.Resolve<ChatController>().AddFriend(bobNick, false);
+                ChatController bob = Player(bobNick, guest.Resolve<ChatController>().chatRegion, false).Resolve<ChatController>();
+                var provider = guest.Resolve<MenuProvider>();
+                var picker = provider.GetMenuNow<FriendListMenu>("FriendListMenu");
+                ChatFriendButton chosen = null;
+                picker.SetFriendSelectedCallback(button => chosen = button);
+                picker.Show();
+                EnhancedUI.EnhancedScroller.EnhancedScroller rows = picker.chatFriendScroller.enhancedScroller;
+                Assert.Empty(rows.activeCellViews);
+
+                bob.SetStatus((int)ChatStatus.IN_PARTY);
+                Assert.True(Loop.RunUntil(() => rows.activeCellViews.Count == 1, 5f));
+                var row = (ChatFriendButton)rows.activeCellViews[0];
+                Assert.Equal(new[] { "1/1", "In party" }, new[] { picker.chatFriendScroller.friendAmountLabel.text, row.status.text });
+                row.OnButtonClick();
+                Assert.Null(chosen);
+
+                bob.SetStatus((int)ChatStatus.CONNECTED);
+                Assert.True(Loop.RunUntil(() => row.status.text == "Online", 5f));
+                row.OnButtonClick();
+                Assert.Same(row, chosen);
+                Assert.False(picker.isVisible);
+
+                var wait = provider.GetMenuNow<MatchmakingWaitPopup>("MatchmakingWaitPopup");
+                wait.Show();
+                Assert.True(wait.closeButton.gameObject.activeSelf);
+                wait.Hide();
+                guest.Resolve<LobbySystem>().model.partyPlayers.Add(new PartyPlayerModel(null, chosen.friend) { isPartyHost = true });
+                wait.Show();
+                Assert.False(wait.closeButton.gameObject.activeSelf);
             }
         }
 
