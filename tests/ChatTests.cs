@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using ExitGames.Client.Photon.Chat.StandIn;
 using UnityEngine;
@@ -286,6 +287,32 @@ namespace Zaltanix.Tests
                 Assert.True(Loop.RunUntil(() => Party(guest).Length == 1 && Party(carol).Length == 1, 5f));
                 Assert.Equal(new[] { "guest" }, Party(carol));
                 Assert.Empty(Party(dave));
+            }
+        }
+
+        /// <summary>
+        /// A friend who accepted the player tells it over the chat (the friends' refresh command);
+        /// the player's friends come again from the server and the new friend is announced.
+        /// </summary>
+        [Fact]
+        public void AFriendsRefreshCommandBringsTheNewFriendFromTheServer()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer guest = Lobby();
+                var other = sandbox.Post("User/Register", new NameValueCollection { { "device", "other" } });
+                string otherNick = sandbox.Server.State.Accounts[(string)other["player"]["id_user"]].Nick = "Other#" + other["player"]["id_user"];
+                bool invited = false;
+                guest.Resolve<FriendsSystem>().InviteFriend(otherNick, () => invited = true, null);
+                Assert.True(Loop.RunUntil(() => invited, 10f));
+                sandbox.Post("Friends/Accept", new NameValueCollection { { "session", (string)other["session"] }, { "nick", "guest" } });
+                var announced = new List<(Friend, bool)>();
+                guest.Resolve<ChatCommandController>().OnRefreshFriendsSuccess += (friend, isAdded) => announced.Add((friend, isAdded));
+
+                Player(otherNick, guest.Resolve<ChatController>().chatRegion, false).Resolve<ChatController>().RefreshFriends("guest", true);
+                Assert.True(Loop.RunUntil(() => announced.Count == 1, 10f));
+                Assert.Equal((otherNick, true), (announced[0].Item1.Nick, announced[0].Item2));
+                Assert.Same(announced[0].Item1, guest.Resolve<IGameDynamicModel>("localplayer").GetFriends().GetFriendByNick(otherNick));
             }
         }
 
