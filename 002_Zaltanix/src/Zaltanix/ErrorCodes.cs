@@ -26,5 +26,13 @@ namespace zaltanix
         public const int FriendsUserAlreadyPending = (int)ECallServerError.FriendsUserAlreadyPending;
         public const int FriendsOtherMaxFriendsReached = (int)ECallServerError.FriendsOtherMaxFriendsReached;
         public const int FriendsTodayMaxFriendsReached = (int)ECallServerError.FriendsTodayMaxFriendsReached;
+
+        /// <summary>
+        /// A chest command refused: no such chest of the player, the chest is not in the state the
+        /// command needs (or another chest is opening), the player lacks the price.
+        /// </summary>
+        public const int ChestsInvalidInstanceId = 1800;
+        public const int ChestsInvalidState = 1801;
+        public const int ChestsNotEnoughResources = 1802;
     }
 }
