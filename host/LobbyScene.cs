@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -10,8 +11,9 @@ namespace Zaltanix.Host
     /// <summary>
     /// The game's lobby with its chat, as the game's one scene holds them: the battle's scene (the
     /// lobby's systems, the game's models, the menus) with the chat, its party and the friends
-    /// beside it. The boot's chat goes with the boot's scene; the lobby's connects to the same
-    /// region, as the lobby connects it after a nick change.
+    /// beside it. The lobby's model of the player's data starts as the data the login brought. The
+    /// boot's chat goes with the boot's scene; the lobby's connects to the same region, as the
+    /// lobby connects it after a nick change.
     /// </summary>
     public static class LobbyScene
     {
@@ -38,6 +40,8 @@ namespace Zaltanix.Host
             context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(Scenes.FriendSystemInstaller));
             Scenes.AddInstaller<PartyInstaller>(context);
             context.Run();
+            var playerData = ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
+            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), context.Container.Resolve<zaltanix.killshow.GameDynamicModel>("localplayer"));
 
             chat.chatController.chatRegion = region;
             chat.chatController.Connect();

@@ -331,8 +331,6 @@ namespace Zaltanix.Tests
                 var data = guest.Resolve<GameDynamicModel>("localplayer");
                 data.friends = new FriendModel();
                 data.friends.friends[bobNick] = new Friend { Nick = bobNick, Avatar = "avatar_bob" };
-                // The battle's game data has no arenas; a friend's row shows the arena of its elo.
-                guest.Resolve<GameStaticModel>().arenas["arena_1"] = new ArenaStaticModel { min_elo = 0, max_elo = 1000, icon = "arena_1" };
                 guest.Resolve<ChatController>().AddFriend(bobNick, false);
                 ChatController bob = Player(bobNick, guest.Resolve<ChatController>().chatRegion, false).Resolve<ChatController>();
                 var provider = guest.Resolve<MenuProvider>();
