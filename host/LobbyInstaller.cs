@@ -8,7 +8,7 @@ namespace Zaltanix.Host
 {
     /// <summary>
     /// The lobby's bindings beside the game scene's: the player's KillShow data as the game's data
-    /// of the local player, its warehouses, the chests' and the shop's systems, the lobby's
+    /// of the local player, its card and character warehouses, the chests' and the shop's systems, the lobby's
     /// settings and the server calls of the lobby's screens.
     /// </summary>
     public class LobbyInstaller : MonoInstaller
@@ -19,10 +19,8 @@ namespace Zaltanix.Host
         public override void InstallBindings()
         {
             Container.Bind<IGameDynamicModel>().WithId("localplayer").FromInstance(gameDynamicModel).AsCached();
-            Container.Bind<ChestWarehouse>().FromInstance(gameDynamicModel.chestWarehouse).AsSingle();
             Container.Bind<CardWarehouse>().FromInstance(gameDynamicModel.cardWarehouse).AsSingle();
             Container.Bind<zaltanix.killshow.CharacterWarehouse>().FromInstance(gameDynamicModel.characterWarehouse).AsSingle();
-            Container.Bind<ItemWarehouse>().FromInstance(gameDynamicModel.itemWarehouse).AsSingle();
             Container.Bind<LobbySettings>().FromInstance(lobbySettings).AsSingle();
             Container.Bind<ChestSystem>().AsSingle();
             Container.BindAllInterfacesAndSelf<InGameSystem>().To<InGameSystem>().AsSingle();

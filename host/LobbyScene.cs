@@ -2,32 +2,61 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using zaltanix.corebase;
+using zaltanix.core.game.chat;
 using zaltanix.killshow;
+using Game.Scripts.Installers;
 using Zenject;
 
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The game's scene ("Game"), which the game enters after the boot to show the lobby: its
-    /// controllers, the KillShow data and the UI as the battle's scene builds them, with the
-    /// lobby's bindings, and the player's data as the login brought it.
+    /// The game's lobby with its chat, as the game's one scene holds them: the battle's scene (the
+    /// lobby's systems, the game's models, the menus) with the chat, its party, the friends and the
+    /// lobby's own bindings beside it. The lobby's model of the player's data starts as the data
+    /// the login brought. The boot's chat goes with the boot's scene; the lobby's connects to the
+    /// same region, as the lobby connects it after a nick change.
     /// </summary>
     public static class LobbyScene
     {
+        /// <summary>
+        /// Boots and goes to the lobby; null when the boot does not complete.
+        /// </summary>
+        public static SceneContext Start()
+        {
+            var boot = Scenes.Boot();
+            if (!Loop.RunUntil(() => boot.bootCompleted, 60f))
+            {
+                return null;
+            }
+            return Enter();
+        }
+
+        /// <summary>
+        /// From the booted game to the lobby.
+        /// </summary>
         public static SceneContext Enter()
         {
-            SceneManager.LoadScene("Game");
+            string region = Object.FindObjectOfType<ChatController>().chatRegion;
+            SceneManager.LoadScene("Battle");
             PlayerLoop.RunFrame(BattleScene.FrameTime);
+
             SceneContext context = BattleScene.Build();
-            var game = context.GetComponent<BattleInstaller>();
-            var lobby = context.gameObject.AddComponent<LobbyInstaller>();
-            lobby.gameDynamicModel = game.gameDynamicModel;
+            var chat = Scenes.AddInstaller<DIChatInstaller>(context);
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
+            Scenes.AddInstaller<ChatSceneInstaller>(context);
+            Scenes.AddInstaller<DIWarehousesInstaller>(context);
+            context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(Scenes.FriendSystemInstaller));
+            Scenes.AddInstaller<PartyInstaller>(context);
+            var lobby = Scenes.AddInstaller<LobbyInstaller>(context);
+            lobby.gameDynamicModel = context.GetComponent<BattleInstaller>().gameDynamicModel;
             lobby.lobbySettings = ScriptableObject.CreateInstance<LobbySettings>();
-            context.Installers.Add(lobby);
             context.Run();
-            var playerData = ProjectContext.Instance.Container.Resolve<IGameDynamicModel>("localplayer");
-            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), game.gameDynamicModel);
+            var playerData = ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
+            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), lobby.gameDynamicModel);
+
+            chat.chatController.chatRegion = region;
+            chat.chatController.Connect();
             return context;
         }
     }

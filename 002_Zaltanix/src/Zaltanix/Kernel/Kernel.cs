@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.corebase;
@@ -8,42 +7,47 @@ using zaltanix.taskmanager;
 namespace zaltanix.kernel
 {
     /// <summary>
-    /// Runs the game over its main scenes, one at a time, and outlives them. EnterScene shows the
-    /// loading screen given, loads the scene of that build index in place of the current one and
-    /// runs the new scene's enter tasks, then hides the loading screen; changingMainScene holds
-    /// meanwhile. tasks are the boot's.
+    /// Enters the game's main scenes by build index. The scene the kernel lives in stays loaded,
+    /// with the game's systems and menus; a main scene is loaded over it and the one it replaces
+    /// is unloaded. changingMainScene holds from EnterScene until the new scene is loaded and its
+    /// SceneController, if it has one, has run its enter tasks. A loading screen given to
+    /// EnterScene is shown for the change and left for the game to hide. tasks are the boot's.
     /// </summary>
     public class Kernel : MonoBehaviour
     {
         public ITaskManager tasks;
 
         public KernelScene currentScene { get; private set; }
+
         public bool changingMainScene { get; private set; }
 
-        private void Awake()
-        {
-            DontDestroyOnLoad(gameObject);
-            Scene active = SceneManager.GetActiveScene();
-            currentScene = new KernelScene(active.buildIndex, active.name, null);
-        }
-
-        public void EnterScene(int buildIndex, LoadingScreen loadingScreen = null)
+        public void EnterScene(int sceneIndex, LoadingScreen loadingScreen = null)
         {
             changingMainScene = true;
-            StartCoroutine(ChangeScene(buildIndex, loadingScreen));
-        }
-
-        private IEnumerator ChangeScene(int buildIndex, LoadingScreen loadingScreen)
-        {
             if (loadingScreen != null)
             {
                 loadingScreen.gameObject.SetActive(true);
             }
-            SceneManager.LoadScene(buildIndex);
-            yield return null;
-            Scene scene = SceneManager.GetActiveScene();
-            SceneController controller = scene.GetRootGameObjects().Select(root => root.GetComponent<SceneController>()).FirstOrDefault(c => c != null);
-            currentScene = new KernelScene(buildIndex, scene.name, controller);
+            StartCoroutine(ChangeMainScene(sceneIndex));
+        }
+
+        private IEnumerator ChangeMainScene(int sceneIndex)
+        {
+            if (currentScene != null)
+            {
+                yield return SceneManager.UnloadSceneAsync(currentScene.scene);
+            }
+            Scene loaded = default(Scene);
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
+            SceneManager.sceneLoaded += onLoaded;
+            SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
+            while (!loaded.IsValid())
+            {
+                yield return null;
+            }
+            SceneManager.sceneLoaded -= onLoaded;
+            currentScene = new KernelScene(loaded);
+            SceneController controller = currentScene.sceneController;
             if (controller != null && controller.enterTasks != null)
             {
                 controller.enterTasks.StartTasks();
@@ -52,10 +56,7 @@ namespace zaltanix.kernel
                     yield return null;
                 }
             }
-            if (loadingScreen != null)
-            {
-                loadingScreen.gameObject.SetActive(false);
-            }
+            Debug.Log("[Kernel] main scene: " + currentScene.sceneName + " (" + currentScene.id + ")");
             changingMainScene = false;
         }
     }

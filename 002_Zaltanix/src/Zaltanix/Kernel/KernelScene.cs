@@ -1,20 +1,32 @@
+using System.Linq;
+using UnityEngine.SceneManagement;
+
 namespace zaltanix.kernel
 {
     /// <summary>
-    /// The main scene the kernel is in: its build index, its name and its controller (null for a
+    /// A main scene the kernel entered: its build index (id), name and controller (null for a
     /// scene without one).
     /// </summary>
     public class KernelScene
     {
-        public int id { get; private set; }
-        public string sceneName { get; private set; }
+        public KernelScene(Scene scene)
+        {
+            this.scene = scene;
+            sceneController = scene.GetRootGameObjects().Select(root => root.GetComponent<SceneController>()).FirstOrDefault(c => c != null);
+        }
+
+        public Scene scene { get; private set; }
+
         public SceneController sceneController { get; private set; }
 
-        public KernelScene(int id, string sceneName, SceneController sceneController)
+        public int id
         {
-            this.id = id;
-            this.sceneName = sceneName;
-            this.sceneController = sceneController;
+            get { return scene.buildIndex; }
+        }
+
+        public string sceneName
+        {
+            get { return scene.name; }
         }
     }
 }
