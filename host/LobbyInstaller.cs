@@ -1,5 +1,4 @@
 using zaltanix.chests;
-using zaltanix.corebase;
 using zaltanix.inapp;
 using zaltanix.killshow;
 using Zenject;
@@ -7,9 +6,9 @@ using Zenject;
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The lobby's bindings beside the game scene's: the player's KillShow data as the game's data
-    /// of the local player, its card and character warehouses, the chests' and the shop's systems, the lobby's
-    /// settings and the server calls of the lobby's screens.
+    /// The lobby's bindings beside the game scene's: the card and character warehouses of the
+    /// player's KillShow data, the chests' and the shop's systems, the lobby's settings and the
+    /// server calls of the lobby's screens.
     /// </summary>
     public class LobbyInstaller : MonoInstaller
     {
@@ -18,7 +17,6 @@ namespace Zaltanix.Host
 
         public override void InstallBindings()
         {
-            Container.Bind<IGameDynamicModel>().WithId("localplayer").FromInstance(gameDynamicModel).AsCached();
             Container.Bind<CardWarehouse>().FromInstance(gameDynamicModel.cardWarehouse).AsSingle();
             Container.Bind<zaltanix.killshow.CharacterWarehouse>().FromInstance(gameDynamicModel.characterWarehouse).AsSingle();
             Container.Bind<LobbySettings>().FromInstance(lobbySettings).AsSingle();

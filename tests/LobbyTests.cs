@@ -120,7 +120,7 @@ namespace Zaltanix.Tests
                     data.Give("gems", 100);
                 });
                 PlayerData server = sandbox.Server.State.Players.Values.Single();
-                GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
+                IGameDynamicModel client = lobby.Resolve<IGameDynamicModel>("localplayer");
                 foreach (string id in server.playerChests.Keys)
                 {
                     client.SetPlayerChest(id, new ChestDynamicModel { id = id, templateId = "WOODEN_CHEST", arena = "ARENA_1" });
@@ -146,7 +146,7 @@ namespace Zaltanix.Tests
                 Assert.InRange(goldPrize.value, 20, 40);
                 Assert.Equal(gold + goldPrize.value, server.Held("gold"));
                 Assert.Equal(5, prizes.Single(p => p.json != "gold").value);
-                Assert.Equal(gold + goldPrize.value, client.players.Values.Single().resources["gold"]);
+                Assert.Equal(gold + goldPrize.value, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("gold"));
             }
         }
 
