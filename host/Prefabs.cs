@@ -54,7 +54,7 @@ namespace Zaltanix.Host
                 {
                     if (IsSerialized(field) && IsEmpty(field.GetValue(component)))
                     {
-                        object value = Make(field.FieldType, field.Name, component.transform, depth);
+                        object value = Make(field.FieldType, field.Name, component.transform, depth, Count(field));
                         if (value != null)
                         {
                             field.SetValue(component, value);
@@ -76,15 +76,42 @@ namespace Zaltanix.Host
             return value == null || (value is Object unityObject && unityObject == null);
         }
 
-        private static object Make(Type type, string name, Transform parent, int depth)
+        /// <summary>
+        /// How many elements a list or array field holds in the game's prefab, where the code
+        /// reads them by position: none unless listed.
+        /// </summary>
+        private static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
+        {
+            { "SideWidgetBar.buttons", 5 },
+            { "TopWidgetBar.resourceBars", 3 },
+            { "TopWidgetBar.latencyIcons", 3 },
+        };
+
+        private static int Count(FieldInfo field)
+        {
+            int count;
+            return Counts.TryGetValue(field.DeclaringType.Name + "." + field.Name, out count) ? count : 0;
+        }
+
+        private static object Make(Type type, string name, Transform parent, int depth, int count = 0)
         {
             if (type.IsArray && IsReference(type.GetElementType()))
             {
-                return Array.CreateInstance(type.GetElementType(), 0);
+                Array array = Array.CreateInstance(type.GetElementType(), count);
+                for (int i = 0; i < count; i++)
+                {
+                    array.SetValue(Make(type.GetElementType(), name + i, parent, depth), i);
+                }
+                return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsReference(type.GetGenericArguments()[0]))
             {
-                return Activator.CreateInstance(type);
+                var list = (System.Collections.IList)Activator.CreateInstance(type);
+                for (int i = 0; i < count; i++)
+                {
+                    list.Add(Make(type.GetGenericArguments()[0], name + i, parent, depth));
+                }
+                return list;
             }
             if (depth == 0 || typeof(BasicMenu).IsAssignableFrom(type))
             {

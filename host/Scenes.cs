@@ -191,6 +191,7 @@ namespace Zaltanix.Host
 
             var kernelInstaller = project.gameObject.AddComponent<KernelInstaller>();
             kernelInstaller.kernel = Child(project, "Kernel").AddComponent<zaltanix.kernel.Kernel>();
+            kernelInstaller.restartManager = kernelInstaller.kernel.gameObject.AddComponent<RestartManager>();
             project.Installers.Add(kernelInstaller);
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
@@ -412,7 +413,7 @@ namespace Zaltanix.Host
             return pool;
         }
 
-        private static T AddTask<T>(TaskManager manager) where T : Task
+        internal static T AddTask<T>(TaskManager manager) where T : Task
         {
             var task = new GameObject(typeof(T).Name);
             task.transform.SetParent(manager.transform);

@@ -53,7 +53,7 @@ namespace Zaltanix.Tests
             {
                 DiContainer container = Boot();
                 var items = container.Resolve<IWarehouse<Item>>();
-                Assert.Equal(2, container.Resolve<IWarehouse<Character>>().Count());
+                Assert.Equal(3, container.Resolve<IWarehouse<Character>>().Count());
                 Assert.Equal(new[] { "PLAYERBASE", "EQUIPMENT", "CRAFTING" }, container.Resolve<IWarehouse<Inventory>>().Select(i => i.Id));
                 Assert.Equal(4, items.Count());
                 Assert.Equal(5, items.Find("ITEM_CRAFTING_1_CRAFTING_0").Quantity);

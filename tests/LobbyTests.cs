@@ -13,6 +13,8 @@ using zaltanix.coreserver.calls.gachas;
 using zaltanix.inapp;
 using zaltanix.killshow;
 using Zenject;
+using zaltanix.ui;
+using Object = UnityEngine.Object;
 using GameDynamicModel = zaltanix.killshow.GameDynamicModel;
 
 namespace Zaltanix.Tests
@@ -201,6 +203,81 @@ namespace Zaltanix.Tests
                 Assert.Equal(300, generator.scheduled.Single().delaySeconds);
             }
         }
+
+        [Fact]
+        public void AfterTheBootTheLobbyIsAskedForAndShownWithItsBars()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                Lobby(sandbox, data => { });
+                var log = new List<string>();
+                Application.LogCallback record = (message, trace, type) => log.Add(message);
+                Application.logMessageReceived += record;
+                Scenes.ShowLobby();
+                Application.logMessageReceived -= record;
+
+                Assert.Equal(new[] { "#host# lobby asked for: MainMenu", "[MenuController] main menu shown: MainMenu" },
+                    log.Where(line => line.StartsWith("#host#") || line.StartsWith("[MenuController]")));
+                BasicMenu shown = Object.FindObjectOfType<MenuController>().currentMenu;
+                Assert.Equal("MainMenu", shown.name);
+                Assert.True(shown.isVisible);
+                var menus = Object.FindObjectOfType<MenuProvider>();
+                Assert.True(menus.GetMenuNow<TopWidgetBar>("TopWidgetBar").isVisible);
+                Assert.True(menus.GetMenuNow<SideWidgetBar>("SideWidgetBar").isVisible);
+            }
+        }
+
+        [Fact]
+        public void EveryScreenTheCodeAsksForIsFoundByItsNameInTheLobby()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                Lobby(sandbox, data => { });
+                var menus = Object.FindObjectOfType<MenuProvider>();
+
+                Assert.Empty(Screens.Where(name => menus.GetMenuNow<BasicMenu>(name) == null));
+            }
+        }
+
+        [Fact]
+        public void TheNickPopupMarksABadWordAndMakesAGoodNickThePlayers()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                Lobby(sandbox, data => { });
+                var popup = Object.FindObjectOfType<MenuProvider>().GetMenuNow<NickPopup>("NickPopup");
+                bool accepted = false;
+                popup.Setup(() => accepted = true);
+                popup.Show();
+                Account account = sandbox.Server.State.Accounts.Values.Single();
+
+                popup.inputField.text = "shitty1";
+                popup.OnAcceptButtonClick();
+                Assert.Equal("<b><color=red>shit</color></b>ty1", popup.inputField.text);
+                Assert.Equal("guest", account.Nick);
+
+                popup.inputField.text = "Ranger";
+                popup.OnAcceptButtonClick();
+                Assert.True(Loop.RunUntil(() => accepted, 5f));
+                Assert.Equal("Ranger#" + account.Id, account.Nick);
+                Assert.Equal(account.Nick, Object.FindObjectOfType<zaltanix.corebase.user.UserController>().View.Model.nick.Value);
+            }
+        }
+
+        /// <summary>
+        /// The screens that the game's code asks the menu provider for by name (the preview popup
+        /// is left out of the build).
+        /// </summary>
+        private static readonly string[] Screens =
+        {
+            "MainMenu", "TopWidgetBar", "SideWidgetBar", "PlayMenu", "LobbyMenu", "ShopMenu", "CollectionMenu",
+            "CharacterInfoMenu", "CardInfoMenu", "LevelUpMenu", "OpenGachaMenu", "BoxInfoPopup", "BoxShopInfoPopup",
+            "SalesPopup", "SettingsPopup", "NickPopup", "RankingMenu", "ChallengesMenu", "SeasonRewardsInfoPopup",
+            "SelectCharacterMenu", "IngameShopInfoPopup", "PrizeBar", "MatchmakingWaitPopup", "FriendListMenu",
+            "ChatMenu", "LabelPopup", "WaitPopup", "WaitOrCancelPopup", "ConfirmationPopup", "GoToMenuPopup",
+            "DialogTutorialPopup", "BattleMenu", "BattleLoadingMenu", "FinishBattleMenu", "EloChangeMenu",
+            "DeathAreaWarningMenu",
+        };
 
         private const int ErrorCodesChestsInvalidState = zaltanix.ErrorCodes.ChestsInvalidState;
 

@@ -66,6 +66,11 @@ namespace zaltanix.killshow
 
 		[JsonProperty]
 		public int[] experience_obtained = null;
+		/// <summary>
+		/// Id of the leveling table (GameStaticModel.GetLeveling) that the experience bar follows.
+		/// </summary>
+		[JsonProperty]
+		public string exp_curve;
 		#endregion
 
 		/// <summary>

@@ -11,8 +11,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using ActionData = zaltanix.coreserver.services.models.ActionData;
-using LogType = zaltanix.coreserver.services.models.LogType;
 using Random = UnityEngine.Random;
 using String = System.String;
 

@@ -1,7 +1,6 @@
 namespace zaltanix.killshow
 {
 	using Zaltanix.Core.Game.AssetsProviders;
-	using Zaltanix.Core.Game.Model;
 	using Zaltanix.Core.Game.Utils;
 	using Zaltanix.Core.Game.Utils.ExtensionMethods;
     using TMPro;
