@@ -297,8 +297,8 @@ namespace Zaltanix.Host
 
         /// <summary>
         /// A character of the battle: a capsule on the Characters layer that carries every part of
-        /// the entity, its character (on a child, as the look hangs from there) and a bot's
-        /// behaviour tree.
+        /// the entity, its character (on a child, as the look hangs from there, with the movement
+        /// beside it, where the tutorial finds it) and a bot's behaviour tree.
         /// </summary>
         private static GameObject CharacterEntity()
         {
@@ -309,8 +309,9 @@ namespace Zaltanix.Host
             var capsule = go.AddComponent<UnityEngine.CharacterController>();
             capsule.center = new Vector3(0f, 1f, 0f);
             GameObject view = Child(go.transform, "View");
+            GameObject characterGo = Child(go.transform, "Character");
 
-            var move = go.AddComponent<MoveController>();
+            var move = characterGo.AddComponent<MoveController>();
             move.character = capsule;
             move.characterViewTransform = view.transform;
             move.rotationTransform = view.transform;
@@ -336,9 +337,9 @@ namespace Zaltanix.Host
             observer.healthController = health;
             observer.aiController = ai;
 
-            GameObject characterGo = Child(go.transform, "Character");
             var characterReferences = characterGo.AddComponent<EntityReferences>();
             characterReferences.entityController = entity;
+            characterReferences.animationController = animation;
             var character = characterGo.AddComponent<CharacterController>();
             character.photonView = go.GetComponent<PhotonView>();
             character.FMODListener = Child(characterGo.transform, "Listener").AddComponent<StudioListener>();

@@ -6,13 +6,16 @@ using Zenject;
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The bindings of the kernel's prefab in the boot scene: the game's message bus and its JSON
-    /// system.
+    /// The bindings of the kernel's prefab in the boot scene: the kernel, the game's message bus
+    /// and its JSON system.
     /// </summary>
     public class KernelInstaller : MonoInstaller
     {
+        public zaltanix.kernel.Kernel kernel;
+
         public override void InstallBindings()
         {
+            Container.Bind<zaltanix.kernel.Kernel>().FromInstance(kernel).AsSingle();
             Container.BindAllInterfacesAndSelf<MessageBus>().To<MessageBus>().AsSingle();
             Container.BindAllInterfacesAndSelf<JsonSystem>().To<JsonSystem>().AsSingle();
         }

@@ -37,6 +37,14 @@ namespace Zaltanix.Host
             }
         }
 
+        /// <summary>
+        /// An object of the scene built from its script, as a menu's prefab is.
+        /// </summary>
+        public static T Build<T>(string name) where T : Component
+        {
+            return (T)Build(typeof(T), name, null, Depth);
+        }
+
         private static Component Build(Type type, string name, Transform parent, int depth)
         {
             var gameObject = new GameObject(name);
@@ -78,11 +86,11 @@ namespace Zaltanix.Host
 
         private static object Make(Type type, string name, Transform parent, int depth)
         {
-            if (type.IsArray && IsReference(type.GetElementType()))
+            if (type.IsArray)
             {
                 return Array.CreateInstance(type.GetElementType(), 0);
             }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsReference(type.GetGenericArguments()[0]))
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 return Activator.CreateInstance(type);
             }
@@ -101,11 +109,6 @@ namespace Zaltanix.Host
                 return Build(type, name, parent, depth - 1);
             }
             return null;
-        }
-
-        private static bool IsReference(Type type)
-        {
-            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
         }
     }
 }

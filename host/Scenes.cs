@@ -31,6 +31,8 @@ using zaltanix.taskmanager;
 using zaltanix.ui;
 using zaltanix.killshow;
 using Zaltanix.Core.Game.Utils;
+using HutongGames.PlayMaker;
+using zaltanix.killshow.actions;
 using Object = UnityEngine.Object;
 
 namespace Zaltanix.Host
@@ -78,6 +80,7 @@ namespace Zaltanix.Host
         public static readonly Dictionary<string, Func<int>> PlayScenes = new Dictionary<string, Func<int>>
         {
             { "Battle", BattleScene.Run },
+            { "Tutorial", TutorialScene.Run },
         };
 
         /// <summary>
@@ -129,6 +132,80 @@ namespace Zaltanix.Host
             installer.menuProvider = ui.AddComponent<MenuProvider>();
             installer.menuController = ui.AddComponent<MenuController>();
             installer.audioSystem = new GameObject("FMODAudioSystem").AddComponent<FMODAudioSystem>();
+        }
+
+        /// <summary>
+        /// The main tutorial's state machine, as the tutorial's object in the game's scene holds
+        /// it. The practice battle: it starts behind the splash, then each lesson shows its dialog
+        /// and masks its control, and only that control takes input until the player lets go of
+        /// it: move to the middle, shoot the drones that come in, fire the charged ultimate at the
+        /// next wave, pick up the supply box; the battle ends. Back in the lobby, a player still
+        /// called guest is asked for a nick until it has one. A player who left during the battle
+        /// starts it again; one who left in the lobby comes back to the lobby's part.
+        /// </summary>
+        public static void MainTutorial(Fsm fsm)
+        {
+            const string done = Fsm.FinishedEvent, yes = "Acomplished", no = "NotAcomplished", released = "OnTouchUnhandled";
+            fsm.AddState("StartBattle", new ProgressResumeStep { maxProgressLevel = 11 },
+                new StartGameplay { action = GameplayActions.START_GAME, timeIntroCamAnimation = 1f, timeOutroCamAnimation = 1f, timeIntroPauseBetween = 0.5f });
+            fsm.AddState("HideSplash", new HideSplash(), new SetInput { action = SET_INPUT_ACTIONS.DISABLE });
+            fsm.AddState("MoveLesson", Lesson("TUTO_MOVE", TYPE_SIDE_DIALOG.LEFT, TYPE_FACE_ROBOT.HAPPY, TYPE_JOYSTICK_TUTORIAL.MOVEMENT, TYPE_MASKED_WIDGET.MOVEMENT_BUTTON, "MoveJoystick"));
+            fsm.AddState("Move", new SetMovePosition { moveTarget = TYPE_MOVE_TARGET.CENTER });
+            fsm.AddState("SpawnDrones", new SpawnEnemy { hitPoints = 200f, quantityBots = 2, typeSpawn = TYPE_SPAWN_DRONES.UP });
+            fsm.AddState("AimLesson", Lesson("TUTO_AIM", TYPE_SIDE_DIALOG.RIGHT, TYPE_FACE_ROBOT.WOW, TYPE_JOYSTICK_TUTORIAL.AIM, TYPE_MASKED_WIDGET.BASIC_SHOOT_BUTTON, "AimJoystick"));
+            fsm.AddState("KillDrones", new CheckBot { condition = BotCheckConditions.IS_DEAD, waitTime = 1f });
+            fsm.AddState("SpawnWave", new SpawnEnemy { hitPoints = 200f, quantityBots = 3, typeSpawn = TYPE_SPAWN_DRONES.LEFT });
+            var ulti = new System.Collections.Generic.List<FsmStateAction> { new ChargeUlti { percent = 0f } };
+            ulti.AddRange(Lesson("TUTO_ULTI", TYPE_SIDE_DIALOG.LEFT, TYPE_FACE_ROBOT.LOVE, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON, "UltiJoystick"));
+            fsm.AddState("UltiLesson", ulti.ToArray());
+            fsm.AddState("WaitUlti", new WaitCasting());
+            fsm.AddState("KillWave", new CheckBot { condition = BotCheckConditions.IS_DEAD, waitTime = 1f });
+            fsm.AddState("SupplyDrop", new HideMask(), Dialog("TUTO_SUPPLY", TYPE_SIDE_DIALOG.RIGHT, TYPE_FACE_ROBOT.HAPPY),
+                new SetInput { action = SET_INPUT_ACTIONS.ENABLE }, new SetSupplyDropPosition());
+            fsm.AddState("EndBattle", new HideDialog(), new BattleMenuAction { action = BATTLEMENU_ACTION.ENABLE_ALL },
+                new StartGameplay { action = GameplayActions.END_GAME });
+            fsm.AddState("Lobby", new ProgressResumeStep { maxProgressLevel = 16 }, new ShowMenu { menuName = "MainMenu", shouldShow = true });
+            fsm.AddState("CheckNick", new CheckNick());
+            fsm.AddState("NickLesson", Dialog("TUTO_NICK", TYPE_SIDE_DIALOG.CENTER, TYPE_FACE_ROBOT.NONE), new ShowPopup { menuName = "NickPopup", shouldShow = true });
+            fsm.AddState("WaitNick", new WaitUntilMenuVisible { menuName = "NickPopup", shouldBeVisible = false });
+            fsm.AddState("End", new HideDialog());
+
+            string[] order = { "StartBattle", "HideSplash", "MoveLesson", "Move", "SpawnDrones", "AimLesson", "KillDrones", "SpawnWave",
+                "UltiLesson", "WaitUlti", "KillWave", "SupplyDrop", "EndBattle", "Lobby", "CheckNick" };
+            string[] events = { done, done, released, yes, done, released, yes, done, released, done, yes, yes, done, done };
+            for (int i = 0; i < events.Length; i++)
+            {
+                fsm.AddTransition(order[i], events[i], order[i + 1]);
+            }
+            fsm.AddTransition("KillDrones", no, "KillDrones");
+            fsm.AddTransition("KillWave", no, "KillWave");
+            fsm.AddTransition("CheckNick", yes, "End");
+            fsm.AddTransition("CheckNick", no, "NickLesson");
+            fsm.AddTransition("NickLesson", done, "WaitNick");
+            fsm.AddTransition("WaitNick", done, "CheckNick");
+        }
+
+        private static ShowDialog Dialog(string key, TYPE_SIDE_DIALOG side, TYPE_FACE_ROBOT face)
+        {
+            return new ShowDialog { dialogKey = key, position = side, support = TYPE_HEIGHT_DIALOG.BOTTOM, face = face, moreIcon = true };
+        }
+
+        /// <summary>
+        /// A battle lesson: the dialog, the control shown and masked, input on, and only the
+        /// control's joystick taking it; a press hides the mask and the dialog, the release ends it.
+        /// </summary>
+        private static FsmStateAction[] Lesson(string key, TYPE_SIDE_DIALOG side, TYPE_FACE_ROBOT face, TYPE_JOYSTICK_TUTORIAL joystick,
+            TYPE_MASKED_WIDGET mask, string joystickName)
+        {
+            return new FsmStateAction[]
+            {
+                Dialog(key, side, face),
+                new BattleMenuAction { action = BATTLEMENU_ACTION.ENABLE_OBJECT, joystick = joystick },
+                new ShowMask { widgetToMask = mask },
+                new SetInput { action = SET_INPUT_ACTIONS.ENABLE },
+                new FilterJoystickInput { clickableObject = joystickName, joystickHandler = joystick, clickableWithoutCallbackObjects = new FsmString[0],
+                    hideMaskWhenPress = true, hideDialogWhenPress = true }
+            };
         }
 
         /// <summary>
@@ -188,7 +265,9 @@ namespace Zaltanix.Host
 
             Child(project, "PushTokenRRequestService").AddComponent<PushTokenRRequestService>();
 
-            project.Installers.Add(project.gameObject.AddComponent<KernelInstaller>());
+            var kernel = project.gameObject.AddComponent<KernelInstaller>();
+            kernel.kernel = Child(project, "Kernel").AddComponent<zaltanix.kernel.Kernel>();
+            project.Installers.Add(kernel);
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
             project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());

@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN: Photon.MonoBehaviour, a script base that finds the PhotonView of its
-// GameObject.
+// GameObject, or of the nearest parent that has one (a part of an entity on a child object).
 namespace Photon
 {
     public class MonoBehaviour : UnityEngine.MonoBehaviour
@@ -12,7 +12,7 @@ namespace Photon
             {
                 if (!m_PhotonView)
                 {
-                    m_PhotonView = GetComponent<PhotonView>();
+                    m_PhotonView = GetComponentInParent<PhotonView>();
                 }
                 return m_PhotonView;
             }

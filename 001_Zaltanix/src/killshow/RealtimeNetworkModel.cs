@@ -7,7 +7,8 @@ namespace zaltanix.killshow
     public class RealtimeNetworkModel
     {
         /// <summary>
-        /// The second name of each state is the same state.
+        /// The second name of each state is the same state; Connected is connected in a room (the
+        /// tutorial waits for it before it sets its room player up).
         /// </summary>
         public enum EState
         {
@@ -15,10 +16,10 @@ namespace zaltanix.killshow
             Idle = DISCONNECTED,
             CONNECTING,
             CONNECTED,
-            Connected = CONNECTED,
             JOINING,
             Joining = JOINING,
-            FILLING_ROOM
+            FILLING_ROOM,
+            Connected = FILLING_ROOM
         }
 
         public EState state;

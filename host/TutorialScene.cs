@@ -1,0 +1,211 @@
+using System;
+using HutongGames.PlayMaker;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using DoozyUI;
+using zaltanix.input;
+using zaltanix.killshow;
+using zaltanix.killshow.actions;
+using zaltanix.ui;
+using Zaltanix.Killshow.UI.Tweens;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Zaltanix.Host
+{
+    /// <summary>
+    /// The tutorial as a player meets it after the first login. The game's lasting scene holds the
+    /// battle's systems and the menus (as the battle's run builds them) and the tutorial's object:
+    /// its controllers, its state machine (Scenes.MainTutorial unless given other states), the
+    /// action injector, the mask over the screen and the filtered touch input; the tutorial's map,
+    /// drones and intro effect are among the resources. The kernel then enters the main scenes
+    /// (Game, then ArenaMap for the practice battle) over it.
+    /// </summary>
+    public static class TutorialScene
+    {
+        public static readonly string[] MainScenes = { "Main", "Game", "ArenaMap" };
+
+        /// <summary>
+        /// Seconds the machine may stay in one state before the run takes it as waiting for the
+        /// player.
+        /// </summary>
+        public const float WaitingTime = 5f;
+
+        /// <summary>
+        /// From the start: boots, then plays the tutorial until it stays in one state (it waits for
+        /// the player, or has ended) and logs where it stopped.
+        /// </summary>
+        public static int Run()
+        {
+            KillshowTutorialController tutorial = Start();
+            if (tutorial == null)
+            {
+                return 1;
+            }
+            var fsm = tutorial.GetComponent<PlayMakerFSM>();
+            string state = null;
+            float since = 0f;
+            bool waits = BattleScene.Play(() =>
+            {
+                if (fsm.ActiveStateName != state)
+                {
+                    state = fsm.ActiveStateName;
+                    since = 0f;
+                }
+                since += BattleScene.FrameTime;
+                return since >= WaitingTime;
+            }, 120f);
+            Console.WriteLine(state == null ? "#host# the tutorial is off" : "#host# the tutorial waits for the player in state " + state);
+            return waits ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Boots and builds the tutorial's scene; the tutorial starts on the next frames. Null when
+        /// the boot does not complete.
+        /// </summary>
+        public static KillshowTutorialController Start(Action<Fsm> states = null)
+        {
+            var boot = Scenes.Boot();
+            if (!Loop.RunUntil(() => boot.bootCompleted, 60f))
+            {
+                Console.WriteLine("#host# boot did not complete");
+                return null;
+            }
+            if (Engine.ScenesInBuild.Count == 0)
+            {
+                Engine.ScenesInBuild.AddRange(MainScenes);
+            }
+            SceneManager.LoadScene(MainScenes[0]);
+            PlayerLoop.RunFrame(BattleScene.FrameTime);
+            SceneContext context = BattleScene.Build();
+            var settings = context.gameObject.AddComponent<TutorialInstaller>();
+            settings.lobbySettings = ScriptableObject.CreateInstance<LobbySettings>();
+            settings.gameDynamicModel = context.GetComponent<BattleInstaller>().gameDynamicModel;
+            context.Installers.Add(settings);
+            RegisterPrefabs();
+            KillshowTutorialController tutorial = Build(context, states ?? Scenes.MainTutorial);
+            context.Run();
+            var playerData = ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
+            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), context.Container.Resolve<GameDynamicModel>("localplayer"));
+            var menus = context.Container.Resolve<MenuProvider>();
+            tutorial.ingameController.battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
+            Wire(menus.GetMenuNow<DialogTutorialPopup>("DialogTutorialPopup"));
+            foreach (FsmState state in tutorial.GetComponent<PlayMakerFSM>().Fsm.States)
+            {
+                foreach (FsmStateAction action in state.Actions)
+                {
+                    tutorial.GetComponent<PlayMakerActionInjector>().Inject(action);
+                }
+            }
+            ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().EnterScene(1);
+            return tutorial;
+        }
+
+        /// <summary>
+        /// The tutorial's object and what it refers to: the in-game controller (with the battle's
+        /// menu), the mask, the touch input and, on the joysticks, the tutorial's handlers and masks.
+        /// </summary>
+        private static KillshowTutorialController Build(SceneContext context, Action<Fsm> states)
+        {
+            var go = new GameObject("MainTutorial");
+            var tutorial = go.AddComponent<KillshowTutorialController>();
+            var fsm = go.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "MainTutorial";
+            fsm.enabled = false;
+            go.AddComponent<PlayMakerActionInjector>();
+            states(fsm.Fsm);
+
+            tutorial.ingameController = new GameObject("IngameTutorialController").AddComponent<IngameTutorialController>();
+            tutorial.maskFilterController = Prefabs.Build<TutorialMaskFilterController>("TutorialMask");
+            tutorial.inputModule = new GameObject("EventSystem").AddComponent<FilteredInputModule>();
+
+            var installer = context.GetComponent<BattleInstaller>();
+            GameController game = installer.gameController;
+            Handler(game.moveJoystick.gameObject, TYPE_JOYSTICK_TUTORIAL.MOVEMENT, TYPE_MASKED_WIDGET.MOVEMENT_BUTTON);
+            Handler(game.aimJoystick.gameObject, TYPE_JOYSTICK_TUTORIAL.AIM, TYPE_MASKED_WIDGET.BASIC_SHOOT_BUTTON);
+            var ulti = new GameObject("UltiJoystick");
+            ulti.transform.SetParent(game.battleCanvasRect, false);
+            Handler(ulti, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON);
+            return tutorial;
+        }
+
+        private static void Handler(GameObject joystick, TYPE_JOYSTICK_TUTORIAL type, TYPE_MASKED_WIDGET mask)
+        {
+            joystick.AddComponent<JoystickTutorialHandler>().type = type;
+            var widget = joystick.AddComponent<MaskedTutorialWidget>();
+            widget.typeWidget = mask;
+            widget.rectToMask = joystick.GetComponent<RectTransform>();
+            if (widget.rectToMask == null)
+            {
+                widget.rectToMask = joystick.AddComponent<RectTransform>();
+            }
+            widget.blackMaskEnable = true;
+            widget.doAnimation = true;
+        }
+
+        /// <summary>
+        /// The dialog's prefab wires its elements' animation events to its widget's steps.
+        /// </summary>
+        private static void Wire(DialogTutorialPopup popup)
+        {
+            DialogTutorialWidget widget = popup.currentWidget;
+            widget.uiElementDialog.onInAnimationsStart.AddListener(widget.StartDialogShowing);
+            widget.uiElementDialog.onOutAnimationsFinish.AddListener(widget.FinishAnimDialogHiding);
+            widget.currentUiElement.onInAnimationsStart.AddListener(widget.StartRobotShowing);
+            widget.currentUiElement.onOutAnimationsFinish.AddListener(widget.FinishAnimRobotHiding);
+        }
+
+        /// <summary>
+        /// The tutorial's map (the player's spawn, the middle to walk to, the box's place, the
+        /// arrows' path and the drones' spawners on each side), its intro effect and its drone.
+        /// </summary>
+        private static void RegisterPrefabs()
+        {
+            var map = new GameObject("TutorialMapAssets").AddComponent<TutorialMapAssets>();
+            map.collidersMain = Child(map.transform, "Colliders", Vector3.zero).gameObject;
+            map.colliders = new System.Collections.Generic.List<BoxCollider>();
+            map.spawnsMain = Child(map.transform, "Spawns", Vector3.zero).gameObject;
+            map.spawnPlayer = Child(map.transform, "SpawnPlayer", new Vector3(0f, 0f, -6f));
+            map.moveTarget = Child(map.transform, "MoveTarget", Vector3.zero);
+            map.spawnBox = Child(map.transform, "SpawnBox", new Vector3(4f, 0f, 2f));
+            map.pathRoot = Child(map.transform, "PathRoot", Vector3.zero);
+            map.moveTargetFx = Child(map.transform, "MoveTargetFx", Vector3.zero).gameObject;
+            map.pathArrowsParticle = map.pathRoot.gameObject.AddComponent<ParticleSystem>();
+            map.spawners = new System.Collections.Generic.List<SpawnersTutorial>();
+            Vector3[] sides = { Vector3.forward, Vector3.right, -Vector3.forward, -Vector3.right };
+            foreach (TYPE_SPAWN_DRONES side in Enum.GetValues(typeof(TYPE_SPAWN_DRONES)))
+            {
+                Vector3 outward = sides[(int)side] * 12f;
+                var spawner = new SpawnersTutorial { typeSpawner = side, spawns = new System.Collections.Generic.List<Transform>() };
+                spawner.parent = Child(map.transform, side + "Drones", outward);
+                spawner.startPath = Child(spawner.parent, "Start", outward);
+                spawner.endPath = Child(spawner.parent, "End", outward * 0.5f);
+                for (int i = 0; i < 3; i++)
+                {
+                    spawner.spawns.Add(Child(spawner.parent, "Spawn" + i, outward + Vector3.Cross(Vector3.up, outward).normalized * (i - 1) * 2f));
+                }
+                map.spawners.Add(spawner);
+            }
+            Engine.RegisterResource("TutorialMapAssets", map.gameObject);
+
+            var intro = new GameObject("FxTutorialIntro");
+            intro.AddComponent<ParticleSystem>();
+            Engine.RegisterResource("FxTutorialIntro", intro);
+
+            var drone = Object.Instantiate(Resources.Load<GameObject>("CharacterEntity"));
+            drone.name = "TutorialBot";
+            Engine.RegisterResource("TutorialBot", drone);
+        }
+
+        private static Transform Child(Transform parent, string name, Vector3 position)
+        {
+            var child = new GameObject(name).transform;
+            child.SetParent(parent, false);
+            child.position = position;
+            return child;
+        }
+    }
+}
