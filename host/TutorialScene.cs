@@ -195,8 +195,24 @@ namespace Zaltanix.Host
             intro.AddComponent<ParticleSystem>();
             Engine.RegisterResource("FxTutorialIntro", intro);
 
+            // A drone is an entity with no character, no mind of its own and nothing to send over
+            // the network: it walks in and waits. Its look is part of it.
             var drone = Object.Instantiate(Resources.Load<GameObject>("CharacterEntity"));
             drone.name = "TutorialBot";
+            var references = drone.GetComponent<EntityReferences>();
+            Object.DestroyImmediate(references.characterController);
+            Object.DestroyImmediate(drone.GetComponent<BotBehaviour>());
+            Object.DestroyImmediate(drone.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>());
+            Object.DestroyImmediate(references.aiController);
+            Object.DestroyImmediate(references.followPathController);
+            Object.DestroyImmediate(references.characterObserver);
+            references.characterController = null;
+            references.aiController = null;
+            references.followPathController = null;
+            references.characterObserver = null;
+            references.entityController.entityObserver = null;
+            var look = Object.Instantiate(Resources.Load<GameObject>("BlazeView"), drone.transform);
+            references.entityController.meshController = look.GetComponent<MeshController>();
             Engine.RegisterResource("TutorialBot", drone);
         }
 

@@ -75,6 +75,36 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AfterTheMoveLessonDronesComeInAndTheBattleGoesOnOnceTheyAreDead()
+        {
+            using (new ServerSandbox())
+            {
+                PlayMakerFSM fsm = Start();
+                Assert.True(Play(() => fsm.ActiveStateName == "MoveLesson"));
+                var input = UnityEngine.Object.FindObjectOfType<zaltanix.input.FilteredInputModule>();
+                GameController game = Get<GameController>();
+                Assert.True(input.PointerDown(game.moveJoystick.gameObject));
+                Assert.False(Menus.GetMenuNow<DialogTutorialPopup>("DialogTutorialPopup").isVisible);
+                Assert.True(input.PointerUp(game.moveJoystick.gameObject));
+                Assert.Equal("Move", fsm.ActiveStateName);
+
+                Assert.False(Play(() => fsm.ActiveStateName != "Move", 1f));
+                Get<InputSystem>().localCharacter.cachedTransform.position = UnityEngine.Object.FindObjectOfType<TutorialMapAssets>().moveTarget.position;
+                Assert.True(Play(() => fsm.ActiveStateName == "AimLesson"));
+                EntityModel[] drones = Get<EntitySystem>().modelManager.models.Where(m => m.type == eEntityType.MINION).ToArray();
+                Assert.Equal(2, drones.Length);
+
+                Assert.True(input.PointerDown(game.aimJoystick.gameObject) && input.PointerUp(game.aimJoystick.gameObject));
+                Assert.False(Play(() => fsm.ActiveStateName != "KillDrones", 2f));
+                foreach (EntityModel drone in drones)
+                {
+                    Get<HealthSystem>().RequestDieEntity(drone.id);
+                }
+                Assert.True(Play(() => fsm.ActiveStateName == "UltiLesson"));
+            }
+        }
+
+        [Fact]
         public void AReturningPlayerResumesAtTheFirstStepThatTakesItsProgressAndNoneAfterTheEnd()
         {
             using (new ServerSandbox())
