@@ -1,11 +1,13 @@
 using System;
 using System.Threading;
+using Zenject;
 
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// With no argument: boots the game and runs frames until standard input closes. With the name
-    /// of a scene to play (Battle): boots and plays it. With a test name (a DynamicTest scene name
+    /// With no argument: boots the game, enters the game's scene, shows the lobby and adds the
+    /// tutorial (which a new player goes through), and runs frames until standard input closes.
+    /// With the name of a scene to play (Battle, Tutorial): boots and plays it. With a test name (a DynamicTest scene name
     /// or a test class name): runs those integration tests and prints each pass or fail.
     /// </summary>
     public static class Program
@@ -34,8 +36,9 @@ namespace Zaltanix.Host
                 return 1;
             }
             Console.WriteLine("#host# boot completed");
-            LobbyScene.Enter();
+            SceneContext game = LobbyScene.Enter();
             Scenes.ShowLobby();
+            TutorialScene.Add(game);
 
             var input = new Thread(() => { while (Console.In.ReadLine() != null) { } });
             input.IsBackground = true;

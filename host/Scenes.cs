@@ -239,11 +239,21 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
+        /// The game's scenes in the build, by build index: the boot's, the game's (where the lobby
+        /// is shown) and the practice battle's map, which the kernel enters by index.
+        /// </summary>
+        public static readonly string[] InBuild = { "Main", "Game", "ArenaMap" };
+
+        /// <summary>
         /// The project context and the objects of its prefab: the settings, the call engine, the
         /// local player, the push token service and the game's data.
         /// </summary>
         public static ProjectContext Project()
         {
+            if (Engine.ScenesInBuild.Count == 0)
+            {
+                Engine.ScenesInBuild.AddRange(InBuild);
+            }
             var project = new GameObject("ProjectContext").AddComponent<ProjectContext>();
             var server = project.gameObject.AddComponent<ServerInstaller>();
             server.serverSettings = ScriptableObject.CreateInstance<CoreServerSettings>();

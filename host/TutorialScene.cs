@@ -1,8 +1,6 @@
 using System;
 using HutongGames.PlayMaker;
-using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using DoozyUI;
@@ -17,16 +15,15 @@ using Object = UnityEngine.Object;
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The tutorial as a player meets it after the first login. The game's lasting scene holds the
-    /// battle's systems and the menus (as the battle's run builds them) and the tutorial's object:
-    /// its controllers, its state machine (Scenes.MainTutorial unless given other states), the
-    /// action injector, the mask over the screen and the filtered touch input; the tutorial's map,
-    /// drones and intro effect are among the resources. The kernel then enters the main scenes
-    /// (Game, then ArenaMap for the practice battle) over it.
+    /// The tutorial as a player meets it after the first login: the game's scene (Game, the
+    /// lobby's) holds the tutorial's object, with its controllers, its state machine
+    /// (Scenes.MainTutorial unless given other states), the action injector, the mask over the
+    /// screen and the filtered touch input; the tutorial's map, drones and intro effect are among
+    /// the resources. The practice battle's map is the main scene ArenaMap, which the kernel enters
+    /// over the game's scene.
     /// </summary>
     public static class TutorialScene
     {
-        public static readonly string[] MainScenes = { "Main", "Game", "ArenaMap" };
 
         /// <summary>
         /// Seconds the machine may stay in one state before the run takes it as waiting for the
@@ -63,8 +60,8 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// Boots and builds the tutorial's scene; the tutorial starts on the next frames. Null when
-        /// the boot does not complete.
+        /// Boots, enters the game's scene and adds the tutorial to it; the tutorial starts on the
+        /// next frames. Null when the boot does not complete.
         /// </summary>
         public static KillshowTutorialController Start(Action<Fsm> states = null)
         {
@@ -74,49 +71,25 @@ namespace Zaltanix.Host
                 Console.WriteLine("#host# boot did not complete");
                 return null;
             }
-            if (Engine.ScenesInBuild.Count == 0)
-            {
-                Engine.ScenesInBuild.AddRange(MainScenes);
-            }
-            SceneManager.LoadScene(MainScenes[0]);
-            PlayerLoop.RunFrame(BattleScene.FrameTime);
-            SceneContext context = BattleScene.Build();
-            var settings = context.gameObject.AddComponent<TutorialInstaller>();
-            settings.lobbySettings = ScriptableObject.CreateInstance<LobbySettings>();
-            settings.gameDynamicModel = context.GetComponent<BattleInstaller>().gameDynamicModel;
-            context.Installers.Add(settings);
-            RegisterPrefabs();
-            KillshowTutorialController tutorial = Build(context, states ?? Scenes.MainTutorial);
-            context.Run();
-            var playerData = ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
-            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), context.Container.Resolve<GameDynamicModel>("localplayer"));
-            var menus = context.Container.Resolve<MenuProvider>();
-            tutorial.ingameController.battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
-            Wire(menus.GetMenuNow<DialogTutorialPopup>("DialogTutorialPopup"));
-            foreach (FsmState state in tutorial.GetComponent<PlayMakerFSM>().Fsm.States)
-            {
-                foreach (FsmStateAction action in state.Actions)
-                {
-                    tutorial.GetComponent<PlayMakerActionInjector>().Inject(action);
-                }
-            }
-            ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().EnterScene(1);
-            return tutorial;
+            return Add(LobbyScene.Enter(), states);
         }
 
         /// <summary>
-        /// The tutorial's object and what it refers to: the in-game controller (with the battle's
-        /// menu), the mask, the touch input and, on the joysticks, the tutorial's handlers and masks.
+        /// The tutorial's object in the game's scene, injected by its context, and what it refers
+        /// to: the in-game controller (with the battle's menu), the mask, the touch input and, on
+        /// the joysticks, the tutorial's handlers and masks; the dialog's animation events wired
+        /// and the machine's actions injected.
         /// </summary>
-        private static KillshowTutorialController Build(SceneContext context, Action<Fsm> states)
+        public static KillshowTutorialController Add(SceneContext context, Action<Fsm> states = null)
         {
+            RegisterPrefabs();
             var go = new GameObject("MainTutorial");
             var tutorial = go.AddComponent<KillshowTutorialController>();
             var fsm = go.AddComponent<PlayMakerFSM>();
             fsm.FsmName = "MainTutorial";
             fsm.enabled = false;
             go.AddComponent<PlayMakerActionInjector>();
-            states(fsm.Fsm);
+            (states ?? Scenes.MainTutorial)(fsm.Fsm);
 
             tutorial.ingameController = new GameObject("IngameTutorialController").AddComponent<IngameTutorialController>();
             tutorial.maskFilterController = Prefabs.Build<TutorialMaskFilterController>("TutorialMask");
@@ -129,6 +102,21 @@ namespace Zaltanix.Host
             var ulti = new GameObject("UltiJoystick");
             ulti.transform.SetParent(game.battleCanvasRect, false);
             Handler(ulti, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON);
+
+            foreach (Component part in new Component[] { tutorial, tutorial.ingameController, tutorial.maskFilterController, tutorial.inputModule })
+            {
+                context.Container.InjectGameObject(part.gameObject);
+            }
+            var menus = context.Container.Resolve<MenuProvider>();
+            tutorial.ingameController.battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
+            Wire(menus.GetMenuNow<DialogTutorialPopup>("DialogTutorialPopup"));
+            foreach (FsmState state in fsm.Fsm.States)
+            {
+                foreach (FsmStateAction action in state.Actions)
+                {
+                    tutorial.GetComponent<PlayMakerActionInjector>().Inject(action);
+                }
+            }
             return tutorial;
         }
 

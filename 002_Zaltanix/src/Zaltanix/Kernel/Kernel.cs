@@ -6,14 +6,21 @@ using zaltanix.corebase;
 namespace zaltanix.kernel
 {
     /// <summary>
-    /// Enters the game's main scenes by build index. The scene the kernel lives in stays loaded,
-    /// with the game's systems and menus; a main scene is loaded over it and the one it replaces
-    /// is unloaded. changingMainScene holds from EnterScene until the new scene is loaded. A
-    /// loading screen given to EnterScene is shown for the change and left for the game to hide.
+    /// Enters the game's main scenes by build index. The scene the game runs in (the active one)
+    /// stays loaded, with the game's systems and menus, and is the current scene until another is
+    /// entered: that one is loaded over it, and leaves when the next is entered (entering the game's
+    /// own scene again just unloads it). changingMainScene holds from EnterScene until the change
+    /// is done. A loading screen given to EnterScene is shown for the change and left for the game
+    /// to hide.
     /// </summary>
     public class Kernel : MonoBehaviour
     {
-        public KernelScene currentScene { get; private set; }
+        private KernelScene _entered;
+
+        public KernelScene currentScene
+        {
+            get { return _entered ?? new KernelScene(SceneManager.GetActiveScene()); }
+        }
 
         public bool changingMainScene { get; private set; }
 
@@ -29,20 +36,24 @@ namespace zaltanix.kernel
 
         private IEnumerator ChangeMainScene(int sceneIndex)
         {
-            if (currentScene != null)
+            if (_entered != null)
             {
-                yield return SceneManager.UnloadSceneAsync(currentScene.scene);
+                yield return SceneManager.UnloadSceneAsync(_entered.scene);
+                _entered = null;
             }
-            Scene loaded = default(Scene);
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
-            SceneManager.sceneLoaded += onLoaded;
-            SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
-            while (!loaded.IsValid())
+            if (sceneIndex != SceneManager.GetActiveScene().buildIndex)
             {
-                yield return null;
+                Scene loaded = default(Scene);
+                UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
+                SceneManager.sceneLoaded += onLoaded;
+                SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
+                while (!loaded.IsValid())
+                {
+                    yield return null;
+                }
+                SceneManager.sceneLoaded -= onLoaded;
+                _entered = new KernelScene(loaded);
             }
-            SceneManager.sceneLoaded -= onLoaded;
-            currentScene = new KernelScene(loaded);
             Debug.Log("[Kernel] main scene: " + currentScene.sceneName + " (" + currentScene.id + ")");
             changingMainScene = false;
         }
