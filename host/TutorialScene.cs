@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -99,6 +100,19 @@ namespace Zaltanix.Host
             GameController game = installer.gameController;
             Handler(game.moveJoystick.gameObject, TYPE_JOYSTICK_TUTORIAL.MOVEMENT, TYPE_MASKED_WIDGET.MOVEMENT_BUTTON);
             Handler(game.aimJoystick.gameObject, TYPE_JOYSTICK_TUTORIAL.AIM, TYPE_MASKED_WIDGET.BASIC_SHOOT_BUTTON);
+            // The map's tutorial mode: one player, at the tutorial's spawn, and nothing to pick up.
+            MapController map = installer.battleController.mapController;
+            Transform spawn = Child(map.transform, "TutorialSpawn", new Vector3(0f, 0f, -6f));
+            var none = new Transform[0];
+            map.gameModes = map.gameModes.Concat(new[]
+            {
+                new MapGameModeModel
+                {
+                    gameModeId = "tutorial", healthSpawns = none, ultimateSpawns = none, speedSpawns = none, supplyDropSpawns = none,
+                    deathAreaCenters = none, teamSpawns = new[] { new TeamSpawnsModel { spawns = new[] { spawn }, respawn = spawn } }
+                }
+            }).ToArray();
+
             var ulti = new GameObject("UltiJoystick");
             ulti.transform.SetParent(game.battleCanvasRect, false);
             Handler(ulti, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON);

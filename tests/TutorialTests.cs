@@ -147,7 +147,7 @@ namespace Zaltanix.Tests
                 var dialog = Menus.GetMenuNow<DialogTutorialPopup>("DialogTutorialPopup");
                 var mask = UnityEngine.Object.FindObjectOfType<TutorialMaskFilterController>();
                 Assert.True(dialog.isVisible && dialog.currentWidget.isVisible);
-                Assert.Equal("TUTO_MOVE", dialog.currentWidget.dialogText.text);
+                Assert.Equal("Drag the joystick on the left to move.", dialog.currentWidget.dialogText.text);
                 Assert.True(mask.focusImage.enabled && mask.handSprite.enabled);
 
                 fsm.SendEvent("Next");
