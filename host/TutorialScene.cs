@@ -3,13 +3,10 @@ using System.Linq;
 using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
-using DoozyUI;
 using zaltanix.input;
 using zaltanix.killshow;
 using zaltanix.killshow.actions;
 using zaltanix.ui;
-using Zaltanix.Killshow.UI.Tweens;
 using Zenject;
 using Object = UnityEngine.Object;
 
@@ -25,7 +22,6 @@ namespace Zaltanix.Host
     /// </summary>
     public static class TutorialScene
     {
-
         /// <summary>
         /// Seconds the machine may stay in one state before the run takes it as waiting for the
         /// player.

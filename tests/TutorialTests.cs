@@ -51,7 +51,7 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void ANewPlayerPlaysThePracticeBattleUpToItsFirstLessonAndComesBackToItsStep()
+        public void ANewPlayerPlaysThePracticeBattleUpToItsFirstLessonAndAReturningOneGoesBackToItsPart()
         {
             using (new ServerSandbox())
             {
