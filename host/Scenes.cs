@@ -117,6 +117,7 @@ namespace Zaltanix.Host
             AddInstaller<ChatSceneInstaller>(scene);
             UI(AddInstaller<UIInstaller>(scene));
             scene.Run();
+            ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().tasks = manager;
             manager.StartTasks();
             return manager;
         }
@@ -275,9 +276,9 @@ namespace Zaltanix.Host
 
             Child(project, "PushTokenRRequestService").AddComponent<PushTokenRRequestService>();
 
-            var kernel = project.gameObject.AddComponent<KernelInstaller>();
-            kernel.kernel = Child(project, "Kernel").AddComponent<zaltanix.kernel.Kernel>();
-            project.Installers.Add(kernel);
+            var kernelInstaller = project.gameObject.AddComponent<KernelInstaller>();
+            kernelInstaller.kernel = Child(project, "Kernel").AddComponent<zaltanix.kernel.Kernel>();
+            project.Installers.Add(kernelInstaller);
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
             project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
@@ -401,7 +402,7 @@ namespace Zaltanix.Host
         /// <summary>
         /// The friends' installer, which is internal to the game's assembly: Unity finds it by name.
         /// </summary>
-        private static readonly Type FriendSystemInstaller =
+        internal static readonly Type FriendSystemInstaller =
             typeof(DIQuestsSystemInstaller).Assembly.GetType("Zaltanix.Assets.Game.Scripts.Installers.DIFriendSystemInstaller", true);
 
         /// <summary>
@@ -465,7 +466,7 @@ namespace Zaltanix.Host
             return context;
         }
 
-        private static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
+        internal static T AddInstaller<T>(SceneContext context) where T : MonoInstaller
         {
             var installer = context.gameObject.AddComponent<T>();
             context.Installers.Add(installer);

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using zaltanix.corebase;
+using zaltanix.taskmanager;
 
 namespace zaltanix.kernel
 {
@@ -10,11 +11,14 @@ namespace zaltanix.kernel
     /// stays loaded, with the game's systems and menus, and is the current scene until another is
     /// entered: that one is loaded over it, and leaves when the next is entered (entering the game's
     /// own scene again just unloads it). changingMainScene holds from EnterScene until the change
-    /// is done. A loading screen given to EnterScene is shown for the change and left for the game
-    /// to hide.
+    /// is done and the new scene's SceneController, if it has one, has run its enter tasks. A
+    /// loading screen given to EnterScene is shown for the change and left for the game to hide.
+    /// tasks are the boot's.
     /// </summary>
     public class Kernel : MonoBehaviour
     {
+        public ITaskManager tasks;
+
         private KernelScene _entered;
 
         public KernelScene currentScene
@@ -53,6 +57,15 @@ namespace zaltanix.kernel
                 }
                 SceneManager.sceneLoaded -= onLoaded;
                 _entered = new KernelScene(loaded);
+                SceneController controller = _entered.sceneController;
+                if (controller != null && controller.enterTasks != null)
+                {
+                    controller.enterTasks.StartTasks();
+                    while (!controller.enterTasks.bootCompleted)
+                    {
+                        yield return null;
+                    }
+                }
             }
             Debug.Log("[Kernel] main scene: " + currentScene.sceneName + " (" + currentScene.id + ")");
             changingMainScene = false;

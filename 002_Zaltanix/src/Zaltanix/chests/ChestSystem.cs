@@ -17,7 +17,6 @@ namespace zaltanix.chests
         [Inject] private DiContainer _container;
         [Inject] private IGameStaticModel _gameStaticModel;
         [Inject(Id = "localplayer")] private IGameDynamicModel _gameDynamicModel;
-        [Inject] private ChestWarehouse _chestWarehouse;
         [Inject] private ServerTimeController _serverTime;
 
         public string GetOpenInstantlyPriceResource()
@@ -92,7 +91,6 @@ namespace zaltanix.chests
             {
                 _gameDynamicModel.RemovePlayerChest(chestId);
                 _gameDynamicModel.RemoveFreeChest(chestId);
-                _chestWarehouse.Unregister(chestId);
                 onSuccess(call.prizes);
             }, onError);
         }
