@@ -44,7 +44,7 @@ namespace Zaltanix.Host
         public static SceneContext Enter()
         {
             string region = Object.FindObjectOfType<ChatController>().chatRegion;
-            SceneManager.LoadScene("Battle");
+            SceneManager.LoadScene("Game");
             PlayerLoop.RunFrame(BattleScene.FrameTime);
 
             SceneContext context = BattleScene.Build();

@@ -37,6 +37,14 @@ namespace Zaltanix.Host
             }
         }
 
+        /// <summary>
+        /// An object of the scene built from its script, as a menu's prefab is.
+        /// </summary>
+        public static T Build<T>(string name) where T : Component
+        {
+            return (T)Build(typeof(T), name, null, Depth);
+        }
+
         private static Component Build(Type type, string name, Transform parent, int depth)
         {
             var gameObject = new GameObject(name);
@@ -95,7 +103,7 @@ namespace Zaltanix.Host
 
         private static object Make(Type type, string name, Transform parent, int depth, int count = 0)
         {
-            if (type.IsArray && IsReference(type.GetElementType()))
+            if (type.IsArray)
             {
                 Array array = Array.CreateInstance(type.GetElementType(), count);
                 for (int i = 0; i < count; i++)
@@ -104,7 +112,7 @@ namespace Zaltanix.Host
                 }
                 return array;
             }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && IsReference(type.GetGenericArguments()[0]))
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(type);
                 for (int i = 0; i < count; i++)
@@ -128,11 +136,6 @@ namespace Zaltanix.Host
                 return Build(type, name, parent, depth - 1);
             }
             return null;
-        }
-
-        private static bool IsReference(Type type)
-        {
-            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
         }
     }
 }

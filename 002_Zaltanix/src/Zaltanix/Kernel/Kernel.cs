@@ -7,17 +7,24 @@ using zaltanix.taskmanager;
 namespace zaltanix.kernel
 {
     /// <summary>
-    /// Enters the game's main scenes by build index. The scene the kernel lives in stays loaded,
-    /// with the game's systems and menus; a main scene is loaded over it and the one it replaces
-    /// is unloaded. changingMainScene holds from EnterScene until the new scene is loaded and its
-    /// SceneController, if it has one, has run its enter tasks. A loading screen given to
-    /// EnterScene is shown for the change and left for the game to hide. tasks are the boot's.
+    /// Enters the game's main scenes by build index. The scene the game runs in (the active one)
+    /// stays loaded, with the game's systems and menus, and is the current scene until another is
+    /// entered: that one is loaded over it, and leaves when the next is entered (entering the game's
+    /// own scene again just unloads it). changingMainScene holds from EnterScene until the change
+    /// is done and the new scene's SceneController, if it has one, has run its enter tasks. A
+    /// loading screen given to EnterScene is shown for the change and left for the game to hide.
+    /// tasks are the boot's.
     /// </summary>
     public class Kernel : MonoBehaviour
     {
         public ITaskManager tasks;
 
-        public KernelScene currentScene { get; private set; }
+        private KernelScene _entered;
+
+        public KernelScene currentScene
+        {
+            get { return _entered ?? new KernelScene(SceneManager.GetActiveScene()); }
+        }
 
         public bool changingMainScene { get; private set; }
 
@@ -33,27 +40,31 @@ namespace zaltanix.kernel
 
         private IEnumerator ChangeMainScene(int sceneIndex)
         {
-            if (currentScene != null)
+            if (_entered != null)
             {
-                yield return SceneManager.UnloadSceneAsync(currentScene.scene);
+                yield return SceneManager.UnloadSceneAsync(_entered.scene);
+                _entered = null;
             }
-            Scene loaded = default(Scene);
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
-            SceneManager.sceneLoaded += onLoaded;
-            SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
-            while (!loaded.IsValid())
+            if (sceneIndex != SceneManager.GetActiveScene().buildIndex)
             {
-                yield return null;
-            }
-            SceneManager.sceneLoaded -= onLoaded;
-            currentScene = new KernelScene(loaded);
-            SceneController controller = currentScene.sceneController;
-            if (controller != null && controller.enterTasks != null)
-            {
-                controller.enterTasks.StartTasks();
-                while (!controller.enterTasks.bootCompleted)
+                Scene loaded = default(Scene);
+                UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
+                SceneManager.sceneLoaded += onLoaded;
+                SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
+                while (!loaded.IsValid())
                 {
                     yield return null;
+                }
+                SceneManager.sceneLoaded -= onLoaded;
+                _entered = new KernelScene(loaded);
+                SceneController controller = _entered.sceneController;
+                if (controller != null && controller.enterTasks != null)
+                {
+                    controller.enterTasks.StartTasks();
+                    while (!controller.enterTasks.bootCompleted)
+                    {
+                        yield return null;
+                    }
                 }
             }
             Debug.Log("[Kernel] main scene: " + currentScene.sceneName + " (" + currentScene.id + ")");

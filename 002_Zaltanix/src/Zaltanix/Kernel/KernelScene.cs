@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 namespace zaltanix.kernel
 {
     /// <summary>
-    /// A main scene the kernel entered: its build index (id), name and controller (null for a
-    /// scene without one).
+    /// A main scene of the kernel (the game's own, or one entered over it): its build index (id),
+    /// name and controller (null for a scene without one).
     /// </summary>
     public class KernelScene
     {
