@@ -434,8 +434,9 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The bundles' test scene: the assets that the demo bundle was built from, and the
-        /// bundles' web host (bundles.example) pointed at the game server, which serves them.
+        /// The bundles' test scene: the assets that the demo bundle was built from, the bundles'
+        /// web host (bundles.example) pointed at the game server, which serves them, and the
+        /// project and scene contexts with an asset provider reading the bundles.
         /// </summary>
         private static void TestBundles()
         {
@@ -445,6 +446,8 @@ namespace Zaltanix.Host
             icon.AddComponent<SpriteRenderer>().sprite = sprite;
             Engine.RegisterResource("assets/demobundle/icons/redgoldicon.prefab", icon);
             WebHosts.Map("bundles.example", (ServerUrl ?? ScriptableObject.CreateInstance<CoreServerSettings>().serverUrl) + "/bundles");
+            Project();
+            Scene(typeof(BundlesInstaller)).Run();
         }
 
         private static TextMeshProUGUI Label(Component parent, string name)

@@ -9,6 +9,7 @@ using Zaltanix.Core.Game.Base.Model.Seasons;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.System;
 using Zaltanix.Core.Game.Base.Warehouses;
+using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Bundles;
 using Zaltanix.GameServer;
 using Zaltanix.Host;
@@ -46,7 +47,7 @@ namespace Zaltanix.Tests
         [InlineData("TestSales", 2)]
         [InlineData("TestInBox", 1)]
         [InlineData("TestGacha", 1)]
-        [InlineData("TestBundles", 1)]
+        [InlineData("TestBundles", 2)]
         public void IntegrationTestsPassInTheirSceneAgainstTheServer(string scene, int tests)
         {
             using (new ServerSandbox())
@@ -356,6 +357,30 @@ namespace Zaltanix.Tests
 
             Assert.True(Loop.RunUntil(() => error != null, 5f));
             Assert.False(loaded);
+            PlayerLoop.Reset();
+        }
+
+        [Fact]
+        public void TheAssetProviderGivesNothingFromABundleOfAnotherCrc()
+        {
+            PlayerLoop.Reset();
+            PlayerPrefs.SetString("goldicon", "demobundle-android");
+            var url = "file:///" + Application.dataPath + "/Bundles/Build/Android";
+            System.Func<string, GameObject> provide = crc =>
+            {
+                var gameModel = new Zaltanix.Game.GameStaticModel();
+                gameModel.bundles["demobundle-android"] = new BundleModel("demobundle-android", url, "4d80bd3d9dd35a86144d4dab0464f5c1", crc);
+                var container = new DiContainer();
+                container.Bind<zaltanix.json.IJsonSystem>().To<zaltanix.json.JsonSystem>().AsSingle();
+                container.Bind<IGameStaticModel>().FromInstance(gameModel);
+                var provider = container.Instantiate<BundleAssetProvider>();
+                var icon = provider.ProvideResourceByName<GameObject>("goldIcon");
+                provider.Dispose();
+                return icon;
+            };
+
+            Assert.Null(provide("1"));
+            Assert.NotNull(provide("1124090874"));
             PlayerLoop.Reset();
         }
 
