@@ -20,6 +20,7 @@ public static class PhotonNetwork
     private static readonly PhotonPlayer s_Player = new PhotonPlayer(true, -1);
     private static bool s_OfflineMode;
     private static bool s_Busy;
+    private static Room s_RoomBeforeDisconnect;
     private static PhotonHandler s_Handler;
 
     public static int sendRate { get; set; } = 20;
@@ -135,6 +136,7 @@ public static class PhotonNetwork
             return;
         }
         bool wasInRoom = inRoom;
+        s_RoomBeforeDisconnect = room;
         ExitRoom();
         connected = false;
         insideLobby = false;
@@ -146,6 +148,29 @@ public static class PhotonNetwork
             }
             Send("OnDisconnectedFromPhoton");
         });
+    }
+
+    /// <summary>
+    /// Connects again and rejoins the room the last disconnect left (the local room is kept for
+    /// it); false when connected or there is no such room.
+    /// </summary>
+    public static bool ReconnectAndRejoin()
+    {
+        Room left = s_RoomBeforeDisconnect;
+        if (connected || left == null)
+        {
+            return false;
+        }
+        s_RoomBeforeDisconnect = null;
+        Post(() =>
+        {
+            connected = true;
+            Send("OnConnectedToPhoton");
+            room = left;
+            s_Player.ID = 1;
+            Send("OnJoinedRoom");
+        });
+        return true;
     }
 
     public static bool CreateRoom(string roomName)

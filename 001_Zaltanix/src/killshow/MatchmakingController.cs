@@ -1,5 +1,7 @@
 using ExitGames.Client.Photon;
 using UnityEngine;
+using zaltanix.kernel;
+using zaltanix.ui;
 using Zenject;
 
 namespace zaltanix.killshow
@@ -38,6 +40,14 @@ namespace zaltanix.killshow
         public GameController gameController { get; private set; }
         [Inject]
         public BattleController battleController { get; private set; }
+        [Inject]
+        public Kernel kernel { get; private set; }
+        [Inject]
+        public FMODAudioSystem fmodAudioSystem { get; private set; }
+        [Inject]
+        public MenuController menuController { get; private set; }
+        [Inject]
+        public MenuProvider menuProvider { get; private set; }
 
         /// <summary>
         /// The game mode of the battles the play button looks for.

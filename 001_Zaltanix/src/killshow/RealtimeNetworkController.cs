@@ -52,6 +52,20 @@ namespace zaltanix.killshow
             model.state = RealtimeNetworkModel.EState.DISCONNECTED;
         }
 
+        /// <summary>
+        /// After a lost connection: connects again and rejoins the battle's room; false when that
+        /// can't be tried (still connected, or no room to go back to).
+        /// </summary>
+        public bool ReconnectAndRejoinRoom()
+        {
+            if (!PhotonNetwork.ReconnectAndRejoin())
+            {
+                return false;
+            }
+            model.state = RealtimeNetworkModel.EState.CONNECTING;
+            return true;
+        }
+
         public void CreateRoom(RoomOptions roomOptions, TypedLobby typedLobby)
         {
             model.state = RealtimeNetworkModel.EState.JOINING;
@@ -99,6 +113,16 @@ namespace zaltanix.killshow
         private void OnPhotonRandomJoinFailed()
         {
             JoinWithNextFilter();
+        }
+
+        /// <summary>
+        /// A room that could not be joined (or rejoined): its error code is kept for whoever
+        /// waits on the join.
+        /// </summary>
+        private void OnPhotonJoinRoomFailed(object[] codeAndMessage)
+        {
+            RealTimeNetworkProxy.lastErrorCode = (short)codeAndMessage[0];
+            model.state = PhotonNetwork.connected ? RealtimeNetworkModel.EState.CONNECTED : RealtimeNetworkModel.EState.DISCONNECTED;
         }
 
         private void OnJoinedRoom()

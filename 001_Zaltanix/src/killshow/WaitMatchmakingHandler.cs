@@ -1,6 +1,7 @@
 using System.Collections;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;
+using zaltanix.ui;
 
 namespace zaltanix.killshow
 {
@@ -67,6 +68,16 @@ namespace zaltanix.killshow
                 _controller.masterClientSystem.Disable();
             }
             DisconnectAndUpdateStatus();
+        }
+
+        /// <summary>
+        /// From the matchmaking's wait to the room's lobby: the local player has loaded the lobby,
+        /// whose menu shows (and closes the wait popup).
+        /// </summary>
+        public void LoadLobby()
+        {
+            _controller.lobbySystem.SetPlayerLobbyStep(LobbySystem.eLobbyStep.LOBBY_LOADED);
+            _controller.menuProvider.GetMenuNow<BasicMenu>("LobbyMenu").Show();
         }
 
         private IEnumerator ConnectAndJoin()

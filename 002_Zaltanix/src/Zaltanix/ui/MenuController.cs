@@ -31,13 +31,19 @@ namespace zaltanix.ui
             menu.Show();
         }
 
-        public void CloseAllPopups()
+        /// <summary>
+        /// Hides every open popup but the one given, if any.
+        /// </summary>
+        public void CloseAllPopups(BasicMenu except = null)
         {
             for (int i = _popups.Count - 1; i >= 0; i--)
             {
-                _popups[i].Hide();
+                if (_popups[i] != except)
+                {
+                    _popups[i].Hide();
+                }
             }
-            _popups.Clear();
+            _popups.RemoveAll(popup => popup != except);
         }
 
         public void CloseAll()
