@@ -165,10 +165,10 @@ namespace Zaltanix.Host
                 new SetInput { action = SET_INPUT_ACTIONS.ENABLE }, new SetSupplyDropPosition());
             fsm.AddState("EndBattle", new HideDialog(), new BattleMenuAction { action = BATTLEMENU_ACTION.ENABLE_ALL },
                 new StartGameplay { action = GameplayActions.END_GAME });
-            fsm.AddState("Lobby", new ProgressResumeStep { maxProgressLevel = 16 }, new ShowMenu { menuName = "MainMenu", shouldShow = true });
+            fsm.AddState("Lobby", new ProgressResumeStep { maxProgressLevel = 16 }, new ShowMainMenu { closePopups = true });
             fsm.AddState("CheckNick", new CheckNick());
             fsm.AddState("NickLesson", Dialog("TUTO_NICK", TYPE_SIDE_DIALOG.CENTER, TYPE_FACE_ROBOT.NONE), new ShowPopup { menuName = "NickPopup", shouldShow = true });
-            fsm.AddState("WaitNick", new WaitUntilMenuVisible { menuName = "NickPopup", shouldBeVisible = false });
+            fsm.AddState("ChangeNick", new ChangeNick());
             fsm.AddState("End", new HideDialog());
 
             string[] order = { "StartBattle", "HideSplash", "MoveLesson", "Move", "SpawnDrones", "AimLesson", "KillDrones", "SpawnWave",
@@ -182,8 +182,9 @@ namespace Zaltanix.Host
             fsm.AddTransition("KillWave", no, "KillWave");
             fsm.AddTransition("CheckNick", yes, "End");
             fsm.AddTransition("CheckNick", no, "NickLesson");
-            fsm.AddTransition("NickLesson", done, "WaitNick");
-            fsm.AddTransition("WaitNick", done, "CheckNick");
+            fsm.AddTransition("NickLesson", done, "ChangeNick");
+            fsm.AddTransition("ChangeNick", yes, "End");
+            fsm.AddTransition("ChangeNick", no, "NickLesson");
         }
 
         private static ShowDialog Dialog(string key, TYPE_SIDE_DIALOG side, TYPE_FACE_ROBOT face)

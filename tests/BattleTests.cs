@@ -53,6 +53,30 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void TheMatchmakingMachineLeavesReconnectsAndMakesAClosedRoomOfOne()
+        {
+            using (new ServerSandbox())
+            {
+                Assert.NotNull(BattleScene.Start());
+                var realtime = Get<RealtimeNetworkController>();
+                Assert.True(BattleScene.Play(() => realtime.model.state == RealtimeNetworkModel.EState.FILLING_ROOM, 10f));
+
+                var fsm = Get<MatchmakingController>().gameObject.AddComponent<PlayMakerFSM>();
+                fsm.Fsm.AddState("Leave", new DisconnectMatchmaking());
+                fsm.Fsm.AddState("Connect", new ConnectRealtimeNetwork());
+                fsm.Fsm.AddState("Room", new CreateHighPingMatchRoom());
+                fsm.Fsm.AddState("Done");
+                fsm.Fsm.AddTransition("Leave", HutongGames.PlayMaker.Fsm.FinishedEvent, "Connect");
+                fsm.Fsm.AddTransition("Connect", HutongGames.PlayMaker.Fsm.FinishedEvent, "Room");
+                fsm.Fsm.AddTransition("Room", HutongGames.PlayMaker.Fsm.FinishedEvent, "Done");
+
+                Assert.True(BattleScene.Play(() => fsm.ActiveStateName == "Done" && realtime.model.state == RealtimeNetworkModel.EState.FILLING_ROOM, 10f));
+                Assert.Equal(1, PhotonNetwork.room.MaxPlayers);
+                Assert.False(PhotonNetwork.room.IsOpen || PhotonNetwork.room.IsVisible);
+            }
+        }
+
+        [Fact]
         public void ASkillUsedWaitsOutItsCooldownBeforeItCanBeUsedAgain()
         {
             using (new ServerSandbox())

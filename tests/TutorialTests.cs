@@ -68,8 +68,8 @@ namespace Zaltanix.Tests
                 PlayerPrefs.SetInt("TUTORIAL_PROGRESS", 14);
                 fsm = Start();
                 steps = Steps(fsm);
-                Assert.True(Play(() => fsm.ActiveStateName == "WaitNick"));
-                Assert.Equal(new[] { "Lobby", "CheckNick", "NickLesson", "WaitNick" }, steps);
+                Assert.True(Play(() => fsm.ActiveStateName == "ChangeNick"));
+                Assert.Equal(new[] { "Lobby", "CheckNick", "NickLesson", "ChangeNick" }, steps);
                 Assert.Equal(16, PlayerPrefs.GetInt("TUTORIAL_PROGRESS"));
             }
         }
