@@ -165,10 +165,10 @@ namespace Zaltanix.Host
                 new SetInput { action = SET_INPUT_ACTIONS.ENABLE }, new SetSupplyDropPosition());
             fsm.AddState("EndBattle", new HideDialog(), new BattleMenuAction { action = BATTLEMENU_ACTION.ENABLE_ALL },
                 new StartGameplay { action = GameplayActions.END_GAME });
-            fsm.AddState("Lobby", new ProgressResumeStep { maxProgressLevel = 16 }, new ShowMenu { menuName = "MainMenu", shouldShow = true });
+            fsm.AddState("Lobby", new ProgressResumeStep { maxProgressLevel = 16 }, new ShowMainMenu { closePopups = true });
             fsm.AddState("CheckNick", new CheckNick());
             fsm.AddState("NickLesson", Dialog("TUTO_NICK", TYPE_SIDE_DIALOG.CENTER, TYPE_FACE_ROBOT.NONE), new ShowPopup { menuName = "NickPopup", shouldShow = true });
-            fsm.AddState("WaitNick", new WaitUntilMenuVisible { menuName = "NickPopup", shouldBeVisible = false });
+            fsm.AddState("ChangeNick", new ChangeNick());
             fsm.AddState("End", new HideDialog());
 
             string[] order = { "StartBattle", "HideSplash", "MoveLesson", "Move", "SpawnDrones", "AimLesson", "KillDrones", "SpawnWave",
@@ -182,8 +182,9 @@ namespace Zaltanix.Host
             fsm.AddTransition("KillWave", no, "KillWave");
             fsm.AddTransition("CheckNick", yes, "End");
             fsm.AddTransition("CheckNick", no, "NickLesson");
-            fsm.AddTransition("NickLesson", done, "WaitNick");
-            fsm.AddTransition("WaitNick", done, "CheckNick");
+            fsm.AddTransition("NickLesson", done, "ChangeNick");
+            fsm.AddTransition("ChangeNick", yes, "End");
+            fsm.AddTransition("ChangeNick", no, "NickLesson");
         }
 
         private static ShowDialog Dialog(string key, TYPE_SIDE_DIALOG side, TYPE_FACE_ROBOT face)
@@ -435,8 +436,9 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The bundles' test scene: the assets that the demo bundle was built from, and the
-        /// bundles' web host (bundles.example) pointed at the game server, which serves them.
+        /// The bundles' test scene: the assets that the demo bundle was built from, the bundles'
+        /// web host (bundles.example) pointed at the game server, which serves them, and the
+        /// project and scene contexts with an asset provider reading the bundles.
         /// </summary>
         private static void TestBundles()
         {
@@ -446,6 +448,8 @@ namespace Zaltanix.Host
             icon.AddComponent<SpriteRenderer>().sprite = sprite;
             Engine.RegisterResource("assets/demobundle/icons/redgoldicon.prefab", icon);
             WebHosts.Map("bundles.example", (ServerUrl ?? ScriptableObject.CreateInstance<CoreServerSettings>().serverUrl) + "/bundles");
+            Project();
+            Scene(typeof(BundlesInstaller)).Run();
         }
 
         private static TextMeshProUGUI Label(Component parent, string name)
