@@ -40,6 +40,7 @@ namespace Zaltanix.Tests
                 Assert.Contains("#battle# the match starts", log);
                 Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
                 FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
+                Assert.True(Object.FindObjectOfType<zaltanix.ui.MenuProvider>().GetMenuNow<FinishBattleMenu>("FinishBattleMenu").isVisible);
                 CallBattleEnd reply = finish.callBattleEnd;
                 PlayerData server = sandbox.Server.State.Players.Values.Single();
                 GameDynamicModel data = Container.Resolve<GameDynamicModel>("localplayer");

@@ -7,7 +7,7 @@ namespace zaltanix.killshow
     /// A battle on its map: InitializeBattle builds it (the game mode's spawn points, obstacles,
     /// pickups, death area, supply drops and, from the master client, the players' characters),
     /// StartBattle runs it, and once the local player's result is known the battle's end goes to
-    /// the server and the reply is kept in finishBattleMenuModel for the finish screen. EndBattle
+    /// the server and the reply, kept in finishBattleMenuModel, is shown on the finish screen. EndBattle
     /// takes it all down.
     /// </summary>
     public class BattleController : MonoBehaviour
@@ -64,6 +64,10 @@ namespace zaltanix.killshow
         private GameDynamicModel _gameDynamicModel;
         [Inject(Id = "localplayer")]
         private zaltanix.corebase.user.UserModel _userModel;
+        [Inject]
+        private zaltanix.ui.MenuProvider _menuProvider;
+        [Inject]
+        private zaltanix.ui.MenuController _menuController;
 
         public MapController mapController;
         public SmoothFollowing smoothFollow;
@@ -173,6 +177,11 @@ namespace zaltanix.killshow
             _before.originalLevel = account != null ? account.level : 0;
             _before.originalExperience = account != null ? account.xp : 0;
             finishBattleMenuModel = _before;
+            _menuProvider.GetMenu<FinishBattleMenu>("FinishBattleMenu", menu =>
+            {
+                menu.SetFinishBattleMenuModel(finishBattleMenuModel);
+                _menuController.ShowMainMenu(menu);
+            });
         }
 
         public void EndBattle()
