@@ -226,6 +226,8 @@ namespace Zaltanix.Tests
                 (PartyPlayerModel host, CommandType invite) = bobHeard[0];
                 Assert.Equal(new object[] { CommandType.NEW_PARTY_INVITE, "guest" }, new object[] { invite, host.friendModel.Nick });
                 Assert.Empty(Party(bob));
+                var popup = bob.Resolve<MenuProvider>().GetMenuNow<PartyInviteNotificationMenu>("PartyInviteNotificationMenu");
+                Assert.Same(host, popup.partyInviteModel.senderPlayerModel);
 
                 bob.Resolve<ChatCommandController>().AcceptPartyInvite(host);
                 Assert.Equal(new[] { "guest" }, Party(bob));

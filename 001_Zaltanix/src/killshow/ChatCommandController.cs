@@ -6,6 +6,8 @@ using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver.friends;
 using zaltanix.json;
+using zaltanix.ui;
+using zaltanix.coreserver.controllers;
 using Zaltanix.Kernel;
 using Zaltanix.Messaging;
 using Zenject;
@@ -51,7 +53,16 @@ namespace zaltanix.killshow
         private IMessageBusGlobalSubscriber _messageBus;
         [Inject(Id = "localplayer")]
         private IGameDynamicModel _gameDynamicModel;
+        [Inject]
+        private MenuProvider _menuProvider;
+        [Inject]
+        private ServerTimeController _serverTimeController;
         //END INJECTS
+
+        /// <summary>
+        /// How long the invited player has to answer in the invite pop-up.
+        /// </summary>
+        public const int INVITE_SECONDS = 30;
 
         public Action<PartyPlayerModel, ChatCommandType> onCommandReceived;
         /// <summary>
@@ -125,6 +136,16 @@ namespace zaltanix.killshow
             return _lobbySystem.model.partyPlayers.FindAll(member => member.isJoinConfirmed);
         }
 
+        private void ShowInvite(PartyPlayerModel senderPlayerModel)
+        {
+            var invite = new PartyInviteModel(senderPlayerModel, ChatCommandType.NEW_PARTY_INVITE, _serverTimeController.GetServerTime().AddSeconds(INVITE_SECONDS));
+            _menuProvider.GetMenu<PartyInviteNotificationMenu>("PartyInviteNotificationMenu", menu =>
+            {
+                menu.SetPartyInviteModel(invite);
+                menu.Show();
+            });
+        }
+
         private Friend FindFriend(string nick)
         {
             return _gameDynamicModel.GetFriends().GetFriendByNick(nick);
@@ -156,6 +177,7 @@ namespace zaltanix.killshow
             {
                 case ChatCommandType.NEW_PARTY_INVITE:
                     partyPlayerModel = new PartyPlayerModel(message, FindFriend(chatCommand.Sender));
+                    ShowInvite(partyPlayerModel);
                     break;
                 case ChatCommandType.PARTY_ADD_INVITED_PLAYER_INFO:
                 case ChatCommandType.PARTY_ADD_CONFIRMED_PLAYER_INFO:
