@@ -327,7 +327,7 @@ namespace Zaltanix.Host
             var attack = go.AddComponent<AttackController>();
             var sight = go.AddComponent<SightController>();
             var followPath = go.AddComponent<FollowPathController>();
-            var animation = go.AddComponent<AnimationController>();
+            var animation = characterGo.AddComponent<AnimationController>();
             var cover = go.AddComponent<CoverController>();
             cover.entityController = entity;
 

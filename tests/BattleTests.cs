@@ -196,6 +196,54 @@ namespace Zaltanix.Tests
             }
         }
 
+        [Fact]
+        public void ThePreviewSwapsTheLocalCharacterInPlaceAndTogglesAPlayingAction()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                var menus = Object.FindObjectOfType<zaltanix.ui.MenuProvider>();
+                var battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
+                // The widget the battle menu's layout holds for the basic skill.
+                battleMenu.skillWidgets = new[] { Prefabs.Build<BattleSkillWidget>("SkillWidget") };
+                Container.InjectGameObject(battleMenu.skillWidgets[0].gameObject);
+                Object.FindObjectOfType<zaltanix.ui.MenuController>().ShowMainMenu(battleMenu, true);
+                var input = Get<InputSystem>();
+                CharacterModel before = input.localCharacter.model;
+                MeshController oldMesh = local.controller.meshController;
+                var preview = menus.GetMenuNow<PreviewPopup>("PreviewPopup");
+                var cell = Prefabs.Build<PreviewCellView>("Cell");
+                cell.SetCharacterStaticModel(Get<GameStaticModel>().characters["echo"]);
+
+                preview.OnCharacterPreviewCellViewClick(cell);
+
+                CharacterModel after = input.localCharacter.model;
+                Assert.Equal("echo", after.TemplateId);
+                Assert.Equal(before.id, after.id);
+                Assert.Same(after, Get<CharacterSystem>().GetModel(before.id));
+                Assert.Same(local, after.entityModel);
+                AttackModel attack = input.localCharacterAttackModel;
+                Assert.Same(local.skillModels[0], attack.weaponSkill);
+                Assert.Equal(attack.weaponSkill.GetStatValue(ESkillStat.Resource), attack.ammoLeft.Value);
+                Assert.Equal(before.arsenalCards.Select(card => card.templateId), local.skillModels.Skip(3).Select(skill => skill.templateId));
+                MeshController newMesh = local.controller.meshController;
+                Assert.NotSame(oldMesh, newMesh);
+                Assert.False(oldMesh.gameObject.activeSelf);
+                AnimationModel animation = local.controller.entityReferences.animationController.model;
+                Assert.Equal(ActionModel.eType.Idle, animation.mainActionModel.type);
+                Assert.Same(newMesh.meshActionController.actions[1], animation.GetActionByType(ActionModel.eType.Weapon));
+
+                // An action that plays is taken off; one that doesn't plays as the main action.
+                animation.controller.PlayAction(ActionModel.eType.Stunned);
+                cell.SetActionType(ActionModel.eType.Stunned);
+                preview.OnActionPreviewCellViewClick(cell);
+                Assert.DoesNotContain(animation.GetActionByType(ActionModel.eType.Stunned), animation.activeActionModels);
+                cell.SetActionType(ActionModel.eType.Weapon);
+                preview.OnActionPreviewCellViewClick(cell);
+                Assert.Equal(ActionModel.eType.Weapon, animation.mainActionModel.type);
+            }
+        }
+
         private static DiContainer Container
         {
             get { return Object.FindObjectOfType<BattleInstaller>().GetComponent<SceneContext>().Container; }

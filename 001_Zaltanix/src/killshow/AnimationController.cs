@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using FMODUnity;
 using UnityEngine;
 using Zenject;
@@ -17,7 +16,6 @@ namespace zaltanix.killshow
         [Inject]
         private EntitySystem _entitySystem;
 
-        private readonly Dictionary<ActionModel.eType, ActionModel> _actions = new Dictionary<ActionModel.eType, ActionModel>();
         private MeshController _meshController;
 
         public AnimationModel model { get; private set; }
@@ -25,6 +23,7 @@ namespace zaltanix.killshow
         public override void SetModel(int id)
         {
             model = _animationSystem.CreateModel(this, _entitySystem.GetModel(id));
+            ProcessMeshController();
             Reset();
         }
 
@@ -53,23 +52,31 @@ namespace zaltanix.killshow
                 _meshController.animationTrigger.Clear();
             }
             _meshController = meshController;
-            _actions.Clear();
+            if (_meshController != null && _meshController.animationTrigger != null)
+            {
+                _meshController.animationTrigger.animationController = this;
+            }
+            if (model != null)
+            {
+                model.actionsByType.Clear();
+                ProcessMeshController();
+                Reset();
+            }
+        }
+
+        /// <summary>
+        /// The mesh's actions go into the model by type, each with its events in time order.
+        /// </summary>
+        public void ProcessMeshController()
+        {
             if (_meshController == null)
             {
                 return;
             }
-            if (_meshController.animationTrigger != null)
-            {
-                _meshController.animationTrigger.animationController = this;
-            }
             foreach (ActionModel action in _meshController.meshActionController.actions)
             {
                 action.SortEvents();
-                _actions[action.type] = action;
-            }
-            if (model != null)
-            {
-                Reset();
+                model.actionsByType[action.type] = action;
             }
         }
 
@@ -78,7 +85,7 @@ namespace zaltanix.killshow
         /// </summary>
         public void Reset()
         {
-            model.stateActionModels.Clear();
+            model.activeActionModels.Clear();
             model.skillUseModel = null;
             PlayMainAction(ActionModel.eType.Idle);
         }
@@ -94,16 +101,20 @@ namespace zaltanix.killshow
         public void PlayAction(ActionModel.eType type)
         {
             ActionModel action = Start(type);
-            if (!model.stateActionModels.Contains(action))
+            if (!model.activeActionModels.Contains(action))
             {
-                model.stateActionModels.Add(action);
+                model.activeActionModels.Add(action);
             }
         }
 
         public void RemoveAction(ActionModel.eType type)
         {
-            ActionModel action = GetAction(type);
-            model.stateActionModels.Remove(action);
+            RemoveAction(model.GetActionByType(type));
+        }
+
+        public void RemoveAction(ActionModel action)
+        {
+            model.activeActionModels.Remove(action);
             if (action.disableAllWhenRemoved)
             {
                 foreach (GameObjectEventModel gameObjectEvent in action.gameObjectEvents)
@@ -123,9 +134,9 @@ namespace zaltanix.killshow
                 return;
             }
             Advance(model.mainActionModel, timeLapsed);
-            for (int i = model.stateActionModels.Count - 1; i >= 0 && i < model.stateActionModels.Count; i--)
+            for (int i = model.activeActionModels.Count - 1; i >= 0 && i < model.activeActionModels.Count; i--)
             {
-                Advance(model.stateActionModels[i], timeLapsed);
+                Advance(model.activeActionModels[i], timeLapsed);
             }
         }
 
@@ -143,29 +154,9 @@ namespace zaltanix.killshow
             _meshController.animator.SetBool("Aim", isAim);
         }
 
-        private ActionModel GetAction(ActionModel.eType type)
-        {
-            ActionModel action;
-            if (!_actions.TryGetValue(type, out action))
-            {
-                // A mesh without this action plays an empty one.
-                action = new ActionModel
-                {
-                    type = type,
-                    audioEvents = new AudioEventModel[0], endEvents = new EndEventModel[0],
-                    functionEvents = new FunctionEventModel[0], fxEvents = new FxEventModel[0],
-                    gameObjectEvents = new GameObjectEventModel[0], hitEvents = new HitEventModel[0],
-                    materialEvents = new MaterialEventModel[0], transformEvents = new TransformEventModel[0]
-                };
-                action.SortEvents();
-                _actions[type] = action;
-            }
-            return action;
-        }
-
         private ActionModel Start(ActionModel.eType type)
         {
-            ActionModel action = GetAction(type);
+            ActionModel action = model.GetActionByType(type);
             action.actionTimeLapsed = 0f;
             action.nextActionEventIndex = 0;
             if (_meshController != null && _meshController.animator != null && !string.IsNullOrEmpty(action.animationTrigger))
@@ -186,7 +177,7 @@ namespace zaltanix.killshow
                 {
                     Apply(actionEvent);
                 }
-                if (model.mainActionModel != action && !model.stateActionModels.Contains(action))
+                if (model.mainActionModel != action && !model.activeActionModels.Contains(action))
                 {
                     return;
                 }

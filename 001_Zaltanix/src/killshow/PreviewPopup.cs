@@ -257,7 +257,7 @@ namespace zaltanix.killshow
             //Set weapon skill, copy stats to new weapon skill.
             attackModel.weaponSkill = entityModel.skillModels[0];
             attackModel.ultimateSkill = entityModel.skillModels[2];
-            attackModel.ammoLeft.Value = attackModel.weaponSkill.GetStatValue(WeaponStatType.MAX_AMMO);
+            attackModel.ammoLeft.Value = attackModel.weaponSkill.GetStatValue(ESkillStat.Resource);
 
             for (int i = 0; i < entityModel.skillModels.Length; i++)
             {
