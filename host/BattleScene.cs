@@ -298,7 +298,8 @@ namespace Zaltanix.Host
         /// <summary>
         /// A character of the battle: a capsule on the Characters layer that carries every part of
         /// the entity, its character (on a child, as the look hangs from there, with the movement
-        /// beside it, where the tutorial finds it) and a bot's behaviour tree.
+        /// and the animation beside it, where the tutorial and the preview find them) and a bot's
+        /// behaviour tree.
         /// </summary>
         private static GameObject CharacterEntity()
         {
