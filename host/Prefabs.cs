@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Zenject;
 using zaltanix.ui;
 using Object = UnityEngine.Object;
@@ -13,7 +15,9 @@ namespace Zaltanix.Host
     /// The game's prefabs are not in the repository: a menu's prefab is built from its script.
     /// Every serialized field that refers to a game object or a component gets a child object of
     /// the field's name holding that component, itself built the same way a few levels down;
-    /// arrays and lists are empty; a field typed as a menu is left to the menu of the scene.
+    /// arrays and lists hold the elements the code reads (Counts); a field typed as a menu is left
+    /// to the menu of the scene. Every object is a UI object (a RectTransform); an AnimationCurve is
+    /// flat; the buttons call their script's handlers (Wire).
     /// </summary>
     public static class Prefabs
     {
@@ -48,8 +52,12 @@ namespace Zaltanix.Host
         private static Component Build(Type type, string name, Transform parent, int depth)
         {
             var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent, false);
-            Component component = type == typeof(Transform) ? gameObject.transform : gameObject.AddComponent(type);
+            gameObject.AddComponent<RectTransform>().SetParent(parent, false);
+            Component component = typeof(Transform).IsAssignableFrom(type) ? gameObject.transform : gameObject.AddComponent(type);
+            if (parent != null && Canvases.Contains(parent.name + "." + name))
+            {
+                gameObject.AddComponent<Canvas>();
+            }
             Fill(component, depth);
             return component;
         }
@@ -70,6 +78,58 @@ namespace Zaltanix.Host
                     }
                 }
             }
+            Wire(component);
+        }
+
+        /// <summary>
+        /// A button field xButton of a game script calls its OnXButtonClick() or OnXClick(); a public
+        /// On...Click() handler that no button field calls gets a Button child named after it. The
+        /// device's back key is not a button.
+        /// </summary>
+        private static void Wire(Component component)
+        {
+            Type type = component.GetType();
+            if (type.Assembly != typeof(BasicMenu).Assembly || !(component is MonoBehaviour))
+            {
+                return;
+            }
+            var wired = new HashSet<string> { "OnNativeBackButtonClick" };
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                object value = field.GetValue(component);
+                if (!IsSerialized(field) || !(value is Component || value is GameObject) || IsEmpty(value) || !Regex.IsMatch(field.Name, "^(button|\\w+Button)$"))
+                {
+                    continue;
+                }
+                string x = field.Name.Substring(0, field.Name.Length - "Button".Length);
+                x = x.Length == 0 ? x : char.ToUpperInvariant(x[0]) + x.Substring(1);
+                MethodInfo handler = Handler(type, "On" + x + "ButtonClick") ?? Handler(type, "On" + x + "Click");
+                if (handler != null && wired.Add(handler.Name))
+                {
+                    GameObject holder = value as GameObject ?? ((Component)value).gameObject;
+                    Call(holder.GetComponentInChildren<Button>(true) ?? holder.AddComponent<Button>(), component, handler.Name);
+                }
+            }
+            foreach (MethodInfo handler in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (Regex.IsMatch(handler.Name, "^On\\w*Click\\w*$") && handler.GetParameters().Length == 0 && wired.Add(handler.Name))
+                {
+                    Call((Button)Build(typeof(Button), handler.Name, component.transform, 0), component, handler.Name);
+                }
+            }
+        }
+
+        private static MethodInfo Handler(Type type, string name)
+        {
+            return type.GetMethod(name, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+        }
+
+        private static void Call(Button button, Component target, string handler)
+        {
+            PersistentCall call = button.gameObject.AddComponent<PersistentCall>();
+            call.button = button;
+            call.target = (MonoBehaviour)target;
+            call.handler = handler;
         }
 
         private static bool IsSerialized(FieldInfo field)
@@ -93,6 +153,36 @@ namespace Zaltanix.Host
             { "SideWidgetBar.buttons", 5 },
             { "TopWidgetBar.resourceBars", 3 },
             { "TopWidgetBar.latencyIcons", 3 },
+            { "FinishBattleMenu.statisticWidgets", 5 },
+            { "FinishBattleMenu.effectVictoryFx", 3 },
+            { "FinishBattleMenu.effectDefeatFx", 3 },
+            { "ArenaInfoWidgetsScroller.paginationBullets", 1 },
+            { "ArenaInfoWidget.unlockArsenalWidgets", 5 },
+            { "PlayMenu.playStatWidgets", 5 },
+            { "SeasonRewardsInfoPopup.arenaChestRewardWidgets", 3 },
+            { "SeasonRewardsInfoPopup.guaranteedArenaChestRewardWidgets", 2 },
+            { "ShopMenu.shopCategoryButtons", 4 },
+            { "ShopMenu.shopColumnWidgets", 1 },
+            { "ShopMenu.shopCharacterItemWidgets", 1 },
+            { "ShopColumnWidget.shopItemWidgets", 2 },
+            { "CharacterRowCellView.characterWidgets", 3 },
+            { "ArsenalRowCellView.cardWidgets", 3 },
+            { "CardInfoMenu.cardStatValueWidgets", 4 },
+            { "CardInfoMenu.minionStatValueWidgets", 4 },
+            { "CharacterInfoMenu.statBarWidgets", 3 },
+            { "CharacterInfoMenu.statValueWidgets", 1 },
+            { "CharacterInfoMenu.skillInfoButtons", 3 },
+            { "CharacterInfoMenu.arsenalLoadoutButtons", 3 },
+            { "DailyQuestWidget.resources", 2 },
+            { "BoxInventoryWidget.boxWidgets", 4 },
+        };
+
+        /// <summary>
+        /// The children (parent.field) that the code asks for their Canvas.
+        /// </summary>
+        private static readonly HashSet<string> Canvases = new HashSet<string>
+        {
+            "FinishBattleMenu.effectResultLabel", "FinishBattleMenu.resultContainer",
         };
 
         private static int Count(FieldInfo field)
@@ -120,6 +210,10 @@ namespace Zaltanix.Host
                     list.Add(Make(type.GetGenericArguments()[0], name + i, parent, depth));
                 }
                 return list;
+            }
+            if (type == typeof(AnimationCurve))
+            {
+                return new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
             }
             if (depth == 0 || typeof(BasicMenu).IsAssignableFrom(type))
             {
