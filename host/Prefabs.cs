@@ -21,7 +21,7 @@ namespace Zaltanix.Host
     /// </summary>
     public static class Prefabs
     {
-        private const int Depth = 4;
+        private const int Depth = 5;
 
         /// <summary>
         /// The prefab of each menu type of the game, among the resources under the name the code

@@ -94,13 +94,13 @@ namespace zaltanix.killshow
             characterModel.id = entityId;
             _characterSystem.AddModel(characterModel);
             EntityModel entityModel = _characterSystem.CreateCharacterEntityModel(entityId, characterModel, roomPlayer.roomPlayerId, teamId, true);
-            _entitySystem.CreateEntity(entityModel, "CharacterEntity", Vector3.zero, Quaternion.identity);
+            _entitySystem.CreateEntity(entityId, entityModel, "CharacterEntity", Vector3.zero, Quaternion.identity);
             return characterModel.controller;
         }
 
         public void RemovePreviewCharacter(CharacterController characterController)
         {
-            _entitySystem.RequestRemoveEntity(characterController.model.id);
+            _entitySystem.RemoveEntity(characterController.model.entityModel);
         }
 
         public void InitializeBattle()

@@ -24,7 +24,7 @@ namespace zaltanix.killshow
 
         public string templateId
         {
-            get { return dynamicModel.templateId; }
+            get { return staticModel.id; }
         }
 
         public int level

@@ -38,6 +38,20 @@ namespace zaltanix.killshow
 			// The delegate and model must be set before ReloadData, which calls back for cell
 			// counts and views.
 			enhancedScroller.Delegate = this;
+			// A ranking never received or older than its expiry is asked for again, and shown
+			// when it comes.
+			if (_rankingController.IsRankingExpired("GLOBAL"))
+			{
+				_rankingController.RefreshRanking("GLOBAL", Reload, null);
+			}
+			else
+			{
+				Reload();
+			}
+		}
+
+		private void Reload()
+		{
 			_rankingModel             = (PlayerRankingModel) _rankingController.GetRanking("GLOBAL");
 			enhancedScroller.ReloadData(0);
 		}

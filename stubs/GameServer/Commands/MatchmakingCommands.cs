@@ -6,7 +6,7 @@
 // 1 for each 100 damage, 1 for each 10 seconds), gold (10 for each team it placed level with or
 // above, 2 a kill) and, for a win, a chest of the game's first chest template. Kills count as far
 // as they were reported. Each 100 × (level + 1) experience makes a level. The reply holds the
-// player and the game data that changed.
+// player, the rankings and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,6 +123,7 @@ namespace Zaltanix.GameServer.Commands
                 { "victoryChest", victoryChest },
                 { "goldEarned", goldEarned },
                 { "player", account.ToPlayer() },
+                { "rankingData", RankingCommands.RankingData(request) },
                 { "dynamicData", new Dictionary<string, object>
                     {
                         { "players", data.players },

@@ -16,6 +16,14 @@ namespace Zaltanix.GameServer.Commands
 
         private static Dictionary<string, object> Refresh(Request request)
         {
+            return new Dictionary<string, object> { { "rankingData", RankingData(request) } };
+        }
+
+        /// <summary>
+        /// The rankings as the caller sees them, as a reply's rankingData.
+        /// </summary>
+        public static object RankingData(Request request)
+        {
             Account caller = request.SessionAccount();
             List<Account> ranked = request.State.Accounts.Values.OrderByDescending(account => account.Elo).ThenBy(account => int.Parse(account.Id)).ToList();
             var global = new
@@ -25,7 +33,7 @@ namespace Zaltanix.GameServer.Commands
                 ranking = ranked.Take(Entries).Select(account => new { id_user = account.Id, nick = account.Nick, ranking_score = account.Elo })
             };
             var rankings = new Dictionary<string, object> { { "GLOBAL", global } };
-            return new Dictionary<string, object> { { "rankingData", new { rankings } } };
+            return new { rankings };
         }
     }
 }
