@@ -5,8 +5,8 @@ using Zenject;
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The bindings of the battle's scene: the game's data, its systems, the scene objects that run
-    /// it, and the battle's server calls.
+    /// The bindings of the battle's scene: its systems, the scene objects that run it, and the
+    /// battle's server calls (the game's data is DIGameInstaller's, in the project context).
     /// </summary>
     public class BattleInstaller : MonoInstaller
     {
@@ -17,17 +17,9 @@ namespace Zaltanix.Host
         public MasterClientSystem masterClientSystem;
         public MatchmakingController matchmakingController;
         public RealtimeNetworkController realtimeNetworkController;
-        public GameStaticModel gameStaticModel;
-        public GameDynamicModel gameDynamicModel;
 
         public override void InstallBindings()
         {
-            Container.Bind<GameStaticModel>().FromInstance(gameStaticModel).AsSingle();
-            Container.Bind<zaltanix.corebase.IGameStaticModel>().FromInstance(gameStaticModel).AsCached();
-            Container.Bind<GameDynamicModel>().WithId("localplayer").FromInstance(gameDynamicModel).AsCached();
-            Container.Bind<CharacterFactory>().AsSingle();
-            Container.BindFactory<zaltanix.corebase.ChestModel, zaltanix.corebase.ChestFactory>();
-
             Container.Bind<BattleConfig>().AsSingle();
             Container.Bind<InputSystem>().AsSingle();
             Container.Bind<EntitySystem>().AsSingle();

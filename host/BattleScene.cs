@@ -67,9 +67,6 @@ namespace Zaltanix.Host
             SceneContext context = Build();
             var player = new GameObject("BattlePlayer").AddComponent<BattlePlayer>();
             context.Run();
-            // The battle's model of the player's data starts as the data the login brought.
-            var playerData = ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
-            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), context.Container.Resolve<GameDynamicModel>("localplayer"));
             return player;
         }
 
@@ -144,25 +141,11 @@ namespace Zaltanix.Host
             installer.matchmakingController = new GameObject("MatchmakingController").AddComponent<MatchmakingController>();
             installer.matchmakingController.gameModeId = GameModeId;
             installer.realtimeNetworkController = realtime;
-            installer.gameStaticModel = LoadGameData();
-            installer.gameDynamicModel = new GameDynamicModel();
             context.Installers.Add(installer);
             var ui = context.gameObject.AddComponent<UIInstaller>();
             Scenes.UI(ui);
             context.Installers.Add(ui);
             return context;
-        }
-
-        /// <summary>
-        /// The game's static data, as the game downloads it: Killshow/game_data.json in the data
-        /// folder.
-        /// </summary>
-        private static GameStaticModel LoadGameData()
-        {
-            var gameStaticModel = new GameStaticModel();
-            string json = File.ReadAllText(Path.Combine(Application.dataPath, "Killshow", "game_data.json"));
-            JsonConvert.PopulateObject(json, gameStaticModel);
-            return gameStaticModel;
         }
 
         private static T WithView<T>(string name) where T : Component

@@ -1,27 +1,19 @@
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using zaltanix.core.game.chat;
 using zaltanix.killshow;
 using Zaltanix.Killshow.UI.Tweens;
-using Game.Scripts.Installers;
-using Zaltanix.Assets.Game.Scripts.Installers;
-using Zaltanix.Game.Installers;
 using zaltanix;
-using zaltanix.game;
 using zaltanix.taskmanager;
 using Zenject;
 
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// The game's lobby with its chat, as the game's one scene holds them: the battle's scene (the
-    /// lobby's systems, the game's models, the menus) with the chat, its party, the friends and the
-    /// lobby's own bindings beside it. The lobby's model of the player's data starts as the data
-    /// the login brought. The boot's chat goes with the boot's scene; the lobby's connects to the
-    /// same region, as the lobby connects it after a nick change.
+    /// The game's lobby, as the game's one scene holds it: the battle's scene (the lobby's systems,
+    /// the menus) with the shop, the chat's party and the lobby's own bindings beside it. The
+    /// player's data, the chat and the player's systems are the project context's, from the boot.
     /// </summary>
     public static class LobbyScene
     {
@@ -43,40 +35,19 @@ namespace Zaltanix.Host
         /// </summary>
         public static SceneContext Enter()
         {
-            string region = Object.FindObjectOfType<ChatController>().chatRegion;
             SceneManager.LoadScene("Game");
             PlayerLoop.RunFrame(BattleScene.FrameTime);
 
             SceneContext context = BattleScene.Build();
-            var chat = Scenes.AddInstaller<DIChatInstaller>(context);
-            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
-            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
-            Scenes.AddInstaller<ChatSceneInstaller>(context);
-            Scenes.AddInstaller<DIWarehousesInstaller>(context);
-            Scenes.AddInstaller<StatisticsInstaller>(context);
-            Scenes.AddInstaller<DIQuestsSystemInstaller>(context);
-            Scenes.AddInstaller<DISeasonsInstaller>(context);
-            Scenes.AddInstaller<DISalesInstaller>(context);
-            Scenes.AddInstaller<DIInboxSystemInstaller>(context);
-            context.Installers.Add((MonoInstaller)context.gameObject.AddComponent(Scenes.FriendSystemInstaller));
             Scenes.AddInstaller<ShopInstaller>(context);
             Scenes.AddInstaller<PartyInstaller>(context);
             var lobby = Scenes.AddInstaller<LobbyInstaller>(context);
-            lobby.gameDynamicModel = context.GetComponent<BattleInstaller>().gameDynamicModel;
-            lobby.lobbySettings = ScriptableObject.CreateInstance<LobbySettings>();
             lobby.flyingResourcesController = FlyingResources();
             var controller = new GameObject("SceneController").AddComponent<SceneController>();
             controller.enterTasks = new GameObject("EnterTasks").AddComponent<TaskManager>();
-            Scenes.AddTask<TaskInitSales>(controller.enterTasks);
             context.GetComponent<BattleInstaller>().gameController.gameCamera.tag = "MainCamera";
             context.Run();
-            var playerData = ProjectContext.Instance.Container.Resolve<zaltanix.corebase.IGameDynamicModel>("localplayer");
-            JsonConvert.PopulateObject(JsonConvert.SerializeObject(playerData), lobby.gameDynamicModel);
             controller.enterTasks.StartTasks();
-            Loop.RunUntil(() => controller.enterTasks.bootCompleted, 10f);
-
-            chat.chatController.chatRegion = region;
-            chat.chatController.Connect();
             return context;
         }
 

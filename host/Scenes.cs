@@ -90,15 +90,15 @@ namespace Zaltanix.Host
         public static string ServerUrl = Environment.GetEnvironmentVariable("ZALTANIX_SERVER_URL");
 
         /// <summary>
-        /// The boot scene: the project context with the kernel's and the server's bindings, the
-        /// game's scene context with the chat, and the task manager with the boot tasks, started
-        /// once everything is injected. Sign-in comes first, so that it hears the login; the push
-        /// token is asked for, the warehouses filled and the chat's region set once the player has
-        /// a session and its data.
+        /// The boot scene: the project context with the kernel's, the server's and KillShow's
+        /// bindings (the local player's data and systems, the chat), the scene's UI, and the task
+        /// manager with the boot tasks, started once everything is injected. Sign-in comes first, so
+        /// that it hears the login; the push token is asked for, the warehouses filled and the
+        /// chat's region set once the player has a session and its data.
         /// </summary>
         public static ITaskManager Boot()
         {
-            Project();
+            Project(true);
 
             var manager = new GameObject("TaskManager").AddComponent<TaskManager>();
             var authenticate = AddTask<TaskAuthenticate>(manager);
@@ -106,15 +106,12 @@ namespace Zaltanix.Host
             login.dependencies = new Task[] { authenticate };
             AddTask<TaskDemandToken>(manager).dependencies = new Task[] { login };
             AddTask<TaskInitControllers>(manager);
-            AddTask<TaskInitWarehouses>(manager).dependencies = new Task[] { login };
+            var warehouses = AddTask<TaskInitWarehouses>(manager);
+            warehouses.dependencies = new Task[] { login };
             AddTask<TaskInitRegionChat>(manager).dependencies = new Task[] { login };
-            AddTask<TaskInitSales>(manager).dependencies = new Task[] { login };
+            AddTask<TaskInitSales>(manager).dependencies = new Task[] { warehouses };
 
-            var scene = GameScene();
-            var chat = AddInstaller<DIChatInstaller>(scene);
-            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
-            chat.chatController = new GameObject("ChatController").AddComponent<ChatController>();
-            AddInstaller<ChatSceneInstaller>(scene);
+            var scene = Scene();
             UI(AddInstaller<UIInstaller>(scene));
             scene.Run();
             ProjectContext.Instance.Container.Resolve<zaltanix.kernel.Kernel>().tasks = manager;
@@ -250,7 +247,7 @@ namespace Zaltanix.Host
         /// The project context and the objects of its prefab: the settings, the call engine, the
         /// local player, the push token service and the game's data.
         /// </summary>
-        public static ProjectContext Project()
+        public static ProjectContext Project(bool game = false)
         {
             if (Engine.ScenesInBuild.Count == 0)
             {
@@ -283,16 +280,47 @@ namespace Zaltanix.Host
             project.Installers.Add(kernelInstaller);
             project.Installers.Add(server);
             project.Installers.Add(userInstaller);
-            project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
             var uiSettings = project.gameObject.AddComponent<UISettingsInstaller>();
             uiSettings.colorLibrary = ScriptableObject.CreateInstance<ColorLibrary>();
             project.Installers.Add(uiSettings);
             var rankingSettings = project.gameObject.AddComponent<zaltanix.ranking.DIRankingInstaller>();
             rankingSettings.rankingSettings = ScriptableObject.CreateInstance<RankingSettings>();
             project.Installers.Add(rankingSettings);
-            project.Installers.Add(project.gameObject.AddComponent<Zaltanix.Game.DIRankingInstaller>());
+            if (game)
+            {
+                Game(project);
+            }
+            else
+            {
+                project.Installers.Add(project.gameObject.AddComponent<DIGameDataInstaller>());
+                project.Installers.Add(project.gameObject.AddComponent<Zaltanix.Game.DIRankingInstaller>());
+            }
             project.Run();
             return project;
+        }
+
+        /// <summary>
+        /// KillShow's part of the project context: its installer with the one local player's data
+        /// and the lobby's settings, and the player's systems that outlive the scenes (the chat
+        /// with its calls, the friends, quests, seasons, sales and inbox).
+        /// </summary>
+        private static void Game(ProjectContext project)
+        {
+            var game = project.gameObject.AddComponent<DIGameInstaller>();
+            game.lobbySettings = ScriptableObject.CreateInstance<LobbySettings>();
+            project.Installers.Add(game);
+            var chat = project.gameObject.AddComponent<DIChatInstaller>();
+            chat.chatSettings = ScriptableObject.CreateInstance<ChatSettings>();
+            chat.chatController = Child(project, "ChatController").AddComponent<ChatController>();
+            project.Installers.Add(chat);
+            foreach (Type type in new[] { typeof(ChatSceneInstaller), typeof(DIItemInstaller), typeof(StatisticsInstaller),
+                typeof(DIQuestsSystemInstaller), typeof(DISalesInstaller), typeof(DIInboxSystemInstaller), FriendSystemInstaller })
+            {
+                project.Installers.Add((MonoInstaller)project.gameObject.AddComponent(type));
+            }
+            var installer = project.gameObject.AddComponent<ProjectInstaller>();
+            installer.pooledByTypeController = Child(project, "PooledByTypeController").AddComponent<PooledByTypeController>();
+            project.Installers.Add(installer);
         }
 
         /// <summary>

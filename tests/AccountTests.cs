@@ -113,7 +113,7 @@ namespace Zaltanix.Tests
         [Fact]
         public void UpdateTokenCallPassesInItsScene()
         {
-            using (new ServerSandbox())
+            using (new ServerSandbox(sampleGame: true))
             {
                 var results = IntegrationTestRunner.Run("TestWebEngine");
 

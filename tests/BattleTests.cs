@@ -46,7 +46,7 @@ namespace Zaltanix.Tests
                 GameDynamicModel data = Container.Resolve<GameDynamicModel>("localplayer");
                 var account = (CharacterDynamicModel)data.GetMainCharacter();
                 Assert.Equal(finish.previousElo + reply.eloDelta, ProjectContext.Instance.Container.Resolve<UserModel>("localplayer").elo.Value);
-                Assert.Equal(500 + reply.goldEarned, data.players.Values.Single().resources["gold"]);
+                Assert.Equal(300 + reply.goldEarned, data.players.Values.Single().resources["gold"]);
                 Assert.Equal(server.characters[account.id].xp, account.xp);
                 Assert.Equal(server.characters[account.id].level, account.level);
                 Assert.Equal(reply.finishXP + reply.winXP + reply.killXP + reply.damageXP + reply.timeXP, reply.xpDelta);

@@ -37,7 +37,7 @@ namespace Zaltanix.Tests
         [InlineData("TestExpirablePartialList", 4)]
         public void IntegrationTestsPassInTheirSceneAgainstTheServer(string scene, int tests)
         {
-            using (new ServerSandbox())
+            using (new ServerSandbox(sampleGame: true))
             {
                 var results = IntegrationTestRunner.Run(scene);
 
@@ -49,9 +49,9 @@ namespace Zaltanix.Tests
         [Fact]
         public void TheBootFillsThePlayersWarehousesFromTheServerAndTheNextBootFindsTheChangesKept()
         {
-            using (var sandbox = new ServerSandbox())
+            using (var sandbox = new ServerSandbox(sampleGame: true))
             {
-                DiContainer container = Boot();
+                DiContainer container = ServerSandbox.BootSampleGame();
                 var items = container.Resolve<IWarehouse<Item>>();
                 Assert.Equal(3, container.Resolve<IWarehouse<Character>>().Count());
                 Assert.Equal(new[] { "PLAYERBASE", "EQUIPMENT", "CRAFTING" }, container.Resolve<IWarehouse<Inventory>>().Select(i => i.Id));
@@ -61,7 +61,7 @@ namespace Zaltanix.Tests
                 Assert.Equal(ErrorCodes.ItemsNone, container.Resolve<ItemSystem>().CraftItem("ITEM_CRAFTING_2", container.Resolve<IWarehouse<Inventory>>().Find("CRAFTING")));
                 Assert.True(Loop.RunUntil(() => sandbox.Server.State.Players.Values.Single().items.ContainsKey("ITEM_CRAFTING_2_1"), 10f));
 
-                container = Boot();
+                container = ServerSandbox.BootSampleGame();
                 items = container.Resolve<IWarehouse<Item>>();
                 Assert.Equal(2, items.Find("ITEM_CRAFTING_1_CRAFTING_0").Quantity);
                 Assert.Equal("ITEM_CRAFTING_2", items.Find("ITEM_CRAFTING_2_1").TemplateId);
@@ -71,9 +71,9 @@ namespace Zaltanix.Tests
         [Fact]
         public void ItemOperationsThatBreakTheRulesAreRefusedWithNothingChanged()
         {
-            using (var sandbox = new ServerSandbox())
+            using (var sandbox = new ServerSandbox(sampleGame: true))
             {
-                DiContainer container = Boot();
+                DiContainer container = ServerSandbox.BootSampleGame();
                 var items = container.Resolve<ItemSystem>();
                 var inventories = container.Resolve<IWarehouse<Inventory>>();
                 Inventory crafting = inventories.Find("CRAFTING");
@@ -105,9 +105,9 @@ namespace Zaltanix.Tests
         [Fact]
         public void AClientAheadOfTheServerGetsASyncError()
         {
-            using (var sandbox = new ServerSandbox())
+            using (var sandbox = new ServerSandbox(sampleGame: true))
             {
-                DiContainer container = Boot();
+                DiContainer container = ServerSandbox.BootSampleGame();
                 bool syncError = false;
                 container.Resolve<IMessageBusGlobalSubscriber>().SubscribeToGlobalBus<SyncErrorEvent>(e => syncError = true);
                 sandbox.Server.State.Players.Values.Single().items["ITEM_CRAFTING_1_CRAFTING_0"].quantity = 1;
@@ -120,9 +120,9 @@ namespace Zaltanix.Tests
         [Fact]
         public void ABuildingFinishedBeforeItsTimeIsRefusedByClientAndServer()
         {
-            using (var sandbox = new ServerSandbox())
+            using (var sandbox = new ServerSandbox(sampleGame: true))
             {
-                DiContainer container = Boot();
+                DiContainer container = ServerSandbox.BootSampleGame();
                 var buildings = container.Resolve<BuildingSystem>();
 
                 Assert.Equal(ErrorCodes.BuildingsNone, buildings.Create("SAWMILL_1", "SAWMILL"));
@@ -167,17 +167,6 @@ namespace Zaltanix.Tests
             Assert.False(building.IsMaxLevel);
             building.StartBuilding(1, 1100);
             Assert.True(building.IsMaxLevel);
-        }
-
-        /// <summary>
-        /// Boots the start against the sandbox's server and answers the game scene's container.
-        /// </summary>
-        private static DiContainer Boot()
-        {
-            UnityEngine.StandIn.PlayerLoop.Reset();
-            ITaskManager boot = Scenes.Boot();
-            Assert.True(Loop.RunUntil(() => boot.bootCompleted, 10f));
-            return UnityEngine.Object.FindObjectsOfType<SceneContext>().Single().Container;
         }
     }
 }

@@ -111,6 +111,21 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void TheLobbysScreensReadThePlayersDataThatTheLoginBrought()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data => { });
+
+                Assert.Equal(new[] { "MAIN_PLAYER", "blaze" }, lobby.Resolve<zaltanix.killshow.CharacterWarehouse>().Select((CharacterModel c) => c.Id));
+                Assert.Equal(3, lobby.Resolve<CardWarehouse>().Count());
+                Assert.Equal("WOODEN_CHEST", lobby.Resolve<ChestWarehouse>().Single().data.templateId);
+                Assert.Equal(2, lobby.Resolve<Zaltanix.Frameworks.Quests.Warehouses.QuestsGroupsWarehouse>().Find("DAILY_QUESTS").Quests.Count);
+                Assert.NotNull(lobby.Resolve<Zaltanix.Core.Game.Base.System.SeasonSystem>().GetFirstNotFinishedSeason());
+            }
+        }
+
+        [Fact]
         public void ABoxOpensOneAtATimeAndAtOnceForGemsGivingItsPrizes()
         {
             using (var sandbox = new ServerSandbox())
@@ -160,7 +175,7 @@ namespace Zaltanix.Tests
                 DiContainer lobby = Lobby(sandbox, data => { });
                 PlayerData server = sandbox.Server.State.Players.Values.Single();
                 int gems = server.Held("gems");
-                int wood = server.Held("wood");
+                int gold = server.Held("gold");
                 var offer = (zaltanix.killshow.InGameStaticModel)lobby.Resolve<GameStaticModel>().GetInGame("WOOD_PACK_1");
                 var shop = lobby.Resolve<InGameSystem>();
                 bool ended = false;
@@ -170,8 +185,8 @@ namespace Zaltanix.Tests
                 Assert.True(Loop.RunUntil(() => ended, 5f));
                 Assert.Equal(PURCHASE_RESULT.SUCCESS, shop.LastPurchaseResult);
                 Assert.Equal(gems - 10, server.Held("gems"));
-                Assert.Equal(wood + 100, server.Held("wood"));
-                Assert.Equal(wood + 100, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("wood"));
+                Assert.Equal(gold + 100, server.Held("gold"));
+                Assert.Equal(gold + 100, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("gold"));
             }
         }
 
@@ -191,7 +206,7 @@ namespace Zaltanix.Tests
 
                 PlayerLoop.ApplicationPause(true);
 
-                var scheduled = generator.scheduled.Single();
+                var scheduled = generator.scheduled.First();
                 Assert.Equal("Box open", scheduled.subtitle);
                 Assert.InRange(scheduled.delaySeconds, 590, 600);
 
@@ -199,8 +214,8 @@ namespace Zaltanix.Tests
                 box.status = null;
                 PlayerLoop.ApplicationPause(true);
 
-                Assert.Equal("Boxes waiting", generator.scheduled.Single().subtitle);
-                Assert.Equal(300, generator.scheduled.Single().delaySeconds);
+                Assert.Equal("Boxes waiting", generator.scheduled.First().subtitle);
+                Assert.Equal(300, generator.scheduled.First().delaySeconds);
             }
         }
 

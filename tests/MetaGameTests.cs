@@ -50,7 +50,7 @@ namespace Zaltanix.Tests
         [InlineData("TestBundles", 2)]
         public void IntegrationTestsPassInTheirSceneAgainstTheServer(string scene, int tests)
         {
-            using (new ServerSandbox())
+            using (new ServerSandbox(sampleGame: true))
             {
                 var results = IntegrationTestRunner.Run(scene);
 
@@ -70,7 +70,7 @@ namespace Zaltanix.Tests
                 Boot();
                 Application.logMessageReceived -= record;
 
-                Assert.Contains("#quests# 2 quests in 1 groups", log);
+                Assert.Contains("#quests# 4 quests in 3 groups", log);
                 Assert.Contains("#sales# 2 sales: TEST_SALE_1, TEST_SALE_2", log);
                 Assert.Contains("#inbox# 1 messages", log);
                 Assert.Contains(log, line => line.StartsWith("#seasons# "));
@@ -84,8 +84,8 @@ namespace Zaltanix.Tests
             {
                 DiContainer container = Boot();
                 var quests = container.Resolve<QuestsSystem>();
-                QuestGroup group = container.Resolve<IWarehouse<QuestGroup>>().Single();
-                Quest quest = group.Quests.Values.First(q => q.Template.id == "KILL_ZOMBIES_5");
+                QuestGroup group = container.Resolve<IWarehouse<QuestGroup>>().Find("DAILY_REWARDS");
+                Quest quest = group.Quests.Values.Single();
                 PlayerData player = sandbox.Server.State.Players.Values.Single();
                 bool claimed = false;
 
@@ -93,14 +93,14 @@ namespace Zaltanix.Tests
 
                 Assert.False(quests.IsQuestAvailable(group, quest));
                 Assert.Null(container.Resolve<IWarehouse<Quest>>().Find(quest.Id));
-                Assert.Equal(600, container.Resolve<UserController>().GetResourceAmount("gold"));
+                Assert.Equal(400, container.Resolve<UserController>().GetResourceAmount("gold"));
                 Assert.True(Loop.RunUntil(() => claimed, 10f));
-                Assert.Equal(600, player.Held("gold"));
+                Assert.Equal(400, player.Held("gold"));
                 List<string> next = player.questsGroups[group.Id].quests;
-                Assert.Equal(new[] { "COLLECT_GOLD_1000", "WIN_BATTLES_3" }, next.Select(id => player.quests[id].template_id));
-                Assert.NotNull(container.Resolve<IWarehouse<Quest>>().Find(next[1]));
+                Assert.Equal(new[] { "DAILY_GEMS" }, next.Select(id => player.quests[id].template_id));
+                Assert.NotNull(container.Resolve<IWarehouse<Quest>>().Find(next[0]));
                 Assert.Equal(QuestsAlreadyClaimed, Claim(sandbox, container, group.Id, quest.Id));
-                Assert.Equal(QuestsNotComplete, Claim(sandbox, container, group.Id, next[1]));
+                Assert.Equal(QuestsNotComplete, Claim(sandbox, container, "DAILY_QUESTS", player.questsGroups["DAILY_QUESTS"].quests[0]));
             }
         }
 
@@ -208,9 +208,9 @@ namespace Zaltanix.Tests
         [Fact]
         public void AnUnpaidPurchaseGivesNothingAndAPaidOnesReceiptServesOnce()
         {
-            using (var sandbox = new ServerSandbox())
+            using (var sandbox = new ServerSandbox(sampleGame: true))
             {
-                DiContainer container = Boot();
+                DiContainer container = ServerSandbox.BootSampleGame();
                 var inApps = container.Resolve<InAppSystem>();
                 InAppStaticModel gems = container.Resolve<IGameStaticModel>().GetInApp("GEMS_PACK_1");
                 PlayerData player = sandbox.Server.State.Players.Values.Single();
@@ -255,9 +255,9 @@ namespace Zaltanix.Tests
                 sales.Purchase("TEST_SALE_1", null, () => failed = true);
                 Assert.True(Loop.RunUntil(() => failed, 10f));
 
-                Assert.Equal(new[] { "gold", "wood" }, bought.prizes.Select(p => p.json));
-                Assert.Equal(5500, container.Resolve<UserController>().GetResourceAmount("gold"));
-                Assert.Equal(5500, player.Held("gold"));
+                Assert.Equal(new[] { "gold", "gems" }, bought.prizes.Select(p => p.json));
+                Assert.Equal(5300, container.Resolve<UserController>().GetResourceAmount("gold"));
+                Assert.Equal(5300, player.Held("gold"));
             }
         }
 
@@ -277,7 +277,7 @@ namespace Zaltanix.Tests
                 Assert.True(Loop.RunUntil(() => errors.Count == 1, 10f));
 
                 Assert.Equal(0, inbox.GetMessageCount());
-                Assert.Equal(700, container.Resolve<UserController>().GetResourceAmount("gold"));
+                Assert.Equal(500, container.Resolve<UserController>().GetResourceAmount("gold"));
                 Assert.Equal(InBoxMessageNotFound, errors.Single());
             }
         }
@@ -285,9 +285,9 @@ namespace Zaltanix.Tests
         [Fact]
         public void ASpinCostsWhatItsWheelAsksAndGivesOneOfItsPrizes()
         {
-            using (var sandbox = new ServerSandbox())
+            using (var sandbox = new ServerSandbox(sampleGame: true))
             {
-                DiContainer container = Boot();
+                DiContainer container = ServerSandbox.BootSampleGame();
                 var spins = container.Resolve<GachaSpinSystem>();
                 PlayerData player = sandbox.Server.State.Players.Values.Single();
                 zaltanix.coreserver.calls.gachas.GachaPrizesModel[] prizes = null;

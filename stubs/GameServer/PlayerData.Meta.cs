@@ -23,6 +23,8 @@ namespace Zaltanix.GameServer
             public int start_time;
             public bool is_completed;
             public bool is_claimed;
+            public float[] progress;
+            public string[] visual_progress;
         }
 
         public class QuestGroup

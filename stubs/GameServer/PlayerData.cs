@@ -78,9 +78,9 @@ namespace Zaltanix.GameServer
         public string main_player_id;
 
         /// <summary>
-        /// A new player's data: its record under the account's id, and each initial inventory and
-        /// character under its template's id; an inventory's initial items fill its first slots,
-        /// each stack under its template's id, the inventory's and its slot.
+        /// A new player's data: its record under the account's id, and each initial inventory,
+        /// character, card and free chest under its template's id; an inventory's initial items fill
+        /// its first slots, each stack under its template's id, the inventory's and its slot.
         /// </summary>
         public static PlayerData New(string accountId, StaticData data)
         {
@@ -92,6 +92,14 @@ namespace Zaltanix.GameServer
                 player.characters[templateId] = new Character { id = templateId, templateId = templateId };
             }
             player.main_player_id = configuration.initial_characters.FirstOrDefault();
+            foreach (string templateId in configuration.initial_cards)
+            {
+                player.cards[templateId] = new Card { id = templateId, templateId = templateId };
+            }
+            foreach (string templateId in configuration.free_chests)
+            {
+                player.freeChests[templateId] = new Chest { id = templateId, templateId = templateId };
+            }
             foreach (string templateId in configuration.initial_inventories)
             {
                 StaticData.Inventory template = data.inventories[templateId];

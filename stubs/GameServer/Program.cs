@@ -1,5 +1,6 @@
 // Stand-in for the game server: the console program. Listens on 127.0.0.1 at the port of its
-// argument (default 8085, the port of the client's CoreServerSettings) until it is stopped.
+// first argument (default 8085, the port of the client's CoreServerSettings) until it is stopped,
+// serving the game of the static data file of its second argument (KillShow's by default).
 using System;
 using System.Threading;
 
@@ -12,7 +13,7 @@ namespace Zaltanix.GameServer
         public static int Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
-            var server = new Server(port) { Log = Console.Out };
+            var server = new Server(port, args.Length > 1 ? args[1] : null) { Log = Console.Out };
             try
             {
                 server.Start();

@@ -22,7 +22,7 @@ namespace Zaltanix.GameServer
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, Handler> _commands = new Dictionary<string, Handler>();
 
-        public ServerState State { get; } = new ServerState();
+        public ServerState State { get; }
 
         public string Url { get; private set; }
 
@@ -31,8 +31,12 @@ namespace Zaltanix.GameServer
         /// </summary>
         public TextWriter Log { get; set; }
 
-        public Server(int port)
+        /// <summary>
+        /// Serves the game of that static data file (KillShow's when none).
+        /// </summary>
+        public Server(int port, string staticDataPath = null)
         {
+            State = new ServerState(staticDataPath ?? StaticData.DefaultPath);
             Url = "http://127.0.0.1:" + port + "/";
             _listener.Prefixes.Add(Url);
             EchoCommands.AddTo(_commands);

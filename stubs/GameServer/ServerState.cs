@@ -5,6 +5,11 @@ namespace Zaltanix.GameServer
 {
     public class ServerState
     {
+        public ServerState(string staticDataPath)
+        {
+            Static = StaticData.Load(staticDataPath);
+        }
+
         /// <summary>
         /// While on, every command answers ServerUnderMaintenance.
         /// </summary>
@@ -22,7 +27,7 @@ namespace Zaltanix.GameServer
         /// </summary>
         public readonly Dictionary<string, Account> SocialLinks = new Dictionary<string, Account>();
 
-        public readonly StaticData Static = StaticData.Load(StaticData.DefaultPath);
+        public readonly StaticData Static;
 
         public readonly KillshowData Killshow = KillshowData.Load(KillshowData.DefaultPath);
 

@@ -1,5 +1,6 @@
 // Stand-in for the game server: the game's static data, read from the game_data.json that ships
-// with the game (its "gameData" object). The server reads the parts its commands need.
+// with the game (KillShow's; the sample game's, under its "gameData" object, for the framework's
+// tests). The server reads the parts its commands need.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +11,12 @@ namespace Zaltanix.GameServer
 {
     public class StaticData
     {
-        public static readonly string DefaultPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Tests", "GameData", "game_data.json");
+        public static readonly string DefaultPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Killshow", "game_data.json");
+
+        /// <summary>
+        /// The sample game's data, which the framework's integration tests play with.
+        /// </summary>
+        public static readonly string SamplePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Tests", "GameData", "game_data.json");
 
         public class Item
         {
@@ -44,13 +50,16 @@ namespace Zaltanix.GameServer
 
         /// <summary>
         /// What a new player starts with: these inventories, filled with their initial items, these
-        /// characters, the first of them the main one, and these resources.
+        /// characters, the first of them the main one, these resources, these arsenal cards and a
+        /// free chest of each of these templates.
         /// </summary>
         public class Configuration
         {
             public string[] initial_inventories = new string[0];
             public string[] initial_characters = new string[0];
             public Dictionary<string, int> initial_resources = new Dictionary<string, int>();
+            public string[] initial_cards = new string[0];
+            public string[] free_chests = new string[0];
         }
 
         public class Quest
@@ -58,6 +67,9 @@ namespace Zaltanix.GameServer
             public string id;
             public string[] reward_resource = new string[0];
             public int[] reward_amount = new int[0];
+            public string[] goal_check = new string[0];
+            public string[] goal_parameter = new string[0];
+            public int[] goal_value = new int[0];
             public bool resolved_at_server;
         }
 
@@ -153,7 +165,8 @@ namespace Zaltanix.GameServer
 
         public static StaticData Load(string path)
         {
-            var json = (JObject)JObject.Parse(File.ReadAllText(path))["gameData"];
+            JObject root = JObject.Parse(File.ReadAllText(path));
+            var json = (JObject)root["gameData"] ?? root;
             var data = json.ToObject<StaticData>();
             data.Json = json;
             return data;

@@ -1,57 +1,31 @@
+using System.Linq;
 using UnityEngine;
-using Zaltanix.Core.Game.Arenas;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Frameworks.Statistics;
-using zaltanix.buildings;
 using zaltanix.core.model.character;
 using zaltanix.corebase;
+using Zaltanix.Messaging;
 using Zenject;
 
 namespace zaltanix.game
 {
     /// <summary>
-    /// Boot task, once the player's data has come from the server: builds the runtime model of
-    /// every record of the local player (and of every arena) and registers it in its warehouse.
-    /// Items come before inventories, whose slots refer to them.
+    /// Boot task, once the player's data has come from the server: the local player's model builds
+    /// the runtime model of each of its records in its warehouses, and builds those it lacks again
+    /// whenever a call's reply changed its data (EventRefreshWarehouses).
     /// </summary>
     public class TaskInitWarehouses : zaltanix.taskmanager.Task
     {
-        [Inject(Id = "localplayer")] IGameDynamicModel _gameDynamicModel;
-        [Inject] IGameStaticModel _gameStaticModel;
-        [Inject] DiContainer _container;
-        [Inject] IWarehouse<Player> _playerWarehouse;
-        [Inject] IWarehouse<Character> _characterWarehouse;
-        [Inject] IWarehouse<Item> _itemWarehouse;
-        [Inject] IWarehouse<Inventory> _inventoryWarehouse;
-        [Inject] BuildingSystem _buildingSystem;
-        [Inject] IWarehouse<Statistic> _statisticWarehouse;
-        [Inject] IWarehouse<Arena> _arenaWarehouse;
-        [Inject] ICharacterFactory<Character, CharacterStaticModel, CharacterDynamicModel> _characterFactory;
+        [Inject(Id = "localplayer")] zaltanix.killshow.GameDynamicModel _gameDynamicModel;
+        [Inject] IMessageBus _messageBus;
 
         protected override void DoStart()
         {
-            foreach (var id in _gameDynamicModel.Players)
-            {
-                var player = _container.Resolve<Player>();
-                player.Init(_gameDynamicModel.GetPlayer(id));
-                _playerWarehouse.Register(id, player);
-            }
-            _playerWarehouse.ResolvePending();
-            InitCharacterWarehouse(_gameDynamicModel, _gameStaticModel, _characterWarehouse, _characterFactory);
-            InitItemWarehouse(_gameDynamicModel, _gameStaticModel, _itemWarehouse, _container);
-            InitInventoryWarehouse(_gameDynamicModel, _gameStaticModel, _inventoryWarehouse, _itemWarehouse, _container);
-            _buildingSystem.Init();
-            foreach (var id in _gameDynamicModel.Statistics)
-            {
-                _statisticWarehouse.Register(id, new Statistic(_gameDynamicModel.GetStatistic(id)));
-            }
-            foreach (var id in _gameStaticModel.Arenas)
-            {
-                _arenaWarehouse.Register(id, new Arena(_gameStaticModel.GetArena(id)));
-            }
-            Debug.Log("#warehouses# filled for the local player: " + _gameDynamicModel.GetCharacterCount() + " characters, "
-                + _gameDynamicModel.GetItemCount() + " items, " + _gameDynamicModel.GetInventoryCount() + " inventories, "
-                + _gameDynamicModel.GetBuildingCount() + " buildings, " + _gameDynamicModel.GetStatisticsCount() + " statistics");
+            _gameDynamicModel.Init();
+            _messageBus.Subscribe<zaltanix.killshow.EventRefreshWarehouses>(e => _gameDynamicModel.RefreshWarehouses());
+            Debug.Log("#warehouses# filled for the local player: " + _gameDynamicModel.characterWarehouse.Count<Character>() + " characters, "
+                + _gameDynamicModel.cardWarehouse.Count() + " cards, " + _gameDynamicModel.skillWarehouse.Count() + " skills, "
+                + _gameDynamicModel.itemWarehouse.Count() + " items, " + _gameDynamicModel.chestWarehouse.Count() + " chests, "
+                + _gameDynamicModel.arenasWarehouse.Count() + " arenas, " + _gameDynamicModel.seasonsWarehouse.Count() + " seasons");
             Complete();
         }
 

@@ -22,6 +22,7 @@ namespace Zaltanix.GameServer.Commands
             {
                 request.State.Players[account.Id] = PlayerData.New(account.Id, request.State.Static);
             }
+            QuestCommands.Progress(request.State.Players[account.Id], request.State.Static);
             reply["game_data"] = request.State.Players[account.Id];
             reply["static_data"] = request.State.Static.Json;
             return reply;

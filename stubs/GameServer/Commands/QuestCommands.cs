@@ -1,8 +1,10 @@
 // Stand-in for the game server: the player's quests. A new player gets the groups that are open
 // and active on register. A group holds its active_quests quests at a time, taken in the order of
 // its template's list, each template once: a claimed quest leaves its group, which then takes the
-// next. A claim gives the quest's rewards once; a quest resolved at the server must be completed
-// first.
+// next. A group goes by its template's id, the id the game finds it by. Each goal's progress is
+// what the player holds of its resource over the goal (a statistic's goal, which the server does
+// not count, stays at none). A claim gives the quest's rewards once; a quest resolved at the server
+// must be completed first.
 using System.Collections.Generic;
 using System.Linq;
 using Zaltanix.Server.Engine;
@@ -22,6 +24,7 @@ namespace Zaltanix.GameServer.Commands
                 {
                     Open(player, group, request.State.Static);
                 }
+                Progress(player, request.State.Static);
                 return reply;
             };
             commands["Quests/Refresh"] = Refresh;
@@ -35,6 +38,7 @@ namespace Zaltanix.GameServer.Commands
             {
                 Fill(player, group, request.State.Static);
             }
+            Progress(player, request.State.Static);
             return Reply(player);
         }
 
@@ -70,17 +74,18 @@ namespace Zaltanix.GameServer.Commands
             player.quests.Remove(questId);
             group.quests.Remove(questId);
             Fill(player, group, request.State.Static);
+            Progress(player, request.State.Static);
             return Reply(player);
         }
 
         private static void Open(PlayerData player, StaticData.QuestGroup template, StaticData data)
         {
             int now = (int)Request.Now;
-            if (now < template.start_date || now > template.end_date || player.questsGroups.ContainsKey(template.id + "-001"))
+            if (now < template.start_date || now > template.end_date || player.questsGroups.ContainsKey(template.id))
             {
                 return;
             }
-            var group = new PlayerData.QuestGroup { id = template.id + "-001", template_id = template.id, start_date = now };
+            var group = new PlayerData.QuestGroup { id = template.id, template_id = template.id, start_date = now };
             player.questsGroups[group.id] = group;
             Fill(player, group, data);
         }
@@ -99,6 +104,28 @@ namespace Zaltanix.GameServer.Commands
                 var quest = new PlayerData.Quest { id = questTemplate + "-" + player.QuestsMade.ToString("000"), template_id = questTemplate, start_time = (int)Request.Now };
                 player.quests[quest.id] = quest;
                 group.quests.Add(quest.id);
+            }
+        }
+
+        /// <summary>
+        /// Each quest's progress by goal, from 0 to 1, and as the player sees it ("held/goal"); a
+        /// quest is completed once it reached every goal.
+        /// </summary>
+        public static void Progress(PlayerData player, StaticData data)
+        {
+            foreach (PlayerData.Quest quest in player.quests.Values)
+            {
+                StaticData.Quest template = data.quests[quest.template_id];
+                quest.progress = new float[template.goal_value.Length];
+                quest.visual_progress = new string[template.goal_value.Length];
+                for (int goal = 0; goal < template.goal_value.Length; goal++)
+                {
+                    int held = template.goal_check[goal] == "CHECK_RESOURCE_AMOUNT" ? player.Held(template.goal_parameter[goal]) : 0;
+                    int reached = System.Math.Min(held, template.goal_value[goal]);
+                    quest.progress[goal] = template.goal_value[goal] == 0 ? 1f : (float)reached / template.goal_value[goal];
+                    quest.visual_progress[goal] = reached + "/" + template.goal_value[goal];
+                }
+                quest.is_completed = quest.progress.All(progress => progress >= 1f);
             }
         }
 
