@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -82,47 +83,61 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// A button field xButton of a game script calls its OnXButtonClick() or OnXClick(); a public
-        /// On...Click() handler that no button field calls gets a Button child named after it. The
-        /// device's back key is not a button.
+        /// Each public On[X][Button]Click() handler of a game script is called by its button: the
+        /// script's field xButton, else that of a widget of the script's; a handler with no such
+        /// field gets a Button child named after it (under the widget Holders names). The device's
+        /// back key is not a button.
         /// </summary>
         private static void Wire(Component component)
         {
-            Type type = component.GetType();
-            if (type.Assembly != typeof(BasicMenu).Assembly || !(component is MonoBehaviour))
+            if (component.GetType().Assembly != typeof(BasicMenu).Assembly || !(component is MonoBehaviour))
             {
                 return;
             }
             var wired = new HashSet<string> { "OnNativeBackButtonClick" };
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            foreach (MethodInfo handler in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                object value = field.GetValue(component);
-                if (!IsSerialized(field) || !(value is Component || value is GameObject) || IsEmpty(value) || !Regex.IsMatch(field.Name, "^(button|\\w+Button)$"))
+                if (!Regex.IsMatch(handler.Name, "^On\\w*Click\\w*$") || handler.GetParameters().Length > 0 || !wired.Add(handler.Name))
                 {
                     continue;
                 }
-                string x = field.Name.Substring(0, field.Name.Length - "Button".Length);
-                x = x.Length == 0 ? x : char.ToUpperInvariant(x[0]) + x.Substring(1);
-                MethodInfo handler = Handler(type, "On" + x + "ButtonClick") ?? Handler(type, "On" + x + "Click");
-                if (handler != null && wired.Add(handler.Name))
-                {
-                    GameObject holder = value as GameObject ?? ((Component)value).gameObject;
-                    Call(holder.GetComponentInChildren<Button>(true) ?? holder.AddComponent<Button>(), component, handler.Name);
-                }
-            }
-            foreach (MethodInfo handler in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (Regex.IsMatch(handler.Name, "^On\\w*Click\\w*$") && handler.GetParameters().Length == 0 && wired.Add(handler.Name))
-                {
-                    Call((Button)Build(typeof(Button), handler.Name, component.transform, 0), component, handler.Name);
-                }
+                string x = Regex.Match(handler.Name, "^On(\\w*?)(Button)?Click$").Groups[1].Value;
+                string name = x.Length == 0 ? "button" : char.ToLowerInvariant(x[0]) + x.Substring(1) + "Button";
+                object value = Field(component, name) ?? Widgets(component).Select(widget => Field(widget, name)).FirstOrDefault(found => found != null);
+                string holder;
+                Transform parent = Holders.TryGetValue(component.GetType().Name + "." + handler.Name, out holder) ? ((Component)Field(component, holder)).transform : component.transform;
+                GameObject holding = value as GameObject ?? (value as Component)?.gameObject;
+                Button button = holding == null ? (Button)Build(typeof(Button), handler.Name, parent, 0)
+                    : holding.GetComponentInChildren<Button>(true) ?? holding.AddComponent<Button>();
+                Call(button, component, handler.Name);
             }
         }
 
-        private static MethodInfo Handler(Type type, string name)
+        /// <summary>
+        /// The object a serialized field of the script holds, if any.
+        /// </summary>
+        private static object Field(Component script, string name)
         {
-            return type.GetMethod(name, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+            FieldInfo field = script.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            object value = field != null && IsSerialized(field) ? field.GetValue(script) : null;
+            return (value is Component || value is GameObject) && !IsEmpty(value) ? value : null;
         }
+
+        private static IEnumerable<MonoBehaviour> Widgets(Component script)
+        {
+            return script.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .Where(IsSerialized).Select(field => field.GetValue(script) as MonoBehaviour)
+                .Where(widget => widget != null && widget.GetType().Assembly == typeof(BasicMenu).Assembly);
+        }
+
+        /// <summary>
+        /// The widget (script.field) under which the prefab keeps a handler's button that has no
+        /// field: shown with it.
+        /// </summary>
+        private static readonly Dictionary<string, string> Holders = new Dictionary<string, string>
+        {
+            { "ChatMenu.OnReportPlayerButtonClick", "chatSelectedPlayerWidget" },
+        };
 
         private static void Call(Button button, Component target, string handler)
         {
@@ -159,6 +174,7 @@ namespace Zaltanix.Host
             { "ArenaInfoWidgetsScroller.paginationBullets", 1 },
             { "ArenaInfoWidget.unlockArsenalWidgets", 5 },
             { "PlayMenu.playStatWidgets", 5 },
+            { "PlayMenu.playTeamPlayerWidgets", 2 },
             { "SeasonRewardsInfoPopup.arenaChestRewardWidgets", 3 },
             { "SeasonRewardsInfoPopup.guaranteedArenaChestRewardWidgets", 2 },
             { "ShopMenu.shopCategoryButtons", 4 },
@@ -175,6 +191,7 @@ namespace Zaltanix.Host
             { "CharacterInfoMenu.arsenalLoadoutButtons", 3 },
             { "DailyQuestWidget.resources", 2 },
             { "BoxInventoryWidget.boxWidgets", 4 },
+            { "ChatMenu.chatChannelButtons", 2 },
         };
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for the game server: the rankings. GLOBAL ranks every player by elo, highest first
-// (the earlier player first at equal elo), and tells the caller its place (from 1) and score.
+// (the earlier player first at equal elo), each under its nick and tag (its id, for a nick not yet
+// chosen), and tells the caller its place (from 1) and score.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -30,7 +31,7 @@ namespace Zaltanix.GameServer.Commands
             {
                 position = ranked.IndexOf(caller) + 1,
                 score = caller.Elo,
-                ranking = ranked.Take(Entries).Select(account => new { id_user = account.Id, nick = account.Nick, ranking_score = account.Elo })
+                ranking = ranked.Take(Entries).Select(account => new { id_user = account.Id, nick = account.Nick.Contains("#") ? account.Nick : account.Nick + "#" + account.Id, ranking_score = account.Elo })
             };
             var rankings = new Dictionary<string, object> { { "GLOBAL", global } };
             return new { rankings };

@@ -23,7 +23,7 @@ namespace zaltanix.ui
         public void GetMenu<T>(string menuName, Action<T> callback) where T : BasicMenu
         {
             T menu = GetMenuNow<T>(menuName);
-            if (menu != null)
+            if (menu != null && callback != null)
             {
                 callback(menu);
             }
