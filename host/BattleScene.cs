@@ -116,6 +116,8 @@ namespace Zaltanix.Host
             gameController.aimJoystick = Child(gameController, "AimJoystick").AddComponent<ETCJoystickSwap>();
 
             new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
+            gameController.openGachaMenuCameraWidget = Prefabs.Build<OpenGachaMenuCameraWidget>("OpenGachaMenuCamera");
+            gameController.openGachaMenuCameraWidget.transform.SetParent(gameController.transform, false);
             var widgetPool = new GameObject("WidgetPool").AddComponent<WidgetPool>();
             widgetPool.canvas = gameController.battleCanvasRect;
 
@@ -276,6 +278,7 @@ namespace Zaltanix.Host
             Register(SupplyDrop());
             Register(EntityHud());
             Register(OffScreenIndicator());
+            Register(new GameObject("Loot_Box", typeof(Animator)));
         }
 
         /// <summary>

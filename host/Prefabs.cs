@@ -55,10 +55,6 @@ namespace Zaltanix.Host
             var gameObject = new GameObject(name);
             gameObject.AddComponent<RectTransform>().SetParent(parent, false);
             Component component = typeof(Transform).IsAssignableFrom(type) ? gameObject.transform : gameObject.AddComponent(type);
-            if (parent != null && Canvases.Contains(parent.name + "." + name))
-            {
-                gameObject.AddComponent<Canvas>();
-            }
             Fill(component, depth);
             return component;
         }
@@ -75,6 +71,15 @@ namespace Zaltanix.Host
                         if (value != null)
                         {
                             field.SetValue(component, value);
+                        }
+                        GameObject built = value as GameObject ?? (value as Component)?.gameObject;
+                        if (built != null && Canvases.Contains(type.Name + "." + field.Name))
+                        {
+                            built.AddComponent<Canvas>();
+                        }
+                        if (built != null && Hidden.Contains(type.Name + "." + field.Name))
+                        {
+                            built.SetActive(false);
                         }
                     }
                 }
@@ -192,14 +197,28 @@ namespace Zaltanix.Host
             { "DailyQuestWidget.resources", 2 },
             { "BoxInventoryWidget.boxWidgets", 4 },
             { "ChatMenu.chatChannelButtons", 2 },
+            { "OpenGachaMenu.prizeContainers", 2 },
+            { "OpenGachaMenu.skinPrizeWidgets", 2 },
+            { "OpenGachaMenu.cardPrizeWidgets", 2 },
+            { "OpenGachaMenu.resourcePrizeWidgets", 2 },
+            { "OpenGachaMenu.characterPrizeWidgets", 2 },
         };
 
         /// <summary>
-        /// The children (parent.field) that the code asks for their Canvas.
+        /// The children (script.field) that the code asks for their Canvas.
         /// </summary>
         private static readonly HashSet<string> Canvases = new HashSet<string>
         {
             "FinishBattleMenu.effectResultLabel", "FinishBattleMenu.resultContainer",
+        };
+
+        /// <summary>
+        /// The children (script.field) the prefab keeps hidden: their Show turns them on and nothing
+        /// shows them.
+        /// </summary>
+        private static readonly HashSet<string> Hidden = new HashSet<string>
+        {
+            "PromoGalleryWidget.boxGalleryWidget",
         };
 
         private static int Count(FieldInfo field)

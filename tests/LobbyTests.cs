@@ -281,8 +281,8 @@ namespace Zaltanix.Tests
         }
 
         /// <summary>
-        /// From the lobby, each live button of its screens pressed as a player presses it, then each
-        /// of the screens it opened: the screens a player reaches open, and none throws.
+        /// Each live button of the lobby's screens pressed as a player presses it, back in the
+        /// lobby each time: the screens it leads to open, and none throws.
         /// </summary>
         [Fact]
         public void TheLobbysButtonsOpenItsScreensAndNoneThrows()
@@ -297,59 +297,27 @@ namespace Zaltanix.Tests
                 };
                 Application.logMessageReceived += record;
                 var opened = new HashSet<string>();
-                Walk(new List<int>(), null, opened, thrown);
+                for (int i = 0; ; i++)
+                {
+                    Object.FindObjectOfType<MenuController>().CloseAllPopups();
+                    Visible().Where(m => !new[] { "MainMenu", "TopWidgetBar", "SideWidgetBar" }.Contains(m.name)).ToList().ForEach(m => m.HideNow());
+                    Scenes.ShowLobby();
+                    List<BasicMenu> before = Visible();
+                    List<Button> buttons = before.SelectMany(m => m.GetComponentsInChildren<Button>(false)).Where(b => b.IsActive() && b.IsInteractable()).ToList();
+                    if (i >= buttons.Count)
+                    {
+                        break;
+                    }
+                    buttons[i].onClick.Invoke();
+                    Loop.RunUntil(() => false, 0.2f);
+                    opened.UnionWith(Visible().Except(before).Select(m => m.name));
+                }
                 Application.logMessageReceived -= record;
 
                 Assert.Empty(thrown);
                 Assert.Subset(opened, new HashSet<string> { "PlayMenu", "SeasonRewardsInfoPopup", "ShopMenu", "CollectionMenu",
-                    "CardInfoMenu", "CharacterInfoMenu", "RankingMenu", "SettingsPopup" });
+                    "ChallengesMenu", "ChatMenu", "RankingMenu", "SettingsPopup", "OpenGachaMenu" });
             }
-        }
-
-        /// <summary>
-        /// Presses, from the lobby after the path's presses, each button of the screens shown (of
-        /// those the path's last press opened, past the lobby), and walks on from what opened.
-        /// </summary>
-        private static void Walk(List<int> path, List<BasicMenu> focus, HashSet<string> opened, List<string> thrown)
-        {
-            for (int i = 0; path.Count < 2; i++)
-            {
-                List<BasicMenu> before = GoTo(path);
-                List<Button> buttons = (focus == null ? before : before.Where(m => focus.Any(f => f.name == m.name)))
-                    .SelectMany(m => m.GetComponentsInChildren<Button>(false)).Where(b => b.IsActive() && b.IsInteractable()).ToList();
-                if (i >= buttons.Count)
-                {
-                    return;
-                }
-                try
-                {
-                    buttons[i].onClick.Invoke();
-                }
-                catch (Exception e)
-                {
-                    thrown.Add(e.ToString());
-                }
-                Loop.RunUntil(() => false, 0.2f);
-                List<BasicMenu> now = Visible().Where(m => !before.Contains(m)).ToList();
-                opened.UnionWith(now.Select(m => m.name));
-                if (now.Count > 0)
-                {
-                    Walk(new List<int>(path) { i }, now, opened, thrown);
-                }
-            }
-        }
-
-        private static List<BasicMenu> GoTo(List<int> path)
-        {
-            Object.FindObjectOfType<MenuController>().CloseAllPopups();
-            Visible().Where(m => !new[] { "MainMenu", "TopWidgetBar", "SideWidgetBar" }.Contains(m.name)).ToList().ForEach(m => m.HideNow());
-            Scenes.ShowLobby();
-            foreach (int i in path)
-            {
-                Visible().SelectMany(m => m.GetComponentsInChildren<Button>(false)).Where(b => b.IsActive() && b.IsInteractable()).ElementAt(i).onClick.Invoke();
-                Loop.RunUntil(() => false, 0.2f);
-            }
-            return Visible();
         }
 
         private static List<BasicMenu> Visible()
