@@ -4,7 +4,8 @@
 // once for its battle: elo for its place (+15 for each team it beat, -15 for each team that beat
 // it), experience for its main character by source (10 for finishing, 20 for winning, 5 a kill,
 // 1 for each 100 damage, 1 for each 10 seconds), gold (10 for each team it placed level with or
-// above, 2 a kill) and, for a win, a chest of the game's first chest template. Kills count as far
+// above, 2 a kill) and, for a win, a chest of the game's first chest template in the first free of
+// the player's four chest slots (none when they are full). Kills count as far
 // as they were reported. Each 100 × (level + 1) experience makes a level. The reply holds the
 // player, the rankings and the game data that changed.
 using System;
@@ -18,6 +19,11 @@ namespace Zaltanix.GameServer.Commands
 {
     public static class MatchmakingCommands
     {
+        /// <summary>
+        /// The player's chest slots, whose numbers (from 1) are the chests' ids.
+        /// </summary>
+        public const int ChestSlots = 4;
+
         public static void AddTo(Dictionary<string, Handler> commands)
         {
             commands["Matchmaking/BattleStart"] = BattleStart;
@@ -103,9 +109,9 @@ namespace Zaltanix.GameServer.Commands
             data.Give("gold", goldEarned);
             var chests = new Dictionary<string, object>();
             string victoryChest = null;
-            if (won)
+            if (won && data.playerChests.Count < ChestSlots)
             {
-                victoryChest = "chest_" + battle.Id;
+                victoryChest = Enumerable.Range(1, ChestSlots).Select(slot => slot.ToString()).First(slot => !data.playerChests.ContainsKey(slot));
                 string template = ((JObject)request.State.Static.Json["chests"]).Properties().First().Name;
                 chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template };
             }
