@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using UniRx;
 using UnityEngine;
 using zaltanix.killshow;
 using CharacterController = zaltanix.killshow.CharacterController;
@@ -117,6 +118,24 @@ namespace Zaltanix.Host
             }
             isMatchStarted = true;
             Debug.Log("#battle# the match starts");
+            foreach (RoomPlayerModel player in _lobbySystem.model.playersByRoomPlayerId.Values)
+            {
+                // A use starts the skill's cooldown from none; the weapon's rounds are not told.
+                foreach (SkillModel skill in player.character.entityModel.skillModels.Skip(1).Where(skill => skill != null && skill.cooldown > 0f))
+                {
+                    RoomPlayerModel user = player;
+                    SkillModel used = skill;
+                    float last = 0f;
+                    skill.cooldownLeft.Subscribe(left =>
+                    {
+                        if (last <= 0f && left > 0f)
+                        {
+                            Debug.Log("#battle# " + Name(user) + " uses " + used.type + " " + used.templateId + " at " + Mathf.FloorToInt(_goalSystem.elapsedTime) + "s");
+                        }
+                        last = left;
+                    });
+                }
+            }
         }
 
         private void Update()
@@ -186,6 +205,16 @@ namespace Zaltanix.Host
             toTarget.y = 0f;
             float range = attack.weaponSkill.GetRange();
             bool inRange = enemy != null && toTarget.magnitude <= range * 0.9f;
+
+            SkillModel basic = character.entityController.model.skillModels[(int)ESkillType.Basic];
+            if (enemy != null && toTarget.magnitude <= basic.GetRange() && basic.cooldownLeft.Value <= 0f && !attack.isCastingAttack)
+            {
+                // A tap on the basic skill's button: it goes toward the closest enemy.
+                basic.doAutoAim = true;
+                attack.selectedSkill = basic;
+                attack.aiModel.attackState = EAttackInputState.Tap;
+                return;
+            }
 
             Vector3 move = inRange || toTarget.magnitude < 1f ? Vector3.zero : toTarget.normalized;
             _gameController.moveJoystick.StartSwipe(null);

@@ -26,18 +26,36 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void ABattleWithBotsPlaysToItsEndAndTheServersReplyGoesToThePlayersData()
+        public void ABattleWithBotsIsFoughtToItsEndAndTheServersReplyGoesToThePlayersData()
         {
             using (var sandbox = new ServerSandbox())
             {
                 var log = new List<string>();
-                Application.LogCallback record = (message, trace, type) => log.Add(message);
+                var exceptions = new List<string>();
+                Application.LogCallback record = (message, trace, type) =>
+                {
+                    log.Add(message);
+                    // Up to the finish screen, whose placeholder prefab the screens' work completes.
+                    if (type == LogType.Exception && !log.Contains("[MenuController] main menu shown: FinishBattleMenu"))
+                    {
+                        exceptions.Add(message + "\n" + trace);
+                    }
+                };
                 Application.logMessageReceived += record;
-                int exit = BattleScene.Run();
+                BattlePlayer player = BattleScene.Start();
+                Assert.True(BattleScene.Play(() => player.isMatchStarted, 60f));
+                RoomPlayerModel local = Get<LobbySystem>().model.localPlayer;
+                string localName = "#battle# " + local.userName + " (team " + local.teamId + ")";
+                HealthModel[] health = Characters().Select(e => e.controller.entityReferences.healthController.model).ToArray();
+                BattleScene.Play(() => player.isBattleOver, BattleScene.MaxBattleTime);
                 Application.logMessageReceived -= record;
 
-                Assert.True(exit == 0, string.Join("\n", log.Skip(log.Count - 20)));
-                Assert.Contains("#battle# the match starts", log);
+                Assert.True(player.hasReply, string.Join("\n", log.Skip(log.Count - 20)));
+                Assert.Empty(exceptions);
+                // Both sides fight: damage is dealt, a bot kills, the player uses its skills.
+                Assert.True(health.Sum(h => h.maxHpStat.GetCurrentValue() - h.currentHpStat.GetCurrentValue()) > 0f);
+                Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));
+                Assert.Contains(log, line => line.StartsWith(localName + " uses "));
                 Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
                 FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
                 Assert.True(Object.FindObjectOfType<zaltanix.ui.MenuProvider>().GetMenuNow<FinishBattleMenu>("FinishBattleMenu").isVisible);

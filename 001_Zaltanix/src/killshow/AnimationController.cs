@@ -125,7 +125,8 @@ namespace zaltanix.killshow
         }
 
         /// <summary>
-        /// Runs the actions' time forward: every event whose time has come happens.
+        /// Runs the actions' time forward: every event whose time has come happens, and a weapon's
+        /// action starts over once played while its use still casts.
         /// </summary>
         public void UpdateAnimator(float timeLapsed)
         {
@@ -134,6 +135,14 @@ namespace zaltanix.killshow
                 return;
             }
             Advance(model.mainActionModel, timeLapsed);
+            // A held weapon's state loops, as the Animator's shooting state does, while its use casts.
+            ActionModel main = model.mainActionModel;
+            if (main.type == ActionModel.eType.Weapon && main.GetNextActionEventModel() == null
+                && model.skillUseModel != null && model.skillUseModel.casting)
+            {
+                main.actionTimeLapsed = 0f;
+                main.nextActionEventIndex = 0;
+            }
             for (int i = model.activeActionModels.Count - 1; i >= 0 && i < model.activeActionModels.Count; i--)
             {
                 Advance(model.activeActionModels[i], timeLapsed);

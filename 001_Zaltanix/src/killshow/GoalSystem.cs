@@ -10,7 +10,8 @@ namespace zaltanix.killshow
     /// How the battle is won. While the match runs, its time goes down from the round's duration
     /// and the players left alive are counted. Where characters do not come back, a team with no
     /// one alive is out, and takes the place after the teams still in; the battle ends when one team
-    /// or none is left, or when the time is over, and the teams still in are placed by their kills.
+    /// or none is left, or when the time is over, and the teams still in are placed by what the
+    /// battle decided: their players still alive, then their health left.
     /// The local player's battle ends when its team is out or the battle is over.
     /// </summary>
     public class GoalSystem
@@ -100,7 +101,7 @@ namespace zaltanix.killshow
             if (teamsIn.Count <= 1 || timeLeft.Value <= 0f)
             {
                 int position = 1;
-                foreach (TeamModel team in teamsIn.OrderByDescending(TeamKills).ThenBy(team => team.id))
+                foreach (TeamModel team in teamsIn.OrderByDescending(team => team.players.Count(IsAlive)).ThenByDescending(TeamHealth).ThenBy(team => team.id))
                 {
                     _positionsByTeam[team.id] = position++;
                 }
@@ -126,9 +127,9 @@ namespace zaltanix.killshow
             return entityModel != null && !entityModel.state.GetActive(EEntityState.Dead);
         }
 
-        private static int TeamKills(TeamModel team)
+        private static float TeamHealth(TeamModel team)
         {
-            return team.players.Sum(player => player.character != null && player.character.entityModel != null ? player.character.entityModel.kills.Value : 0);
+            return team.players.Where(IsAlive).Sum(player => player.character.entityModel.controller.healthController.model.currentHpStat.GetCurrentValue());
         }
     }
 }

@@ -58,6 +58,7 @@ namespace zaltanix.killshow
         /// </summary>
         private List<int> _skillsToRemove = new List<int>();
         private List<int> _rpcSkillsToRemove = new List<int>();
+        private int _lastUseId;
 
         /// <summary>
         /// Clear runs last because DoRemoveSkillUse still reads skillUseModel.skillModel.
@@ -415,9 +416,9 @@ namespace zaltanix.killshow
         }
 
         /// <summary>
-        /// deltaNetworkTime is 0 for local uses and the replay lag for remote ones. useId -1 keeps
-        /// the id the use already has; remote replays pass the owner's id so that later events
-        /// match.
+        /// deltaNetworkTime is 0 for local uses and the replay lag for remote ones. useId -1 gives
+        /// the use the next id of this client's uses; remote replays pass the owner's id so that
+        /// later events match.
         /// </summary>
         private SkillUseModel DoUseSkill(SkillModel skillModel, Vector3 skillSpawn, Vector3 skillInput, float deltaNetworkTime, int useId = -1)
         {
@@ -431,10 +432,7 @@ namespace zaltanix.killshow
             _cooldownSkills.Add(skillModel);
             SkillUseModel skillUseModel = GetInitializedSkillUse(skillModel, entityModel);
 
-            if (useId >= 0)
-            {
-                skillUseModel.useId = useId;
-            }
+            skillUseModel.useId = useId >= 0 ? useId : ++_lastUseId;
 
             if (skillModel.minimapType == ESkillMinimapType.Reveal)
             {
