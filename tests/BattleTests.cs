@@ -96,6 +96,29 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AtTimeOutTheTeamsStillInArePlacedByPlayersAliveThenHealthLeft()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                EntityModel[] characters = Characters().ToArray();
+                EntityModel weakened = characters.First(e => e.teamId == local.teamId);
+                EntityModel fallen = characters.First(e => e.teamId != local.teamId);
+                weakened.controller.entityReferences.healthController.ReceiveDamage(0, 300f, false);
+                fallen.controller.entityReferences.healthController.ReceiveDamage(0, 10000f, false);
+                var goal = Get<GoalSystem>();
+                Assert.True(BattleScene.Play(() => fallen.state.GetActive(EEntityState.Dead), 1f));
+                goal.timeLeft.Value = BattleScene.FrameTime / 2f;
+                Assert.True(BattleScene.Play(() => goal.isFinished, 1f));
+
+                int other = characters.Select(e => e.teamId).First(team => team != local.teamId && team != fallen.teamId);
+                Assert.Equal(1, goal.GetPosition(other));
+                Assert.Equal(2, goal.GetPosition(local.teamId));
+                Assert.Equal(3, goal.GetPosition(fallen.teamId));
+            }
+        }
+
+        [Fact]
         public void ASkillUsedWaitsOutItsCooldownBeforeItCanBeUsedAgain()
         {
             using (new ServerSandbox())
