@@ -15,16 +15,8 @@ namespace Zaltanix.Tests
     /// The battle, through the host's battle scene against a server stand-in: a whole battle with
     /// bots, and the rules it rests on in a started match whose bots and player stand still.
     /// </summary>
-    public class BattleTests : System.IDisposable
+    public class BattleTests
     {
-        /// <summary>
-        /// Out of the battle's room, which outlives the scene.
-        /// </summary>
-        public void Dispose()
-        {
-            PhotonNetwork.Disconnect();
-        }
-
         [Fact]
         public void ABattleWithBotsIsFoughtToItsEndAndTheServersReplyGoesToThePlayersData()
         {

@@ -18,20 +18,14 @@ namespace Zaltanix.Tests
     /// tutorial of a new player and a returning one, and each family of its actions in a state
     /// machine of the test's own.
     /// </summary>
-    public class TutorialTests : IDisposable
+    public class TutorialTests
     {
-        public void Dispose()
-        {
-            PhotonNetwork.Disconnect();
-        }
-
         /// <summary>
         /// A start of the program: the earlier one's objects and room are gone, its player and
         /// PlayerPrefs stay.
         /// </summary>
         private static PlayMakerFSM Start(Action<Fsm> states = null)
         {
-            PhotonNetwork.Disconnect();
             UnityEngine.StandIn.PlayerLoop.Reset();
             KillshowTutorialController tutorial = TutorialScene.Start(states);
             Assert.NotNull(tutorial);

@@ -5,7 +5,9 @@
 // (OnConnectedToPhoton, OnJoinedLobby or OnConnectedToMaster, OnCreatedRoom, OnJoinedRoom,
 // OnLeftRoom, OnDisconnectedFromPhoton) are sent by name to the scripts of the active GameObjects,
 // as Unity's SendMessage does, while isMessageQueueRunning. Instantiate sends OnPhotonInstantiate
-// to the new object's scripts at once. Network time is the engine's real time.
+// to the new object's scripts at once. Network time is the player loop's clock, as the room's server
+// runs in the loop: a battle's timings hold however fast the frames run. The client goes with its
+// handler: when the player loop's reset destroys it, nothing is connected, joined or queued.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -64,7 +66,7 @@ public static class PhotonNetwork
 
     public static double time
     {
-        get { return Time.realtimeSinceStartup; }
+        get { return Time.unscaledTime; }
     }
 
     /// <summary>Setting it while disconnected "connects" to the offline server (OnConnectedToMaster follows); clearing it leaves.</summary>
@@ -272,6 +274,21 @@ public static class PhotonNetwork
     }
 
     #region In-process service
+
+    /// <summary>Drops the client's state: not connected, in no room, nothing queued.</summary>
+    internal static void Reset()
+    {
+        s_Incoming.Clear();
+        s_Instantiated.Clear();
+        s_OfflineMode = false;
+        s_Busy = false;
+        s_RoomBeforeDisconnect = null;
+        connected = false;
+        insideLobby = false;
+        room = null;
+        s_Player.ID = -1;
+        isMessageQueueRunning = true;
+    }
 
     /// <summary>Queues what the service answers; it is handled on a following frame.</summary>
     internal static void Post(Action incoming)
