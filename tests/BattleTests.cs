@@ -111,6 +111,28 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AWeaponHeldOnTheAimJoystickFiresRoundAfterRoundAsAnEarlierUseEnds()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                AttackModel attack = Get<InputSystem>().localCharacterAttackModel;
+                float clip = attack.ammoLeft.Value;
+                // A rocket still flying when the weapon starts: its use ends while the weapon's goes on.
+                Get<SkillSystem>().UseSkill(Skill(local, "rocket"), Vector3.forward);
+                Assert.True(BattleScene.Play(() => !attack.isCastingAttack, 1f));
+                ETCJoystickSwap aim = Get<GameController>().aimJoystick;
+                attack.selectedSkill = attack.weaponSkill;
+                aim.StartSwipe(Vector3.zero, null);
+                aim.axis = Vector2.up;
+
+                BattleScene.Play(() => false, 1.5f);
+
+                Assert.True(attack.ammoLeft.Value <= clip - 3f, attack.ammoLeft.Value + " of " + clip + " rounds left");
+            }
+        }
+
+        [Fact]
         public void ASkillUsedWaitsOutItsCooldownBeforeItCanBeUsedAgain()
         {
             using (new ServerSandbox())
