@@ -1,11 +1,13 @@
-// Stand-in for Photon PUN: PhotonNetwork, in-process. Connecting, creating and joining always
-// succeed, into one local room whose only player is the local one, who is its master client; no
-// other player ever joins, so views are never serialized (Photon sends no view updates to an empty
-// room). As with the real service, the result arrives later: on a following frame the callbacks
+// Stand-in for Photon PUN: PhotonNetwork, in-process. Connecting and creating always succeed,
+// into one local room whose only player is the local one, who is its master client; joining a
+// room by name or at random fails, as no other room exists in the process. No other player ever
+// joins, so views are never serialized (Photon sends no view updates to an empty room). As with
+// the real service, the result arrives later: on a following frame the callbacks
 // (OnConnectedToPhoton, OnJoinedLobby or OnConnectedToMaster, OnCreatedRoom, OnJoinedRoom,
-// OnLeftRoom, OnDisconnectedFromPhoton) are sent by name to the scripts of the active GameObjects,
-// as Unity's SendMessage does, while isMessageQueueRunning. Instantiate sends OnPhotonInstantiate
-// to the new object's scripts at once. Network time is the engine's real time.
+// OnPhotonJoinRoomFailed, OnPhotonRandomJoinFailed, OnLeftRoom, OnDisconnectedFromPhoton) are
+// sent by name to the scripts of the active GameObjects, as Unity's SendMessage does, while
+// isMessageQueueRunning. Instantiate sends OnPhotonInstantiate to the new object's scripts at
+// once. Network time is the engine's real time.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -180,45 +182,28 @@ public static class PhotonNetwork
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
-        return EnterRoom("CreateRoom", roomName, roomOptions, true);
+        return EnterRoom("CreateRoom", () =>
+        {
+            insideLobby = false;
+            room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions);
+            s_Player.ID = 1;
+            Send("OnCreatedRoom");
+            Send("OnJoinedRoom");
+        });
     }
 
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
-    {
-        return EnterRoom("JoinOrCreateRoom", roomName, roomOptions, true);
-    }
-
+    /// <summary>No room but the local player's own exists in the process: the join fails.</summary>
     public static bool JoinRoom(string roomName)
     {
-        return EnterRoom("JoinRoom", roomName, null, false);
+        return EnterRoom("JoinRoom", () => Send("OnPhotonJoinRoomFailed", new object[] { ErrorCode.GameDoesNotExist, "Game does not exist" }));
     }
 
-    /// <summary>The local room found matches what was asked: it has those properties and that player limit.</summary>
+    /// <summary>No room but the local player's own exists in the process: no room matches.</summary>
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0,
         MatchmakingMode matchingType = MatchmakingMode.FillRoom, TypedLobby typedLobby = null, string sqlLobbyFilter = null,
         string[] expectedUsers = null)
     {
-        var options = new RoomOptions { MaxPlayers = expectedMaxPlayers, CustomRoomProperties = expectedCustomRoomProperties };
-        return EnterRoom("JoinRandomRoom", null, options, false);
-    }
-
-    public static bool LeaveRoom()
-    {
-        if (!inRoom)
-        {
-            Debug.LogWarning("PhotonNetwork.LeaveRoom: not in a room.");
-            return false;
-        }
-        ExitRoom();
-        Post(() =>
-        {
-            Send("OnLeftRoom");
-            if (connected)
-            {
-                ArriveOnMaster();
-            }
-        });
-        return true;
+        return EnterRoom("JoinRandomRoom", () => Send("OnPhotonRandomJoinFailed", new object[] { ErrorCode.NoRandomMatchFound, "No match found" }));
     }
 
     /// <summary>Only the local player can be master: true when it is asked for and in a room.</summary>
@@ -301,7 +286,7 @@ public static class PhotonNetwork
         }
     }
 
-    private static bool EnterRoom(string operation, string roomName, RoomOptions options, bool create)
+    private static bool EnterRoom(string operation, Action answer)
     {
         if (!connected || inRoom || s_Busy)
         {
@@ -316,14 +301,7 @@ public static class PhotonNetwork
                 return;
             }
             s_Busy = false;
-            insideLobby = false;
-            room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, options);
-            s_Player.ID = 1;
-            if (create)
-            {
-                Send("OnCreatedRoom");
-            }
-            Send("OnJoinedRoom");
+            answer();
         });
         return true;
     }
