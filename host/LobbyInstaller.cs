@@ -32,6 +32,8 @@ namespace Zaltanix.Host
             Container.Bind<CallCardLevelUp>();
             Container.Bind<CallCharacterLevelUp>();
             Container.Bind<CallUpdateArsenal>();
+            Container.Bind<CallIncrementalFlashSalesPurchase>();
+            Container.Bind<CallIncrementalFlashSalesRefresh>();
         }
     }
 }

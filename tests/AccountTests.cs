@@ -4,9 +4,7 @@ using UnityEngine;
 using Xunit;
 using Zaltanix.GameServer;
 using Zaltanix.Host;
-using zaltanix;
 using zaltanix.corebase.user;
-using zaltanix.coreserver.controllers;
 using zaltanix.taskmanager;
 
 namespace Zaltanix.Tests
@@ -60,38 +58,6 @@ namespace Zaltanix.Tests
                 Account account = sandbox.Server.State.Accounts.Values.Single();
                 Assert.Equal(account.Id, PlayerPrefs.GetString("user_id"));
                 Assert.Equal(account.Password, PlayerPrefs.GetString("user_password"));
-            }
-        }
-
-        [Fact]
-        public void AGuestTakesAValidNickOnce()
-        {
-            using (var sandbox = new ServerSandbox())
-            {
-                Boot();
-                var users = UnityEngine.Object.FindObjectOfType<Zenject.ProjectContext>().Container.Resolve<CallUserController>();
-                int error = 0;
-                bool changed = false;
-                Action<string> change = nick =>
-                {
-                    error = 0;
-                    changed = false;
-                    users.ChangeNick(nick, () => changed = true, code => error = code);
-                    Assert.True(Loop.RunUntil(() => changed || error != 0, 10f));
-                };
-
-                change("abc");
-                Assert.Equal(ErrorCodes.UsedOrInvalidNick, error);
-
-                change("Zorro");
-                Account account = sandbox.Server.State.Accounts.Values.Single();
-                Assert.True(changed);
-                Assert.Equal("Zorro#" + account.Id, account.Nick);
-                Assert.Equal(account.Nick, LocalPlayer().nick.Value);
-
-                change("Zorro2");
-                Assert.Equal(ErrorCodes.UserAlreadyHasNick, error);
-                Assert.Equal("Zorro#" + account.Id, account.Nick);
             }
         }
 

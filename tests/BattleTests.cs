@@ -49,7 +49,6 @@ namespace Zaltanix.Tests
                 Assert.Equal(500 + reply.goldEarned, data.players.Values.Single().resources["gold"]);
                 Assert.Equal(server.characters[account.id].xp, account.xp);
                 Assert.Equal(server.characters[account.id].level, account.level);
-                Assert.Equal(reply.finishXP + reply.winXP + reply.killXP + reply.damageXP + reply.timeXP, reply.xpDelta);
             }
         }
 

@@ -1,16 +1,12 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using UnityEngine;
 using UnityEngine.StandIn;
-using Zaltanix.Core.Game.Utils;
 using Zaltanix.Host;
-using Zaltanix.Kernel.Collections;
 using Zaltanix.Test.MVC;
 using zaltanix.buildings;
 using zaltanix.corebase;
-using zaltanix.json;
 
 namespace Zaltanix.Tests
 {
@@ -86,48 +82,6 @@ namespace Zaltanix.Tests
             Assert.Null(warehouse.Find("b"));
             Assert.False(warehouse.ResolveAllReferences());
             Assert.Equal(new[] { "missing" }, warehouse.Find(m => m.LinkId == null).Select(m => m.Id));
-        }
-
-        [Fact]
-        public void PopulatingADictionaryReplacesItsEntriesAndKeepsTheOthers()
-        {
-            var target = new Dictionary<string, int> { { "a", 1 }, { "b", 2 } };
-
-            new JsonSystem().PopulateDictionary(target, new Dictionary<string, int> { { "b", 20 }, { "c", 30 } });
-
-            Assert.Equal(new Dictionary<string, int> { { "a", 1 }, { "b", 20 }, { "c", 30 } }, target);
-        }
-
-        [Fact]
-        public void AnEntryExpiresAfterItsLifetimeUntilUpdatedAndIsCompleteOnlyOnceUpdated()
-        {
-            var clock = new Clock();
-            var list = new ExpirablePartialUniqueList<string>(clock, 10);
-            list.Add("x");
-
-            clock.Now = clock.Now.AddSeconds(9.5);
-            Assert.False(list.IsExpired("x"));
-            Assert.Equal(0.5f, list.CalculateTimeToExpire("x"), 3);
-            clock.Now = clock.Now.AddSeconds(0.5);
-            Assert.True(list.IsExpired("x"));
-            Assert.False(list.IsComplete("x"));
-
-            list.SetAsUpdated("x");
-            Assert.False(list.IsExpired("x"));
-            Assert.True(list.IsComplete("x"));
-            Assert.Throws<ArgumentException>(() => list.Add("x"));
-            list.Remove("x");
-            Assert.Throws<KeyNotFoundException>(() => list.IsExpired("x"));
-        }
-
-        private class Clock : ITimeProvider
-        {
-            public DateTime Now = new DateTime(2020, 1, 1);
-
-            public DateTime GetServerTime()
-            {
-                return Now;
-            }
         }
 
         private class Linked

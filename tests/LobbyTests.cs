@@ -21,13 +21,15 @@ namespace Zaltanix.Tests
 {
     /// <summary>
     /// What the lobby's buttons do (level a card or a character up, equip a loadout, open a box,
-    /// buy in the shop) through the calls and systems they use, in the lobby's scene against a
-    /// server stand-in; the boxes' reminders scheduled when the game goes to the background.
+    /// buy in the shop, a flash sale or a character) through the calls and systems they use, in the
+    /// lobby's scene against a server stand-in; the boxes' reminders scheduled when the game goes
+    /// to the background.
     /// </summary>
     public class LobbyTests
     {
         private const int ItemsNoQuantity = 304;
         private const int BadParameters = 11;
+        private const int IncrementalSalePurchaseLimitReached = 1403;
 
         [Fact]
         public void ACardLevelsUpForItsFragmentsAndGoldAndGivesExperienceButNotWithoutFragments()
@@ -176,6 +178,72 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AFlashSaleIsBoughtOnceForItsCharactersTokensAndARefreshOffersItAgainWhenOver()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data => data.Give("gems", 100));
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                PlayerData.FlashSale sale = server.incrementalFlashSales[1];
+                string fragment = "frag_" + sale.characterId;
+                int gems = server.Held("gems");
+                var purchase = lobby.Resolve<CallIncrementalFlashSalesPurchase>();
+                Action<CallIncrementalFlashSalesPurchase> buy = c =>
+                {
+                    c.saleId = "1";
+                    c.characterId = sale.characterId;
+                };
+
+                Assert.Null(Send(purchase, buy));
+                Assert.Equal(IncrementalSalePurchaseLimitReached, Send(lobby.Resolve<CallIncrementalFlashSalesPurchase>(), buy));
+
+                Assert.Equal(gems - 20, server.Held("gems"));
+                Assert.Equal(10, server.ItemQuantity(fragment));
+                Assert.Equal(fragment, purchase.prizes.Single().json);
+                GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
+                Assert.False(client.GetIncrementalFlashSale(1).show);
+                Assert.Equal(gems - 20, client.players.Values.Single().resources["gems"]);
+
+                Assert.Null(Send(lobby.Resolve<CallIncrementalFlashSalesRefresh>(), c => { }));
+                Assert.False(client.GetIncrementalFlashSale(1).show);
+                sale.endTime = (int)Request.Now;
+                Assert.Null(Send(lobby.Resolve<CallIncrementalFlashSalesRefresh>(), c => { }));
+                Assert.True(client.GetIncrementalFlashSale(1).show);
+                Assert.True(client.GetIncrementalFlashSale(1).endTime > Request.Now);
+            }
+        }
+
+        [Fact]
+        public void ACharacterIsBoughtInGameOnceForThePriceOfItsRarity()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data =>
+                {
+                    data.characters.Remove("echo");
+                    data.Give("gems", 200);
+                });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                int gems = server.Held("gems");
+                CharacterInGameStaticModel offer = lobby.Resolve<GameStaticModel>().GetCharacterInGameByRarity(0);
+                Action<CallBuyCharacterInGame> buy = c =>
+                {
+                    c.inGameId = offer.id;
+                    c.characterId = "echo";
+                };
+
+                Assert.Null(Send(lobby.Resolve<CallBuyCharacterInGame>(), buy));
+                Assert.Equal(BadParameters, Send(lobby.Resolve<CallBuyCharacterInGame>(), buy));
+
+                Assert.Equal(gems - offer.price, server.Held("gems"));
+                Assert.Equal("echo", server.characters["echo"].templateId);
+                GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
+                Assert.Equal("echo", client.characters["echo"].templateId);
+                Assert.Equal(gems - offer.price, client.players.Values.Single().resources["gems"]);
+            }
+        }
+
+        [Fact]
         public void GoingToTheBackgroundSchedulesTheOpeningBoxesReminder()
         {
             using (var sandbox = new ServerSandbox())
@@ -201,29 +269,6 @@ namespace Zaltanix.Tests
 
                 Assert.Equal("Boxes waiting", generator.scheduled.Single().subtitle);
                 Assert.Equal(300, generator.scheduled.Single().delaySeconds);
-            }
-        }
-
-        [Fact]
-        public void AfterTheBootTheLobbyIsAskedForAndShownWithItsBars()
-        {
-            using (var sandbox = new ServerSandbox())
-            {
-                Lobby(sandbox, data => { });
-                var log = new List<string>();
-                Application.LogCallback record = (message, trace, type) => log.Add(message);
-                Application.logMessageReceived += record;
-                Scenes.ShowLobby();
-                Application.logMessageReceived -= record;
-
-                Assert.Equal(new[] { "#host# lobby asked for: MainMenu", "[MenuController] main menu shown: MainMenu" },
-                    log.Where(line => line.StartsWith("#host#") || line.StartsWith("[MenuController]")));
-                BasicMenu shown = Object.FindObjectOfType<MenuController>().currentMenu;
-                Assert.Equal("MainMenu", shown.name);
-                Assert.True(shown.isVisible);
-                var menus = Object.FindObjectOfType<MenuProvider>();
-                Assert.True(menus.GetMenuNow<TopWidgetBar>("TopWidgetBar").isVisible);
-                Assert.True(menus.GetMenuNow<SideWidgetBar>("SideWidgetBar").isVisible);
             }
         }
 

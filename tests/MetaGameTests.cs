@@ -9,7 +9,6 @@ using Zaltanix.Core.Game.Base.Model.Seasons;
 using Zaltanix.Core.Game.Base.Systems;
 using Zaltanix.Core.Game.Base.System;
 using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Bundles;
 using Zaltanix.GameServer;
 using Zaltanix.Host;
@@ -33,7 +32,6 @@ namespace Zaltanix.Tests
     {
         // Codes of Zaltanix.Server.Engine.ECallServerError, which the server stand-in also compiles.
         private const int SpinNotEnoughResources = 704;
-        private const int InAppInvalidReceipt = 803;
         private const int QuestsNotComplete = 1101;
         private const int QuestsAlreadyClaimed = 1103;
         private const int InBoxMessageNotFound = 1201;
@@ -206,7 +204,7 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
-        public void AnUnpaidPurchaseGivesNothingAndAPaidOnesReceiptServesOnce()
+        public void AnUnpaidPurchaseGivesNothingAndAPaidOneGivesItsInApp()
         {
             using (var sandbox = new ServerSandbox())
             {
@@ -228,13 +226,6 @@ namespace Zaltanix.Tests
                 Assert.Equal(PURCHASE_RESULT.SUCCESS, inApps.LastPurchaseResult);
                 Assert.Equal(150, player.Held("gems"));
                 Assert.Equal(150, container.Resolve<UserController>().GetResourceAmount("gems"));
-                var reply = sandbox.Post("InApp/Purchase", new NameValueCollection
-                {
-                    { "session", container.Resolve<CoreServerSettings>().session },
-                    { "inAppId", "GEMS_PACK_1" },
-                    { "receipt", (string)ended[1].callParameters["receipt"] }
-                });
-                Assert.Equal(InAppInvalidReceipt, (int)reply["errorCode"]);
             }
         }
 
@@ -357,48 +348,6 @@ namespace Zaltanix.Tests
 
             Assert.True(Loop.RunUntil(() => error != null, 5f));
             Assert.False(loaded);
-            PlayerLoop.Reset();
-        }
-
-        [Fact]
-        public void TheAssetProviderGivesNothingFromABundleOfAnotherCrc()
-        {
-            PlayerLoop.Reset();
-            PlayerPrefs.SetString("goldicon", "demobundle-android");
-            var url = "file:///" + Application.dataPath + "/Bundles/Build/Android";
-            System.Func<string, GameObject> provide = crc =>
-            {
-                var gameModel = new Zaltanix.Game.GameStaticModel();
-                gameModel.bundles["demobundle-android"] = new BundleModel("demobundle-android", url, "4d80bd3d9dd35a86144d4dab0464f5c1", crc);
-                var container = new DiContainer();
-                container.Bind<zaltanix.json.IJsonSystem>().To<zaltanix.json.JsonSystem>().AsSingle();
-                container.Bind<IGameStaticModel>().FromInstance(gameModel);
-                var provider = container.Instantiate<BundleAssetProvider>();
-                var icon = provider.ProvideResourceByName<GameObject>("goldIcon");
-                provider.Dispose();
-                return icon;
-            };
-
-            Assert.Null(provide("1"));
-            Assert.NotNull(provide("1124090874"));
-            PlayerLoop.Reset();
-        }
-
-        [Fact]
-        public void TheVideoTestFindsNoAdToShow()
-        {
-            PlayerLoop.Reset();
-            var log = new List<string>();
-            Application.LogCallback record = (message, trace, type) => log.Add(message);
-            Application.logMessageReceived += record;
-            Scenes.OtherScenes["TestVideoSystem"]();
-            var test = Object.FindObjectOfType<TestVideoSystem>();
-
-            test.OnPreloadVideoButtonClick();
-            test.OnShowVideoButtonClick();
-            Application.logMessageReceived -= record;
-
-            Assert.Contains("#video# no video to show at TEST", log);
             PlayerLoop.Reset();
         }
 

@@ -6,14 +6,11 @@ namespace Zaltanix.GameServer
         public string Id;
         public string Password;
         public string Nick = "guest";
-        public string Device;
-        public string Country;
         /// <summary>
         /// The last session given; an older session of this account answers ResultSessionAnotherDevice.
         /// </summary>
         public string Session;
         public string PushToken;
-        public string Language;
         public string SocialId;
         public string SocialNetwork;
         public int Elo;

@@ -1,6 +1,7 @@
 // Stand-in for the game server: KillShow's static data that its meta commands read (the arsenal's
-// cards, the characters' levels, chests, the gacha views of their prizes, arenas), from the
-// Killshow/game_data.json that the client reads too.
+// cards, the characters' levels, chests, the gacha views of their prizes, arenas, the incremental
+// flash sales and the characters' in-game prices), from the Killshow/game_data.json that the
+// client reads too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,7 @@ namespace Zaltanix.GameServer
 
         public class Character
         {
+            public int rarity;
             public int[] HP = new int[0];
             public int[] ExperienceRequired = new int[0];
             public string[] EvolutionItems = new string[0];
@@ -53,6 +55,7 @@ namespace Zaltanix.GameServer
 
         public class Arena
         {
+            public int min_elo;
             public int variant;
             public string[] arsenal = new string[0];
         }
@@ -62,12 +65,36 @@ namespace Zaltanix.GameServer
             public string entity_id;
         }
 
+        /// <summary>
+        /// Tokens of a character for a price; a player's sale of it lasts duration seconds (only
+        /// the server reads that).
+        /// </summary>
+        public class FlashSale
+        {
+            public string resource;
+            public int price;
+            public int tokens;
+            public int duration;
+        }
+
+        /// <summary>
+        /// The price of a character of that rarity.
+        /// </summary>
+        public class CharacterInGame
+        {
+            public int rarity;
+            public string resource;
+            public int price;
+        }
+
         public Dictionary<string, Levels> arsenal = new Dictionary<string, Levels>();
         public Dictionary<string, Character> characters = new Dictionary<string, Character>();
         public Dictionary<string, Chest> chests = new Dictionary<string, Chest>();
         public Dictionary<string, GachaView> gachaViews = new Dictionary<string, GachaView>();
         public Dictionary<string, Arena> arenas = new Dictionary<string, Arena>();
         public Dictionary<string, Item> items = new Dictionary<string, Item>();
+        public Dictionary<string, FlashSale> incrementalFlashSales = new Dictionary<string, FlashSale>();
+        public Dictionary<string, CharacterInGame> characterInGame = new Dictionary<string, CharacterInGame>();
 
         public static KillshowData Load(string path)
         {

@@ -1,7 +1,9 @@
 // Stand-in for the game server: the parts of a player's game data that are KillShow's own (the
-// arsenal's cards), and the item stacks and main character's experience its commands change.
+// arsenal's cards, the incremental flash sales), and the item stacks and main character's
+// experience its commands change.
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Zaltanix.GameServer
@@ -15,7 +17,30 @@ namespace Zaltanix.GameServer
             public int level;
         }
 
+        /// <summary>
+        /// A sale of a character's tokens, from startTime to endTime (Unix seconds); shown until
+        /// bought.
+        /// </summary>
+        public class FlashSale
+        {
+            public string templateId;
+            public string characterId;
+            public int startTime;
+            public int endTime;
+            public bool show;
+        }
+
         public Dictionary<string, Card> cards = new Dictionary<string, Card>();
+
+        /// <summary>
+        /// By the number of the sale's template.
+        /// </summary>
+        public Dictionary<int, FlashSale> incrementalFlashSales = new Dictionary<int, FlashSale>();
+
+        /// <summary>
+        /// When (Unix seconds) each battle the player won ended.
+        /// </summary>
+        [JsonIgnore] public List<int> Wins = new List<int>();
 
         /// <summary>
         /// How many items of the template the player holds, in all its stacks.
@@ -23,6 +48,19 @@ namespace Zaltanix.GameServer
         public int ItemQuantity(string templateId)
         {
             return items.Values.Where(i => i.templateId == templateId).Sum(i => i.quantity);
+        }
+
+        /// <summary>
+        /// Adds that many items of the template to its first stack, or to a new one.
+        /// </summary>
+        public void GiveItems(string templateId, int quantity)
+        {
+            Item stack = items.Values.FirstOrDefault(i => i.templateId == templateId);
+            if (stack == null)
+            {
+                stack = items[templateId] = new Item { id = templateId, templateId = templateId, quantity = 0 };
+            }
+            stack.quantity += quantity;
         }
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace Zaltanix.GameServer
             ChestCommands.AddTo(_commands);
             QuestCommands.AddTo(_commands);
             ShopCommands.AddTo(_commands);
+            FlashSaleCommands.AddTo(_commands);
             InBoxCommands.AddTo(_commands);
             RankingCommands.AddTo(_commands);
             FriendCommands.AddTo(_commands);

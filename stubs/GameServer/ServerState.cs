@@ -40,5 +40,10 @@ namespace Zaltanix.GameServer
         /// The battles started, by battle id.
         /// </summary>
         public readonly Dictionary<string, Battle> Battles = new Dictionary<string, Battle>();
+
+        /// <summary>
+        /// The store receipts that have given their in-app.
+        /// </summary>
+        public readonly HashSet<string> UsedReceipts = new HashSet<string>();
     }
 }

@@ -1,9 +1,8 @@
-// Stand-in for the game server: characters bought with resources. An in-game offer of the static
-// data sets the price; the character must be one of the game's that the player does not have yet.
-// It joins the player's characters at the first level, and the reply holds the player and the game
-// data that changed.
+// Stand-in for the game server: characters bought with resources. The character must be one of
+// KillShow's that the player does not have yet, and the in-game price asked must be the one of its
+// rarity; it joins the player's characters at the first level, and the reply holds the player and
+// the game data that changed.
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
 using Zaltanix.Server.Engine;
 
 namespace Zaltanix.GameServer.Commands
@@ -19,13 +18,14 @@ namespace Zaltanix.GameServer.Commands
         {
             Account account = request.SessionAccount();
             PlayerData data = GameDataCommands.Player(request);
-            StaticData.InGame offer;
-            if (!request.State.Static.inGames.TryGetValue(request.Get("inGameId"), out offer))
+            KillshowData.CharacterInGame offer;
+            if (!request.State.Killshow.characterInGame.TryGetValue(request.Get("inGameId"), out offer))
             {
                 throw new CallError(ECallServerError.InGameNotFound);
             }
             string characterId = request.Get("characterId");
-            if (((JObject)request.State.Static.Json["characters"])[characterId] == null)
+            KillshowData.Character template;
+            if (!request.State.Killshow.characters.TryGetValue(characterId, out template) || template.rarity != offer.rarity)
             {
                 throw new CallError(ECallServerError.CharacterInvalidTemplateId);
             }
@@ -33,11 +33,11 @@ namespace Zaltanix.GameServer.Commands
             {
                 throw new CallError(ECallServerError.BadParameters);
             }
-            if (data.Held(offer.resource) < offer.amount)
+            if (data.Held(offer.resource) < offer.price)
             {
                 throw new CallError(ECallServerError.InGameInsufficientResources);
             }
-            data.Give(offer.resource, -offer.amount);
+            data.Give(offer.resource, -offer.price);
             var character = data.characters[characterId] = new PlayerData.Character { id = characterId, templateId = characterId };
             return new Dictionary<string, object>
             {

@@ -1,17 +1,18 @@
 // Stand-in for the game server: battles. BattleStart records a battle's teams and answers each
-// player's battle data (the character it plays, at the level the player has it, and its elo);
-// KillReport records a kill, once however many of its players report it; BattleEnd pays a player
-// once for its battle: elo for its place (+15 for each team it beat, -15 for each team that beat
-// it), experience for its main character by source (10 for finishing, 20 for winning, 5 a kill,
-// 1 for each 100 damage, 1 for each 10 seconds), gold (10 for each team it placed level with or
-// above, 2 a kill) and, for a win, a chest of the game's first chest template. Kills count as far
-// as they were reported. Each 100 × (level + 1) experience makes a level. The reply holds the
-// player and the game data that changed.
+// player's battle data (the character it plays, at the level the player has it, the cards of that
+// character's arsenal, and its elo); KillReport records a kill, once however many of its players
+// report it; BattleEnd pays a player once for its battle: elo for its place (+15 for each team it
+// beat, -15 for each team that beat it), experience for its main character by source (10 for
+// finishing, 20 for winning, 5 a kill, 1 for each 100 damage, 1 for each 10 seconds), which levels
+// it up by its template's ExperienceRequired, gold (10 for each team it placed level with or above,
+// 2 a kill) and, for a win (which the player's quests count), the chest of the arena its elo was
+// in: the first chest template whose gacha has a view for the arena's variant (or a lower one).
+// Kills count as far as they were reported. The reply holds the player and the game data that
+// changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Zaltanix.Server.Engine;
 
 namespace Zaltanix.GameServer.Commands
@@ -44,12 +45,14 @@ namespace Zaltanix.GameServer.Commands
                 {
                     throw new CallError(ECallServerError.BadParameters);
                 }
+                PlayerData data = request.State.Players[account.Id];
                 PlayerData.Character owned;
-                request.State.Players[account.Id].characters.TryGetValue(player.Value, out owned);
+                data.characters.TryGetValue(player.Value, out owned);
+                var cards = (owned != null ? owned.arsenal : new List<string>()).Where(data.cards.ContainsKey).ToDictionary(id => id, id => data.cards[id]);
                 players[account.Id] = new Dictionary<string, object>
                 {
                     { "characters", new Dictionary<string, object> { { player.Value, new { id = player.Value, templateId = player.Value, level = owned != null ? owned.level : 0, elo = account.Elo } } } },
-                    { "cards", new Dictionary<string, object>() },
+                    { "cards", cards },
                     { "player", account.ToPlayer() }
                 };
             }
@@ -91,23 +94,25 @@ namespace Zaltanix.GameServer.Commands
             int timeXP = Number(request, "time") / 10;
             int xpDelta = finishXP + winXP + killXP + damageXP + timeXP;
             PlayerData data = GameDataCommands.Player(request);
-            PlayerData.Character main = data.characters[data.main_player_id];
-            main.xp += xpDelta;
-            while (main.xp >= 100 * (main.level + 1))
-            {
-                main.xp -= 100 * (main.level + 1);
-                main.level++;
-            }
+            PlayerData.Character main = data.GiveMainExperience(xpDelta, request.State);
 
             int goldEarned = 10 * (teams - position + 1) + 2 * kills;
             data.Give("gold", goldEarned);
             var chests = new Dictionary<string, object>();
             string victoryChest = null;
+            KillshowData killshow = request.State.Killshow;
+            KeyValuePair<string, KillshowData.Arena> arena = killshow.arenas.Where(a => a.Value.min_elo <= oldElo).OrderBy(a => a.Value.min_elo).LastOrDefault();
+            string template = arena.Value == null ? null : killshow.chests
+                .Where(chest => Enumerable.Range(0, arena.Value.variant + 1).Any(variant => killshow.gachaViews.ContainsKey(chest.Value.gacha + "_" + variant)))
+                .Select(chest => chest.Key).FirstOrDefault();
             if (won)
             {
+                data.Wins.Add((int)Request.Now);
+            }
+            if (won && template != null)
+            {
                 victoryChest = "chest_" + battle.Id;
-                string template = ((JObject)request.State.Static.Json["chests"]).Properties().First().Name;
-                chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template };
+                chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template, arena = arena.Key };
             }
 
             return new Dictionary<string, object>

@@ -13,7 +13,6 @@ namespace Zaltanix.GameServer.Commands
     public static class ShopCommands
     {
         private static readonly Random Random = new Random();
-        private static readonly HashSet<string> UsedReceipts = new HashSet<string>();
 
         public static void AddTo(Dictionary<string, Handler> commands)
         {
@@ -56,11 +55,11 @@ namespace Zaltanix.GameServer.Commands
                 throw new CallError(ECallServerError.InAppNotFound);
             }
             string receipt = request.Get("receipt");
-            if (!receipt.StartsWith(inApp.sku + ":") || UsedReceipts.Contains(receipt))
+            if (!receipt.StartsWith(inApp.sku + ":") || request.State.UsedReceipts.Contains(receipt))
             {
                 throw new CallError(ECallServerError.InAppInvalidReceipt);
             }
-            UsedReceipts.Add(receipt);
+            request.State.UsedReceipts.Add(receipt);
             return Reply(player, GiveInApp(player, inApp));
         }
 

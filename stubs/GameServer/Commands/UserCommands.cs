@@ -26,9 +26,7 @@ namespace Zaltanix.GameServer.Commands
             var account = new Account
             {
                 Id = (FirstUserId + request.State.Accounts.Count).ToString(),
-                Password = Guid.NewGuid().ToString("N"),
-                Device = request.Optional("device"),
-                Country = request.Optional("country")
+                Password = Guid.NewGuid().ToString("N")
             };
             request.State.Accounts[account.Id] = account;
             return new Dictionary<string, object>
@@ -47,8 +45,6 @@ namespace Zaltanix.GameServer.Commands
             {
                 throw new CallError(ECallServerError.UnableToLoadUser);
             }
-            account.Device = request.Get("device");
-            account.Country = request.Optional("country") ?? account.Country;
             return new Dictionary<string, object>
             {
                 { "session", request.NewSession(account) },
@@ -61,7 +57,6 @@ namespace Zaltanix.GameServer.Commands
         {
             Account account = request.SessionAccount();
             account.PushToken = request.Get("token");
-            account.Language = request.Optional("language");
             return new Dictionary<string, object>();
         }
 
