@@ -10,10 +10,6 @@ namespace ExitGames.Client.Photon
         {
         }
 
-        public Hashtable(int capacity) : base(capacity)
-        {
-        }
-
         public new object this[object key]
         {
             get { return TryGetValue(key, out object value) ? value : null; }

@@ -1,16 +1,11 @@
-// Stand-in for Photon PUN: who sent an RPC or a serialized view, when (network time) and for which
-// view.
+// Stand-in for Photon PUN: when (network time) an RPC or a serialized view was sent.
 public struct PhotonMessageInfo
 {
-    public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
     private readonly double m_Timestamp;
 
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
+    public PhotonMessageInfo(double timestamp)
     {
-        sender = player;
         m_Timestamp = timestamp;
-        photonView = view;
     }
 
     public double timestamp

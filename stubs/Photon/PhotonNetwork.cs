@@ -6,8 +6,7 @@
 // (OnConnectedToPhoton, OnJoinedLobby or OnConnectedToMaster, OnCreatedRoom, OnJoinedRoom,
 // OnPhotonJoinRoomFailed, OnPhotonRandomJoinFailed, OnLeftRoom, OnDisconnectedFromPhoton) are
 // sent by name to the scripts of the active GameObjects, as Unity's SendMessage does, while
-// isMessageQueueRunning. Instantiate sends OnPhotonInstantiate to the new object's scripts at
-// once. Network time is the engine's real time.
+// isMessageQueueRunning. Network time is the engine's real time.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -18,8 +17,7 @@ using Object = UnityEngine.Object;
 public static class PhotonNetwork
 {
     private static readonly Queue<Action> s_Incoming = new Queue<Action>();
-    private static readonly List<GameObject> s_Instantiated = new List<GameObject>();
-    private static readonly PhotonPlayer s_Player = new PhotonPlayer(true, -1);
+    private static readonly PhotonPlayer s_Player = new PhotonPlayer(-1);
     private static bool s_OfflineMode;
     private static bool s_Busy;
     private static Room s_RoomBeforeDisconnect;
@@ -31,7 +29,6 @@ public static class PhotonNetwork
     public static bool autoJoinLobby { get; set; } = true;
 
     public static bool connected { get; private set; }
-    public static bool insideLobby { get; private set; }
     public static Room room { get; private set; }
 
     public static bool inRoom
@@ -44,19 +41,9 @@ public static class PhotonNetwork
         get { return s_Player; }
     }
 
-    public static PhotonPlayer masterClient
-    {
-        get { return inRoom ? s_Player : null; }
-    }
-
     public static bool isMasterClient
     {
         get { return s_OfflineMode || inRoom; }
-    }
-
-    public static PhotonPlayer[] playerList
-    {
-        get { return inRoom ? new[] { s_Player } : new PhotonPlayer[0]; }
     }
 
     public static PhotonPlayer[] otherPlayers
@@ -141,7 +128,6 @@ public static class PhotonNetwork
         s_RoomBeforeDisconnect = room;
         ExitRoom();
         connected = false;
-        insideLobby = false;
         Post(() =>
         {
             if (wasInRoom)
@@ -175,16 +161,10 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool CreateRoom(string roomName)
-    {
-        return CreateRoom(roomName, null, null);
-    }
-
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         return EnterRoom("CreateRoom", () =>
         {
-            insideLobby = false;
             room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions);
             s_Player.ID = 1;
             Send("OnCreatedRoom");
@@ -210,50 +190,6 @@ public static class PhotonNetwork
     public static bool SetMasterClient(PhotonPlayer masterClientPlayer)
     {
         return inRoom && masterClientPlayer == s_Player;
-    }
-
-    /// <summary>A copy of the prefab registered as a resource under prefabName, its views owned by the local player; removed when the room is left.</summary>
-    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
-    {
-        if (!inRoom)
-        {
-            Debug.LogError("PhotonNetwork.Instantiate '" + prefabName + "': the client should be in a room.");
-            return null;
-        }
-        var prefab = Resources.Load<GameObject>(prefabName);
-        if (prefab == null)
-        {
-            Debug.LogError("PhotonNetwork.Instantiate: no prefab '" + prefabName + "' in Resources.");
-            return null;
-        }
-        GameObject go = Object.Instantiate(prefab, position, rotation);
-        PhotonView[] views = go.GetComponentsInChildren<PhotonView>(true);
-        foreach (PhotonView view in views)
-        {
-            view.ownerId = s_Player.ID;
-            view.instantiationData = data;
-        }
-        s_Instantiated.Add(go);
-        var info = new PhotonMessageInfo(s_Player, time, views.Length > 0 ? views[0] : null);
-        foreach (UnityEngine.MonoBehaviour script in go.GetComponents<UnityEngine.MonoBehaviour>())
-        {
-            Invoke(script, "OnPhotonInstantiate", info);
-        }
-        return go;
-    }
-
-    public static void Destroy(PhotonView targetView)
-    {
-        if (targetView)
-        {
-            Destroy(targetView.gameObject);
-        }
-    }
-
-    public static void Destroy(GameObject targetGo)
-    {
-        s_Instantiated.Remove(targetGo);
-        Object.Destroy(targetGo);
     }
 
     #region In-process service
@@ -312,14 +248,6 @@ public static class PhotonNetwork
         {
             return;
         }
-        foreach (GameObject go in s_Instantiated)
-        {
-            if (go)
-            {
-                Object.Destroy(go);
-            }
-        }
-        s_Instantiated.Clear();
         room = null;
         s_Player.ID = -1;
     }
@@ -328,7 +256,6 @@ public static class PhotonNetwork
     {
         if (autoJoinLobby && !s_OfflineMode)
         {
-            insideLobby = true;
             Send("OnJoinedLobby");
         }
         else

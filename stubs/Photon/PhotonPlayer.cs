@@ -4,18 +4,9 @@ public class PhotonPlayer
 {
     public int ID { get; internal set; }
     public string UserId { get; internal set; }
-    public string NickName { get; set; }
-    public bool IsLocal { get; private set; }
 
-    public bool IsMasterClient
+    internal PhotonPlayer(int id)
     {
-        get { return PhotonNetwork.masterClient == this; }
-    }
-
-    internal PhotonPlayer(bool isLocal, int id)
-    {
-        IsLocal = isLocal;
         ID = id;
-        NickName = string.Empty;
     }
 }

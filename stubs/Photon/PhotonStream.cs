@@ -1,6 +1,5 @@
 // Stand-in for Photon PUN: the values a view's observer writes in OnPhotonSerializeView (writing)
-// or reads back in the same order (reading): a reading stream made from a writing one's ToArray
-// gives back what was written.
+// or reads back in the same order (reading).
 using System;
 using System.Collections.Generic;
 
@@ -16,11 +15,6 @@ public class PhotonStream
     }
 
     public bool isWriting { get; private set; }
-
-    public bool isReading
-    {
-        get { return !isWriting; }
-    }
 
     public void SendNext(object obj)
     {
@@ -38,10 +32,5 @@ public class PhotonStream
             throw new InvalidOperationException("ReceiveNext on a writing PhotonStream.");
         }
         return m_Data[m_ReadIndex++];
-    }
-
-    public object[] ToArray()
-    {
-        return m_Data.ToArray();
     }
 }

@@ -18,8 +18,6 @@ public class PhotonView : Photon.MonoBehaviour
     /// <summary>The owner's player ID; 0 for a scene object, which the master client controls.</summary>
     public int ownerId { get; set; }
 
-    public object[] instantiationData { get; set; }
-
     public int viewID
     {
         get { return m_ViewId; }
@@ -36,11 +34,6 @@ public class PhotonView : Photon.MonoBehaviour
                 s_LastViewId = Math.Max(s_LastViewId, value);
             }
         }
-    }
-
-    public PhotonPlayer owner
-    {
-        get { return ownerId == 0 ? PhotonNetwork.masterClient : PhotonNetwork.FindPlayer(ownerId); }
     }
 
     /// <summary>
@@ -110,19 +103,6 @@ public class PhotonView : Photon.MonoBehaviour
         ExecuteRpc(methodName, parameters);
     }
 
-    public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
-    {
-        if (!PhotonNetwork.inRoom)
-        {
-            Debug.LogError("PhotonView.RPC '" + methodName + "': RPCs can only be sent in a room.");
-            return;
-        }
-        if (targetPlayer == PhotonNetwork.player)
-        {
-            ExecuteRpc(methodName, parameters);
-        }
-    }
-
     /// <summary>Calls every [PunRPC] method of that name whose parameters take the arguments, with a trailing PhotonMessageInfo if it asks for one.</summary>
     private void ExecuteRpc(string methodName, object[] parameters)
     {
@@ -131,7 +111,7 @@ public class PhotonView : Photon.MonoBehaviour
             return;
         }
         parameters = parameters ?? new object[0];
-        var info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+        var info = new PhotonMessageInfo(PhotonNetwork.time);
         bool found = false;
         foreach (UnityEngine.MonoBehaviour script in GetComponents<UnityEngine.MonoBehaviour>())
         {

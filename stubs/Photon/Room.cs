@@ -10,11 +10,6 @@ public class Room
     public int MaxPlayers { get; set; }
     public Hashtable CustomProperties { get; private set; }
 
-    public int PlayerCount
-    {
-        get { return PhotonNetwork.playerList.Length; }
-    }
-
     internal Room(string name, RoomOptions options)
     {
         options = options ?? new RoomOptions();

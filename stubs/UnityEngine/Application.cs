@@ -58,13 +58,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static int targetFrameRate { get; set; } = -1;
-
         /// <summary>No browser here: the URL goes to the log.</summary>
         public static void OpenURL(string url)
         {

@@ -29,12 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         public float nearClipPlane
         {
             get { return m_NearClipPlane; }

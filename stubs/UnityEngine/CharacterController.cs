@@ -20,18 +20,6 @@ namespace UnityEngine
             set { m_Center = value; }
         }
 
-        public float radius
-        {
-            get { return m_Radius; }
-            set { m_Radius = value; }
-        }
-
-        public float height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
-
         /// <summary>Moves by speed (units per second, the vertical part dropped) over this frame's time; always grounded.</summary>
         public bool SimpleMove(Vector3 speed)
         {

@@ -50,11 +50,6 @@ namespace UnityEngine
             get { return new Color(0f, 0f, 1f, 1f); }
         }
 
-        public static Color clear
-        {
-            get { return new Color(0f, 0f, 0f, 0f); }
-        }
-
         public static Color operator +(Color a, Color b)
         {
             return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
@@ -65,24 +60,9 @@ namespace UnityEngine
             return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
         }
 
-        public static Color operator *(Color a, Color b)
-        {
-            return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        }
-
         public static Color operator *(Color a, float f)
         {
             return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator *(float f, Color a)
-        {
-            return a * f;
-        }
-
-        public static Color operator /(Color a, float f)
-        {
-            return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
         }
 
         public static bool operator ==(Color a, Color b)

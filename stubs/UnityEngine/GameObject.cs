@@ -30,14 +30,6 @@ namespace UnityEngine
             m_Components.Add(m_Transform);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         public Transform transform
         {
             get { return m_Transform; }
@@ -222,11 +214,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-        }
-
         private void CollectComponents<T>(List<T> found)
         {
             foreach (Component component in m_Components)
@@ -236,12 +223,6 @@ namespace UnityEngine
                     found.Add(match);
                 }
             }
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -17,12 +17,6 @@ namespace UnityEngine
         [SerializeField]
         private int m_Mask;
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask.m_Mask;
@@ -50,35 +44,6 @@ namespace UnityEngine
                 s_Layers[layerName] = layer;
                 return layer;
             }
-        }
-
-        public static string LayerToName(int layer)
-        {
-            lock (s_Layers)
-            {
-                foreach (KeyValuePair<string, int> pair in s_Layers)
-                {
-                    if (pair.Value == layer)
-                    {
-                        return pair.Key;
-                    }
-                }
-            }
-            return "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer >= 0)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
         }
     }
 }

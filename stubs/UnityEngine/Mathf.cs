@@ -31,26 +31,6 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
-        public static float Min(params float[] values)
-        {
-            float min = values.Length > 0 ? values[0] : 0f;
-            foreach (float v in values)
-            {
-                min = v < min ? v : min;
-            }
-            return min;
-        }
-
-        public static int Min(params int[] values)
-        {
-            int min = values.Length > 0 ? values[0] : 0;
-            foreach (int v in values)
-            {
-                min = v < min ? v : min;
-            }
-            return min;
-        }
-
         public static float Max(float a, float b)
         {
             return a > b ? a : b;
@@ -59,26 +39,6 @@ namespace UnityEngine
         public static int Max(int a, int b)
         {
             return a > b ? a : b;
-        }
-
-        public static float Max(params float[] values)
-        {
-            float max = values.Length > 0 ? values[0] : 0f;
-            foreach (float v in values)
-            {
-                max = v > max ? v : max;
-            }
-            return max;
-        }
-
-        public static int Max(params int[] values)
-        {
-            int max = values.Length > 0 ? values[0] : 0;
-            foreach (int v in values)
-            {
-                max = v > max ? v : max;
-            }
-            return max;
         }
 
         public static float Clamp(float value, float min, float max)

@@ -51,15 +51,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutine running = PlayerLoop.FindCoroutine(this, routine);
-            if (running != null)
-            {
-                running.Stop();
-            }
-        }
-
         public void StopAllCoroutines()
         {
             PlayerLoop.StopCoroutines(this);

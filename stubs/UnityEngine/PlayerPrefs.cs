@@ -65,15 +65,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                Values.Clear();
-                Save();
-            }
-        }
-
         public static void Save()
         {
             lock (s_Lock)

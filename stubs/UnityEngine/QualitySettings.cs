@@ -9,11 +9,6 @@ namespace UnityEngine
 
         public static string[] names { get; } = { "KillShow_Menu", "KillShow" };
 
-        public static int GetQualityLevel()
-        {
-            return s_Level;
-        }
-
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
         {
             s_Level = Mathf.Clamp(index, 0, names.Length - 1);

@@ -228,17 +228,6 @@ namespace UnityEngine
             return point + rotation.w * t + Vector3.Cross(q, t);
         }
 
-        /// <summary>Equal when they are the same rotation, to within rounding.</summary>
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return Dot(a, b) > 0.999999f;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b)
-        {
-            return !(a == b);
-        }
-
         public bool Equals(Quaternion other)
         {
             return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);

@@ -7,11 +7,6 @@ namespace UnityEngine
     {
         private static System.Random s_Random = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            s_Random = new System.Random(seed);
-        }
-
         /// <summary>A float from 0 to 1, both included.</summary>
         public static float value
         {

@@ -20,38 +20,14 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
         public static Rect zero
         {
             get { return new Rect(0f, 0f, 0f, 0f); }
         }
 
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set
-            {
-                x = value.x;
-                y = value.y;
-            }
-        }
-
         public Vector2 size
         {
             get { return new Vector2(width, height); }
-            set
-            {
-                width = value.x;
-                height = value.y;
-            }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
         }
 
         public float xMin
@@ -72,31 +48,6 @@ namespace UnityEngine
         public float yMax
         {
             get { return Math.Max(y, y + height); }
-        }
-
-        public Vector2 min
-        {
-            get { return new Vector2(xMin, yMin); }
-        }
-
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-        }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public static bool operator ==(Rect a, Rect b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(Rect a, Rect b)
-        {
-            return !a.Equals(b);
         }
 
         public bool Equals(Rect other)

@@ -35,10 +35,5 @@ namespace UnityEngine
             }
             return Object.ToTypedArray(found, type);
         }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object
-        {
-            return (T[])FindObjectsOfTypeAll(typeof(T));
-        }
     }
 }

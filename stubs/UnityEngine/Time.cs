@@ -10,9 +10,7 @@ namespace UnityEngine
         internal static double s_Time;
         private static double s_UnscaledTime;
         private static Stopwatch s_Clock = Stopwatch.StartNew();
-        private static float s_TimeScale = 1f;
-
-        /// <summary>Game time at the start of this frame, in seconds (scaled by timeScale).</summary>
+        /// <summary>Game time at the start of this frame, in seconds.</summary>
         public static float time
         {
             get { return (float)s_Time; }
@@ -25,17 +23,7 @@ namespace UnityEngine
             get { return (float)s_UnscaledTime; }
         }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static int frameCount { get; private set; }
-
-        public static float timeScale
-        {
-            get { return s_TimeScale; }
-            set { s_TimeScale = Math.Max(0f, value); }
-        }
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         /// <summary>
         /// Real seconds since the start, never behind the frames' unscaled time, so a host that runs
@@ -49,8 +37,7 @@ namespace UnityEngine
         internal static void Advance(float delta)
         {
             frameCount++;
-            unscaledDeltaTime = delta;
-            deltaTime = delta * s_TimeScale;
+            deltaTime = delta;
             s_UnscaledTime += delta;
             s_Time += deltaTime;
         }
@@ -60,9 +47,7 @@ namespace UnityEngine
             s_Time = 0;
             s_UnscaledTime = 0;
             s_Clock = Stopwatch.StartNew();
-            s_TimeScale = 1f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             frameCount = 0;
         }
     }

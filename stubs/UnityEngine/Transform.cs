@@ -76,11 +76,6 @@ namespace UnityEngine
             get { return m_Children.Count; }
         }
 
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
-        }
-
         public void SetParent(Transform parent)
         {
             SetParent(parent, true);
@@ -130,7 +125,7 @@ namespace UnityEngine
             parent?.m_Children.Add(this);
         }
 
-        public bool IsChildOf(Transform parent)
+        private bool IsChildOf(Transform parent)
         {
             for (Transform t = this; !(t is null); t = t.m_Parent)
             {
@@ -142,26 +137,6 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>The child of that name (inactive ones too); "a/b" walks down a path.</summary>
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                current = current.m_Children.Find(c => c.gameObject.name == part);
-                if (current is null)
-                {
-                    return null;
-                }
-            }
-            return current;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_Parent is null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent is null)
@@ -171,11 +146,6 @@ namespace UnityEngine
             List<Transform> siblings = m_Parent.m_Children;
             siblings.Remove(this);
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()
@@ -210,12 +180,6 @@ namespace UnityEngine
             set { m_LocalScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return m_Parent is null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
@@ -228,12 +192,6 @@ namespace UnityEngine
             set { localRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         /// <summary>The world scale, exact while no rotated parent has an uneven scale.</summary>
         public Vector3 lossyScale
         {
@@ -244,16 +202,6 @@ namespace UnityEngine
         {
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
         }
 
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
@@ -277,11 +225,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         private static Vector3 Divide(Vector3 a, Vector3 b)
@@ -316,32 +259,9 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion turn = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = m_LocalRotation * turn;
-            }
-            else
-            {
-                rotation = turn * rotation;
-            }
-        }
-
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
         }
 
         public void LookAt(Vector3 worldPosition)

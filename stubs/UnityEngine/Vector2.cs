@@ -21,16 +21,6 @@ namespace UnityEngine
             get { return new Vector2(0f, 0f); }
         }
 
-        public static Vector2 one
-        {
-            get { return new Vector2(1f, 1f); }
-        }
-
-        public static Vector2 up
-        {
-            get { return new Vector2(0f, 1f); }
-        }
-
         public static Vector2 right
         {
             get { return new Vector2(1f, 0f); }
@@ -58,11 +48,6 @@ namespace UnityEngine
         public static float Dot(Vector2 a, Vector2 b)
         {
             return a.x * b.x + a.y * b.y;
-        }
-
-        public static float Distance(Vector2 a, Vector2 b)
-        {
-            return (a - b).magnitude;
         }
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
@@ -99,35 +84,14 @@ namespace UnityEngine
             return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2 operator -(Vector2 a)
-        {
-            return new Vector2(-a.x, -a.y);
-        }
-
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
         }
 
-        public static Vector2 operator *(float d, Vector2 a)
-        {
-            return a * d;
-        }
-
         public static Vector2 operator /(Vector2 a, float d)
         {
             return new Vector2(a.x / d, a.y / d);
-        }
-
-        /// <summary>Equal when closer than 1e-5.</summary>
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            return (a - b).sqrMagnitude < 1E-10f;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b)
-        {
-            return !(a == b);
         }
 
         public bool Equals(Vector2 other)

@@ -19,13 +19,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-
         public static Vector3 zero
         {
             get { return new Vector3(0f, 0f, 0f); }
@@ -153,11 +146,6 @@ namespace UnityEngine
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
         }
 
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
         /// <summary>
         /// Moves towards target like a critically damped spring that takes about smoothTime to get
         /// there, never faster than maxSpeed and never past the target.
@@ -219,17 +207,6 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d)
         {
             return new Vector3(a.x / d, a.y / d, a.z / d);
-        }
-
-        /// <summary>Equal when closer than 1e-5.</summary>
-        public static bool operator ==(Vector3 a, Vector3 b)
-        {
-            return (a - b).sqrMagnitude < 1E-10f;
-        }
-
-        public static bool operator !=(Vector3 a, Vector3 b)
-        {
-            return !(a == b);
         }
 
         public static implicit operator Vector2(Vector3 v)

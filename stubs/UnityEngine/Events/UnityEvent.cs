@@ -38,11 +38,6 @@ namespace UnityEngine.Events
         {
             m_Listeners.Clear();
         }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
     }
 
     [Serializable]
@@ -51,11 +46,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke()
@@ -90,46 +80,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            RemoveDelegate(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate listener in Listeners)
-            {
-                ((UnityAction<T0, T1>)listener)(arg0, arg1);
-            }
-        }
-    }
-
-    [Serializable]
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1, T2> call)
-        {
-            AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call)
-        {
-            RemoveDelegate(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate listener in Listeners)
-            {
-                ((UnityAction<T0, T1, T2>)listener)(arg0, arg1, arg2);
-            }
-        }
     }
 }

@@ -35,24 +35,9 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.Info(m_Handle)?.Name; }
         }
 
-        public string path
-        {
-            get { return IsValid() ? "Assets/Scenes/" + name + ".unity" : null; }
-        }
-
         public int buildIndex
         {
             get { return SceneManager.Info(m_Handle)?.BuildIndex ?? -1; }
-        }
-
-        public bool isLoaded
-        {
-            get { return SceneManager.Info(m_Handle)?.Loaded ?? false; }
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
         }
 
         /// <summary>The live root GameObjects of this scene, in creation order.</summary>
@@ -68,16 +53,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             return roots.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.m_Handle == b.m_Handle;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.m_Handle != b.m_Handle;
         }
 
         public override bool Equals(object other)

@@ -74,11 +74,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(s_Active);
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(s_Loaded[index]);
-        }
-
         /// <summary>The loaded scene of that name; an invalid Scene when none is loaded.</summary>
         public static Scene GetSceneByName(string name)
         {
