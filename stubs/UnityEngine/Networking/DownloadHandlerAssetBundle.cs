@@ -15,20 +15,10 @@ namespace UnityEngine.Networking
             m_Crc = crc;
         }
 
-        public DownloadHandlerAssetBundle(string url, Hash128 hash, uint crc) : this(url, crc)
-        {
-        }
-
         public AssetBundle assetBundle { get; private set; }
-
-        public static AssetBundle GetContent(UnityWebRequest www)
-        {
-            return (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
-        }
 
         internal override string Receive(byte[] received)
         {
-            base.Receive(received);
             assetBundle = AssetBundle.FromBytes(m_Name, received, m_Crc, out string error);
             return error;
         }

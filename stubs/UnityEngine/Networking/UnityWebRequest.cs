@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Text;
 using System.Threading.Tasks;
 using UnityEngine.StandIn;
 
@@ -13,17 +12,13 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest
     {
-        private readonly byte[] m_Body;
-        private readonly string m_ContentType;
         private UnityWebRequestAsyncOperation m_Operation;
 
-        private UnityWebRequest(string url, string method, DownloadHandler downloadHandler, byte[] body, string contentType)
+        private UnityWebRequest(string url, string method, DownloadHandler downloadHandler)
         {
             this.url = url;
             this.method = method;
             this.downloadHandler = downloadHandler;
-            m_Body = body;
-            m_ContentType = contentType;
         }
 
         public string url { get; private set; }
@@ -32,47 +27,12 @@ namespace UnityEngine.Networking
 
         public DownloadHandler downloadHandler { get; private set; }
 
-        public bool isDone { get; private set; }
-
-        /// <summary>No response came (or the file is missing).</summary>
-        public bool isNetworkError { get; private set; }
-
-        public bool isHttpError
-        {
-            get { return responseCode >= 400; }
-        }
-
         public string error { get; private set; }
-
-        /// <summary>The HTTP status; 200 for a file read; -1 before a response.</summary>
-        public long responseCode { get; private set; } = -1;
-
-        public static UnityWebRequest Get(string uri)
-        {
-            return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null, null);
-        }
-
-        /// <summary>Sends postData URL-encoded as a form body.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] body = Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? "").Replace("%20", "+"));
-            return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), body, "application/x-www-form-urlencoded");
-        }
-
-        public static UnityWebRequest GetAssetBundle(string uri)
-        {
-            return GetAssetBundle(uri, 0u);
-        }
 
         /// <summary>A crc other than 0 must match the downloaded bundle's.</summary>
         public static UnityWebRequest GetAssetBundle(string uri, uint crc)
         {
-            return new UnityWebRequest(uri, "GET", new DownloadHandlerAssetBundle(uri, crc), null, null);
-        }
-
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
-        {
-            return GetAssetBundle(uri, crc);
+            return new UnityWebRequest(uri, "GET", new DownloadHandlerAssetBundle(uri, crc));
         }
 
         /// <summary>Nothing is cached here, so the hash (the cached version) is not used.</summary>
@@ -87,7 +47,7 @@ namespace UnityEngine.Networking
             {
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be changed");
             }
-            m_Operation = new UnityWebRequestAsyncOperation(this);
+            m_Operation = new UnityWebRequestAsyncOperation();
             var result = new Result();
             Task.Run(() => Perform(result)).ContinueWith(_ => MainThread.Post(() => Finish(result)));
             return m_Operation;
@@ -100,7 +60,6 @@ namespace UnityEngine.Networking
 
         private sealed class Result
         {
-            public long Code = -1;
             public byte[] Body;
             public string Error;
         }
@@ -134,7 +93,6 @@ namespace UnityEngine.Networking
                 return;
             }
             result.Body = File.ReadAllBytes(path);
-            result.Code = 200;
         }
 
         private void RequestHttp(Result result)
@@ -142,15 +100,6 @@ namespace UnityEngine.Networking
             var request = (HttpWebRequest)WebRequest.Create(WebHosts.Resolve(url));
             request.Method = method;
             request.Timeout = System.Threading.Timeout.Infinite;
-            if (m_Body != null)
-            {
-                request.ContentType = m_ContentType;
-                request.ContentLength = m_Body.Length;
-                using (Stream stream = request.GetRequestStream())
-                {
-                    stream.Write(m_Body, 0, m_Body.Length);
-                }
-            }
             HttpWebResponse response;
             try
             {
@@ -171,7 +120,6 @@ namespace UnityEngine.Networking
             using (response)
             using (var buffer = new MemoryStream())
             {
-                result.Code = (int)response.StatusCode;
                 response.GetResponseStream()?.CopyTo(buffer);
                 result.Body = buffer.ToArray();
             }
@@ -180,8 +128,6 @@ namespace UnityEngine.Networking
         /// <summary>On the player loop's thread: the response is filled in and the operation completes.</summary>
         private void Finish(Result result)
         {
-            responseCode = result.Code;
-            isNetworkError = result.Body == null;
             error = result.Error;
             if (result.Body != null)
             {
@@ -191,7 +137,6 @@ namespace UnityEngine.Networking
                     error = handlerError;
                 }
             }
-            isDone = true;
             m_Operation.Complete();
         }
     }

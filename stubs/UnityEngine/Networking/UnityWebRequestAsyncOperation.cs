@@ -4,11 +4,5 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest webRequest)
-        {
-            this.webRequest = webRequest;
-        }
-
-        public UnityWebRequest webRequest { get; private set; }
     }
 }

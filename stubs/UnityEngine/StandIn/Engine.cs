@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the player's settings that Unity takes from the
-// build and the device. Not Unity's API: the host sets them; Application, Debug and Resources read
-// them.
+// build and the device. Not Unity's API: the host and the tests set the persistent data path and
+// register resources; Application, Debug and Resources read them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,6 @@ namespace UnityEngine.StandIn
         public static string DataPath
         {
             get { return s_DataPath ?? (s_DataPath = FromEnvironment("ZALTANIX_DATA_PATH", "Assets")); }
-            set { s_DataPath = value; }
         }
 
         /// <summary>Application.persistentDataPath: env ZALTANIX_PERSISTENT_PATH, else &lt;base dir&gt;/persistent.</summary>
@@ -27,14 +26,14 @@ namespace UnityEngine.StandIn
             set { s_PersistentDataPath = value; }
         }
 
-        public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
+        public static SystemLanguage SystemLanguage { get; } = SystemLanguage.English;
 
-        public static string Version { get; set; } = "1.0";
+        public static string Version { get; } = "1.0";
 
         /// <summary>Debug.isDebugBuild: a development build by default.</summary>
-        public static bool IsDebugBuild { get; set; } = true;
+        public static bool IsDebugBuild { get; } = true;
 
-        public static RuntimePlatform Platform { get; set; } = PlatformOfThisMachine();
+        public static RuntimePlatform Platform { get; } = PlatformOfThisMachine();
 
         /// <summary>The scenes of the build, in build-index order (SceneManager's build indexes).</summary>
         public static readonly List<string> ScenesInBuild = new List<string>();
@@ -75,11 +74,6 @@ namespace UnityEngine.StandIn
         internal static Object LoadResource(string path)
         {
             return s_Resources.TryGetValue(path, out Object asset) && asset ? asset : null;
-        }
-
-        internal static IEnumerable<Object> Resources
-        {
-            get { return s_Resources.Values; }
         }
 
         internal static void ClearResources()

@@ -18,12 +18,6 @@ namespace UnityEngine.StandIn
         private static readonly List<PendingDestroy> s_Destroys = new List<PendingDestroy>();
         private static readonly List<Action> s_AtFrameEnd = new List<Action>();
 
-        /// <summary>Frames run since the start or the last Reset.</summary>
-        public static int frameCount
-        {
-            get { return Time.frameCount; }
-        }
-
         /// <summary>True while RunFrame runs.</summary>
         public static bool InFrame { get; private set; }
 
@@ -170,11 +164,6 @@ namespace UnityEngine.StandIn
         {
             MonoBehaviour owner = coroutine.m_Owner;
             return !owner.m_Destroyed && owner.gameObject.activeInHierarchy;
-        }
-
-        internal static Coroutine FindCoroutine(MonoBehaviour owner, System.Collections.IEnumerator routine)
-        {
-            return s_Coroutines.Find(c => !c.m_Done && ReferenceEquals(c.m_Owner, owner) && ReferenceEquals(c.m_Routine, routine));
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)

@@ -20,14 +20,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        public static void Clear()
-        {
-            lock (s_Hosts)
-            {
-                s_Hosts.Clear();
-            }
-        }
-
         internal static string Resolve(string url)
         {
             Uri uri;

@@ -23,11 +23,6 @@ namespace zaltanix.corebase
             Send<CallAccept>(call => call.nick = nick, onOk, onError);
         }
 
-        public void CancelInvitation(string nick, Action onOk, Action<int> onError)
-        {
-            Send<CallCancel>(call => call.nick = nick, onOk, onError);
-        }
-
         public void DeleteFriends(string[] nicks, Action onOk, Action<int> onError)
         {
             Send<CallRemove>(call => call.nicks = nicks, onOk, onError);
