@@ -1,11 +1,7 @@
-// Stand-in for Behavior Designer (BehaviorDesigner.Runtime): a shared float; a float converts to one.
+// Stand-in for Behavior Designer (BehaviorDesigner.Runtime): a shared float.
 namespace BehaviorDesigner.Runtime
 {
     public class SharedFloat : SharedVariable<float>
     {
-        public static implicit operator SharedFloat(float value)
-        {
-            return new SharedFloat { Value = value };
-        }
     }
 }

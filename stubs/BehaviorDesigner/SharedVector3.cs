@@ -1,12 +1,8 @@
-// Stand-in for Behavior Designer (BehaviorDesigner.Runtime): a shared Vector3; a Vector3 converts to one.
+// Stand-in for Behavior Designer (BehaviorDesigner.Runtime): a shared Vector3.
 using UnityEngine;
 namespace BehaviorDesigner.Runtime
 {
     public class SharedVector3 : SharedVariable<Vector3>
     {
-        public static implicit operator SharedVector3(Vector3 value)
-        {
-            return new SharedVector3 { Value = value };
-        }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): Tween, the playback shared by tweeners and sequences. A tween
 // plays from its creation, driven by the player loop (DOTween's updater), and waits its delay
-// first. Reaching its end forward it stops, calls OnComplete and, unless auto-kill is off, is
-// killed; played backwards it stops at its start. A tween inside a sequence is driven by it.
+// first. Reaching its end forward it stops and, unless auto-kill is off, is killed; played
+// backwards it stops at its start. A tween inside a sequence is driven by it.
 namespace DG.Tweening
 {
     public abstract class Tween
@@ -10,7 +10,6 @@ namespace DG.Tweening
         internal float m_Delay;
         internal bool m_AutoKill = true;
         internal bool m_Playing = true;
-        internal TweenCallback m_OnComplete;
         internal bool m_Nested;
         internal bool m_Killed;
         internal float m_DelayLeft;
@@ -79,7 +78,6 @@ namespace DG.Tweening
             if (callbacks && !m_Killed && to >= duration && (from < duration || fresh))
             {
                 m_Playing = false;
-                m_OnComplete?.Invoke();
                 if (m_AutoKill)
                 {
                     Kill();

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the settings and controls that return the tween, so calls
-// chain (SetEase, SetDelay, SetAutoKill, OnComplete, Play, Pause).
+// chain (SetEase, SetDelay, SetAutoKill, Play, Pause).
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -22,12 +22,6 @@ namespace DG.Tweening
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween
         {
             t.m_AutoKill = autoKillOnCompletion;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.m_OnComplete = action;
             return t;
         }
 

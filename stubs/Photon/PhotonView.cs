@@ -3,13 +3,11 @@
 // views have theirs from the editor). RPCs whose targets include the local player run on the
 // [PunRPC] methods of the view's GameObject's scripts; the others reach nobody in the one local room.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 public class PhotonView : Photon.MonoBehaviour
 {
-    private static readonly Dictionary<int, PhotonView> s_Views = new Dictionary<int, PhotonView>();
     private static int s_LastViewId;
 
     [NonSerialized]
@@ -23,16 +21,8 @@ public class PhotonView : Photon.MonoBehaviour
         get { return m_ViewId; }
         set
         {
-            if (m_ViewId != 0 && s_Views.TryGetValue(m_ViewId, out PhotonView registered) && registered == this)
-            {
-                s_Views.Remove(m_ViewId);
-            }
             m_ViewId = value;
-            if (value != 0)
-            {
-                s_Views[value] = this;
-                s_LastViewId = Math.Max(s_LastViewId, value);
-            }
+            s_LastViewId = Math.Max(s_LastViewId, value);
         }
     }
 
@@ -45,24 +35,11 @@ public class PhotonView : Photon.MonoBehaviour
         get { return ownerId == PhotonNetwork.player.ID || (PhotonNetwork.FindPlayer(ownerId) == null && PhotonNetwork.isMasterClient); }
     }
 
-    public static PhotonView Find(int viewID)
-    {
-        return s_Views.TryGetValue(viewID, out PhotonView view) && view ? view : null;
-    }
-
     private void Awake()
     {
         if (m_ViewId == 0)
         {
             viewID = s_LastViewId + 1;
-        }
-    }
-
-    private void OnDestroy()
-    {
-        if (s_Views.TryGetValue(m_ViewId, out PhotonView registered) && ReferenceEquals(registered, this))
-        {
-            s_Views.Remove(m_ViewId);
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for UniRx: the observable factories and operators the game calls (Empty, Where,
-// Select, Skip, Take, AsObservable, Subscribe with an action).
+// AsObservable, Subscribe with an action).
 using System;
 
 namespace UniRx
@@ -19,37 +19,6 @@ namespace UniRx
         {
             return new AnonymousObservable<T>(observer => source.Subscribe(new AnonymousObserver<T>(
                 x => { if (predicate(x)) observer.OnNext(x); }, observer.OnError, observer.OnCompleted)));
-        }
-
-        public static IObservable<TResult> Select<T, TResult>(this IObservable<T> source, Func<T, TResult> selector)
-        {
-            return new AnonymousObservable<TResult>(observer => source.Subscribe(new AnonymousObserver<T>(
-                x => observer.OnNext(selector(x)), observer.OnError, observer.OnCompleted)));
-        }
-
-        public static IObservable<T> Skip<T>(this IObservable<T> source, int count)
-        {
-            return new AnonymousObservable<T>(observer =>
-            {
-                int left = count;
-                return source.Subscribe(new AnonymousObserver<T>(
-                    x => { if (left > 0) left--; else observer.OnNext(x); }, observer.OnError, observer.OnCompleted));
-            });
-        }
-
-        public static IObservable<T> Take<T>(this IObservable<T> source, int count)
-        {
-            return new AnonymousObservable<T>(observer =>
-            {
-                int left = count;
-                return source.Subscribe(new AnonymousObserver<T>(x =>
-                {
-                    if (left <= 0) return;
-                    left--;
-                    observer.OnNext(x);
-                    if (left == 0) observer.OnCompleted();
-                }, observer.OnError, observer.OnCompleted));
-            });
         }
 
         public static IObservable<T> AsObservable<T>(this IObservable<T> source)

@@ -25,11 +25,6 @@ namespace UnityEngine
         {
         }
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            return LoadFromFile(path, 0u);
-        }
-
         public static AssetBundle LoadFromFile(string path, uint crc)
         {
             if (!File.Exists(path))
@@ -114,20 +109,6 @@ namespace UnityEngine
         public T LoadAsset<T>(string name) where T : Object
         {
             return (T)LoadAsset(name, typeof(T));
-        }
-
-        public Object[] LoadAllAssets()
-        {
-            var all = new List<Object>();
-            foreach (string path in m_AssetNames)
-            {
-                Object asset = Load(path);
-                if (asset)
-                {
-                    all.Add(asset);
-                }
-            }
-            return all.ToArray();
         }
 
         private Object Load(string path)

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): ParticleSystem, which would emit particles. No
-// particle is simulated: it holds its settings and whether it plays; Play and Stop reach the
-// particle systems of the children too, as in Unity.
+// particle is simulated: it holds its settings; Play and Stop do nothing.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
@@ -20,13 +19,6 @@ namespace UnityEngine
         private int m_MaxParticles = 1000;
         [SerializeField]
         private bool m_EnableEmission = true;
-
-        private bool m_Playing;
-
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
 
         public float duration
         {
@@ -59,12 +51,10 @@ namespace UnityEngine
 
         public void Play()
         {
-            SetPlaying(true);
         }
 
         public void Stop()
         {
-            SetPlaying(false);
         }
 
         public void Clear()
@@ -79,14 +69,6 @@ namespace UnityEngine
 
         public void SetParticles(Particle[] particles, int size)
         {
-        }
-
-        private void SetPlaying(bool playing)
-        {
-            foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
-            {
-                system.m_Playing = playing;
-            }
         }
     }
 }

@@ -17,16 +17,6 @@ namespace UnityEngine
         {
         }
 
-        public Vector3 normal
-        {
-            get { return m_Normal; }
-        }
-
-        public float distance
-        {
-            get { return m_Distance; }
-        }
-
         public float GetDistanceToPoint(Vector3 point)
         {
             return Vector3.Dot(m_Normal, point) + m_Distance;

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Random, the engine's shared random numbers.
-using System;
-
 namespace UnityEngine
 {
     public static class Random

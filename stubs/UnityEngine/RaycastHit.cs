@@ -15,10 +15,5 @@ namespace UnityEngine
         {
             get { return m_Collider; }
         }
-
-        public Transform transform
-        {
-            get { return m_Collider != null ? m_Collider.transform : null; }
-        }
     }
 }

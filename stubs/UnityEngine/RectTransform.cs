@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): RectTransform, the Transform of a UI object: a
 // rectangle placed by anchors (fractions of the parent's rectangle), a pivot and a size. The
 // anchored position is read from and written to the local position, so both stay consistent.
-using System;
-
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
@@ -36,12 +34,6 @@ namespace UnityEngine
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
         }
 
         /// <summary>The parent's rectangle in its local space, or none (zero) for a root or a child of a plain Transform.</summary>

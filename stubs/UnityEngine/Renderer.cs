@@ -6,17 +6,9 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField]
-        private bool m_Enabled = true;
-        [SerializeField]
         private Material m_SharedMaterial;
 
         private Material m_Instance;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material material
         {

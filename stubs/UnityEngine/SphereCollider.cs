@@ -11,12 +11,6 @@ namespace UnityEngine
         [SerializeField]
         private float m_Radius = 0.5f;
 
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
         public float radius
         {
             get { return m_Radius; }

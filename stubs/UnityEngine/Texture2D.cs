@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): Texture2D, a 2D image of a size (no pixels are kept).
+// Stand-in for the Unity engine (UnityEngine): Texture2D, a 2D image (no pixels are kept).
 namespace UnityEngine
 {
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            m_Width = width;
-            m_Height = height;
         }
     }
 }

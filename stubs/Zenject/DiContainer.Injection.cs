@@ -28,16 +28,6 @@ namespace Zenject
             return (T)Instantiate(typeof(T), null);
         }
 
-        public T Instantiate<T>(IEnumerable<object> extraArgs)
-        {
-            return (T)Instantiate(typeof(T), extraArgs);
-        }
-
-        public object Instantiate(Type concreteType)
-        {
-            return Instantiate(concreteType, null);
-        }
-
         /// <summary>
         /// Builds a plain class through its constructor, then fills its [Inject] fields,
         /// properties and methods. Extra arguments fill the first members (without id) they fit.

@@ -102,11 +102,6 @@ namespace Zenject
             return Cast<T>(Resolve(typeof(T), identifier));
         }
 
-        public object Resolve(Type contractType)
-        {
-            return Resolve(contractType, null);
-        }
-
         public object Resolve(Type contractType, object identifier)
         {
             return Resolve(new InjectContext(this, contractType, identifier));

@@ -9,10 +9,5 @@ namespace Zenject
             : base(message)
         {
         }
-
-        public ZenjectException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
     }
 }

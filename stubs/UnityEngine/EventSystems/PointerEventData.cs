@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.EventSystems): PointerEventData, a touch or mouse event:
-// its button, screen position, movement since the last event and the object being dragged.
+// its button, movement since the last event and the object being dragged.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
@@ -16,8 +16,6 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; }
-
-        public Vector2 position { get; set; }
 
         public Vector2 delta { get; set; }
 

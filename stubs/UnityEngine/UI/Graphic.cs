@@ -51,11 +51,6 @@ namespace UnityEngine.UI
             get { return transform as RectTransform; }
         }
 
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
-        }
-
         /// <summary>Would rebuild the drawn mesh; subclasses that derive state from their values hook in here.</summary>
         public virtual void SetVerticesDirty()
         {

@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.UI): ScrollRect, a viewport over a larger content
 // rectangle. The normalized position is computed from the two rectangles (0 at the content's
-// left/bottom edge, 1 at its right/top edge); setting it or dragging moves the content and tells
-// the onValueChanged listeners. Nothing moves on its own (no inertia or elastic motion).
-using System;
-using UnityEngine.Events;
+// left/bottom edge, 1 at its right/top edge); setting it or dragging moves the content. Nothing
+// moves on its own (no inertia or elastic motion).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -11,11 +9,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         [SerializeField]
         private RectTransform m_Content;
         [SerializeField]
@@ -24,10 +17,7 @@ namespace UnityEngine.UI
         private bool m_Horizontal = true;
         [SerializeField]
         private bool m_Vertical = true;
-        [SerializeField]
-        private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
-        private Vector2 m_Velocity;
         private readonly Vector3[] m_Corners = new Vector3[4];
 
         public RectTransform content
@@ -36,54 +26,9 @@ namespace UnityEngine.UI
             set { m_Content = value; }
         }
 
-        public RectTransform viewport
-        {
-            get { return m_Viewport; }
-            set { m_Viewport = value; }
-        }
-
-        public bool horizontal
-        {
-            get { return m_Horizontal; }
-            set { m_Horizontal = value; }
-        }
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
-        }
-
-        public Vector2 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
-
-        public ScrollRectEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         private RectTransform ViewRect
         {
             get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; }
-        }
-
-        public void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(GetNormalizedPosition(0), GetNormalizedPosition(1)); }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
         }
 
         public float verticalNormalizedPosition
@@ -141,12 +86,10 @@ namespace UnityEngine.UI
         private void MoveContent(Vector2 delta)
         {
             m_Content.anchoredPosition += delta;
-            m_OnValueChanged.Invoke(normalizedPosition);
         }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
         {
-            m_Velocity = Vector2.zero;
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
