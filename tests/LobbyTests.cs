@@ -187,6 +187,7 @@ namespace Zaltanix.Tests
                 PlayerData.FlashSale sale = server.incrementalFlashSales[1];
                 string fragment = "frag_" + sale.characterId;
                 int gems = server.Held("gems");
+                int tokens = server.ItemQuantity(fragment);
                 var purchase = lobby.Resolve<CallIncrementalFlashSalesPurchase>();
                 Action<CallIncrementalFlashSalesPurchase> buy = c =>
                 {
@@ -198,7 +199,7 @@ namespace Zaltanix.Tests
                 Assert.Equal(IncrementalSalePurchaseLimitReached, Send(lobby.Resolve<CallIncrementalFlashSalesPurchase>(), buy));
 
                 Assert.Equal(gems - 20, server.Held("gems"));
-                Assert.Equal(10, server.ItemQuantity(fragment));
+                Assert.Equal(tokens + 10, server.ItemQuantity(fragment));
                 Assert.Equal(fragment, purchase.prizes.Single().json);
                 GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
                 Assert.False(client.GetIncrementalFlashSale(1).show);

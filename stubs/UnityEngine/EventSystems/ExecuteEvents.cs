@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.EventSystems): ExecuteEvents, which sends an event to
 // the enabled components of an object that implement its handler interface. Tests and the host
-// use it to click, press or drag what no player can touch here.
+// use it to press, release or select what no player can touch here.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
