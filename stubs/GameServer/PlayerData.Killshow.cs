@@ -3,7 +3,6 @@
 // experience its commands change.
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Zaltanix.GameServer
@@ -36,11 +35,6 @@ namespace Zaltanix.GameServer
         /// By the number of the sale's template.
         /// </summary>
         public Dictionary<int, FlashSale> incrementalFlashSales = new Dictionary<int, FlashSale>();
-
-        /// <summary>
-        /// When (Unix seconds) each battle the player won ended.
-        /// </summary>
-        [JsonIgnore] public List<int> Wins = new List<int>();
 
         /// <summary>
         /// How many items of the template the player holds, in all its stacks.

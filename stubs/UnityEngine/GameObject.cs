@@ -222,6 +222,12 @@ namespace UnityEngine
             }
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();

@@ -21,6 +21,11 @@ namespace UnityEngine
             get { return new Vector2(0f, 0f); }
         }
 
+        public static Vector2 up
+        {
+            get { return new Vector2(0f, 1f); }
+        }
+
         public static Vector2 right
         {
             get { return new Vector2(1f, 0f); }

@@ -5,10 +5,9 @@
 // beat, -15 for each team that beat it), experience for its main character by source (10 for
 // finishing, 20 for winning, 5 a kill, 1 for each 100 damage, 1 for each 10 seconds), which levels
 // it up by its template's ExperienceRequired, gold (10 for each team it placed level with or above,
-// 2 a kill) and, for a win (which the player's quests count), the chest of the arena its elo was
-// in: the first chest template whose gacha has a view for the arena's variant (or a lower one).
-// Kills count as far as they were reported. The reply holds the player and the game data that
-// changed.
+// 2 a kill) and, for a win, the chest of the arena its elo was in: the first chest template whose
+// gacha has a view for the arena's variant (or a lower one). Kills count as far as they were
+// reported. The reply holds the player and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,10 +104,6 @@ namespace Zaltanix.GameServer.Commands
             string template = arena.Value == null ? null : killshow.chests
                 .Where(chest => Enumerable.Range(0, arena.Value.variant + 1).Any(variant => killshow.gachaViews.ContainsKey(chest.Value.gacha + "_" + variant)))
                 .Select(chest => chest.Key).FirstOrDefault();
-            if (won)
-            {
-                data.Wins.Add((int)Request.Now);
-            }
             if (won && template != null)
             {
                 victoryChest = "chest_" + battle.Id;

@@ -2,8 +2,7 @@
 // and active on register. A group holds its active_quests quests at a time, taken in the order of
 // its template's list, each template once: a claimed quest leaves its group, which then takes the
 // next. A claim gives the quest's rewards once; a quest resolved at the server must be completed
-// first: it is, once each of its goals is met by what the server keeps (the resource the player
-// holds, the battles it won, since the quest started for a LOCAL goal).
+// first.
 using System.Collections.Generic;
 using System.Linq;
 using Zaltanix.Server.Engine;
@@ -36,7 +35,6 @@ namespace Zaltanix.GameServer.Commands
             {
                 Fill(player, group, request.State.Static);
             }
-            Complete(player, request.State.Static);
             return Reply(player);
         }
 
@@ -59,7 +57,6 @@ namespace Zaltanix.GameServer.Commands
                 throw new CallError(ECallServerError.QuestsUnableToClaimUnknown);
             }
             StaticData.Quest template = request.State.Static.quests[quest.template_id];
-            Complete(player, request.State.Static);
             if (template.resolved_at_server && !quest.is_completed)
             {
                 throw new CallError(ECallServerError.QuestsNotComplete);
@@ -102,31 +99,6 @@ namespace Zaltanix.GameServer.Commands
                 var quest = new PlayerData.Quest { id = questTemplate + "-" + player.QuestsMade.ToString("000"), template_id = questTemplate, start_time = (int)Request.Now };
                 player.quests[quest.id] = quest;
                 group.quests.Add(quest.id);
-            }
-        }
-
-        private static void Complete(PlayerData player, StaticData data)
-        {
-            foreach (PlayerData.Quest quest in player.quests.Values)
-            {
-                StaticData.Quest template = data.quests[quest.template_id];
-                quest.is_completed |= template.resolved_at_server
-                    && Enumerable.Range(0, template.goal_check.Length).All(goal => Value(player, quest, template, goal) >= template.goal_value[goal]);
-            }
-        }
-
-        private static int Value(PlayerData player, PlayerData.Quest quest, StaticData.Quest template, int goal)
-        {
-            string parameter = template.goal_parameter[goal];
-            switch (template.goal_check[goal])
-            {
-                case "CHECK_RESOURCE_AMOUNT":
-                    return player.Held(parameter);
-                case "CHECK_STATISTIC":
-                    return parameter != "BATTLES_WON" ? 0
-                        : player.Wins.Count(time => template.goal_context[goal] != "LOCAL" || time >= quest.start_time);
-                default:
-                    return 0;
             }
         }
 
