@@ -4,6 +4,5 @@ namespace HutongGames.PlayMaker
 {
     public abstract class NamedVariable
     {
-        public string Name { get; set; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Serialization): FormerlySerializedAs, the old name
-// of a renamed serialized field. Nothing is deserialized here, so it only describes.
+// Stand-in for the Unity engine (UnityEngine.Serialization): the namespace that the game's files
+// name; FormerlySerializedAs, the old name of a renamed serialized field, is put on none of them.
 using System;
 
 namespace UnityEngine.Serialization
@@ -7,11 +7,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; }
     }
 }
