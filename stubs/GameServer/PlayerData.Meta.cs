@@ -107,6 +107,11 @@ namespace Zaltanix.GameServer
         [JsonIgnore] public int QuestsMade;
 
         /// <summary>
+        /// The battles the player won, which its quests' BATTLES_WON goals count.
+        /// </summary>
+        [JsonIgnore] public int BattlesWon;
+
+        /// <summary>
         /// Account ids: the friends, who asked this player to be friends, whom this player asked.
         /// </summary>
         [JsonIgnore] public HashSet<string> FriendIds = new HashSet<string>();

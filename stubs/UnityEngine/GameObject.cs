@@ -30,14 +30,6 @@ namespace UnityEngine
             m_Components.Add(m_Transform);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         public Transform transform
         {
             get { return m_Transform; }
@@ -170,12 +162,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component component = AttachNew(componentType);
@@ -220,11 +209,6 @@ namespace UnityEngine
             var found = new List<T>();
             CollectComponents(found);
             return found.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_Components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
         }
 
         private void CollectComponents<T>(List<T> found)

@@ -1,16 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): Random, the engine's shared random numbers.
-using System;
-
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random s_Random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_Random = new System.Random(seed);
-        }
 
         /// <summary>A float from 0 to 1, both included.</summary>
         public static float value
