@@ -30,6 +30,14 @@ namespace UnityEngine
             m_Components.Add(m_Transform);
         }
 
+        public GameObject(string name, params Type[] components) : this(name)
+        {
+            foreach (Type type in components)
+            {
+                AddComponent(type);
+            }
+        }
+
         public Transform transform
         {
             get { return m_Transform; }
