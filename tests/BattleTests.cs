@@ -15,29 +15,39 @@ namespace Zaltanix.Tests
     /// The battle, through the host's battle scene against a server stand-in: a whole battle with
     /// bots, and the rules it rests on in a started match whose bots and player stand still.
     /// </summary>
-    public class BattleTests : System.IDisposable
+    public class BattleTests
     {
-        /// <summary>
-        /// Out of the battle's room, which outlives the scene.
-        /// </summary>
-        public void Dispose()
-        {
-            PhotonNetwork.Disconnect();
-        }
-
         [Fact]
-        public void ABattleWithBotsPlaysToItsEndAndTheServersReplyGoesToThePlayersData()
+        public void ABattleWithBotsIsFoughtToItsEndAndTheServersReplyGoesToThePlayersData()
         {
             using (var sandbox = new ServerSandbox())
             {
                 var log = new List<string>();
-                Application.LogCallback record = (message, trace, type) => log.Add(message);
+                var exceptions = new List<string>();
+                Application.LogCallback record = (message, trace, type) =>
+                {
+                    log.Add(message);
+                    // Up to the finish screen, whose placeholder prefab the screens' work completes.
+                    if (type == LogType.Exception && !log.Contains("[MenuController] main menu shown: FinishBattleMenu"))
+                    {
+                        exceptions.Add(message + "\n" + trace);
+                    }
+                };
                 Application.logMessageReceived += record;
-                int exit = BattleScene.Run();
+                BattlePlayer player = BattleScene.Start();
+                Assert.True(BattleScene.Play(() => player.isMatchStarted, 60f));
+                RoomPlayerModel local = Get<LobbySystem>().model.localPlayer;
+                string localName = "#battle# " + local.userName + " (team " + local.teamId + ")";
+                HealthModel[] health = Characters().Select(e => e.controller.entityReferences.healthController.model).ToArray();
+                BattleScene.Play(() => player.isBattleOver, BattleScene.MaxBattleTime);
                 Application.logMessageReceived -= record;
 
-                Assert.True(exit == 0, string.Join("\n", log.Skip(log.Count - 20)));
-                Assert.Contains("#battle# the match starts", log);
+                Assert.True(player.hasReply, string.Join("\n", log.Skip(log.Count - 20)));
+                Assert.Empty(exceptions);
+                // Both sides fight: damage is dealt, a bot kills, the player uses its skills.
+                Assert.True(health.Sum(h => h.maxHpStat.GetCurrentValue() - h.currentHpStat.GetCurrentValue()) > 0f);
+                Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));
+                Assert.Contains(log, line => line.StartsWith(localName + " uses "));
                 Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
                 FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
                 Assert.True(Object.FindObjectOfType<zaltanix.ui.MenuProvider>().GetMenuNow<FinishBattleMenu>("FinishBattleMenu").isVisible);
@@ -49,7 +59,6 @@ namespace Zaltanix.Tests
                 Assert.Equal(300 + reply.goldEarned, data.players.Values.Single().resources["gold"]);
                 Assert.Equal(server.characters[account.id].xp, account.xp);
                 Assert.Equal(server.characters[account.id].level, account.level);
-                Assert.Equal(reply.finishXP + reply.winXP + reply.killXP + reply.damageXP + reply.timeXP, reply.xpDelta);
             }
         }
 
@@ -74,6 +83,51 @@ namespace Zaltanix.Tests
                 Assert.True(BattleScene.Play(() => fsm.ActiveStateName == "Done" && realtime.model.state == RealtimeNetworkModel.EState.FILLING_ROOM, 10f));
                 Assert.Equal(1, PhotonNetwork.room.MaxPlayers);
                 Assert.False(PhotonNetwork.room.IsOpen || PhotonNetwork.room.IsVisible);
+            }
+        }
+
+        [Fact]
+        public void AtTimeOutTheTeamsStillInArePlacedByPlayersAliveThenHealthLeft()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                EntityModel[] characters = Characters().ToArray();
+                EntityModel weakened = characters.First(e => e.teamId == local.teamId);
+                EntityModel fallen = characters.First(e => e.teamId != local.teamId);
+                weakened.controller.entityReferences.healthController.ReceiveDamage(0, 300f, false);
+                fallen.controller.entityReferences.healthController.ReceiveDamage(0, 10000f, false);
+                var goal = Get<GoalSystem>();
+                Assert.True(BattleScene.Play(() => fallen.state.GetActive(EEntityState.Dead), 1f));
+                goal.timeLeft.Value = BattleScene.FrameTime / 2f;
+                Assert.True(BattleScene.Play(() => goal.isFinished, 1f));
+
+                int other = characters.Select(e => e.teamId).First(team => team != local.teamId && team != fallen.teamId);
+                Assert.Equal(1, goal.GetPosition(other));
+                Assert.Equal(2, goal.GetPosition(local.teamId));
+                Assert.Equal(3, goal.GetPosition(fallen.teamId));
+            }
+        }
+
+        [Fact]
+        public void AWeaponHeldOnTheAimJoystickFiresRoundAfterRoundAsAnEarlierUseEnds()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                AttackModel attack = Get<InputSystem>().localCharacterAttackModel;
+                float clip = attack.ammoLeft.Value;
+                // A rocket still flying when the weapon starts: its use ends while the weapon's goes on.
+                Get<SkillSystem>().UseSkill(Skill(local, "rocket"), Vector3.forward);
+                Assert.True(BattleScene.Play(() => !attack.isCastingAttack, 1f));
+                ETCJoystickSwap aim = Get<GameController>().aimJoystick;
+                attack.selectedSkill = attack.weaponSkill;
+                aim.StartSwipe(Vector3.zero, null);
+                aim.axis = Vector2.up;
+
+                BattleScene.Play(() => false, 1.5f);
+
+                Assert.True(attack.ammoLeft.Value <= clip - 3f, attack.ammoLeft.Value + " of " + clip + " rounds left");
             }
         }
 

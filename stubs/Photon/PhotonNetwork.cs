@@ -1,11 +1,14 @@
-// Stand-in for Photon PUN: PhotonNetwork, in-process. Connecting, creating and joining always
-// succeed, into one local room whose only player is the local one, who is its master client; no
-// other player ever joins, so views are never serialized (Photon sends no view updates to an empty
-// room). As with the real service, the result arrives later: on a following frame the callbacks
+// Stand-in for Photon PUN: PhotonNetwork, in-process. Connecting and creating always succeed,
+// into one local room whose only player is the local one, who is its master client; joining a
+// room by name or at random fails, as no other room exists in the process. No other player ever
+// joins, so views are never serialized (Photon sends no view updates to an empty room). As with
+// the real service, the result arrives later: on a following frame the callbacks
 // (OnConnectedToPhoton, OnJoinedLobby or OnConnectedToMaster, OnCreatedRoom, OnJoinedRoom,
-// OnLeftRoom, OnDisconnectedFromPhoton) are sent by name to the scripts of the active GameObjects,
-// as Unity's SendMessage does, while isMessageQueueRunning. Instantiate sends OnPhotonInstantiate
-// to the new object's scripts at once. Network time is the engine's real time.
+// OnPhotonJoinRoomFailed, OnPhotonRandomJoinFailed, OnLeftRoom, OnDisconnectedFromPhoton) are
+// sent by name to the scripts of the active GameObjects, as Unity's SendMessage does, while
+// isMessageQueueRunning. Network time is the player loop's clock, as the room's server runs in the
+// loop: a battle's timings hold however fast the frames run. The client goes with its handler: when
+// the player loop's reset destroys it, nothing is connected, joined or queued.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -16,8 +19,7 @@ using Object = UnityEngine.Object;
 public static class PhotonNetwork
 {
     private static readonly Queue<Action> s_Incoming = new Queue<Action>();
-    private static readonly List<GameObject> s_Instantiated = new List<GameObject>();
-    private static readonly PhotonPlayer s_Player = new PhotonPlayer(true, -1);
+    private static readonly PhotonPlayer s_Player = new PhotonPlayer(-1);
     private static bool s_OfflineMode;
     private static bool s_Busy;
     private static Room s_RoomBeforeDisconnect;
@@ -29,7 +31,6 @@ public static class PhotonNetwork
     public static bool autoJoinLobby { get; set; } = true;
 
     public static bool connected { get; private set; }
-    public static bool insideLobby { get; private set; }
     public static Room room { get; private set; }
 
     public static bool inRoom
@@ -42,19 +43,9 @@ public static class PhotonNetwork
         get { return s_Player; }
     }
 
-    public static PhotonPlayer masterClient
-    {
-        get { return inRoom ? s_Player : null; }
-    }
-
     public static bool isMasterClient
     {
         get { return s_OfflineMode || inRoom; }
-    }
-
-    public static PhotonPlayer[] playerList
-    {
-        get { return inRoom ? new[] { s_Player } : new PhotonPlayer[0]; }
     }
 
     public static PhotonPlayer[] otherPlayers
@@ -64,7 +55,7 @@ public static class PhotonNetwork
 
     public static double time
     {
-        get { return Time.realtimeSinceStartup; }
+        get { return Time.unscaledTime; }
     }
 
     /// <summary>Setting it while disconnected "connects" to the offline server (OnConnectedToMaster follows); clearing it leaves.</summary>
@@ -139,7 +130,6 @@ public static class PhotonNetwork
         s_RoomBeforeDisconnect = room;
         ExitRoom();
         connected = false;
-        insideLobby = false;
         Post(() =>
         {
             if (wasInRoom)
@@ -173,52 +163,29 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool CreateRoom(string roomName)
-    {
-        return CreateRoom(roomName, null, null);
-    }
-
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
-        return EnterRoom("CreateRoom", roomName, roomOptions, true);
+        return EnterRoom("CreateRoom", () =>
+        {
+            room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions);
+            s_Player.ID = 1;
+            Send("OnCreatedRoom");
+            Send("OnJoinedRoom");
+        });
     }
 
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
-    {
-        return EnterRoom("JoinOrCreateRoom", roomName, roomOptions, true);
-    }
-
+    /// <summary>No room but the local player's own exists in the process: the join fails.</summary>
     public static bool JoinRoom(string roomName)
     {
-        return EnterRoom("JoinRoom", roomName, null, false);
+        return EnterRoom("JoinRoom", () => Send("OnPhotonJoinRoomFailed", new object[] { ErrorCode.GameDoesNotExist, "Game does not exist" }));
     }
 
-    /// <summary>The local room found matches what was asked: it has those properties and that player limit.</summary>
+    /// <summary>No room but the local player's own exists in the process: no room matches.</summary>
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0,
         MatchmakingMode matchingType = MatchmakingMode.FillRoom, TypedLobby typedLobby = null, string sqlLobbyFilter = null,
         string[] expectedUsers = null)
     {
-        var options = new RoomOptions { MaxPlayers = expectedMaxPlayers, CustomRoomProperties = expectedCustomRoomProperties };
-        return EnterRoom("JoinRandomRoom", null, options, false);
-    }
-
-    public static bool LeaveRoom()
-    {
-        if (!inRoom)
-        {
-            Debug.LogWarning("PhotonNetwork.LeaveRoom: not in a room.");
-            return false;
-        }
-        ExitRoom();
-        Post(() =>
-        {
-            Send("OnLeftRoom");
-            if (connected)
-            {
-                ArriveOnMaster();
-            }
-        });
-        return true;
+        return EnterRoom("JoinRandomRoom", () => Send("OnPhotonRandomJoinFailed", new object[] { ErrorCode.NoRandomMatchFound, "No match found" }));
     }
 
     /// <summary>Only the local player can be master: true when it is asked for and in a room.</summary>
@@ -227,51 +194,20 @@ public static class PhotonNetwork
         return inRoom && masterClientPlayer == s_Player;
     }
 
-    /// <summary>A copy of the prefab registered as a resource under prefabName, its views owned by the local player; removed when the room is left.</summary>
-    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
-    {
-        if (!inRoom)
-        {
-            Debug.LogError("PhotonNetwork.Instantiate '" + prefabName + "': the client should be in a room.");
-            return null;
-        }
-        var prefab = Resources.Load<GameObject>(prefabName);
-        if (prefab == null)
-        {
-            Debug.LogError("PhotonNetwork.Instantiate: no prefab '" + prefabName + "' in Resources.");
-            return null;
-        }
-        GameObject go = Object.Instantiate(prefab, position, rotation);
-        PhotonView[] views = go.GetComponentsInChildren<PhotonView>(true);
-        foreach (PhotonView view in views)
-        {
-            view.ownerId = s_Player.ID;
-            view.instantiationData = data;
-        }
-        s_Instantiated.Add(go);
-        var info = new PhotonMessageInfo(s_Player, time, views.Length > 0 ? views[0] : null);
-        foreach (UnityEngine.MonoBehaviour script in go.GetComponents<UnityEngine.MonoBehaviour>())
-        {
-            Invoke(script, "OnPhotonInstantiate", info);
-        }
-        return go;
-    }
-
-    public static void Destroy(PhotonView targetView)
-    {
-        if (targetView)
-        {
-            Destroy(targetView.gameObject);
-        }
-    }
-
-    public static void Destroy(GameObject targetGo)
-    {
-        s_Instantiated.Remove(targetGo);
-        Object.Destroy(targetGo);
-    }
-
     #region In-process service
+
+    /// <summary>Drops the client's state: not connected, in no room, nothing queued.</summary>
+    internal static void Reset()
+    {
+        s_Incoming.Clear();
+        s_OfflineMode = false;
+        s_Busy = false;
+        s_RoomBeforeDisconnect = null;
+        connected = false;
+        room = null;
+        s_Player.ID = -1;
+        isMessageQueueRunning = true;
+    }
 
     /// <summary>Queues what the service answers; it is handled on a following frame.</summary>
     internal static void Post(Action incoming)
@@ -301,7 +237,7 @@ public static class PhotonNetwork
         }
     }
 
-    private static bool EnterRoom(string operation, string roomName, RoomOptions options, bool create)
+    private static bool EnterRoom(string operation, Action answer)
     {
         if (!connected || inRoom || s_Busy)
         {
@@ -316,14 +252,7 @@ public static class PhotonNetwork
                 return;
             }
             s_Busy = false;
-            insideLobby = false;
-            room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, options);
-            s_Player.ID = 1;
-            if (create)
-            {
-                Send("OnCreatedRoom");
-            }
-            Send("OnJoinedRoom");
+            answer();
         });
         return true;
     }
@@ -334,14 +263,6 @@ public static class PhotonNetwork
         {
             return;
         }
-        foreach (GameObject go in s_Instantiated)
-        {
-            if (go)
-            {
-                Object.Destroy(go);
-            }
-        }
-        s_Instantiated.Clear();
         room = null;
         s_Player.ID = -1;
     }
@@ -350,7 +271,6 @@ public static class PhotonNetwork
     {
         if (autoJoinLobby && !s_OfflineMode)
         {
-            insideLobby = true;
             Send("OnJoinedLobby");
         }
         else

@@ -3,13 +3,11 @@
 // views have theirs from the editor). RPCs whose targets include the local player run on the
 // [PunRPC] methods of the view's GameObject's scripts; the others reach nobody in the one local room.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 public class PhotonView : Photon.MonoBehaviour
 {
-    private static readonly Dictionary<int, PhotonView> s_Views = new Dictionary<int, PhotonView>();
     private static int s_LastViewId;
 
     [NonSerialized]
@@ -18,29 +16,14 @@ public class PhotonView : Photon.MonoBehaviour
     /// <summary>The owner's player ID; 0 for a scene object, which the master client controls.</summary>
     public int ownerId { get; set; }
 
-    public object[] instantiationData { get; set; }
-
     public int viewID
     {
         get { return m_ViewId; }
         set
         {
-            if (m_ViewId != 0 && s_Views.TryGetValue(m_ViewId, out PhotonView registered) && registered == this)
-            {
-                s_Views.Remove(m_ViewId);
-            }
             m_ViewId = value;
-            if (value != 0)
-            {
-                s_Views[value] = this;
-                s_LastViewId = Math.Max(s_LastViewId, value);
-            }
+            s_LastViewId = Math.Max(s_LastViewId, value);
         }
-    }
-
-    public PhotonPlayer owner
-    {
-        get { return ownerId == 0 ? PhotonNetwork.masterClient : PhotonNetwork.FindPlayer(ownerId); }
     }
 
     /// <summary>
@@ -52,24 +35,11 @@ public class PhotonView : Photon.MonoBehaviour
         get { return ownerId == PhotonNetwork.player.ID || (PhotonNetwork.FindPlayer(ownerId) == null && PhotonNetwork.isMasterClient); }
     }
 
-    public static PhotonView Find(int viewID)
-    {
-        return s_Views.TryGetValue(viewID, out PhotonView view) && view ? view : null;
-    }
-
     private void Awake()
     {
         if (m_ViewId == 0)
         {
             viewID = s_LastViewId + 1;
-        }
-    }
-
-    private void OnDestroy()
-    {
-        if (s_Views.TryGetValue(m_ViewId, out PhotonView registered) && ReferenceEquals(registered, this))
-        {
-            s_Views.Remove(m_ViewId);
         }
     }
 
@@ -110,19 +80,6 @@ public class PhotonView : Photon.MonoBehaviour
         ExecuteRpc(methodName, parameters);
     }
 
-    public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
-    {
-        if (!PhotonNetwork.inRoom)
-        {
-            Debug.LogError("PhotonView.RPC '" + methodName + "': RPCs can only be sent in a room.");
-            return;
-        }
-        if (targetPlayer == PhotonNetwork.player)
-        {
-            ExecuteRpc(methodName, parameters);
-        }
-    }
-
     /// <summary>Calls every [PunRPC] method of that name whose parameters take the arguments, with a trailing PhotonMessageInfo if it asks for one.</summary>
     private void ExecuteRpc(string methodName, object[] parameters)
     {
@@ -131,7 +88,7 @@ public class PhotonView : Photon.MonoBehaviour
             return;
         }
         parameters = parameters ?? new object[0];
-        var info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+        var info = new PhotonMessageInfo(PhotonNetwork.time);
         bool found = false;
         foreach (UnityEngine.MonoBehaviour script in GetComponents<UnityEngine.MonoBehaviour>())
         {

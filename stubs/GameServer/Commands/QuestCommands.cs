@@ -2,8 +2,8 @@
 // and active on register. A group holds its active_quests quests at a time, taken in the order of
 // its template's list, each template once: a claimed quest leaves its group, which then takes the
 // next. A group goes by its template's id, the id the game finds it by. Each goal's progress is
-// what the player holds of its resource over the goal (a statistic's goal, which the server does
-// not count, stays at none). A claim gives the quest's rewards once; a quest resolved at the server
+// what the player holds of its resource, or the battles it won, over the goal (another statistic,
+// which the server does not count, stays at none). A claim gives the quest's rewards once; a quest resolved at the server
 // must be completed first.
 using System.Collections.Generic;
 using System.Linq;
@@ -120,7 +120,8 @@ namespace Zaltanix.GameServer.Commands
                 quest.visual_progress = new string[template.goal_value.Length];
                 for (int goal = 0; goal < template.goal_value.Length; goal++)
                 {
-                    int held = template.goal_check[goal] == "CHECK_RESOURCE_AMOUNT" ? player.Held(template.goal_parameter[goal]) : 0;
+                    int held = template.goal_check[goal] == "CHECK_RESOURCE_AMOUNT" ? player.Held(template.goal_parameter[goal])
+                        : template.goal_parameter[goal] == "BATTLES_WON" ? player.BattlesWon : 0;
                     int reached = System.Math.Min(held, template.goal_value[goal]);
                     quest.progress[goal] = template.goal_value[goal] == 0 ? 1f : (float)reached / template.goal_value[goal];
                     quest.visual_progress[goal] = reached + "/" + template.goal_value[goal];
