@@ -278,7 +278,11 @@ namespace Zaltanix.Host
             Register(SupplyDrop());
             Register(EntityHud());
             Register(OffScreenIndicator());
-            Register(new GameObject("Loot_Box", typeof(Animator)));
+            // The chests' looks: the data's chest view and the one the shop's character offer names.
+            foreach (string chest in new[] { "Loot_Box", "Loot_Box_Quantico" })
+            {
+                Register(new GameObject(chest, typeof(Animator)));
+            }
         }
 
         /// <summary>
