@@ -171,6 +171,23 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AFreeBoxOpensWhenItsTimeHasComeAndStaysForItsNextOpening()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                DiContainer lobby = Lobby(sandbox, data => { });
+                var chests = lobby.Resolve<ChestSystem>();
+                ChestDynamicModel free = lobby.Resolve<GameDynamicModel>("localplayer").GetFreeChest("WOODEN_CHEST");
+                int now = lobby.Resolve<zaltanix.coreserver.controllers.ServerTimeController>().GetServerTimestamp();
+
+                Assert.Null(Chest(done => chests.FinishOpenFree(free.id, p => done(null), code => done(code))));
+                Assert.InRange(free.finish_time, now + 3600, now + 3610);
+                Assert.Same(free, lobby.Resolve<ChestWarehouse>().Find(free.id).data);
+                Assert.Equal(ErrorCodesChestsInvalidState, Chest(done => chests.FinishOpenFree(free.id, p => done(null), code => done(code))));
+            }
+        }
+
+        [Fact]
         public void AShopOfferIsBoughtWithItsPriceAndGivesItsResource()
         {
             using (var sandbox = new ServerSandbox())

@@ -1,9 +1,10 @@
 // Stand-in for the game server: KillShow's chests. A chest starts opening when no other chest of
 // the player is opening, and is done its template's time_to_open later; it can also be opened at
 // once for the premium resource, at its template's open_price for the whole time, less in the part
-// of that time already passed (rounded up). An opened chest leaves the player's data and gives the
-// prizes of its gacha view at its arena's variant: gold between the view's bounds, and the view's
-// tokens as fragments of a card of the arena.
+// of that time already passed (rounded up). A free chest opens once its time has come, and stays
+// for its next opening, its template's time_to_open later. Another opened chest leaves the
+// player's data. A chest gives the prizes of its gacha view at its arena's variant: gold between
+// the view's bounds, and the view's tokens as fragments of a card of the arena.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,14 +64,22 @@ namespace Zaltanix.GameServer.Commands
                 }
                 data.Give(premium, -price);
             }
-            else if (!free && (chest.status != Opening || chest.finish_time > Now()))
+            else if (free ? chest.finish_time > Now() : chest.status != Opening || chest.finish_time > Now())
             {
                 throw new CallError(ChestsInvalidState);
             }
-            chests.Remove(chest.id);
+            if (free)
+            {
+                chest.finish_time = Now() + template.time_to_open;
+            }
+            else
+            {
+                chests.Remove(chest.id);
+            }
             List<PlayerData.Prize> prizes = Prizes(request, data, chest, template);
             return new Dictionary<string, object>
             {
+                { "chest", chest },
                 { "prizes", prizes.Select(p => new Dictionary<string, object> { { "Type", p.json == "gold" ? "RESOURCES" : "ITEMS" }, { "json", p.json }, { "value", p.value } }) },
                 { "game_data", new Dictionary<string, object> { { "players", data.players }, { "items", data.items } } }
             };

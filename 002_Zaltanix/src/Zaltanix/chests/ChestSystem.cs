@@ -10,7 +10,8 @@ namespace zaltanix.chests
     /// <summary>
     /// Opens the player's chests through the server. A chest opens over its template's time once
     /// started, one at a time; it can be opened at once for the premium resource, at a price that
-    /// falls with the time left. An opened chest leaves the player's data and gives its prizes.
+    /// falls with the time left. An opened chest leaves the player's data and gives its prizes; a
+    /// free chest stays, ready again at the time the server gives.
     /// </summary>
     public class ChestSystem
     {
@@ -82,7 +83,11 @@ namespace zaltanix.chests
 
         public void FinishOpenFree(string chestId, Action<GachaPrizesModel[]> onSuccess, Action<int> onError)
         {
-            Open("FinishOpenFree", chestId, null, onSuccess, onError);
+            Send("FinishOpenFree", chestId, null, call =>
+            {
+                _gameDynamicModel.GetFreeChest(chestId).finish_time = call.chest.finish_time;
+                onSuccess(call.prizes);
+            }, onError);
         }
 
         private void Open(string action, string chestId, string inventoryIndex, Action<GachaPrizesModel[]> onSuccess, Action<int> onError)
@@ -90,7 +95,6 @@ namespace zaltanix.chests
             Send(action, chestId, inventoryIndex, call =>
             {
                 _gameDynamicModel.RemovePlayerChest(chestId);
-                _gameDynamicModel.RemoveFreeChest(chestId);
                 onSuccess(call.prizes);
             }, onError);
         }
