@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Zenject;
 using zaltanix.ui;
 using Object = UnityEngine.Object;
@@ -13,11 +16,13 @@ namespace Zaltanix.Host
     /// The game's prefabs are not in the repository: a menu's prefab is built from its script.
     /// Every serialized field that refers to a game object or a component gets a child object of
     /// the field's name holding that component, itself built the same way a few levels down;
-    /// arrays and lists are empty; a field typed as a menu is left to the menu of the scene.
+    /// arrays and lists hold the elements the code reads (Counts); a field typed as a menu is left
+    /// to the menu of the scene. Every object is a UI object (a RectTransform); an AnimationCurve is
+    /// flat; the buttons call their script's handlers (Wire).
     /// </summary>
     public static class Prefabs
     {
-        private const int Depth = 4;
+        private const int Depth = 5;
 
         /// <summary>
         /// The prefab of each menu type of the game, among the resources under the name the code
@@ -48,8 +53,8 @@ namespace Zaltanix.Host
         private static Component Build(Type type, string name, Transform parent, int depth)
         {
             var gameObject = new GameObject(name);
-            gameObject.transform.SetParent(parent, false);
-            Component component = type == typeof(Transform) ? gameObject.transform : gameObject.AddComponent(type);
+            gameObject.AddComponent<RectTransform>().SetParent(parent, false);
+            Component component = typeof(Transform).IsAssignableFrom(type) ? gameObject.transform : gameObject.AddComponent(type);
             Fill(component, depth);
             return component;
         }
@@ -67,9 +72,84 @@ namespace Zaltanix.Host
                         {
                             field.SetValue(component, value);
                         }
+                        GameObject built = value as GameObject ?? (value as Component)?.gameObject;
+                        if (built != null && Canvases.Contains(type.Name + "." + field.Name))
+                        {
+                            built.AddComponent<Canvas>();
+                        }
+                        if (built != null && Hidden.Contains(type.Name + "." + field.Name))
+                        {
+                            built.SetActive(false);
+                        }
                     }
                 }
             }
+            Wire(component);
+        }
+
+        /// <summary>
+        /// Each public On[X][Button]Click() handler of a game script is called by its button: the
+        /// script's field xButton, else that of a widget of the script's; a handler with no such
+        /// field gets a Button child named after it (under the widget Holders names). The device's
+        /// back key is not a button.
+        /// </summary>
+        private static void Wire(Component component)
+        {
+            if (component.GetType().Assembly != typeof(BasicMenu).Assembly || !(component is MonoBehaviour))
+            {
+                return;
+            }
+            var wired = new HashSet<string> { "OnNativeBackButtonClick" };
+            foreach (MethodInfo handler in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (!Regex.IsMatch(handler.Name, "^On\\w*Click\\w*$") || handler.GetParameters().Length > 0 || !wired.Add(handler.Name))
+                {
+                    continue;
+                }
+                string x = Regex.Match(handler.Name, "^On(\\w*?)(Button)?Click$").Groups[1].Value;
+                string name = x.Length == 0 ? "button" : char.ToLowerInvariant(x[0]) + x.Substring(1) + "Button";
+                object value = Field(component, name) ?? Widgets(component).Select(widget => Field(widget, name)).FirstOrDefault(found => found != null);
+                string holder;
+                Transform parent = Holders.TryGetValue(component.GetType().Name + "." + handler.Name, out holder) ? ((Component)Field(component, holder)).transform : component.transform;
+                GameObject holding = value as GameObject ?? (value as Component)?.gameObject;
+                Button button = holding == null ? (Button)Build(typeof(Button), handler.Name, parent, 0)
+                    : holding.GetComponentInChildren<Button>(true) ?? holding.AddComponent<Button>();
+                Call(button, component, handler.Name);
+            }
+        }
+
+        /// <summary>
+        /// The object a serialized field of the script holds, if any.
+        /// </summary>
+        private static object Field(Component script, string name)
+        {
+            FieldInfo field = script.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            object value = field != null && IsSerialized(field) ? field.GetValue(script) : null;
+            return (value is Component || value is GameObject) && !IsEmpty(value) ? value : null;
+        }
+
+        private static IEnumerable<MonoBehaviour> Widgets(Component script)
+        {
+            return script.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .Where(IsSerialized).Select(field => field.GetValue(script) as MonoBehaviour)
+                .Where(widget => widget != null && widget.GetType().Assembly == typeof(BasicMenu).Assembly);
+        }
+
+        /// <summary>
+        /// The widget (script.field) under which the prefab keeps a handler's button that has no
+        /// field: shown with it.
+        /// </summary>
+        private static readonly Dictionary<string, string> Holders = new Dictionary<string, string>
+        {
+            { "ChatMenu.OnReportPlayerButtonClick", "chatSelectedPlayerWidget" },
+        };
+
+        private static void Call(Button button, Component target, string handler)
+        {
+            PersistentCall call = button.gameObject.AddComponent<PersistentCall>();
+            call.button = button;
+            call.target = (MonoBehaviour)target;
+            call.handler = handler;
         }
 
         private static bool IsSerialized(FieldInfo field)
@@ -93,6 +173,52 @@ namespace Zaltanix.Host
             { "SideWidgetBar.buttons", 5 },
             { "TopWidgetBar.resourceBars", 3 },
             { "TopWidgetBar.latencyIcons", 3 },
+            { "FinishBattleMenu.statisticWidgets", 5 },
+            { "FinishBattleMenu.effectVictoryFx", 3 },
+            { "FinishBattleMenu.effectDefeatFx", 3 },
+            { "ArenaInfoWidgetsScroller.paginationBullets", 1 },
+            { "ArenaInfoWidget.unlockArsenalWidgets", 5 },
+            { "PlayMenu.playStatWidgets", 5 },
+            { "PlayMenu.playTeamPlayerWidgets", 2 },
+            { "SeasonRewardsInfoPopup.arenaChestRewardWidgets", 3 },
+            { "SeasonRewardsInfoPopup.guaranteedArenaChestRewardWidgets", 2 },
+            { "ShopMenu.shopCategoryButtons", 4 },
+            { "ShopMenu.shopColumnWidgets", 1 },
+            { "ShopMenu.shopCharacterItemWidgets", 1 },
+            { "ShopColumnWidget.shopItemWidgets", 2 },
+            { "CharacterRowCellView.characterWidgets", 3 },
+            { "ArsenalRowCellView.cardWidgets", 3 },
+            { "CardInfoMenu.cardStatValueWidgets", 5 },
+            { "SkillInfoWidget.statValueWidgets", 5 },
+            { "CharacterInfoMenu.statBarWidgets", 3 },
+            { "CharacterInfoMenu.statValueWidgets", 1 },
+            { "CharacterInfoMenu.skillInfoButtons", 3 },
+            { "CharacterInfoMenu.arsenalLoadoutButtons", 3 },
+            { "DailyQuestWidget.resources", 2 },
+            { "BoxInventoryWidget.boxWidgets", 4 },
+            { "ChatMenu.chatChannelButtons", 2 },
+            { "OpenGachaMenu.prizeContainers", 2 },
+            { "OpenGachaMenu.skinPrizeWidgets", 2 },
+            { "OpenGachaMenu.cardPrizeWidgets", 2 },
+            { "OpenGachaMenu.resourcePrizeWidgets", 2 },
+            { "OpenGachaMenu.characterPrizeWidgets", 2 },
+        };
+
+        /// <summary>
+        /// The children (script.field) that the code asks for their Canvas.
+        /// </summary>
+        private static readonly HashSet<string> Canvases = new HashSet<string>
+        {
+            "FinishBattleMenu.effectResultLabel", "FinishBattleMenu.resultContainer",
+        };
+
+        /// <summary>
+        /// The children (script.field) the prefab keeps hidden: their Show turns them on and nothing
+        /// shows them.
+        /// </summary>
+        private static readonly HashSet<string> Hidden = new HashSet<string>
+        {
+            "PromoGalleryWidget.boxGalleryWidget",
         };
 
         private static int Count(FieldInfo field)
@@ -120,6 +246,10 @@ namespace Zaltanix.Host
                     list.Add(Make(type.GetGenericArguments()[0], name + i, parent, depth));
                 }
                 return list;
+            }
+            if (type == typeof(AnimationCurve))
+            {
+                return new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
             }
             if (depth == 0 || typeof(BasicMenu).IsAssignableFrom(type))
             {

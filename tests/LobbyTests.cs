@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 using Zaltanix.GameServer;
 using Zaltanix.Host;
@@ -323,6 +324,51 @@ namespace Zaltanix.Tests
                 Assert.Equal("Ranger#" + account.Id, account.Nick);
                 Assert.Equal(account.Nick, Object.FindObjectOfType<zaltanix.corebase.user.UserController>().View.Model.nick.Value);
             }
+        }
+
+        /// <summary>
+        /// Each live button of the lobby's screens pressed as a player presses it, back in the
+        /// lobby each time: the screens it leads to open, and none throws.
+        /// </summary>
+        [Fact]
+        public void TheLobbysButtonsOpenItsScreensAndNoneThrows()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                Lobby(sandbox, data => { });
+                var thrown = new List<string>();
+                Application.LogCallback record = (message, trace, type) =>
+                {
+                    if (type == LogType.Exception) thrown.Add(message + trace);
+                };
+                Application.logMessageReceived += record;
+                var opened = new HashSet<string>();
+                for (int i = 0; ; i++)
+                {
+                    Object.FindObjectOfType<MenuController>().CloseAllPopups();
+                    Visible().Where(m => !new[] { "MainMenu", "TopWidgetBar", "SideWidgetBar" }.Contains(m.name)).ToList().ForEach(m => m.HideNow());
+                    Scenes.ShowLobby();
+                    List<BasicMenu> before = Visible();
+                    List<Button> buttons = before.SelectMany(m => m.GetComponentsInChildren<Button>(false)).Where(b => b.IsActive() && b.IsInteractable()).ToList();
+                    if (i >= buttons.Count)
+                    {
+                        break;
+                    }
+                    buttons[i].onClick.Invoke();
+                    Loop.RunUntil(() => false, 0.2f);
+                    opened.UnionWith(Visible().Except(before).Select(m => m.name));
+                }
+                Application.logMessageReceived -= record;
+
+                Assert.Empty(thrown);
+                Assert.Subset(opened, new HashSet<string> { "PlayMenu", "SeasonRewardsInfoPopup", "ShopMenu", "CollectionMenu",
+                    "ChallengesMenu", "ChatMenu", "RankingMenu", "SettingsPopup", "OpenGachaMenu" });
+            }
+        }
+
+        private static List<BasicMenu> Visible()
+        {
+            return Object.FindObjectsOfType<BasicMenu>().Where(m => m.isVisible && m.gameObject.activeInHierarchy).OrderBy(m => m.name).ToList();
         }
 
         /// <summary>

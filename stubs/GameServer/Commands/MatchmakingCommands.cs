@@ -7,7 +7,7 @@
 // it up by its template's ExperienceRequired, gold (10 for each team it placed level with or above,
 // 2 a kill) and, for a win, the chest of the arena its elo was in: the first chest template whose
 // gacha has a view for the arena's variant (or a lower one). Kills count as far as they were
-// reported. The reply holds the player and the game data that changed.
+// reported. The reply holds the player, the rankings and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -127,6 +127,7 @@ namespace Zaltanix.GameServer.Commands
                 { "victoryChest", victoryChest },
                 { "goldEarned", goldEarned },
                 { "player", account.ToPlayer() },
+                { "rankingData", RankingCommands.RankingData(request) },
                 { "dynamicData", new Dictionary<string, object>
                     {
                         { "players", data.players },
