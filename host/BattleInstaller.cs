@@ -16,7 +16,6 @@ namespace Zaltanix.Host
         public LobbySystem lobbySystem;
         public MasterClientSystem masterClientSystem;
         public MatchmakingController matchmakingController;
-        public RealtimeNetworkController realtimeNetworkController;
 
         public override void InstallBindings()
         {
@@ -50,7 +49,6 @@ namespace Zaltanix.Host
             Container.Bind<LobbySystem>().FromInstance(lobbySystem).AsSingle();
             Container.Bind<MasterClientSystem>().FromInstance(masterClientSystem).AsSingle();
             Container.Bind<MatchmakingController>().FromInstance(matchmakingController).AsSingle();
-            Container.Bind<RealtimeNetworkController>().FromInstance(realtimeNetworkController).AsSingle();
 
             Container.Bind<CallBattleStart>();
             Container.Bind<CallBattleEnd>();

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UniRx;
@@ -6,14 +5,15 @@ using UnityEngine;
 using zaltanix.killshow;
 using CharacterController = zaltanix.killshow.CharacterController;
 using Zenject;
+using zaltanix.ui;
 
 namespace Zaltanix.Host
 {
     /// <summary>
-    /// Plays the local player's part in the battle's scene, through the calls its screens make
-    /// (the play button, the lobby, character selection, the loading and battle screens) and the
-    /// joysticks: it fights the closest enemy it sees with its weapon, or walks to the middle of
-    /// the map. The battle's progress and end go to the log.
+    /// Plays the local player's part in the battle once the screens (the lobby, character
+    /// selection, loading) have taken it there: on the battle screen it presses the skills' and
+    /// cards' buttons and moves the joysticks, fighting the closest enemy it sees, or walks to the
+    /// middle of the map. The screens shown, the battle's progress and its end go to the log.
     /// </summary>
     public class BattlePlayer : MonoBehaviour
     {
@@ -26,21 +26,15 @@ namespace Zaltanix.Host
         [Inject]
         private BattleConfig _battleConfig;
         [Inject]
-        private MasterClientSystem _masterClientSystem;
-        [Inject]
         private InputSystem _inputSystem;
         [Inject]
         private GameController _gameController;
         [Inject]
         private GoalSystem _goalSystem;
+        [Inject]
+        private MenuProvider _menuProvider;
         [Inject(Id = "localplayer")]
         private GameDynamicModel _playerData;
-
-        /// <summary>
-        /// The character and cards the player takes.
-        /// </summary>
-        public string characterId = "blaze";
-        public string[] arsenal = { "explosive_grenade", "heal_small" };
 
         /// <summary>
         /// Whether it moves and shoots once the match started.
@@ -58,42 +52,31 @@ namespace Zaltanix.Host
 
         private readonly HashSet<RoomPlayerModel> _dead = new HashSet<RoomPlayerModel>();
 
-        private void Start()
-        {
-            _lobbySystem.closeLobbyCallback = () => _lobbySystem.SetPlayerLobbyStep(LobbySystem.eLobbyStep.LOBBY_READY);
-            _lobbySystem.startCharacterSelectionCallback = () =>
-            {
-                _lobbySystem.SetPlayerCharacter(characterId, arsenal);
-                _lobbySystem.SetPlayerLobbyStep(LobbySystem.eLobbyStep.CHARACTER_READY);
-            };
-            _lobbySystem.loadMatchCallback = () =>
-            {
-                _lobbySystem.InitializeLocalRoomPlayer();
-                _lobbySystem.SendCallBattleStart();
-                _lobbySystem.SetPlayerLobbyStep(LobbySystem.eLobbyStep.MATCH_LOADED);
-            };
-            _lobbySystem.matchLoadedCallback = () => StartCoroutine(ReadyMatch());
-            _lobbySystem.showMapCallback = () => _battleController.StartBattle();
-            _lobbySystem.startMatchCallback = StartMatch;
+        private readonly HashSet<string> _screensSeen = new HashSet<string>();
 
-            _matchmakingController.waitMatchamakingHandler.Connect();
-            Debug.Log("#battle# looking for a " + _battleConfig.gameModeId + " battle");
+        private static readonly string[] Screens = { "LobbyMenu", "SelectCharacterMenu", "BattleLoadingMenu", "BattleMenu" };
+
+        private BattleMenu _battleMenu;
+
+        /// <summary>
+        /// The button the player's finger holds down, if any.
+        /// </summary>
+        private BattleSkillWidget _held;
+
+        private void ReportScreens()
+        {
+            foreach (string screen in Screens)
+            {
+                BasicMenu menu = _menuProvider.GetMenuNow<BasicMenu>(screen);
+                if (menu != null && menu.isVisible && _screensSeen.Add(screen))
+                {
+                    Debug.Log("#battle# the " + screen + " screen shows");
+                }
+            }
         }
 
-        private IEnumerator ReadyMatch()
+        private void ReportPlayers()
         {
-            while (_battleConfig.battleStartDataReceived == BattleConfig.eDataStatus.WAITING)
-            {
-                yield return null;
-            }
-            if (_battleConfig.battleStartDataReceived != BattleConfig.eDataStatus.SUCCESS)
-            {
-                Debug.LogError("#battle# the server did not start the battle");
-                isBattleOver = true;
-                yield break;
-            }
-            _battleController.InitializeBattle();
-            _lobbySystem.SetPlayerLobbyStep(LobbySystem.eLobbyStep.MATCH_READY);
             foreach (TeamModel team in _lobbySystem.model.teams)
             {
                 foreach (RoomPlayerModel player in team.players)
@@ -111,12 +94,8 @@ namespace Zaltanix.Host
 
         private void StartMatch()
         {
-            _battleController.mapController.startMatchColliders.SetActive(false);
-            if (_masterClientSystem.wasMasterClient)
-            {
-                _masterClientSystem.EnableAI();
-            }
             isMatchStarted = true;
+            ReportPlayers();
             Debug.Log("#battle# the match starts");
             foreach (RoomPlayerModel player in _lobbySystem.model.playersByRoomPlayerId.Values)
             {
@@ -140,7 +119,13 @@ namespace Zaltanix.Host
 
         private void Update()
         {
-            if (isBattleOver || !_battleController.isBattleRunning)
+            ReportScreens();
+            _battleMenu = _battleMenu ?? _menuProvider.GetMenuNow<BattleMenu>("BattleMenu");
+            if (!isMatchStarted && _battleMenu != null && _battleMenu.isMatchStarted)
+            {
+                StartMatch();
+            }
+            if (isBattleOver || !isMatchStarted || !_battleController.isBattleRunning)
             {
                 return;
             }
@@ -185,16 +170,19 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// Walks toward the closest enemy in sight until it is in the weapon's range, and holds
-        /// the weapon's aim on it; with none in sight, walks to the middle.
+        /// On the battle screen, as a player's fingers do: the move joystick walks toward the
+        /// closest enemy in sight until it is in the weapon's range, or to the middle; a tap on a
+        /// ready skill's button (the ultimate, the basic skill, the cards) uses it on the closest
+        /// enemy in its range (a card with no range once hurt); the weapon's button is held down
+        /// with the aim joystick on the enemy while it is in range.
         /// </summary>
         private void Fight()
         {
             CharacterController character = _inputSystem.localCharacter;
             if (character == null || character.entityController.model.state.GetActive(EEntityState.Dead))
             {
-                _gameController.moveJoystick.StopSwipe();
-                _gameController.aimJoystick.StopSwipe();
+                Release();
+                _battleMenu.OnMoveJoystickPointerUp();
                 return;
             }
             AttackModel attack = _inputSystem.localCharacterAttackModel;
@@ -205,33 +193,60 @@ namespace Zaltanix.Host
             toTarget.y = 0f;
             float range = attack.weaponSkill.GetRange();
             bool inRange = enemy != null && toTarget.magnitude <= range * 0.9f;
+            HealthModel health = character.entityController.entityReferences.healthController.model;
+            bool hurt = health.currentHpStat.GetCurrentValue() < health.maxHpStat.GetCurrentValue() * 0.6f;
 
-            SkillModel basic = character.entityController.model.skillModels[(int)ESkillType.Basic];
-            if (enemy != null && toTarget.magnitude <= basic.GetRange() && basic.cooldownLeft.Value <= 0f && !attack.isCastingAttack)
+            if (!attack.isCastingAttack)
             {
-                // A tap on the basic skill's button: it goes toward the closest enemy.
-                basic.doAutoAim = true;
-                attack.selectedSkill = basic;
-                attack.aiModel.attackState = EAttackInputState.Tap;
-                return;
+                foreach (BattleSkillWidget widget in new[] { _battleMenu.ultimateSkillWidget, _battleMenu.skillWidgets[0] }.Concat(_battleMenu.arsenalCardWidgets))
+                {
+                    SkillModel skill = widget.skillModel;
+                    if (skill == null || !(skill.GetRange() > 0f ? enemy != null && toTarget.magnitude <= skill.GetRange() : hurt))
+                    {
+                        continue;
+                    }
+                    Release();
+                    widget.OnButtonPointerDown(null);
+                    if (attack.selectedSkill == skill)
+                    {
+                        widget.OnButtonPointerUp();
+                        return;
+                    }
+                    widget.OnButtonPointerUp();
+                }
             }
 
             Vector3 move = inRange || toTarget.magnitude < 1f ? Vector3.zero : toTarget.normalized;
-            _gameController.moveJoystick.StartSwipe(null);
+            if (!_gameController.moveJoystick.isSwiping)
+            {
+                _battleMenu.OnMoveJoystickPointerDown(null);
+            }
             _gameController.moveJoystick.axis = new Vector2(move.x, move.z);
 
             if (inRange)
             {
-                attack.selectedSkill = attack.weaponSkill;
-                _gameController.aimJoystick.StartSwipe(Vector3.zero, null);
+                if (_held == null)
+                {
+                    _held = _battleMenu.weaponSkillWidget;
+                    _held.OnButtonPointerDown(null);
+                }
                 _gameController.aimJoystick.axis = new Vector2(toTarget.x, toTarget.z).normalized;
             }
-            else if (_gameController.aimJoystick.isSwiping)
+            else
             {
-                // Lifting the finger off the weapon's button.
-                _gameController.aimJoystick.StopSwipe();
-                attack.aiModel.attackState = EAttackInputState.Tap;
-                attack.selectedSkill = null;
+                Release();
+            }
+        }
+
+        /// <summary>
+        /// Lifts the finger off the weapon's button.
+        /// </summary>
+        private void Release()
+        {
+            if (_held != null)
+            {
+                _held.OnButtonPointerUp();
+                _held = null;
             }
         }
 

@@ -8,9 +8,13 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using BehaviorDesigner.Runtime;
+using DoozyUI;
 using FMODUnity;
 using zaltanix.killshow;
 using Zenject;
+using zaltanix.corebase.user;
+using zaltanix.coreserver.controllers;
+using Object = UnityEngine.Object;
 using CharacterController = zaltanix.killshow.CharacterController;
 
 namespace Zaltanix.Host
@@ -50,24 +54,71 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// Boots, goes to the battle's scene and has the player look for a battle. Null when the
-        /// boot does not complete.
+        /// Boots and takes the first commit's TestController's way into a match of the game mode
+        /// (the kernel enters the game's scene, the matchmaking popup, the lobby's enter button,
+        /// the first character and its select button, the loading screen); the player plays its
+        /// part in the game's scene once it is there. Null when the boot does not complete.
         /// </summary>
-        public static BattlePlayer Start()
+        public static BattlePlayer Start(string gameModeId = GameModeId)
+        {
+            if (!Boot())
+            {
+                return null;
+            }
+            TestController test = Test();
+            test.StartCoroutine(test.DoStartTest("ArenaMap", gameModeId, true));
+            if (!Play(() => Object.FindObjectOfType<BattleInstaller>() != null, 10f))
+            {
+                Console.WriteLine("#host# the game's scene was not entered");
+                return null;
+            }
+            var player = new GameObject("BattlePlayer").AddComponent<BattlePlayer>();
+            Object.FindObjectOfType<BattleInstaller>().GetComponent<SceneContext>().Container.InjectGameObject(player.gameObject);
+            return player;
+        }
+
+        /// <summary>
+        /// Boots (false when the boot does not complete); the player has a nick, and the game's
+        /// scene is built once the kernel enters it.
+        /// </summary>
+        public static bool Boot()
         {
             var boot = Scenes.Boot();
             if (!Loop.RunUntil(() => boot.bootCompleted, 60f))
             {
                 Console.WriteLine("#host# boot did not complete");
-                return null;
+                return false;
             }
-            // The game leaves the lobby's scene for the battle's.
-            SceneManager.LoadScene("Battle");
-            PlayerLoop.RunFrame(FrameTime);
-            SceneContext context = Build();
-            var player = new GameObject("BattlePlayer").AddComponent<BattlePlayer>();
-            context.Run();
-            return player;
+            Nick();
+            LobbyScene.BuildWhenEntered();
+            return true;
+        }
+
+        /// <summary>
+        /// A new player (a guest) first chooses its nick, as the game asks it to before it plays.
+        /// </summary>
+        private static void Nick()
+        {
+            UserModel user = ProjectContext.Instance.Container.Resolve<UserModel>("localplayer");
+            if (user.nick.Value == UIUtil.GUEST_NICK)
+            {
+                var calls = (CallUserController)ProjectContext.Instance.Container.Resolve<ICallUserController>();
+                calls.ChangeNick("player" + user.id_user, () => { });
+                Play(() => user.nick.Value != UIUtil.GUEST_NICK, 10f);
+            }
+        }
+
+        /// <summary>
+        /// The battle scene's TestController, as the scene keeps it: it starts when told to.
+        /// </summary>
+        public static TestController Test()
+        {
+            var go = new GameObject("TestController");
+            go.SetActive(false);
+            var test = go.AddComponent<TestController>();
+            test.shouldAutoStart = false;
+            go.SetActive(true);
+            return test;
         }
 
         public const float FrameTime = 1f / 30f;
@@ -111,27 +162,28 @@ namespace Zaltanix.Host
             gameController.battleCanvasRect = canvas.GetComponent<RectTransform>();
             gameController.battleCanvasRect.sizeDelta = new Vector2(1280f, 720f);
             gameController.uiBackground = Child(gameController, "UIBackground");
+            gameController.uiBackground.AddComponent<RectTransform>();
             gameController.grayUIMaterial = new Material((Shader)null) { name = "GrayUI" };
             gameController.moveJoystick = Child(gameController, "MoveJoystick").AddComponent<ETCJoystickWithArea>();
             gameController.aimJoystick = Child(gameController, "AimJoystick").AddComponent<ETCJoystickSwap>();
+            // Its frame, which the battle's menu colours by what the aim does.
+            gameController.aimJoystick.gameObject.AddComponent<Image>();
 
             new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
             gameController.openGachaMenuCameraWidget = Prefabs.Build<OpenGachaMenuCameraWidget>("OpenGachaMenuCamera");
             gameController.openGachaMenuCameraWidget.transform.SetParent(gameController.transform, false);
+            gameController.characterPreviewMenuCameraWidgets = new[] { CharacterPreviewCameras(gameController) };
+            BattleLoadingScreen(gameController);
             var widgetPool = new GameObject("WidgetPool").AddComponent<WidgetPool>();
             widgetPool.canvas = gameController.battleCanvasRect;
 
             var battleController = new GameObject("BattleController").AddComponent<BattleController>();
             battleController.mapController = BuildMap();
-            var followRig = new GameObject("CameraRig");
-            followRig.transform.rotation = gameController.gameCamera.transform.rotation;
-            battleController.smoothFollow = followRig.AddComponent<SmoothFollowing>();
-            battleController.smoothFollow.targetToMove = followRig.transform;
+            // The game camera follows the local character.
+            battleController.smoothFollow = gameController.gameCamera.gameObject.AddComponent<SmoothFollowing>();
+            battleController.smoothFollow.targetToMove = gameController.gameCamera.transform;
             battleController.smoothFollow.distanceToTarget = 15f;
             battleController.smoothFollow.smoothTime = 0.2f;
-
-            var realtime = new GameObject("RealtimeNetworkController").AddComponent<RealtimeNetworkController>();
-            realtime.realtimeSettings = ScriptableObject.CreateInstance<RealtimeSettings>();
 
             var context = new GameObject("SceneContext").AddComponent<SceneContext>();
             var installer = context.gameObject.AddComponent<BattleInstaller>();
@@ -142,12 +194,44 @@ namespace Zaltanix.Host
             installer.masterClientSystem = WithView<MasterClientSystem>("MasterClientSystem");
             installer.matchmakingController = new GameObject("MatchmakingController").AddComponent<MatchmakingController>();
             installer.matchmakingController.gameModeId = GameModeId;
-            installer.realtimeNetworkController = realtime;
             context.Installers.Add(installer);
             var ui = context.gameObject.AddComponent<UIInstaller>();
             Scenes.UI(ui);
             context.Installers.Add(ui);
             return context;
+        }
+
+        /// <summary>
+        /// The cameras that show a character in the menus' previews: one per character of the game, hidden until a menu shows them.
+        /// </summary>
+        private static CharacterPreviewMenuCamerasWidget CharacterPreviewCameras(GameController gameController)
+        {
+            GameObject go = Child(gameController, "CharacterPreviewMenuCameras");
+            var cameras = go.AddComponent<CharacterPreviewMenuCamerasWidget>();
+            var characters = new List<CharacterPreviewCameraWidget>();
+            foreach (string templateId in ProjectContext.Instance.Container.Resolve<GameStaticModel>().characters.Keys)
+            {
+                var camera = Prefabs.Build<CharacterPreviewCameraWidget>(templateId + "PreviewCamera");
+                camera.transform.SetParent(go.transform, false);
+                camera.characterTemplateId = templateId;
+                characters.Add(camera);
+            }
+            cameras.cameraWidgets = characters.ToArray();
+            cameras.Hide();
+            return cameras;
+        }
+
+        /// <summary>
+        /// The screen the kernel shows while it enters the battle's map, hidden: as it shows, it
+        /// shows the battle's loading menu.
+        /// </summary>
+        private static void BattleLoadingScreen(GameController gameController)
+        {
+            GameObject go = Child(gameController, "BattleLoadingScreen");
+            var element = go.AddComponent<UIElement>();
+            element.elementName = "BattleLoadingScreen";
+            element.onInAnimationsStart.AddListener(go.AddComponent<BattleLoadingScreen>().OnBattleInAnimationStart);
+            element.Hide();
         }
 
         private static T WithView<T>(string name) where T : Component
@@ -198,6 +282,12 @@ namespace Zaltanix.Host
                     ultimateSpawns = new[] { Point(map, "Ultimate", new Vector3(5f, 0f, -3f), Quaternion.identity) },
                     supplyDropSpawns = new[] { Point(map, "SupplyDrop", Vector3.zero, Quaternion.identity) },
                     deathAreaCenters = new[] { Point(map, "DeathAreaCenter", Vector3.zero, Quaternion.identity) }
+                },
+                // The test mode that the preview plays: one player, at the first team's spawn.
+                new MapGameModeModel
+                {
+                    gameModeId = "test", teamSpawns = new[] { teamSpawns[0] }, healthSpawns = new Transform[0], speedSpawns = new Transform[0],
+                    ultimateSpawns = new Transform[0], supplyDropSpawns = new Transform[0], deathAreaCenters = new Transform[0]
                 }
             };
             map.terrainObstacles = new[]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using zaltanix.killshow;
@@ -37,7 +38,34 @@ namespace Zaltanix.Host
         {
             SceneManager.LoadScene("Game");
             PlayerLoop.RunFrame(BattleScene.FrameTime);
+            SceneContext context = Build();
+            Object.FindObjectOfType<SceneController>().enterTasks.StartTasks();
+            return context;
+        }
 
+        /// <summary>
+        /// Builds the game's scene once the kernel enters it (from the boot's scene, as the first
+        /// commit's TestController does); the kernel runs its enter tasks.
+        /// </summary>
+        public static void BuildWhenEntered()
+        {
+            UnityAction<Scene, LoadSceneMode> build = null;
+            build = (scene, mode) =>
+            {
+                if (scene.name == "Game")
+                {
+                    SceneManager.sceneLoaded -= build;
+                    Build();
+                }
+            };
+            SceneManager.sceneLoaded += build;
+        }
+
+        /// <summary>
+        /// The objects and the context of the game's scene, run.
+        /// </summary>
+        private static SceneContext Build()
+        {
             SceneContext context = BattleScene.Build();
             Scenes.AddInstaller<ShopInstaller>(context);
             Scenes.AddInstaller<PartyInstaller>(context);
@@ -47,7 +75,6 @@ namespace Zaltanix.Host
             controller.enterTasks = new GameObject("EnterTasks").AddComponent<TaskManager>();
             context.GetComponent<BattleInstaller>().gameController.gameCamera.tag = "MainCamera";
             context.Run();
-            controller.enterTasks.StartTasks();
             return context;
         }
 

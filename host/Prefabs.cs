@@ -77,6 +77,10 @@ namespace Zaltanix.Host
                         {
                             built.AddComponent<Canvas>();
                         }
+                        if (built != null && Images.Contains(type.Name + "." + field.Name))
+                        {
+                            built.AddComponent<Image>();
+                        }
                         if (built != null && Hidden.Contains(type.Name + "." + field.Name))
                         {
                             built.SetActive(false);
@@ -202,6 +206,15 @@ namespace Zaltanix.Host
             { "OpenGachaMenu.cardPrizeWidgets", 2 },
             { "OpenGachaMenu.resourcePrizeWidgets", 2 },
             { "OpenGachaMenu.characterPrizeWidgets", 2 },
+            { "LobbyMenu.playerWidgets", 6 },
+            { "SelectCharacterRowCellView.characterWidgets", 3 },
+            { "SelectCharacterMenu.teamCharacterWidgets", 2 },
+            { "BattleLoadingMenu.teamWidgets", 3 },
+            { "LoadingTeamWidget.teamCharacterWidgets", 2 },
+            { "BattleMenu.skillWidgets", 1 },
+            { "BattleMenu.arsenalCardWidgets", 2 },
+            { "BattleMenu.latencyIcons", 3 },
+            { "BattleMenu.characterStatusWidgets", 2 },
         };
 
         /// <summary>
@@ -213,12 +226,21 @@ namespace Zaltanix.Host
         };
 
         /// <summary>
+        /// The children (script.field) that the code asks for their Image.
+        /// </summary>
+        private static readonly HashSet<string> Images = new HashSet<string>
+        {
+            "SelectCharacterMenu.selectorTransform",
+        };
+
+        /// <summary>
         /// The children (script.field) the prefab keeps hidden: their Show turns them on and nothing
         /// shows them.
         /// </summary>
         private static readonly HashSet<string> Hidden = new HashSet<string>
         {
             "PromoGalleryWidget.boxGalleryWidget",
+            "PreviewPopup.previewCharactersScroller", "PreviewPopup.previewActionsScroller", "PreviewPopup.previewArsenalScroller",
         };
 
         private static int Count(FieldInfo field)

@@ -81,6 +81,7 @@ namespace Zaltanix.Host
         {
             { "Battle", BattleScene.Run },
             { "Tutorial", TutorialScene.Run },
+            { "Preview", PreviewScene.Run },
         };
 
         /// <summary>
@@ -320,6 +321,8 @@ namespace Zaltanix.Host
             }
             var installer = project.gameObject.AddComponent<ProjectInstaller>();
             installer.pooledByTypeController = Child(project, "PooledByTypeController").AddComponent<PooledByTypeController>();
+            installer.realtimeNetworkController = Child(project, "RealtimeNetworkController").AddComponent<RealtimeNetworkController>();
+            installer.realtimeNetworkController.realtimeSettings = ScriptableObject.CreateInstance<RealtimeSettings>();
             project.Installers.Add(installer);
         }
 

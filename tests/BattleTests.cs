@@ -27,8 +27,7 @@ namespace Zaltanix.Tests
                 Application.LogCallback record = (message, trace, type) =>
                 {
                     log.Add(message);
-                    // Up to the finish screen, whose placeholder prefab the screens' work completes.
-                    if (type == LogType.Exception && !log.Contains("[MenuController] main menu shown: FinishBattleMenu"))
+                    if (type == LogType.Exception)
                     {
                         exceptions.Add(message + "\n" + trace);
                     }
@@ -47,6 +46,7 @@ namespace Zaltanix.Tests
                 // Both sides fight: damage is dealt, a bot kills, the player uses its skills.
                 Assert.True(health.Sum(h => h.maxHpStat.GetCurrentValue() - h.currentHpStat.GetCurrentValue()) > 0f);
                 Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));
+                Assert.Contains(log, line => line.StartsWith(localName + " uses Arsenal "));
                 Assert.Contains(log, line => line.StartsWith(localName + " uses "));
                 Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
                 FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
@@ -257,11 +257,6 @@ namespace Zaltanix.Tests
             {
                 EntityModel local = StartMatch();
                 var menus = Object.FindObjectOfType<zaltanix.ui.MenuProvider>();
-                var battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
-                // The widget the battle menu's layout holds for the basic skill.
-                battleMenu.skillWidgets = new[] { Prefabs.Build<BattleSkillWidget>("SkillWidget") };
-                Container.InjectGameObject(battleMenu.skillWidgets[0].gameObject);
-                Object.FindObjectOfType<zaltanix.ui.MenuController>().ShowMainMenu(battleMenu, true);
                 var input = Get<InputSystem>();
                 CharacterModel before = input.localCharacter.model;
                 MeshController oldMesh = local.controller.meshController;
@@ -279,7 +274,8 @@ namespace Zaltanix.Tests
                 AttackModel attack = input.localCharacterAttackModel;
                 Assert.Same(local.skillModels[0], attack.weaponSkill);
                 Assert.Equal(attack.weaponSkill.GetStatValue(ESkillStat.Resource), attack.ammoLeft.Value);
-                Assert.Equal(before.arsenalCards.Select(card => card.templateId), local.skillModels.Skip(3).Select(skill => skill.templateId));
+                // The battle takes the arsenal's first two cards.
+                Assert.Equal(before.arsenalCards.Take(2).Select(card => card.templateId), local.skillModels.Skip(3).Select(skill => skill.templateId));
                 MeshController newMesh = local.controller.meshController;
                 Assert.NotSame(oldMesh, newMesh);
                 Assert.False(oldMesh.gameObject.activeSelf);
@@ -318,7 +314,9 @@ namespace Zaltanix.Tests
             player.fights = false;
             if (arsenal.Length > 0)
             {
-                player.arsenal = arsenal;
+                // The cards the character the player picks takes to the battle.
+                var data = ProjectContext.Instance.Container.Resolve<GameDynamicModel>("localplayer");
+                ((CharacterDynamicModel)data.GetCharacter("blaze")).arsenal = arsenal.ToList();
             }
             Assert.True(BattleScene.Play(() => player.isMatchStarted, 30f));
             Get<AISystem>().DisableAll();

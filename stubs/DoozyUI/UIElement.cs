@@ -2,7 +2,8 @@
 // whole. There are no show and hide animations: Show turns the object on at once, Hide turns it
 // off (unless told not to). Elements are found by name through UIManager once they have awoken.
 // The animation events that a scene wires to an element are raised where the animations would
-// run: onInAnimationsStart as it is shown, onOutAnimationsFinish once it is hidden.
+// run: onInAnimationsStart as it is shown (also when a hidden element's object is switched on),
+// onOutAnimationsFinish once it is hidden.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -25,6 +26,14 @@ namespace DoozyUI
         {
             isVisible = true;
             s_Awake.Add(this);
+        }
+
+        private void OnEnable()
+        {
+            if (!isVisible)
+            {
+                Show();
+            }
         }
 
         private void OnDestroy()

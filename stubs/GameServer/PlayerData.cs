@@ -79,7 +79,7 @@ namespace Zaltanix.GameServer
 
         /// <summary>
         /// A new player's data: its record under the account's id, and each initial inventory,
-        /// character, card and free chest under its template's id; an inventory's initial items fill
+        /// character (its arsenal the initial cards), card and free chest under its template's id; an inventory's initial items fill
         /// its first slots, each stack under its template's id, the inventory's and its slot.
         /// </summary>
         public static PlayerData New(string accountId, StaticData data)
@@ -89,7 +89,7 @@ namespace Zaltanix.GameServer
             player.players[accountId] = new Record { id = accountId, resources = new Dictionary<string, int>(configuration.initial_resources) };
             foreach (string templateId in configuration.initial_characters)
             {
-                player.characters[templateId] = new Character { id = templateId, templateId = templateId };
+                player.characters[templateId] = new Character { id = templateId, templateId = templateId, arsenal = new List<string>(configuration.initial_cards) };
             }
             player.main_player_id = configuration.initial_characters.FirstOrDefault();
             foreach (string templateId in configuration.initial_cards)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using zaltanix.corebase.user;
+using zaltanix.kernel;
 using zaltanix.killshow.api.static_data.model;
 using Zenject;
 
@@ -56,6 +57,8 @@ namespace zaltanix.killshow
         private RealtimeNetworkController _realtimeNetworkController;
         [Inject]
         private DiContainer _container;
+        [Inject]
+        private Kernel _kernel;
 
         public Action<RoomPlayerModel> remotePlayerConnectedCallback;
         public Action<RoomPlayerModel> remotePlayerDisconnectedCallback;
@@ -223,7 +226,17 @@ namespace zaltanix.killshow
 
         private void Update()
         {
-            if (!model.isLobbyInitialized || tutorialRunning || !PhotonNetwork.isMasterClient)
+            if (!model.isLobbyInitialized || tutorialRunning)
+            {
+                return;
+            }
+            // The local player has loaded the match once the kernel has entered its map.
+            if (model.networkRoomLobbyStep == (int)eLobbyStep.MATCH_LOADED && model.localPlayer.lobbyStep.Value < (int)eLobbyStep.MATCH_LOADED
+                && !_kernel.changingMainScene)
+            {
+                SetPlayerLobbyStep(eLobbyStep.MATCH_LOADED);
+            }
+            if (!PhotonNetwork.isMasterClient)
             {
                 return;
             }
@@ -363,7 +376,8 @@ namespace zaltanix.killshow
                 return;
             }
             BotStaticModel bot = _gameStaticModel.GetBot(botId);
-            RoomPlayerModel player = AddPlayer(null, null, bot.name);
+            // Its name in the form of a player's nick, name#id.
+            RoomPlayerModel player = AddPlayer(null, null, bot.name + "#" + bot.id);
             player.isBot = true;
             player.botId = bot.id;
             player.characterLevel = bot.level;

@@ -50,6 +50,8 @@ namespace zaltanix.killshow
 
             foreach (CharacterModel characterModels in _gameDynamicModel.characterWarehouse)
             {
+                if(characterModels.TemplateId == "MAIN_PLAYER")
+                    continue;
                 _characterModels.Add(characterModels);
                 // Owned templates are gathered so the second loop skips them. The set is emptied
                 // afterwards for the next Show.

@@ -54,6 +54,8 @@ namespace zaltanix.killshow
             _characterStaticModels.Clear();
             foreach (var characterModel in _gameDynamicModel.characterWarehouse)
             {
+                // The main player is never offered in the grid, owned or not.
+                if(characterModel.TemplateId == "MAIN_PLAYER") continue;
                 characterModels.Add(characterModel);
                 // Records owned template ids so the static pass below skips characters the player
                 // already has.
@@ -62,7 +64,6 @@ namespace zaltanix.killshow
             foreach (var staticCharacterTemplateId in _gameStaticModel.Characters)
             {
                 if(_usedCharacterTemplateIds.Contains(staticCharacterTemplateId)) continue;
-                // The main player template is never offered in the grid.
                 if(staticCharacterTemplateId == "MAIN_PLAYER") continue;
                 var characterStaticModel = (CharacterStaticModel)_gameStaticModel.GetCharacter(staticCharacterTemplateId);
                 _characterStaticModels.Add(characterStaticModel);

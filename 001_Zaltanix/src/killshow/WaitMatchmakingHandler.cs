@@ -8,7 +8,8 @@ namespace zaltanix.killshow
     /// <summary>
     /// Takes the local player into a battle's room and out of it. Connect readies the battle
     /// (the matchmaking's game mode, the lobby), connects, and joins a random room that passes the
-    /// matchmaking's filters, or makes one; the room's LobbySystem goes on from there.
+    /// matchmaking's filters, or makes one, and loads the room's lobby; the room's LobbySystem goes
+    /// on from there.
     /// </summary>
     public class WaitMatchmakingHandler
     {
@@ -108,6 +109,15 @@ namespace zaltanix.killshow
                 filters[i] = string.Format(matchmaking.lobby_filters[i], properties["C0"], properties["C1"], properties["C2"], properties["C3"], properties["C4"], 1);
             }
             realtime.JoinRandomRoom(roomOptions, typedLobby, filters, null);
+            while (!_controller.lobbySystem.model.isLobbyInitialized)
+            {
+                if (realtime.model.state == RealtimeNetworkModel.EState.DISCONNECTED)
+                {
+                    yield break;
+                }
+                yield return null;
+            }
+            LoadLobby();
         }
     }
 }

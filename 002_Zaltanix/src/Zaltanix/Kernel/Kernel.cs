@@ -13,7 +13,8 @@ namespace zaltanix.kernel
     /// own scene again just unloads it). changingMainScene holds from EnterScene until the change
     /// is done and the new scene's SceneController, if it has one, has run its enter tasks. A
     /// loading screen given to EnterScene is shown for the change and left for the game to hide.
-    /// tasks are the boot's.
+    /// tasks are the boot's. The first scene entered from the boot's scene (build index 0) takes
+    /// its place as the game's own scene.
     /// </summary>
     public class Kernel : MonoBehaviour
     {
@@ -50,7 +51,8 @@ namespace zaltanix.kernel
                 Scene loaded = default(Scene);
                 UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
                 SceneManager.sceneLoaded += onLoaded;
-                SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
+                bool fromBoot = SceneManager.GetActiveScene().buildIndex == 0;
+                SceneManager.LoadScene(sceneIndex, fromBoot ? LoadSceneMode.Single : LoadSceneMode.Additive);
                 while (!loaded.IsValid())
                 {
                     yield return null;
@@ -65,6 +67,10 @@ namespace zaltanix.kernel
                     {
                         yield return null;
                     }
+                }
+                if (fromBoot)
+                {
+                    _entered = null;
                 }
             }
             Debug.Log("[Kernel] main scene: " + currentScene.sceneName + " (" + currentScene.id + ")");
