@@ -6,8 +6,9 @@
 // finishing, 20 for winning, 5 a kill, 1 for each 100 damage, 1 for each 10 seconds), which levels
 // it up by its template's ExperienceRequired, gold (10 for each team it placed level with or above,
 // 2 a kill) and, for a win, the chest of the arena its elo was in: the first chest template whose
-// gacha has a view for the arena's variant (or a lower one). Kills count as far as they were
-// reported. The reply holds the player, the rankings and the game data that changed.
+// gacha has a view for the arena's variant (or a lower one), in the first free of the player's four
+// chest slots (none when they are full). Kills count as far as they were reported. The reply holds
+// the player, the rankings and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,11 @@ namespace Zaltanix.GameServer.Commands
 {
     public static class MatchmakingCommands
     {
+        /// <summary>
+        /// The player's chest slots, whose numbers (from 1) are the chests' ids.
+        /// </summary>
+        public const int ChestSlots = 4;
+
         public static void AddTo(Dictionary<string, Handler> commands)
         {
             commands["Matchmaking/BattleStart"] = BattleStart;
@@ -108,9 +114,9 @@ namespace Zaltanix.GameServer.Commands
             {
                 data.BattlesWon++;
             }
-            if (won && template != null)
+            if (won && template != null && data.playerChests.Count < ChestSlots)
             {
-                victoryChest = "chest_" + battle.Id;
+                victoryChest = Enumerable.Range(1, ChestSlots).Select(slot => slot.ToString()).First(slot => !data.playerChests.ContainsKey(slot));
                 chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template, arena = arena.Key };
             }
 
