@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
@@ -13,7 +14,7 @@ using FMODUnity;
 using zaltanix.killshow;
 using Zenject;
 using zaltanix.corebase.user;
-using zaltanix.coreserver.controllers;
+using zaltanix.ui;
 using Object = UnityEngine.Object;
 using CharacterController = zaltanix.killshow.CharacterController;
 
@@ -21,8 +22,8 @@ namespace Zaltanix.Host
 {
     /// <summary>
     /// The battle's scene, built in code: the objects the scene file would hold (the game and
-    /// battle controllers, the room and network objects, the pools, the map of the Team2v2v2 mode
-    /// with its spawn points and obstacles) and the prefabs the battle takes from Resources (the
+    /// battle controllers, the room objects, the pools, the loading screen, the preview cameras, the
+    /// map of the Team2v2v2 and test modes with its spawn points and obstacles) and the prefabs the battle takes from Resources (the
     /// character entity, its look with the actions it plays, projectiles, effects, aim widgets,
     /// pickups, supply drops and HUD widgets). Nothing is drawn, so the looks have no meshes.
     /// </summary>
@@ -36,8 +37,9 @@ namespace Zaltanix.Host
         public const float MaxBattleTime = 300f;
 
         /// <summary>
-        /// From the start: boots, goes to the battle's scene and plays one battle to its end. The
-        /// log shows how it went; the exit code is 0 once the server answered the battle's end.
+        /// From the start: boots, goes into a match the first commit's way and plays the battle to
+        /// its end. The log shows how it went; the exit code is 0 once the server answered the
+        /// battle's end.
         /// </summary>
         public static int Run()
         {
@@ -95,17 +97,28 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// A new player (a guest) first chooses its nick, as the game asks it to before it plays.
+        /// A new player (a guest) first chooses its nick in the nick popup, as the game asks it to
+        /// before it plays: it types one and presses the popup's accept button.
         /// </summary>
         private static void Nick()
         {
             UserModel user = ProjectContext.Instance.Container.Resolve<UserModel>("localplayer");
             if (user.nick.Value == UIUtil.GUEST_NICK)
             {
-                var calls = (CallUserController)ProjectContext.Instance.Container.Resolve<ICallUserController>();
-                calls.ChangeNick("player" + user.id_user, () => { });
+                var popup = Object.FindObjectOfType<MenuProvider>().GetMenuNow<NickPopup>("NickPopup");
+                popup.Show();
+                popup.inputField.text = "player" + user.id_user;
+                Press(popup, "OnAcceptButtonClick");
                 Play(() => user.nick.Value != UIUtil.GUEST_NICK, 10f);
             }
+        }
+
+        /// <summary>
+        /// A press on the button that calls the script's handler.
+        /// </summary>
+        public static void Press(MonoBehaviour script, string handler)
+        {
+            script.GetComponentsInChildren<PersistentCall>(true).First(call => call.target == script && call.handler == handler).button.onClick.Invoke();
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using zaltanix.killshow;
-using zaltanix.ui;
 using Object = UnityEngine.Object;
 
 namespace Zaltanix.Host
@@ -41,16 +40,16 @@ namespace Zaltanix.Host
             var input = Object.FindObjectOfType<BattleInstaller>().GetComponent<Zenject.SceneContext>().Container.Resolve<InputSystem>();
             string before = input.localCharacter.model.TemplateId;
 
-            Press(popup, "OnCharactersButtonClick");
+            BattleScene.Press(popup, "OnCharactersButtonClick");
             PreviewCellView character = Cells(popup.previewCharactersScroller.enhancedScroller)
                 .First(cell => cell.characterStaticModel.id != before);
-            Press(character, "OnButtonClick");
+            BattleScene.Press(character, "OnButtonClick");
             string after = input.localCharacter.model.TemplateId;
             Debug.Log("#preview# the character: " + before + " -> " + after);
 
-            Press(popup, "OnActionsButtonClick");
+            BattleScene.Press(popup, "OnActionsButtonClick");
             PreviewCellView action = Cells(popup.previewActionsScroller.enhancedScroller).First(cell => cell.actionType == ActionModel.eType.Weapon);
-            Press(action, "OnButtonClick");
+            BattleScene.Press(action, "OnButtonClick");
             BattleScene.Play(() => false, 0.1f);
             AnimationModel animation = input.localCharacter.entityController.entityReferences.animationController.model;
             Debug.Log("#preview# the action playing: " + animation.mainActionModel.type);
@@ -60,14 +59,6 @@ namespace Zaltanix.Host
         private static PreviewCellView[] Cells(EnhancedUI.EnhancedScroller.EnhancedScroller scroller)
         {
             return scroller.activeCellViews.OfType<PreviewCellView>().ToArray();
-        }
-
-        /// <summary>
-        /// A press on the button of the script's handler.
-        /// </summary>
-        private static void Press(MonoBehaviour script, string handler)
-        {
-            script.GetComponentsInChildren<PersistentCall>(true).First(call => call.target == script && call.handler == handler).button.onClick.Invoke();
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Zaltanix.Host
     /// <summary>
     /// With no argument: boots the game, enters the game's scene, shows the lobby and adds the
     /// tutorial (which a new player goes through), and runs frames until standard input closes.
-    /// With the name of a scene to play (Battle, Tutorial): boots and plays it. With a test name (a DynamicTest scene name
+    /// With the name of a scene to play (Battle, Preview, Tutorial): boots and plays it. With a test name (a DynamicTest scene name
     /// or a test class name): runs those integration tests and prints each pass or fail.
     /// </summary>
     public static class Program

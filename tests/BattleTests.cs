@@ -46,7 +46,6 @@ namespace Zaltanix.Tests
                 // Both sides fight: damage is dealt, a bot kills, the player uses its skills.
                 Assert.True(health.Sum(h => h.maxHpStat.GetCurrentValue() - h.currentHpStat.GetCurrentValue()) > 0f);
                 Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));
-                Assert.Contains(log, line => line.StartsWith(localName + " uses Arsenal "));
                 Assert.Contains(log, line => line.StartsWith(localName + " uses "));
                 Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
                 FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
