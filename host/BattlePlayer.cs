@@ -201,18 +201,14 @@ namespace Zaltanix.Host
                 foreach (BattleSkillWidget widget in new[] { _battleMenu.ultimateSkillWidget, _battleMenu.skillWidgets[0] }.Concat(_battleMenu.arsenalCardWidgets))
                 {
                     SkillModel skill = widget.skillModel;
-                    if (skill == null || !(skill.GetRange() > 0f ? enemy != null && toTarget.magnitude <= skill.GetRange() : hurt))
+                    if (skill == null || !Ready(widget, attack) || !(skill.GetRange() > 0f ? enemy != null && toTarget.magnitude <= skill.GetRange() : hurt))
                     {
                         continue;
                     }
                     Release();
                     widget.OnButtonPointerDown(null);
-                    if (attack.selectedSkill == skill)
-                    {
-                        widget.OnButtonPointerUp();
-                        return;
-                    }
                     widget.OnButtonPointerUp();
+                    return;
                 }
             }
 
@@ -236,6 +232,17 @@ namespace Zaltanix.Host
             {
                 Release();
             }
+        }
+
+        /// <summary>
+        /// Whether the button shows its skill ready: off cooldown, a charge left, the ultimate
+        /// charged.
+        /// </summary>
+        private bool Ready(BattleSkillWidget widget, AttackModel attack)
+        {
+            SkillModel skill = widget.skillModel;
+            return widget.isInteractable && skill.cooldownLeft.Value <= 0f && (!skill.requiresCharges || skill.chargesLeft.Value > 0)
+                && (widget != _battleMenu.ultimateSkillWidget || attack.ultimateChargeLeft.Value <= 0f);
         }
 
         /// <summary>

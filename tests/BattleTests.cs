@@ -42,7 +42,7 @@ namespace Zaltanix.Tests
                 Application.logMessageReceived -= record;
 
                 Assert.True(player.hasReply, string.Join("\n", log.Skip(log.Count - 20)));
-                Assert.Empty(exceptions);
+                Assert.True(exceptions.Count == 0, string.Join("\n", exceptions.Take(3)));
                 // Both sides fight: damage is dealt, a bot kills, the player uses its skills.
                 Assert.True(health.Sum(h => h.maxHpStat.GetCurrentValue() - h.currentHpStat.GetCurrentValue()) > 0f);
                 Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));

@@ -8,7 +8,8 @@ namespace zaltanix.killshow
     /// <summary>
     /// The battle's objects by prefab name (projectiles, effects, characters, pickups...): an
     /// object given back waits under the pool, inactive, until the same prefab is asked for again;
-    /// otherwise a new copy is made from the prefab in Resources and injected.
+    /// otherwise a new copy is made from the prefab in Resources and injected. An object of the
+    /// scene given back is switched off.
     /// </summary>
     public class GameObjectPool : MonoBehaviour
     {
@@ -65,11 +66,16 @@ namespace zaltanix.killshow
                 return;
             }
             string prefabName;
-            if (go == null || !_prefabNames.TryGetValue(go, out prefabName))
+            if (go == null)
             {
                 return;
             }
             go.SetActive(false);
+            // An object of the scene's own (a map's obstacle) only goes off.
+            if (!_prefabNames.TryGetValue(go, out prefabName))
+            {
+                return;
+            }
             if (resetParent)
             {
                 go.transform.SetParent(transform, false);
