@@ -201,6 +201,22 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AnObstacleTheGrenadesDestroyLeavesTheMap()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                var grenade = (ExplosiveGrenadeCard)Get<SkillSystem>().GetInitializedSkillUse(Skill(local, "explosive_grenade"));
+                ObstacleController crate = Get<BattleController>().mapController.terrainObstacles.Single(o => o.templateId == "crate");
+
+                grenade.Impact(crate.transform.position);
+                grenade.Impact(crate.transform.position);
+
+                Assert.True(BattleScene.Play(() => !crate.gameObject.activeSelf, 1f));
+            }
+        }
+
+        [Fact]
         public void ASpeedPowerUpSpeedsItsTakerUpForItsDurationOnly()
         {
             using (new ServerSandbox())

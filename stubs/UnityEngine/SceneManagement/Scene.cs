@@ -35,9 +35,10 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.Info(m_Handle)?.Name; }
         }
 
+        /// <summary>Its place among the scenes in build, by its name (-1 when not in the build).</summary>
         public int buildIndex
         {
-            get { return SceneManager.Info(m_Handle)?.BuildIndex ?? -1; }
+            get { return IsValid() ? StandIn.Engine.ScenesInBuild.IndexOf(name) : -1; }
         }
 
         /// <summary>The live root GameObjects of this scene, in creation order.</summary>

@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         internal sealed class SceneInfo
         {
             public string Name;
-            public int BuildIndex;
             public bool Loaded;
         }
 
@@ -37,7 +36,7 @@ namespace UnityEngine.SceneManagement
             s_Scenes.Clear();
             s_Loaded.Clear();
             s_NextHandle = DontDestroyOnLoadHandle;
-            s_Scenes[DontDestroyOnLoadHandle] = new SceneInfo { Name = "DontDestroyOnLoad", BuildIndex = -1, Loaded = true };
+            s_Scenes[DontDestroyOnLoadHandle] = new SceneInfo { Name = "DontDestroyOnLoad", Loaded = true };
             s_Active = AddScene(Engine.ScenesInBuild.Count > 0 ? Engine.ScenesInBuild[0] : "Main");
         }
 
@@ -59,7 +58,7 @@ namespace UnityEngine.SceneManagement
         private static int AddScene(string name)
         {
             int handle = ++s_NextHandle;
-            s_Scenes[handle] = new SceneInfo { Name = name, BuildIndex = Engine.ScenesInBuild.IndexOf(name), Loaded = true };
+            s_Scenes[handle] = new SceneInfo { Name = name, Loaded = true };
             s_Loaded.Add(handle);
             return handle;
         }
