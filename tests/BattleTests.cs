@@ -27,8 +27,7 @@ namespace Zaltanix.Tests
                 Application.LogCallback record = (message, trace, type) =>
                 {
                     log.Add(message);
-                    // Up to the finish screen, whose placeholder prefab the screens' work completes.
-                    if (type == LogType.Exception && !log.Contains("[MenuController] main menu shown: FinishBattleMenu"))
+                    if (type == LogType.Exception)
                     {
                         exceptions.Add(message + "\n" + trace);
                     }
@@ -43,7 +42,7 @@ namespace Zaltanix.Tests
                 Application.logMessageReceived -= record;
 
                 Assert.True(player.hasReply, string.Join("\n", log.Skip(log.Count - 20)));
-                Assert.Empty(exceptions);
+                Assert.True(exceptions.Count == 0, string.Join("\n", exceptions.Take(3)));
                 // Both sides fight: damage is dealt, a bot kills, the player uses its skills.
                 Assert.True(health.Sum(h => h.maxHpStat.GetCurrentValue() - h.currentHpStat.GetCurrentValue()) > 0f);
                 Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));
@@ -202,6 +201,22 @@ namespace Zaltanix.Tests
         }
 
         [Fact]
+        public void AnObstacleTheGrenadesDestroyLeavesTheMap()
+        {
+            using (new ServerSandbox())
+            {
+                EntityModel local = StartMatch();
+                var grenade = (ExplosiveGrenadeCard)Get<SkillSystem>().GetInitializedSkillUse(Skill(local, "explosive_grenade"));
+                ObstacleController crate = Get<BattleController>().mapController.terrainObstacles.Single(o => o.templateId == "crate");
+
+                grenade.Impact(crate.transform.position);
+                grenade.Impact(crate.transform.position);
+
+                Assert.True(BattleScene.Play(() => !crate.gameObject.activeSelf, 1f));
+            }
+        }
+
+        [Fact]
         public void ASpeedPowerUpSpeedsItsTakerUpForItsDurationOnly()
         {
             using (new ServerSandbox())
@@ -257,11 +272,6 @@ namespace Zaltanix.Tests
             {
                 EntityModel local = StartMatch();
                 var menus = Object.FindObjectOfType<zaltanix.ui.MenuProvider>();
-                var battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
-                // The widget the battle menu's layout holds for the basic skill.
-                battleMenu.skillWidgets = new[] { Prefabs.Build<BattleSkillWidget>("SkillWidget") };
-                Container.InjectGameObject(battleMenu.skillWidgets[0].gameObject);
-                Object.FindObjectOfType<zaltanix.ui.MenuController>().ShowMainMenu(battleMenu, true);
                 var input = Get<InputSystem>();
                 CharacterModel before = input.localCharacter.model;
                 MeshController oldMesh = local.controller.meshController;
@@ -279,7 +289,8 @@ namespace Zaltanix.Tests
                 AttackModel attack = input.localCharacterAttackModel;
                 Assert.Same(local.skillModels[0], attack.weaponSkill);
                 Assert.Equal(attack.weaponSkill.GetStatValue(ESkillStat.Resource), attack.ammoLeft.Value);
-                Assert.Equal(before.arsenalCards.Select(card => card.templateId), local.skillModels.Skip(3).Select(skill => skill.templateId));
+                // The battle takes the arsenal's first two cards.
+                Assert.Equal(before.arsenalCards.Take(2).Select(card => card.templateId), local.skillModels.Skip(3).Select(skill => skill.templateId));
                 MeshController newMesh = local.controller.meshController;
                 Assert.NotSame(oldMesh, newMesh);
                 Assert.False(oldMesh.gameObject.activeSelf);
@@ -318,7 +329,9 @@ namespace Zaltanix.Tests
             player.fights = false;
             if (arsenal.Length > 0)
             {
-                player.arsenal = arsenal;
+                // The cards the character the player picks takes to the battle.
+                var data = ProjectContext.Instance.Container.Resolve<GameDynamicModel>("localplayer");
+                ((CharacterDynamicModel)data.GetCharacter("blaze")).arsenal = arsenal.ToList();
             }
             Assert.True(BattleScene.Play(() => player.isMatchStarted, 30f));
             Get<AISystem>().DisableAll();
