@@ -389,8 +389,7 @@ namespace Zaltanix.Tests
         }
 
         /// <summary>
-        /// The screens that the game's code asks the menu provider for by name (the preview popup
-        /// is left out of the build).
+        /// The screens that the game's code asks the menu provider for by name.
         /// </summary>
         private static readonly string[] Screens =
         {
