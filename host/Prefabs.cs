@@ -15,7 +15,8 @@ namespace Zaltanix.Host
     /// <summary>
     /// The game's prefabs are not in the repository: a menu's prefab is built from its script.
     /// Every serialized field that refers to a game object or a component gets a child object of
-    /// the field's name holding that component, itself built the same way a few levels down;
+    /// the field's name holding that component, itself built the same way a few levels down (the
+    /// last level holds the engine's parts, unfilled, and none of the game's widgets);
     /// arrays and lists hold the elements the code reads (Counts); a field typed as a menu is left
     /// to the menu of the scene. Every object is a UI object (a RectTransform); an AnimationCurve is
     /// flat; the buttons call their script's handlers (Wire).
@@ -61,13 +62,17 @@ namespace Zaltanix.Host
 
         private static void Fill(Component component, int depth)
         {
+            if (depth < 0)
+            {
+                return;
+            }
             for (Type type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
                     if (IsSerialized(field) && IsEmpty(field.GetValue(component)))
                     {
-                        object value = Make(field.FieldType, field.Name, component.transform, depth, Count(field));
+                        object value = Make(field.FieldType, field.Name, Parent(component, type.Name + "." + field.Name), depth, Count(field));
                         if (value != null)
                         {
                             field.SetValue(component, value);
@@ -113,8 +118,7 @@ namespace Zaltanix.Host
                 string x = Regex.Match(handler.Name, "^On(\\w*?)(Button)?Click$").Groups[1].Value;
                 string name = x.Length == 0 ? "button" : char.ToLowerInvariant(x[0]) + x.Substring(1) + "Button";
                 object value = Field(component, name) ?? Widgets(component).Select(widget => Field(widget, name)).FirstOrDefault(found => found != null);
-                string holder;
-                Transform parent = Holders.TryGetValue(component.GetType().Name + "." + handler.Name, out holder) ? ((Component)Field(component, holder)).transform : component.transform;
+                Transform parent = Parent(component, component.GetType().Name + "." + handler.Name);
                 GameObject holding = value as GameObject ?? (value as Component)?.gameObject;
                 Button button = holding == null ? (Button)Build(typeof(Button), handler.Name, parent, 0)
                     : holding.GetComponentInChildren<Button>(true) ?? holding.AddComponent<Button>();
@@ -140,13 +144,21 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The widget (script.field) under which the prefab keeps a handler's button that has no
-        /// field: shown with it.
+        /// The object (script.field) under which the prefab keeps a handler's button that has no
+        /// field, or a field's object: shown with it.
         /// </summary>
         private static readonly Dictionary<string, string> Holders = new Dictionary<string, string>
         {
             { "ChatMenu.OnReportPlayerButtonClick", "chatSelectedPlayerWidget" },
+            { "CharacterInfoMenu.buyCharacterButton", "lockedContainer" },
         };
+
+        private static Transform Parent(Component script, string key)
+        {
+            string holder;
+            object held = Holders.TryGetValue(key, out holder) ? Field(script, holder) : null;
+            return (held as GameObject)?.transform ?? (held as Component)?.transform ?? script.transform;
+        }
 
         private static void Call(Button button, Component target, string handler)
         {
@@ -276,7 +288,7 @@ namespace Zaltanix.Host
             {
                 return new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
             }
-            if (depth == 0 || typeof(BasicMenu).IsAssignableFrom(type))
+            if (depth == 0 && type.Assembly == typeof(BasicMenu).Assembly || typeof(BasicMenu).IsAssignableFrom(type))
             {
                 return null;
             }

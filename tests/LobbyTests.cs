@@ -273,6 +273,7 @@ namespace Zaltanix.Tests
                 Assert.Equal("echo", server.characters["echo"].templateId);
                 GameDynamicModel client = lobby.Resolve<GameDynamicModel>("localplayer");
                 Assert.Equal("echo", client.characters["echo"].templateId);
+                Assert.NotNull(lobby.Resolve<zaltanix.killshow.CharacterWarehouse>().Find("echo"));
                 Assert.Equal(gems - offer.price, client.players.Values.Single().resources["gems"]);
             }
         }

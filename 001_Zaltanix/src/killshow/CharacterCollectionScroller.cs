@@ -61,6 +61,7 @@ namespace zaltanix.killshow
             // characters.
             foreach (CharacterModel model in _gameDynamicModel.characterWarehouse)
             {
+                if (model.TemplateId == "MAIN_PLAYER") { continue; }
                 _characterModels.Add(model);
                 _usedCharacterTemplateIds.Add(model.TemplateId);
             }
