@@ -97,10 +97,10 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// Each public On[X][Button]Click() handler of a game script is called by its button: the
-        /// script's field xButton, else that of a widget of the script's; a handler with no such
-        /// field gets a Button child named after it (under the widget Holders names). The device's
-        /// back key is not a button.
+        /// Each public On[X][Button]Click() handler of a game script (and each of Clicks) is called
+        /// by its button: the script's field xButton, else that of a widget of the script's; a
+        /// handler with no such field gets a Button child named after it (under the widget Holders
+        /// names). The device's back key is not a button.
         /// </summary>
         private static void Wire(Component component)
         {
@@ -111,7 +111,8 @@ namespace Zaltanix.Host
             var wired = new HashSet<string> { "OnNativeBackButtonClick" };
             foreach (MethodInfo handler in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (!Regex.IsMatch(handler.Name, "^On\\w*Click\\w*$") || handler.GetParameters().Length > 0 || !wired.Add(handler.Name))
+                bool named = Regex.IsMatch(handler.Name, "^On\\w*Click\\w*$") || Clicks.Contains(component.GetType().Name + "." + handler.Name);
+                if (!named || handler.GetParameters().Length > 0 || !wired.Add(handler.Name))
                 {
                     continue;
                 }
@@ -142,6 +143,14 @@ namespace Zaltanix.Host
                 .Where(IsSerialized).Select(field => field.GetValue(script) as MonoBehaviour)
                 .Where(widget => widget != null && widget.GetType().Assembly == typeof(BasicMenu).Assembly);
         }
+
+        /// <summary>
+        /// The handlers (script.method) a button calls whose name is not On...Click.
+        /// </summary>
+        private static readonly HashSet<string> Clicks = new HashSet<string>
+        {
+            "GalleryBannerWidget.OpenSale",
+        };
 
         /// <summary>
         /// The object (script.field) under which the prefab keeps a handler's button that has no
@@ -216,6 +225,8 @@ namespace Zaltanix.Host
             { "BoxInfoPopup.rewardWidgets", 2 },
             { "BoxInfoPopup.contentWidgets", 3 },
             { "BoxInfoPopup.contentHeroesWidgets", 3 },
+            { "SaleChestWidget.rewardWidgets", 2 },
+            { "SaleChestWidget.contentWidgets", 2 },
             { "OpenGachaMenu.prizeContainers", 2 },
             { "OpenGachaMenu.skinPrizeWidgets", 2 },
             { "OpenGachaMenu.cardPrizeWidgets", 2 },

@@ -39,8 +39,8 @@ namespace zaltanix.killshow
 
 
 		/// <summary>
-		/// Chest contents depend on the arena variant, so the view id is the chest id plus "_" plus
-		/// the variant, e.g. "chest_a" with variant 2 gives "chest_a_2".
+		/// Chest contents depend on the arena variant, so the view id is the chest's gacha plus "_"
+		/// plus the variant, e.g. "chest_a" with variant 2 gives "chest_a_2".
 		/// </summary>
 		void RefreshPrizes()
 		{
@@ -54,7 +54,7 @@ namespace zaltanix.killshow
 			leagueNameLabel.text = Language.Get(arenaStaticModel.id, "ARENAS");
 			
 			int variant = arenaStaticModel.variant;
-			_gachaViewId = _chestId + "_" + variant;
+			_gachaViewId = chestStaticModel.gacha + "_" + variant;
 			_gachaView   = _gameStaticModel.GetGachaView(_gachaViewId);
 			// Without a gacha view the name and league are still shown but the reward widgets keep
 			// their previous state.
