@@ -160,6 +160,7 @@ namespace Zaltanix.Host
         {
             { "ChatMenu.OnReportPlayerButtonClick", "chatSelectedPlayerWidget" },
             { "CharacterInfoMenu.buyCharacterButton", "lockedContainer" },
+            { "OpenGachaMenu.OnOpenButtonClick", "openButtonObject" },
         };
 
         private static Transform Parent(Component script, string key)
