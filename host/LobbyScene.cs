@@ -86,8 +86,8 @@ namespace Zaltanix.Host
         {
             var controller = new GameObject("FlyingResourcesController").AddComponent<FlyingResourcesController>();
             var tween = new GameObject("FlyingResourceTween");
-            tween.SetActive(false);
             controller.tween = tween.AddComponent<KillshowFlyingResourceTween>();
+            Engine.RegisterResource(tween.name, tween);
             controller.resourceFxList = new List<FlyingResourcesController.FlyingResource>();
             foreach (var type in new[] { FlyingResourcesController.FLYING_RESOURCES_TYPE.GOLD, FlyingResourcesController.FLYING_RESOURCES_TYPE.GEMS })
             {
