@@ -8,8 +8,9 @@ namespace Zaltanix.Host
 {
     /// <summary>
     /// The bindings beside DIGameInstaller in the project context: the pooled controllers, which
-    /// the boot initializes once, the realtime network's connection, which outlives the scenes, and what the local player's data asks for (the chests it builds,
-    /// the season rewards its seasons look up).
+    /// the boot initializes once, the realtime network's connection, which outlives the scenes,
+    /// and what the local player's data asks for (the chests it builds, the season rewards its
+    /// seasons look up).
     /// </summary>
     public class ProjectInstaller : MonoInstaller
     {
