@@ -18,8 +18,6 @@ namespace Zaltanix.Host
     public class BattlePlayer : MonoBehaviour
     {
         [Inject]
-        private MatchmakingController _matchmakingController;
-        [Inject]
         private LobbySystem _lobbySystem;
         [Inject]
         private BattleController _battleController;
@@ -33,6 +31,10 @@ namespace Zaltanix.Host
         private GoalSystem _goalSystem;
         [Inject]
         private MenuProvider _menuProvider;
+        [Inject]
+        private MenuController _menuController;
+        [Inject]
+        private zaltanix.kernel.Kernel _kernel;
         [Inject(Id = "localplayer")]
         private GameDynamicModel _playerData;
 
@@ -44,6 +46,11 @@ namespace Zaltanix.Host
         public bool isMatchStarted { get; private set; }
 
         public bool isBattleOver { get; private set; }
+
+        /// <summary>
+        /// True once the screens after the battle took the player back to the game's scene.
+        /// </summary>
+        public bool isBackInLobby { get; private set; }
 
         /// <summary>
         /// True once the server answered the battle's end.
@@ -125,7 +132,12 @@ namespace Zaltanix.Host
             {
                 StartMatch();
             }
-            if (isBattleOver || !isMatchStarted || !_battleController.isBattleRunning)
+            if (isBattleOver)
+            {
+                GoBack();
+                return;
+            }
+            if (!isMatchStarted || !_battleController.isBattleRunning)
             {
                 return;
             }
@@ -133,8 +145,6 @@ namespace Zaltanix.Host
             if (finish != null)
             {
                 Report(finish);
-                _battleController.EndBattle();
-                _matchmakingController.waitMatchamakingHandler.Disconnect();
                 isBattleOver = true;
                 return;
             }
@@ -143,6 +153,63 @@ namespace Zaltanix.Host
             {
                 Fight();
             }
+        }
+
+        /// <summary>
+        /// After the battle, as a player does: on the finish screen the continue button once it
+        /// shows, on the level-up screen its open button, on the gacha menu its close button once
+        /// the prizes are shown; the rating screen takes the player back to the game's scene.
+        /// </summary>
+        private void GoBack()
+        {
+            if (isBackInLobby)
+            {
+                return;
+            }
+            foreach (string screen in After)
+            {
+                BasicMenu menu = _menuProvider.GetMenuNow<BasicMenu>(screen);
+                if (menu != null && menu.isVisible && _screensSeen.Add(screen))
+                {
+                    Debug.Log("#battle# the " + screen + " screen shows");
+                }
+            }
+            Press<FinishBattleMenu>("OnContinueButtonClick", menu => menu.continueButtonGroup.gameObject);
+            Press<LevelUpMenu>("OnOpenButtonClick", menu => menu.rewardsWidget.gameObject);
+            Press<OpenGachaMenu>("OnGachaCloseButtonClick", menu => menu.closeButton.gameObject);
+            if (_screensSeen.Contains("EloChangeMenu") && !_kernel.changingMainScene && _kernel.currentScene.id == 1)
+            {
+                isBackInLobby = true;
+                Debug.Log("#battle# back in the game's scene; the " + string.Join(", ", Visible()) + " screens show");
+            }
+        }
+
+        private static readonly string[] After = { "FinishBattleMenu", "LevelUpMenu", "OpenGachaMenu", "EloChangeMenu" };
+
+        private readonly HashSet<BasicMenu> _pressed = new HashSet<BasicMenu>();
+
+        /// <summary>
+        /// Presses the screen's button once, when the screen is the current one and the part that
+        /// holds the button shows.
+        /// </summary>
+        private void Press<T>(string handler, System.Func<T, GameObject> holder) where T : BasicMenu
+        {
+            T menu = _menuProvider.GetMenuNow<T>(typeof(T).Name);
+            if (menu == null || !menu.isVisible || !holder(menu).activeInHierarchy || _menuController.currentMenu != menu)
+            {
+                _pressed.Remove(menu);
+                return;
+            }
+            if (_pressed.Add(menu))
+            {
+                Debug.Log("#battle# the player presses " + typeof(T).Name + "'s " + handler);
+                BattleScene.Press(menu, handler);
+            }
+        }
+
+        private IEnumerable<string> Visible()
+        {
+            return Object.FindObjectsOfType<BasicMenu>().Where(menu => menu.isVisible).Select(menu => menu.name);
         }
 
         private void ReportDeaths()
@@ -274,8 +341,10 @@ namespace Zaltanix.Host
                 + ", chest " + (reply.victoryChest ?? "none"));
             int gold;
             _playerData.GetPlayer(_playerData.Players.First()).resources.TryGetValue("gold", out gold);
+            var account = (CharacterDynamicModel)_playerData.GetMainCharacter();
             Debug.Log("#battle# the player's data: elo " + finish.previousElo + " -> " + reply.player.elo.Value + ", level " + (finish.previousLevel + 1)
-                + " (xp " + finish.previousExperience + ") -> " + (finish.originalLevel + 1) + " (xp " + finish.originalExperience + "), gold " + gold);
+                + " (xp " + finish.previousExperience + ") -> " + (account.level + 1) + " (xp " + account.xp + "), gold " + gold
+                + (reply.prizes != null ? ", level-up prizes " + string.Join(", ", reply.prizes.Select(prize => prize.value + " " + prize.json)) : ""));
         }
     }
 }

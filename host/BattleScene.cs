@@ -35,9 +35,10 @@ namespace Zaltanix.Host
         public const float MaxBattleTime = 300f;
 
         /// <summary>
-        /// From the start: boots, goes into a match the first commit's way and plays the battle to
-        /// its end. The log shows how it went; the exit code is 0 once the server answered the
-        /// battle's end.
+        /// From the start: boots, goes into a match the first commit's way, plays the battle to its
+        /// end and goes through the screens after it back to the game's scene. The log shows how it
+        /// went; the exit code is 0 once the server answered the battle's end and the player is
+        /// back.
         /// </summary>
         public static int Run()
         {
@@ -50,7 +51,11 @@ namespace Zaltanix.Host
             {
                 Console.WriteLine("#host# the battle did not end");
             }
-            return player.hasReply ? 0 : 1;
+            else if (!Play(() => player.isBackInLobby, 60f))
+            {
+                Console.WriteLine("#host# the screens after the battle did not take the player back");
+            }
+            return player.hasReply && player.isBackInLobby ? 0 : 1;
         }
 
         /// <summary>
@@ -174,6 +179,7 @@ namespace Zaltanix.Host
             gameController.battleCanvasRect.sizeDelta = new Vector2(1280f, 720f);
             gameController.uiBackground = Child(gameController, "UIBackground");
             gameController.uiBackground.AddComponent<RectTransform>();
+            gameController.uiBackground.AddComponent<Image>();
             gameController.grayUIMaterial = new Material((Shader)null) { name = "GrayUI" };
             gameController.moveJoystick = Child(gameController, "MoveJoystick").AddComponent<ETCJoystickWithArea>();
             gameController.aimJoystick = Child(gameController, "AimJoystick").AddComponent<ETCJoystickSwap>();

@@ -73,6 +73,7 @@ namespace Zaltanix.Host
             lobby.flyingResourcesController = FlyingResources();
             var controller = new GameObject("SceneController").AddComponent<SceneController>();
             controller.enterTasks = new GameObject("EnterTasks").AddComponent<TaskManager>();
+            controller.enterTasks.gameObject.AddComponent<TaskShowLobby>();
             context.GetComponent<BattleInstaller>().gameController.gameCamera.tag = "MainCamera";
             context.Run();
             return context;

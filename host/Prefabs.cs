@@ -161,6 +161,9 @@ namespace Zaltanix.Host
             { "ChatMenu.OnReportPlayerButtonClick", "chatSelectedPlayerWidget" },
             { "CharacterInfoMenu.buyCharacterButton", "lockedContainer" },
             { "OpenGachaMenu.OnOpenButtonClick", "openButtonObject" },
+            { "OpenGachaMenu.OnGachaCloseButtonClick", "closeButton" },
+            { "FinishBattleMenu.OnContinueButtonClick", "continueButtonGroup" },
+            { "LevelUpMenu.OnOpenButtonClick", "rewardsWidget" },
         };
 
         private static Transform Parent(Component script, string key)

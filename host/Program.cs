@@ -37,7 +37,6 @@ namespace Zaltanix.Host
             }
             Console.WriteLine("#host# boot completed");
             SceneContext game = LobbyScene.Enter();
-            Scenes.ShowLobby();
             TutorialScene.Add(game);
 
             var input = new Thread(() => { while (Console.In.ReadLine() != null) { } });

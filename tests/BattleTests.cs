@@ -17,6 +17,10 @@ namespace Zaltanix.Tests
     /// </summary>
     public class BattleTests
     {
+        /// <summary>
+        /// The player's account one point short of its next level: the battle levels it up, so the
+        /// screens after it go through the level-up's chest before the rating and the lobby.
+        /// </summary>
         [Fact]
         public void ABattleWithBotsIsFoughtToItsEndAndTheServersReplyGoesToThePlayersData()
         {
@@ -34,11 +38,19 @@ namespace Zaltanix.Tests
                 };
                 Application.logMessageReceived += record;
                 BattlePlayer player = BattleScene.Start();
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                GameDynamicModel data = Container.Resolve<GameDynamicModel>("localplayer");
+                var main = (CharacterDynamicModel)data.GetMainCharacter();
+                main.xp = server.characters[main.id].xp = 99;
                 Assert.True(BattleScene.Play(() => player.isMatchStarted, 60f));
                 RoomPlayerModel local = Get<LobbySystem>().model.localPlayer;
                 string localName = "#battle# " + local.userName + " (team " + local.teamId + ")";
                 HealthModel[] health = Characters().Select(e => e.controller.entityReferences.healthController.model).ToArray();
                 BattleScene.Play(() => player.isBattleOver, BattleScene.MaxBattleTime);
+                var menus = Object.FindObjectOfType<zaltanix.ui.MenuProvider>();
+                Assert.True(menus.GetMenuNow<FinishBattleMenu>("FinishBattleMenu").isVisible);
+                FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
+                BattleScene.Play(() => player.isBackInLobby, 60f);
                 Application.logMessageReceived -= record;
 
                 Assert.True(player.hasReply, string.Join("\n", log.Skip(log.Count - 20)));
@@ -48,16 +60,22 @@ namespace Zaltanix.Tests
                 Assert.Contains(log, line => line.Contains(" killed ") && !line.StartsWith(localName + " killed "));
                 Assert.Contains(log, line => line.StartsWith(localName + " uses "));
                 Assert.Contains(log, line => line.StartsWith("#battle# the battle is over: place "));
-                FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
-                Assert.True(Object.FindObjectOfType<zaltanix.ui.MenuProvider>().GetMenuNow<FinishBattleMenu>("FinishBattleMenu").isVisible);
                 CallBattleEnd reply = finish.callBattleEnd;
-                PlayerData server = sandbox.Server.State.Players.Values.Single();
-                GameDynamicModel data = Container.Resolve<GameDynamicModel>("localplayer");
                 var account = (CharacterDynamicModel)data.GetMainCharacter();
                 Assert.Equal(finish.previousElo + reply.eloDelta, ProjectContext.Instance.Container.Resolve<UserModel>("localplayer").elo.Value);
-                Assert.Equal(300 + reply.goldEarned, data.players.Values.Single().resources["gold"]);
+                Assert.Equal(300 + reply.goldEarned + reply.prizes.Where(prize => prize.json == "gold").Sum(prize => prize.value),
+                    data.players.Values.Single().resources["gold"]);
                 Assert.Equal(server.characters[account.id].xp, account.xp);
                 Assert.Equal(server.characters[account.id].level, account.level);
+                // Back through the level-up's chest, whose prizes the player holds, and the rating.
+                Assert.True(player.isBackInLobby, string.Join("\n", log.Skip(log.Count - 20)));
+                Assert.Equal(1, account.level);
+                Assert.Contains(reply.prizes, prize => prize.json != "gold" && data.items.Values.Any(item => item.templateId == prize.json));
+                foreach (string screen in new[] { "LevelUpMenu", "OpenGachaMenu", "EloChangeMenu" })
+                {
+                    Assert.Contains("#battle# the " + screen + " screen shows", log);
+                }
+                Assert.True(menus.GetMenuNow<MainMenu>("MainMenu").isVisible);
             }
         }
 

@@ -159,23 +159,24 @@ namespace zaltanix.killshow
             {
                 previousLevel = account != null ? account.level : 0,
                 previousExperience = account != null ? account.xp : 0,
+                originalLevel = account != null ? account.level : 0,
+                originalExperience = account != null ? account.xp : 0,
                 previousElo = _userModel.elo.Value
             };
             _serverBattleController.BattleEnd(OnBattleEndReply);
         }
 
         /// <summary>
-        /// The reply has already updated the player's data: its account's level and experience
-        /// now are the "original" ones the finish screen animates to from the previous ones.
+        /// The finish screen animates the account's experience from its level and experience
+        /// before the battle (the "original" ones, and the "previous" ones it has shown so far)
+        /// by the reply's experience; a victory's chest comes when a chest slot was free.
         /// </summary>
         private void OnBattleEndReply(CallBattleEnd callBattleEnd)
         {
-            var account = (CharacterDynamicModel)_gameDynamicModel.GetMainCharacter();
             _before.localRoomPlayerModel = _lobbySystem.model.localPlayer;
             _before.callBattleEnd = callBattleEnd;
             _before.showResultAnimation = true;
-            _before.originalLevel = account != null ? account.level : 0;
-            _before.originalExperience = account != null ? account.xp : 0;
+            _before.thereAreFreeSlots = callBattleEnd.victoryChest != null;
             finishBattleMenuModel = _before;
             _menuProvider.GetMenu<FinishBattleMenu>("FinishBattleMenu", menu =>
             {
@@ -198,6 +199,7 @@ namespace zaltanix.killshow
             }
             _masterClientSystem.Disable();
             _inputSystem.Disable();
+            _inputSystem.SetLocalCharacter(null);
             _offScreenIndicatorSystem.Clear();
             _skillSystem.Clear();
             _buffSystem.Clear();

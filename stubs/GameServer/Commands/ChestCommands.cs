@@ -80,12 +80,20 @@ namespace Zaltanix.GameServer.Commands
             return new Dictionary<string, object>
             {
                 { "chest", chest },
-                { "prizes", prizes.Select(p => new Dictionary<string, object> { { "Type", p.json == "gold" ? "RESOURCES" : "ITEMS" }, { "json", p.json }, { "value", p.value } }) },
+                { "prizes", Listed(prizes) },
                 { "game_data", new Dictionary<string, object> { { "players", data.players }, { "items", data.items } } }
             };
         }
 
-        private static List<PlayerData.Prize> Prizes(Request request, PlayerData data, PlayerData.Chest chest, KillshowData.Chest template)
+        /// <summary>
+        /// The prizes as the gacha's calls read them.
+        /// </summary>
+        internal static IEnumerable<Dictionary<string, object>> Listed(List<PlayerData.Prize> prizes)
+        {
+            return prizes.Select(p => new Dictionary<string, object> { { "Type", p.json == "gold" ? "RESOURCES" : "ITEMS" }, { "json", p.json }, { "value", p.value } });
+        }
+
+        internal static List<PlayerData.Prize> Prizes(Request request, PlayerData data, PlayerData.Chest chest, KillshowData.Chest template)
         {
             KillshowData killshow = request.State.Killshow;
             KillshowData.Arena arena;

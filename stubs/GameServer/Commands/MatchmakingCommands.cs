@@ -7,8 +7,9 @@
 // it up by its template's ExperienceRequired, gold (10 for each team it placed level with or above,
 // 2 a kill) and, for a win, the chest of the arena its elo was in: the first chest template whose
 // gacha has a view for the arena's variant (or a lower one), in the first free of the player's four
-// chest slots (none when they are full). Kills count as far as they were reported. The reply holds
-// the player, the rankings and the game data that changed.
+// chest slots (none when they are full). Each level gained opens a chest of that template at once:
+// its prizes come in the reply. Kills count as far as they were reported. The reply holds the
+// player, the rankings and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,6 +100,7 @@ namespace Zaltanix.GameServer.Commands
             int timeXP = Number(request, "time") / 10;
             int xpDelta = finishXP + winXP + killXP + damageXP + timeXP;
             PlayerData data = GameDataCommands.Player(request);
+            int levelBefore = data.characters[data.main_player_id].level;
             PlayerData.Character main = data.GiveMainExperience(xpDelta, request.State);
 
             int goldEarned = 10 * (teams - position + 1) + 2 * kills;
@@ -119,6 +121,13 @@ namespace Zaltanix.GameServer.Commands
                 victoryChest = Enumerable.Range(1, ChestSlots).Select(slot => slot.ToString()).First(slot => !data.playerChests.ContainsKey(slot));
                 chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template, arena = arena.Key };
             }
+            List<PlayerData.Prize> prizes = null;
+            for (int level = levelBefore + 1; level <= main.level && template != null; level++)
+            {
+                prizes = prizes ?? new List<PlayerData.Prize>();
+                var levelChest = new PlayerData.Chest { id = "level" + level, templateId = template, arena = arena.Key };
+                prizes.AddRange(ChestCommands.Prizes(request, data, levelChest, killshow.chests[template]));
+            }
 
             return new Dictionary<string, object>
             {
@@ -132,12 +141,14 @@ namespace Zaltanix.GameServer.Commands
                 { "damageXP", damageXP },
                 { "victoryChest", victoryChest },
                 { "goldEarned", goldEarned },
+                { "prizes", prizes == null ? null : ChestCommands.Listed(prizes) },
                 { "player", account.ToPlayer() },
                 { "rankingData", RankingCommands.RankingData(request) },
                 { "dynamicData", new Dictionary<string, object>
                     {
                         { "players", data.players },
                         { "characters", new Dictionary<string, object> { { main.id, main } } },
+                        { "items", data.items },
                         { "playerChests", chests }
                     }
                 }

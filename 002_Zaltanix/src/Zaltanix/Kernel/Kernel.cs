@@ -10,10 +10,10 @@ namespace zaltanix.kernel
     /// Enters the game's main scenes by build index. The scene the game runs in (the active one)
     /// stays loaded, with the game's systems and menus, and is the current scene until another is
     /// entered: that one is loaded over it, and leaves when the next is entered (entering the game's
-    /// own scene again just unloads it). changingMainScene holds from EnterScene until the change
-    /// is done and the new scene's SceneController, if it has one, has run its enter tasks. A
-    /// loading screen given to EnterScene is shown for the change and left for the game to hide.
-    /// tasks are the boot's. The first scene entered from the boot's scene (build index 0) takes
+    /// own scene again unloads it). changingMainScene holds from EnterScene until the change is
+    /// done and the scene entered (the game's own one too) has run its SceneController's enter
+    /// tasks, if it has them. A loading screen given to EnterScene is shown for the change and
+    /// left for the game to hide. tasks are the boot's. The first scene entered from the boot's scene (build index 0) takes
     /// its place as the game's own scene.
     /// </summary>
     public class Kernel : MonoBehaviour
@@ -46,31 +46,28 @@ namespace zaltanix.kernel
                 yield return SceneManager.UnloadSceneAsync(_entered.scene);
                 _entered = null;
             }
-            if (sceneIndex != SceneManager.GetActiveScene().buildIndex)
+            Scene loaded = SceneManager.GetActiveScene();
+            bool fromBoot = loaded.buildIndex == 0;
+            if (sceneIndex != loaded.buildIndex)
             {
-                Scene loaded = default(Scene);
+                loaded = default(Scene);
                 UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = scene;
                 SceneManager.sceneLoaded += onLoaded;
-                bool fromBoot = SceneManager.GetActiveScene().buildIndex == 0;
                 SceneManager.LoadScene(sceneIndex, fromBoot ? LoadSceneMode.Single : LoadSceneMode.Additive);
                 while (!loaded.IsValid())
                 {
                     yield return null;
                 }
                 SceneManager.sceneLoaded -= onLoaded;
-                _entered = new KernelScene(loaded);
-                SceneController controller = _entered.sceneController;
-                if (controller != null && controller.enterTasks != null)
+                _entered = fromBoot ? null : new KernelScene(loaded);
+            }
+            SceneController controller = new KernelScene(loaded).sceneController;
+            if (controller != null && controller.enterTasks != null)
+            {
+                controller.enterTasks.StartTasks();
+                while (!controller.enterTasks.bootCompleted)
                 {
-                    controller.enterTasks.StartTasks();
-                    while (!controller.enterTasks.bootCompleted)
-                    {
-                        yield return null;
-                    }
-                }
-                if (fromBoot)
-                {
-                    _entered = null;
+                    yield return null;
                 }
             }
             Debug.Log("[Kernel] main scene: " + currentScene.sceneName + " (" + currentScene.id + ")");

@@ -9,10 +9,10 @@ namespace zaltanix.ui
     /// A screen of the UI, found by its object's name through MenuProvider. A main menu is shown
     /// through MenuController, bars and popups show themselves. Showing and hiding raise the
     /// menu's animation hooks by name (OnInAnimationStart, OnInAnimationFinish, OnOutAnimationStart,
-    /// OnOutAnimationFinish), as the menu's prefab wires them to its animations. There is no
-    /// animation to play: a menu is shown at once, and a hidden one is turned off on the next
-    /// frame, where its out animation would end (so what runs right after Hide still runs before
-    /// the menu's OnDisable).
+    /// OnOutAnimationFinish), as the menu's prefab wires them to its animations; a menu already
+    /// shown is not shown again. There is no animation to play: a menu is shown at once, and a
+    /// hidden one is turned off on the next frame, where its out animation would end (so what runs
+    /// right after Hide still runs before the menu's OnDisable).
     /// </summary>
     public class BasicMenu : MonoBehaviour
     {
@@ -25,6 +25,10 @@ namespace zaltanix.ui
 
         public virtual void Show()
         {
+            if (isVisible && gameObject.activeSelf)
+            {
+                return;
+            }
             isVisible = true;
             gameObject.SetActive(true);
             RaiseHook("OnInAnimationStart");

@@ -10,6 +10,10 @@ namespace zaltanix.ui
         public override void Show()
         {
             _menuController.PopupShown(this);
+            if (isVisible && gameObject.activeSelf)
+            {
+                return;
+            }
             RaiseHook("OnPopupInAnimationStart");
             base.Show();
         }
