@@ -245,6 +245,9 @@ namespace Zaltanix.Host
             { "BattleMenu.arsenalCardWidgets", 2 },
             { "BattleMenu.latencyIcons", 3 },
             { "BattleMenu.characterStatusWidgets", 2 },
+            { "VictoryBoxPopup.markerWidgets", 4 },
+            { "VictoryBoxPopup.rewardInfoWidgets", 4 },
+            { "VictoryBoxPopup.progressMarkerBars", 3 },
         };
 
         /// <summary>

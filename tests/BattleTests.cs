@@ -19,7 +19,8 @@ namespace Zaltanix.Tests
     {
         /// <summary>
         /// The player's account one point short of its next level: the battle levels it up, so the
-        /// screens after it go through the level-up's chest before the rating and the lobby.
+        /// screens after it go through the level-up's chest before the rating and the lobby, where
+        /// the victory box opens.
         /// </summary>
         [Fact]
         public void ABattleWithBotsIsFoughtToItsEndAndTheServersReplyGoesToThePlayersData()
@@ -51,6 +52,8 @@ namespace Zaltanix.Tests
                 Assert.True(menus.GetMenuNow<FinishBattleMenu>("FinishBattleMenu").isVisible);
                 FinishBattleMenuModel finish = Get<BattleController>().finishBattleMenuModel;
                 BattleScene.Play(() => player.isBackInLobby, 60f);
+                // The lobby's victory box, pressed, shows the battles won today.
+                BattleScene.Press(menus.GetMenuNow<MainMenu>("MainMenu").victoryBoxWidget, "OnClickWidget");
                 Application.logMessageReceived -= record;
 
                 Assert.True(player.hasReply, string.Join("\n", log.Skip(log.Count - 20)));
@@ -76,6 +79,9 @@ namespace Zaltanix.Tests
                     Assert.Contains("#battle# the " + screen + " screen shows", log);
                 }
                 Assert.True(menus.GetMenuNow<MainMenu>("MainMenu").isVisible);
+                Assert.True(menus.GetMenuNow<VictoryBoxPopup>("VictoryBoxPopup").isVisible);
+                // The battle counts in the player's statistics, which the lobby's screens read.
+                Assert.Equal(1, data.statisticsWarehouse.Find("PVP_PLAYED").Data.int_value);
             }
         }
 

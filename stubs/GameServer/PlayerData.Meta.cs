@@ -25,6 +25,7 @@ namespace Zaltanix.GameServer
             public bool is_claimed;
             public float[] progress;
             public string[] visual_progress;
+            public int[] goal_start_amount;
         }
 
         public class QuestGroup
@@ -107,9 +108,16 @@ namespace Zaltanix.GameServer
         [JsonIgnore] public int QuestsMade;
 
         /// <summary>
-        /// The battles the player won, which its quests' BATTLES_WON goals count.
+        /// The player's statistics (the battles it played, won and lost, its kills, its highest
+        /// elo), by id; its quests' CHECK_STATISTIC goals count them.
         /// </summary>
-        [JsonIgnore] public int BattlesWon;
+        public Dictionary<string, Statistic> statistics = new Dictionary<string, Statistic>();
+
+        public class Statistic
+        {
+            public string id;
+            public int int_value;
+        }
 
         /// <summary>
         /// Account ids: the friends, who asked this player to be friends, whom this player asked.
@@ -127,6 +135,25 @@ namespace Zaltanix.GameServer
             int held;
             resources.TryGetValue(resource, out held);
             resources[resource] = held + amount;
+        }
+
+        /// <summary>
+        /// Adds to the player's statistic, which starts at none.
+        /// </summary>
+        public void Count(string id, int amount)
+        {
+            Statistic statistic;
+            if (!statistics.TryGetValue(id, out statistic))
+            {
+                statistic = statistics[id] = new Statistic { id = id };
+            }
+            statistic.int_value += amount;
+        }
+
+        public int Counted(string id)
+        {
+            Statistic statistic;
+            return statistics.TryGetValue(id, out statistic) ? statistic.int_value : 0;
         }
 
         public int Held(string resource)

@@ -68,6 +68,7 @@ namespace Zaltanix.GameServer
             public string[] reward_resource = new string[0];
             public int[] reward_amount = new int[0];
             public string[] goal_check = new string[0];
+            public string[] goal_context = new string[0];
             public string[] goal_parameter = new string[0];
             public int[] goal_value = new int[0];
             public bool resolved_at_server;

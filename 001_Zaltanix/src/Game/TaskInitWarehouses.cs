@@ -11,7 +11,8 @@ namespace zaltanix.game
     /// <summary>
     /// Boot task, once the player's data has come from the server: the local player's model builds
     /// the runtime model of each of its records in its warehouses, and builds those it lacks again
-    /// whenever a call's reply changed its data (EventRefreshWarehouses).
+    /// whenever a call's reply changed its data (EventRefreshWarehouses, or EventGachaCallSuccessful
+    /// after a reply with prizes or a battle's end).
     /// </summary>
     public class TaskInitWarehouses : zaltanix.taskmanager.Task
     {
@@ -22,6 +23,7 @@ namespace zaltanix.game
         {
             _gameDynamicModel.Init();
             _messageBus.Subscribe<zaltanix.killshow.EventRefreshWarehouses>(e => _gameDynamicModel.RefreshWarehouses());
+            _messageBus.Subscribe<zaltanix.coreserver.calls.gachas.EventGachaCallSuccessful>(e => _gameDynamicModel.RefreshWarehouses());
             Debug.Log("#warehouses# filled for the local player: " + _gameDynamicModel.characterWarehouse.Count<Character>() + " characters, "
                 + _gameDynamicModel.cardWarehouse.Count() + " cards, " + _gameDynamicModel.skillWarehouse.Count() + " skills, "
                 + _gameDynamicModel.itemWarehouse.Count() + " items, " + _gameDynamicModel.chestWarehouse.Count() + " chests, "

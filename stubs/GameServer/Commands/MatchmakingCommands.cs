@@ -8,8 +8,9 @@
 // 2 a kill) and, for a win, the chest of the arena its elo was in: the first chest template whose
 // gacha has a view for the arena's variant (or a lower one), in the first free of the player's four
 // chest slots (none when they are full). Each level gained opens a chest of that template at once:
-// its prizes come in the reply. Kills count as far as they were reported. The reply holds the
-// player, the rankings and the game data that changed.
+// its prizes come in the reply. The player's statistics count the battle (PVP_PLAYED, PVP_WIN or
+// PVP_LOSE, PVP_KILL, HIGHEST_ELO_ACHIEVED). Kills count as far as they were reported. The reply
+// holds the player, the rankings and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,10 +113,10 @@ namespace Zaltanix.GameServer.Commands
             string template = arena.Value == null ? null : killshow.chests
                 .Where(chest => Enumerable.Range(0, arena.Value.variant + 1).Any(variant => killshow.gachaViews.ContainsKey(chest.Value.gacha + "_" + variant)))
                 .Select(chest => chest.Key).FirstOrDefault();
-            if (won)
-            {
-                data.BattlesWon++;
-            }
+            data.Count("PVP_PLAYED", 1);
+            data.Count(won ? "PVP_WIN" : "PVP_LOSE", 1);
+            data.Count("PVP_KILL", kills);
+            data.Count("HIGHEST_ELO_ACHIEVED", Math.Max(0, account.Elo - data.Counted("HIGHEST_ELO_ACHIEVED")));
             if (won && template != null && data.playerChests.Count < ChestSlots)
             {
                 victoryChest = Enumerable.Range(1, ChestSlots).Select(slot => slot.ToString()).First(slot => !data.playerChests.ContainsKey(slot));
@@ -149,6 +150,7 @@ namespace Zaltanix.GameServer.Commands
                         { "players", data.players },
                         { "characters", new Dictionary<string, object> { { main.id, main } } },
                         { "items", data.items },
+                        { "statistics", data.statistics },
                         { "playerChests", chests }
                     }
                 }

@@ -2,9 +2,10 @@
 // and active on register. A group holds its active_quests quests at a time, taken in the order of
 // its template's list, each template once: a claimed quest leaves its group, which then takes the
 // next. A group goes by its template's id, the id the game finds it by. Each goal's progress is
-// what the player holds of its resource, or the battles it won, over the goal (another statistic,
-// which the server does not count, stays at none). A claim gives the quest's rewards once; a quest resolved at the server
-// must be completed first.
+// what the player holds of its resource, or the count of its statistic, over the goal; a goal of
+// the quest's own (LOCAL) context counts from what it was when the quest was given, which the
+// quest keeps as its goal_start_amount. A claim gives the quest's rewards once; a quest resolved
+// at the server must be completed first.
 using System.Collections.Generic;
 using System.Linq;
 using Zaltanix.Server.Engine;
@@ -101,7 +102,12 @@ namespace Zaltanix.GameServer.Commands
                     break;
                 }
                 player.QuestsMade++;
-                var quest = new PlayerData.Quest { id = questTemplate + "-" + player.QuestsMade.ToString("000"), template_id = questTemplate, start_time = (int)Request.Now };
+                StaticData.Quest made = data.quests[questTemplate];
+                var quest = new PlayerData.Quest
+                {
+                    id = questTemplate + "-" + player.QuestsMade.ToString("000"), template_id = questTemplate, start_time = (int)Request.Now,
+                    goal_start_amount = made.goal_value.Select((value, goal) => made.goal_context.ElementAtOrDefault(goal) == "LOCAL" ? Measure(player, made, goal) : 0).ToArray()
+                };
                 player.quests[quest.id] = quest;
                 group.quests.Add(quest.id);
             }
@@ -120,8 +126,7 @@ namespace Zaltanix.GameServer.Commands
                 quest.visual_progress = new string[template.goal_value.Length];
                 for (int goal = 0; goal < template.goal_value.Length; goal++)
                 {
-                    int held = template.goal_check[goal] == "CHECK_RESOURCE_AMOUNT" ? player.Held(template.goal_parameter[goal])
-                        : template.goal_parameter[goal] == "BATTLES_WON" ? player.BattlesWon : 0;
+                    int held = Measure(player, template, goal) - quest.goal_start_amount.ElementAtOrDefault(goal);
                     int reached = System.Math.Min(held, template.goal_value[goal]);
                     quest.progress[goal] = template.goal_value[goal] == 0 ? 1f : (float)reached / template.goal_value[goal];
                     quest.visual_progress[goal] = reached + "/" + template.goal_value[goal];
@@ -130,7 +135,17 @@ namespace Zaltanix.GameServer.Commands
             }
         }
 
-        private static Dictionary<string, object> Reply(PlayerData player)
+        /// <summary>
+        /// What the goal counts now: the resource held, or the statistic.
+        /// </summary>
+        private static int Measure(PlayerData player, StaticData.Quest template, int goal)
+        {
+            string check = template.goal_check[goal];
+            return check == "CHECK_RESOURCE_AMOUNT" ? player.Held(template.goal_parameter[goal])
+                : check == "CHECK_STATISTIC" ? player.Counted(template.goal_parameter[goal]) : 0;
+        }
+
+                private static Dictionary<string, object> Reply(PlayerData player)
         {
             var gameData = new Dictionary<string, object>
             {
