@@ -36,6 +36,7 @@ namespace Zaltanix.Host
                 if (typeof(BasicMenu).IsAssignableFrom(type) && !type.IsAbstract)
                 {
                     var menu = new GameObject(type.Name);
+                    menu.AddComponent<RectTransform>();
                     menu.SetActive(false);
                     Fill(menu.AddComponent(type), Depth);
                     Engine.RegisterResource(type.Name, menu);

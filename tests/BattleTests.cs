@@ -18,9 +18,9 @@ namespace Zaltanix.Tests
     public class BattleTests
     {
         /// <summary>
-        /// The player's account one point short of its next level: the battle levels it up, so the
-        /// screens after it go through the level-up's chest before the rating and the lobby, where
-        /// the victory box opens.
+        /// The player's account one point short of its next level, with a battle won today: the
+        /// battle levels it up, so the screens after it go through the level-up's chest before the
+        /// rating and the lobby, where the victory box opens on the wins.
         /// </summary>
         [Fact]
         public void ABattleWithBotsIsFoughtToItsEndAndTheServersReplyGoesToThePlayersData()
@@ -43,6 +43,7 @@ namespace Zaltanix.Tests
                 GameDynamicModel data = Container.Resolve<GameDynamicModel>("localplayer");
                 var main = (CharacterDynamicModel)data.GetMainCharacter();
                 main.xp = server.characters[main.id].xp = 99;
+                server.Count("PVP_WIN", 1);
                 Assert.True(BattleScene.Play(() => player.isMatchStarted, 60f));
                 RoomPlayerModel local = Get<LobbySystem>().model.localPlayer;
                 string localName = "#battle# " + local.userName + " (team " + local.teamId + ")";

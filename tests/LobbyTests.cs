@@ -207,6 +207,23 @@ namespace Zaltanix.Tests
                 Assert.Equal(gems - 10, server.Held("gems"));
                 Assert.Equal(gold + 100, server.Held("gold"));
                 Assert.Equal(gold + 100, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("gold"));
+
+                // The chest offer, pressed in the shop's screen: its popup's buy opens the chest.
+                var menus = lobby.Resolve<MenuProvider>();
+                Scenes.ShowLobby();
+                BattleScene.Press(menus.GetMenuNow<SideWidgetBar>("SideWidgetBar"), "OnShopButtonClick");
+                var shopMenu = menus.GetMenuNow<ShopMenu>("ShopMenu");
+                BattleScene.Press(shopMenu.shopCategoryButtons[1], "OnButtonClick");
+                ShopItemWidget chestOffer = shopMenu.GetComponentsInChildren<ShopItemWidget>().Single(w => w.inGameModel != null && w.inGameModel.chest_id != null);
+                BattleScene.Press(chestOffer, "OnBuyButtonClick");
+                Loop.RunUntil(() => false, 0.2f);
+                BattleScene.Press(menus.GetMenuNow<BoxShopInfoPopup>("BoxShopInfoPopup"), "OnBuyClick");
+                Assert.True(Loop.RunUntil(() => menus.GetMenuNow<OpenGachaMenu>("OpenGachaMenu").isVisible, 5f));
+                Assert.Equal(gems - 10 - 30, server.Held("gems"));
+                // Its prizes: a card's fragments, in the player's items.
+                string fragment = server.items.Values.Single().templateId;
+                var items = ProjectContext.Instance.Container.Resolve<GameDynamicModel>("localplayer").itemWarehouse;
+                Assert.True(Loop.RunUntil(() => items.Any(item => item.TemplateId == fragment), 5f));
             }
         }
 

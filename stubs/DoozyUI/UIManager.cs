@@ -7,10 +7,19 @@ namespace DoozyUI
 {
     public static class UIManager
     {
-        /// <summary>The camera the UI is seen through.</summary>
+        private static Camera s_UICamera;
+
+        /// <summary>The camera the UI is seen through: DoozyUI's own, apart from the game's cameras.</summary>
         public static Camera GetUICamera
         {
-            get { return Camera.main; }
+            get
+            {
+                if (s_UICamera == null)
+                {
+                    s_UICamera = new GameObject("UICamera").AddComponent<Camera>();
+                }
+                return s_UICamera;
+            }
         }
 
         /// <summary>The elements of that name that have awoken and are not destroyed, in the order they awoke.</summary>

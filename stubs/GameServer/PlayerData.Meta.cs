@@ -8,10 +8,12 @@ namespace Zaltanix.GameServer
     public partial class PlayerData
     {
         /// <summary>
-        /// Something given: json is the resource's id, value the amount.
+        /// Something given: json is the resource's (or, of Type ITEMS, the item's) id, value the
+        /// amount.
         /// </summary>
         public class Prize
         {
+            public string Type = "RESOURCES";
             public string json;
             public int value;
         }

@@ -112,6 +112,7 @@ namespace Zaltanix.GameServer
             public int amount;
             public string result_resource;
             public int amount_result;
+            public string chest_id;
         }
 
         /// <summary>

@@ -80,17 +80,19 @@ namespace Zaltanix.GameServer.Commands
             return new Dictionary<string, object>
             {
                 { "chest", chest },
-                { "prizes", Listed(prizes) },
+                { "prizes", prizes },
                 { "game_data", new Dictionary<string, object> { { "players", data.players }, { "items", data.items } } }
             };
         }
 
         /// <summary>
-        /// The prizes as the gacha's calls read them.
+        /// Opens a chest of the template at once, at the arena of the elo: its prizes.
         /// </summary>
-        internal static IEnumerable<Dictionary<string, object>> Listed(List<PlayerData.Prize> prizes)
+        internal static List<PlayerData.Prize> OpenAt(Request request, PlayerData data, string templateId, int elo)
         {
-            return prizes.Select(p => new Dictionary<string, object> { { "Type", p.json == "gold" ? "RESOURCES" : "ITEMS" }, { "json", p.json }, { "value", p.value } });
+            KillshowData killshow = request.State.Killshow;
+            string arena = killshow.arenas.Where(a => a.Value.min_elo <= elo).OrderBy(a => a.Value.min_elo).Select(a => a.Key).LastOrDefault();
+            return Prizes(request, data, new PlayerData.Chest { templateId = templateId, arena = arena }, killshow.chests[templateId]);
         }
 
         internal static List<PlayerData.Prize> Prizes(Request request, PlayerData data, PlayerData.Chest chest, KillshowData.Chest template)
@@ -116,9 +118,8 @@ namespace Zaltanix.GameServer.Commands
             string fragment = killshow.items.FirstOrDefault(i => i.Value.entity_id == card).Key;
             if (view.tokens > 0 && fragment != null)
             {
-                string stack = fragment + "_" + chest.id;
-                data.items[stack] = new PlayerData.Item { id = stack, templateId = fragment, quantity = view.tokens };
-                prizes.Add(new PlayerData.Prize { json = fragment, value = view.tokens });
+                data.GiveItems(fragment, view.tokens);
+                prizes.Add(new PlayerData.Prize { Type = "ITEMS", json = fragment, value = view.tokens });
             }
             return prizes;
         }

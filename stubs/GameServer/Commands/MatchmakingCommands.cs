@@ -126,8 +126,7 @@ namespace Zaltanix.GameServer.Commands
             for (int level = levelBefore + 1; level <= main.level && template != null; level++)
             {
                 prizes = prizes ?? new List<PlayerData.Prize>();
-                var levelChest = new PlayerData.Chest { id = "level" + level, templateId = template, arena = arena.Key };
-                prizes.AddRange(ChestCommands.Prizes(request, data, levelChest, killshow.chests[template]));
+                prizes.AddRange(ChestCommands.OpenAt(request, data, template, oldElo));
             }
 
             return new Dictionary<string, object>
@@ -142,7 +141,7 @@ namespace Zaltanix.GameServer.Commands
                 { "damageXP", damageXP },
                 { "victoryChest", victoryChest },
                 { "goldEarned", goldEarned },
-                { "prizes", prizes == null ? null : ChestCommands.Listed(prizes) },
+                { "prizes", prizes },
                 { "player", account.ToPlayer() },
                 { "rankingData", RankingCommands.RankingData(request) },
                 { "dynamicData", new Dictionary<string, object>

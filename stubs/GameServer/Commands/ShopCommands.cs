@@ -1,8 +1,9 @@
 // Stand-in for the game server: what the player buys. A new player is offered the sales of the
 // static data from the moment of register for their duration; a sale gives its in-app while it
 // lasts, as often as bought. An in-app is given for a store receipt of its sku, each receipt once.
-// An in-game offer takes its cost from the player's resources, which must hold it. A spin of a
-// prize wheel takes its cost likewise and gives one prize, picked by weight.
+// An in-game offer takes its cost from the player's resources, which must hold it; one of a chest
+// opens that chest at once, at the arena of the player's elo. A spin of a prize wheel takes its
+// cost likewise and gives one prize, picked by weight.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +73,12 @@ namespace Zaltanix.GameServer.Commands
                 throw new CallError(ECallServerError.InGameNotFound);
             }
             Pay(player, inGame.resource, inGame.amount, ECallServerError.InGameInsufficientResources);
-            return Reply(player, Give(player, new PlayerData.Prize { json = inGame.result_resource, value = inGame.amount_result }));
+            PlayerData.Prize[] prizes = Give(player, new PlayerData.Prize { json = inGame.result_resource, value = inGame.amount_result });
+            if (!string.IsNullOrEmpty(inGame.chest_id))
+            {
+                prizes = prizes.Concat(ChestCommands.OpenAt(request, player, inGame.chest_id, request.SessionAccount().Elo)).ToArray();
+            }
+            return Reply(player, prizes);
         }
 
         private static Dictionary<string, object> Spin(Request request)
@@ -126,7 +132,7 @@ namespace Zaltanix.GameServer.Commands
 
         private static Dictionary<string, object> Reply(PlayerData player, PlayerData.Prize[] prizes)
         {
-            var gameData = new Dictionary<string, object> { { "players", player.players }, { "sales", player.sales } };
+            var gameData = new Dictionary<string, object> { { "players", player.players }, { "sales", player.sales }, { "items", player.items } };
             return new Dictionary<string, object> { { "prizes", prizes }, { "game_data", gameData } };
         }
     }
