@@ -363,13 +363,16 @@ namespace Zaltanix.Tests
 
         /// <summary>
         /// Each live button of the lobby's screens pressed as a player presses it, back in the
-        /// lobby each time: the screens it leads to open, and none throws.
+        /// lobby each time: the screens it leads to open, and none throws. The player, back in the
+        /// game, holds a box it won.
         /// </summary>
         [Fact]
         public void TheLobbysButtonsOpenItsScreensAndNoneThrows()
         {
             using (var sandbox = new ServerSandbox())
             {
+                Lobby(sandbox, data => data.playerChests["1"] = new PlayerData.Chest { id = "1", templateId = "WOODEN_CHEST", arena = "ARENA_1" });
+                PlayerLoop.Reset();
                 Lobby(sandbox, data => { });
                 var thrown = new List<string>();
                 Application.LogCallback record = (message, trace, type) =>
@@ -397,7 +400,7 @@ namespace Zaltanix.Tests
 
                 Assert.Empty(thrown);
                 Assert.Subset(opened, new HashSet<string> { "PlayMenu", "SeasonRewardsInfoPopup", "ShopMenu", "CollectionMenu",
-                    "ChallengesMenu", "ChatMenu", "RankingMenu", "SettingsPopup", "OpenGachaMenu" });
+                    "ChallengesMenu", "ChatMenu", "RankingMenu", "SettingsPopup", "OpenGachaMenu", "VictoryBoxPopup", "BoxInfoPopup" });
             }
         }
 
