@@ -4,6 +4,7 @@
 // client reads too.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using Newtonsoft.Json;
 
@@ -99,6 +100,14 @@ namespace Zaltanix.GameServer
         public static KillshowData Load(string path)
         {
             return JsonConvert.DeserializeObject<KillshowData>(File.ReadAllText(path));
+        }
+
+        /// <summary>
+        /// The arena of the elo: the one of the highest min_elo the elo reaches (no value when none).
+        /// </summary>
+        public KeyValuePair<string, Arena> ArenaAt(int elo)
+        {
+            return arenas.Where(a => a.Value.min_elo <= elo).OrderBy(a => a.Value.min_elo).LastOrDefault();
         }
 
         /// <summary>

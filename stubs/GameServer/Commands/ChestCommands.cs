@@ -91,11 +91,11 @@ namespace Zaltanix.GameServer.Commands
         internal static List<PlayerData.Prize> OpenAt(Request request, PlayerData data, string templateId, int elo)
         {
             KillshowData killshow = request.State.Killshow;
-            string arena = killshow.arenas.Where(a => a.Value.min_elo <= elo).OrderBy(a => a.Value.min_elo).Select(a => a.Key).LastOrDefault();
-            return Prizes(request, data, new PlayerData.Chest { templateId = templateId, arena = arena }, killshow.chests[templateId]);
+            var chest = new PlayerData.Chest { templateId = templateId, arena = killshow.ArenaAt(elo).Key };
+            return Prizes(request, data, chest, killshow.chests[templateId]);
         }
 
-        internal static List<PlayerData.Prize> Prizes(Request request, PlayerData data, PlayerData.Chest chest, KillshowData.Chest template)
+        private static List<PlayerData.Prize> Prizes(Request request, PlayerData data, PlayerData.Chest chest, KillshowData.Chest template)
         {
             KillshowData killshow = request.State.Killshow;
             KillshowData.Arena arena;

@@ -109,7 +109,7 @@ namespace Zaltanix.GameServer.Commands
             var chests = new Dictionary<string, object>();
             string victoryChest = null;
             KillshowData killshow = request.State.Killshow;
-            KeyValuePair<string, KillshowData.Arena> arena = killshow.arenas.Where(a => a.Value.min_elo <= oldElo).OrderBy(a => a.Value.min_elo).LastOrDefault();
+            KeyValuePair<string, KillshowData.Arena> arena = killshow.ArenaAt(oldElo);
             string template = arena.Value == null ? null : killshow.chests
                 .Where(chest => Enumerable.Range(0, arena.Value.variant + 1).Any(variant => killshow.gachaViews.ContainsKey(chest.Value.gacha + "_" + variant)))
                 .Select(chest => chest.Key).FirstOrDefault();

@@ -13,8 +13,8 @@ namespace zaltanix.kernel
     /// own scene again unloads it). changingMainScene holds from EnterScene until the change is
     /// done and the scene entered (the game's own one too) has run its SceneController's enter
     /// tasks, if it has them. A loading screen given to EnterScene is shown for the change and
-    /// left for the game to hide. tasks are the boot's. The first scene entered from the boot's scene (build index 0) takes
-    /// its place as the game's own scene.
+    /// left for the game to hide. tasks are the boot's. The first scene entered from the boot's
+    /// scene (build index 0) takes its place as the game's own scene.
     /// </summary>
     public class Kernel : MonoBehaviour
     {
