@@ -20,6 +20,7 @@ using zaltanix.gacha;
 using zaltanix.inapp;
 using zaltanix.ranking;
 using zaltanix.taskmanager;
+using zaltanix.ui;
 using Zenject;
 
 namespace Zaltanix.Tests
@@ -42,14 +43,19 @@ namespace Zaltanix.Tests
         [Theory]
         [InlineData("TestQuests", 1)]
         [InlineData("TestSeasons", 1)]
-        [InlineData("TestSales", 2)]
+        [InlineData("TestSales", 2, "zaltanix.sale_pack_1", "zaltanix.sale_pack_1", "zaltanix.sale_pack_1", "zaltanix.sale_pack_2")]
         [InlineData("TestInBox", 1)]
         [InlineData("TestGacha", 1)]
         [InlineData("TestBundles", 2)]
-        public void IntegrationTestsPassInTheirSceneAgainstTheServer(string scene, int tests)
+        public void IntegrationTestsPassInTheirSceneAgainstTheServer(string scene, int tests, params string[] paid)
         {
             using (new ServerSandbox(sampleGame: true))
             {
+                // The player pays in the store what the scene's tests buy: the sales' in-apps.
+                foreach (string sku in paid)
+                {
+                    Billing.Store.SetPaid(sku);
+                }
                 var results = IntegrationTestRunner.Run(scene);
 
                 Assert.Equal(tests, results.Count);
@@ -229,26 +235,47 @@ namespace Zaltanix.Tests
             }
         }
 
+        /// <summary>
+        /// The lobby's sale, bought with its popup's buy button: unpaid in the store it gives
+        /// nothing; paid, its pack, whose prizes the gacha menu shows. Over, it is not sold.
+        /// </summary>
         [Fact]
-        public void ASaleGivesItsInAppWhileItLasts()
+        public void ASaleIsPaidInTheStoreAndGivesItsPackWhileItLasts()
         {
             using (var sandbox = new ServerSandbox())
             {
-                DiContainer container = Boot();
-                var sales = container.Resolve<ISalesSystem>();
+                Boot();
+                DiContainer lobby = LobbyScene.Enter().Container;
+                var menus = lobby.Resolve<MenuProvider>();
+                var user = lobby.Resolve<UserController>();
                 PlayerData player = sandbox.Server.State.Players.Values.Single();
-                Zaltanix.Core.Game.Server.Calls.InApp.Sales.CallPurchaseSale bought = null;
+                int gold = player.Held("gold");
+                int gems = player.Held("gems");
+                Scenes.ShowLobby();
+                BattleScene.Press(Object.FindObjectOfType<zaltanix.killshow.GalleryBannerWidget>(), "OpenSale");
+                var popup = menus.GetMenuNow<zaltanix.killshow.SalesPopup>("SalesPopup");
+                Assert.True(Loop.RunUntil(() => popup.isVisible, 5f));
+
+                BattleScene.Press(popup, "OnBuySaleClick");
+
+                Assert.False(menus.GetMenuNow<zaltanix.killshow.WaitPopup>("WaitPopup").isVisible);
+                Assert.Equal(new[] { gold, gems }, new[] { player.Held("gold"), player.Held("gems") });
+                Assert.Equal(new[] { gold, gems }, new[] { user.GetResourceAmount("gold"), user.GetResourceAmount("gems") });
+
+                Billing.Store.SetPaid("zaltanix.sale_pack_1");
+                BattleScene.Press(popup, "OnBuySaleClick");
+                var gacha = menus.GetMenuNow<zaltanix.killshow.OpenGachaMenu>("OpenGachaMenu");
+                Assert.True(Loop.RunUntil(() => gacha.isVisible && gacha.closeButton.gameObject.activeSelf, 5f));
+
+                Assert.Equal(new[] { "+250", "+2000" }, gacha.resourcePrizeWidgets.Take(2).Select(w => w.quantityLabel.text));
+                Assert.Equal(new[] { gold + 2000, gems + 250 }, new[] { player.Held("gold"), player.Held("gems") });
+                Assert.Equal(new[] { gold + 2000, gems + 250 }, new[] { user.GetResourceAmount("gold"), user.GetResourceAmount("gems") });
                 bool failed = false;
-
-                sales.Purchase("TEST_SALE_2", call => bought = call, null);
-                Assert.True(Loop.RunUntil(() => bought != null, 10f));
-                player.sales["TEST_SALE_1"].end_time = (int)Request.Now;
-                sales.Purchase("TEST_SALE_1", null, () => failed = true);
+                player.sales["TEST_SALE_2"].end_time = (int)Request.Now;
+                Billing.Store.SetPaid("zaltanix.sale_pack_2");
+                lobby.Resolve<ISalesSystem>().Purchase("TEST_SALE_2", null, () => failed = true);
                 Assert.True(Loop.RunUntil(() => failed, 10f));
-
-                Assert.Equal(new[] { "gold", "gems" }, bought.prizes.Select(p => p.json));
-                Assert.Equal(5300, container.Resolve<UserController>().GetResourceAmount("gold"));
-                Assert.Equal(5300, player.Held("gold"));
+                Assert.Equal(gold + 2000, player.Held("gold"));
             }
         }
 

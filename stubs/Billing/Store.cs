@@ -8,10 +8,10 @@ namespace Billing
 {
     public static class Store
     {
-        private static readonly HashSet<string> _paying = new HashSet<string>();
+        private static readonly List<string> _paying = new List<string>();
 
         /// <summary>
-        /// For tests: the next purchase of the sku is paid.
+        /// For tests: the next purchase of the sku is paid (called again, one more).
         /// </summary>
         public static void SetPaid(string sku)
         {

@@ -44,7 +44,7 @@ namespace zaltanix.killshow
 
             _gameController.uiBackground.SetActive(true);
 
-            Debug.Log("roomName: " + PhotonNetwork.room.Name + ", userId: " + PhotonNetwork.player.UserId);
+            Debug.LogError("roomName: " + PhotonNetwork.room.Name + ", userId: " + PhotonNetwork.player.UserId);
             // Set player widgets.
             for (int i = 0; i < _lobbySystem.model.teams.Count; i++)
             {
@@ -80,7 +80,7 @@ namespace zaltanix.killshow
 
         void OnMatchLoaded()
         {
-            Debug.Log("OnMatchLoaded");
+            Debug.LogError("OnMatchLoaded");
             StartWaitforBattleStartData();
         }
 
@@ -98,7 +98,7 @@ namespace zaltanix.killshow
 
         IEnumerator WaitForBattleStartData()
         {
-            Debug.Log("WaitForBattleStartData");
+            Debug.LogError("WaitForBattleStartData");
             // Wait for BattleStartData.
             BattleConfig battleConfig = zaltanix.injection.InjectionSystem.Zenject.Resolve<BattleConfig>();
             // Polls once per frame while the status is WAITING or NONE. Only SUCCESS proceeds, and
@@ -111,7 +111,7 @@ namespace zaltanix.killshow
 
             if (battleConfig.battleStartDataReceived == BattleConfig.eDataStatus.SUCCESS)
             {
-                Debug.Log("ReadyMatch");
+                Debug.LogError("ReadyMatch");
                 ReadyMatch();
             }
             else
@@ -174,7 +174,7 @@ namespace zaltanix.killshow
 
         public void ShowMap()
         {
-            Debug.Log("ShowMap");
+            Debug.LogError("ShowMap");
             // The step is switched to GAMEPLAY before the battle starts. The battle menu is shown
             // only once it has been obtained, in the callback.
             _matchmakingController.matchmakingStep = MatchmakingController.eMatchmakingStep.GAMEPLAY;

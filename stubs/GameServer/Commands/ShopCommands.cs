@@ -1,6 +1,7 @@
 // Stand-in for the game server: what the player buys. A new player is offered the sales of the
 // static data from the moment of register for their duration; a sale gives its in-app while it
-// lasts, as often as bought. An in-app is given for a store receipt of its sku, each receipt once.
+// lasts, as often as bought, each time for a store receipt of its in-app's sku. An in-app is given
+// for a store receipt of its sku; each receipt serves once.
 // An in-game offer takes its cost from the player's resources, which must hold it; one of a chest
 // opens that chest at once, at the arena of the player's elo. A spin of a prize wheel takes its
 // cost likewise and gives one prize, picked by weight.
@@ -44,7 +45,7 @@ namespace Zaltanix.GameServer.Commands
             {
                 throw new CallError(ECallServerError.SaleNotFound);
             }
-            return Reply(player, GiveInApp(player, request.State.Static.inApps[sale.in_app]));
+            return Reply(player, GiveInApp(player, Paid(request, request.State.Static.inApps[sale.in_app])));
         }
 
         private static Dictionary<string, object> PurchaseInApp(Request request)
@@ -55,13 +56,21 @@ namespace Zaltanix.GameServer.Commands
             {
                 throw new CallError(ECallServerError.InAppNotFound);
             }
+            return Reply(player, GiveInApp(player, Paid(request, inApp)));
+        }
+
+        /// <summary>
+        /// The in-app, once the request's receipt, unused until now, is of its sku.
+        /// </summary>
+        private static StaticData.InApp Paid(Request request, StaticData.InApp inApp)
+        {
             string receipt = request.Get("receipt");
             if (!receipt.StartsWith(inApp.sku + ":") || request.State.UsedReceipts.Contains(receipt))
             {
                 throw new CallError(ECallServerError.InAppInvalidReceipt);
             }
             request.State.UsedReceipts.Add(receipt);
-            return Reply(player, GiveInApp(player, inApp));
+            return inApp;
         }
 
         private static Dictionary<string, object> PurchaseInGame(Request request)

@@ -7,8 +7,9 @@ using Zenject;
 namespace Zaltanix.Core.Game.Server.Calls.InApp.Sales
 {
     /// <summary>
-    /// Buys one of the sales the server offers the player. The reply holds what the sale gave,
-    /// the player's resources as the server counts them, and the player's sales.
+    /// Buys one of the sales the server offers the player, paid in the store: the server checks
+    /// the store's receipt of the sale's in-app, which serves once. The reply holds what the sale
+    /// gave, the player's resources as the server counts them, and the player's sales.
     /// </summary>
     public class CallPurchaseSale : CallSessionBinded
     {
@@ -27,6 +28,12 @@ namespace Zaltanix.Core.Game.Server.Calls.InApp.Sales
         public string saleId
         {
             set { AddParameter("saleId", value); }
+        }
+
+        [JsonIgnore]
+        public string receipt
+        {
+            set { AddParameter("receipt", value); }
         }
 
         public class Factory : CallCreator<CallPurchaseSale>
