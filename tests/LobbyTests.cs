@@ -227,6 +227,47 @@ namespace Zaltanix.Tests
             }
         }
 
+        /// <summary>
+        /// A player holding a loot box sees the gacha menu's open button once the free box's
+        /// prizes show; pressed, it spends the box and shows the prizes of the arena's chest.
+        /// </summary>
+        [Fact]
+        public void AHeldLootBoxOpensInTheGachaMenu()
+        {
+            using (var sandbox = new ServerSandbox())
+            {
+                Lobby(sandbox, data => data.Give("chest", 1));
+                PlayerLoop.Reset();
+                DiContainer lobby = Lobby(sandbox, data => { });
+                PlayerData server = sandbox.Server.State.Players.Values.Single();
+                var menus = lobby.Resolve<MenuProvider>();
+                var thrown = new List<string>();
+                Application.LogCallback record = (message, trace, type) =>
+                {
+                    if (type == LogType.Exception) thrown.Add(message + trace);
+                };
+                Application.logMessageReceived += record;
+                Scenes.ShowLobby();
+                Loop.RunUntil(() => false, 0.2f);
+                BattleScene.Press(Object.FindObjectOfType<FreeBoxWidget>(), "OnButtonClick");
+                var gacha = menus.GetMenuNow<OpenGachaMenu>("OpenGachaMenu");
+                Func<bool> shown = () => gacha.resourcePrizeWidgets[0].prize != null && gacha.closeButton.gameObject.activeSelf;
+                Assert.True(Loop.RunUntil(shown, 5f));
+                Assert.True(gacha.openButtonObject.activeSelf);
+                int gold = server.Held("gold");
+
+                BattleScene.Press(gacha, "OnOpenButtonClick");
+
+                Assert.True(Loop.RunUntil(shown, 5f));
+                Application.logMessageReceived -= record;
+                Assert.Empty(thrown);
+                Assert.False(gacha.openButtonObject.activeSelf);
+                Assert.Equal(0, server.Held("chest"));
+                Assert.Equal(0, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("chest"));
+                Assert.Equal("+" + (server.Held("gold") - gold), gacha.resourcePrizeWidgets[0].quantityLabel.text);
+            }
+        }
+
         [Fact]
         public void AFlashSaleIsBoughtOnceForItsCharactersTokensAndARefreshOffersItAgainWhenOver()
         {
@@ -401,6 +442,10 @@ namespace Zaltanix.Tests
                 Assert.Empty(thrown);
                 Assert.Subset(opened, new HashSet<string> { "PlayMenu", "SeasonRewardsInfoPopup", "ShopMenu", "CollectionMenu",
                     "ChallengesMenu", "ChatMenu", "RankingMenu", "SettingsPopup", "OpenGachaMenu", "VictoryBoxPopup", "BoxInfoPopup" });
+                // The season popup showed the rewards of the player's arena.
+                var season = Object.FindObjectOfType<MenuProvider>().GetMenuNow<SeasonRewardsInfoPopup>("SeasonRewardsInfoPopup");
+                Assert.Equal(new[] { "500", "10", "20", "1", "5" },
+                    season.arenaChestRewardWidgets.Concat(season.guaranteedArenaChestRewardWidgets).Select(w => w.quantityLabel.text));
             }
         }
 
