@@ -265,7 +265,7 @@ namespace Zaltanix.Tests
                 Billing.Store.SetPaid("zaltanix.sale_pack_1");
                 BattleScene.Press(popup, "OnBuySaleClick");
                 var gacha = menus.GetMenuNow<zaltanix.killshow.OpenGachaMenu>("OpenGachaMenu");
-                Assert.True(Loop.RunUntil(() => gacha.isVisible && gacha.closeButton.gameObject.activeSelf, 5f));
+                Assert.True(Loop.RunUntil(() => gacha.resourcePrizeWidgets[1].prize != null && gacha.closeButton.gameObject.activeSelf, 5f));
 
                 Assert.Equal(new[] { "+250", "+2000" }, gacha.resourcePrizeWidgets.Take(2).Select(w => w.quantityLabel.text));
                 Assert.Equal(new[] { gold + 2000, gems + 250 }, new[] { player.Held("gold"), player.Held("gems") });
