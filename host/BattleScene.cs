@@ -239,8 +239,8 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The screen the kernel shows while it enters the battle's map, hidden: as it shows, it
-        /// shows the battle's loading menu.
+        /// The screens the kernel shows while it enters the battle's map, hidden: as it shows, the
+        /// battle's one shows the battle's loading menu.
         /// </summary>
         private static void BattleLoadingScreen(GameController gameController)
         {
@@ -249,6 +249,13 @@ namespace Zaltanix.Host
             element.elementName = "BattleLoadingScreen";
             element.onInAnimationsStart.AddListener(go.AddComponent<BattleLoadingScreen>().OnBattleInAnimationStart);
             element.Hide();
+
+            // The plain one, which the tutorial's end takes.
+            GameObject empty = Child(gameController, "EmptyLoadingScreen");
+            empty.AddComponent<zaltanix.corebase.LoadingScreen>();
+            var emptyElement = empty.AddComponent<UIElement>();
+            emptyElement.elementName = "EmptyLoadingScreen";
+            emptyElement.Hide();
         }
 
         private static T WithView<T>(string name) where T : Component
@@ -370,7 +377,9 @@ namespace Zaltanix.Host
             Register(Projectile("RevolverBullet", 0.5f));
             Register(GrenadeProjectile());
             Register(AimCircle("GrenadeAimWidget"));
-            foreach (string fx in new[] { "FX_Hit", "FX_Heal", "FX_Speed", "FX_Ultimate", "FX_DamageBuff" })
+            // The data's effects, and those the skills' code names.
+            foreach (string fx in new[] { "FX_Hit", "FX_Heal", "FX_Speed", "FX_Ultimate", "FX_DamageBuff", "FX_HyperionUltimateCharge", "FX_HyperionSpawnBullet",
+                "FX_HyperionImpactBullet", "FX_DuskUltimateFrenzy", "FX_DuskBerserkerIdle", "FX_DuskImpactBullet", "FX_AlikaSplashWaterAttack" })
             {
                 var effect = new GameObject(fx);
                 effect.AddComponent<ParticleSystem>();
@@ -379,6 +388,10 @@ namespace Zaltanix.Host
             var activity = new GameObject("FX_ActivityEnemy");
             activity.AddComponent<PooledParticle>().effect = activity.AddComponent<ParticleSystem>();
             Register(activity);
+            Register(Projectile("HyperionUltimateFakeBullet", 0.5f));
+            Register(AimCircle("HyperionUltimateAreaAimWidget"));
+            Register(new GameObject("FX_TrailAlika", typeof(TrailRenderer)));
+            Register(new GameObject("BoxTriggerStay", typeof(BoxCollider), typeof(PhysicsTriggerStay)));
             Register(PowerUp<HealthPowerUpController>("HealthPowerUp"));
             Register(PowerUp<SpeedPowerUpController>("SpeedPowerUp"));
             Register(PowerUp<UltimatePowerUpController>("UltimatePowerUp"));
@@ -482,13 +495,16 @@ namespace Zaltanix.Host
             mesh.viewContainer = Child(go.transform, "Model");
             mesh.renderers = new Renderer[] { mesh.viewContainer.AddComponent<MeshRenderer>() };
             Transform muzzle = Point(go.transform, "Muzzle", new Vector3(0f, 1f, 0.6f), Quaternion.identity);
+            // The ultimate's shot goes up.
+            Transform up = Point(go.transform, "UltimateMuzzle", new Vector3(0f, 1f, 0.6f), Quaternion.Euler(-90f, 0f, 0f));
 
             mesh.meshActionController.actions = new[]
             {
                 Action(ActionModel.eType.Idle, null, 0f, 0f, null),
                 Action(ActionModel.eType.Weapon, "Shoot", 0.05f, 0.25f, muzzle, "RevolverBullet"),
                 Action(ActionModel.eType.BasicSkill, "Basic", 0.15f, 0.4f, muzzle, "RevolverBullet"),
-                Action(ActionModel.eType.Ultimate, "Ultimate", 0.2f, 0.6f, muzzle, "RevolverBullet"),
+                // The ultimate shoots once its aim delay (0.5 s in the data) has passed after the hit.
+                Action(ActionModel.eType.Ultimate, "Ultimate", 0.2f, 0.8f, up, "RevolverBullet"),
                 Action(ActionModel.eType.UseArsenal, "Throw", 0.15f, 0.4f, muzzle, "RevolverBullet"),
                 Action(ActionModel.eType.Dead, "Die", 0f, 0f, null)
             };

@@ -155,7 +155,7 @@ namespace Zaltanix.Host
             fsm.AddState("KillDrones", new CheckBot { condition = BotCheckConditions.IS_DEAD, waitTime = 1f });
             fsm.AddState("SpawnWave", new SpawnEnemy { hitPoints = 200f, quantityBots = 3, typeSpawn = TYPE_SPAWN_DRONES.LEFT });
             var ulti = new System.Collections.Generic.List<FsmStateAction> { new ChargeUlti { percent = 0f } };
-            ulti.AddRange(Lesson("TUTO_ULTI", TYPE_SIDE_DIALOG.LEFT, TYPE_FACE_ROBOT.LOVE, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON, "UltiJoystick"));
+            ulti.AddRange(Lesson("TUTO_ULTI", TYPE_SIDE_DIALOG.LEFT, TYPE_FACE_ROBOT.LOVE, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON, "ultimateSkillWidget"));
             fsm.AddState("UltiLesson", ulti.ToArray());
             fsm.AddState("WaitUlti", new WaitCasting());
             fsm.AddState("KillWave", new CheckBot { condition = BotCheckConditions.IS_DEAD, waitTime = 1f });

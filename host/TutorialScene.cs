@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using zaltanix.input;
 using zaltanix.killshow;
@@ -23,14 +26,13 @@ namespace Zaltanix.Host
     public static class TutorialScene
     {
         /// <summary>
-        /// Seconds the machine may stay in one state before the run takes it as waiting for the
-        /// player.
+        /// Seconds of play the tutorial may take before the run gives up.
         /// </summary>
-        public const float WaitingTime = 5f;
+        public const float MaxTime = 300f;
 
         /// <summary>
-        /// From the start: boots, then plays the tutorial until it stays in one state (it waits for
-        /// the player, or has ended) and logs where it stopped.
+        /// From the start: boots and plays the tutorial as a player does up to its end (exit code
+        /// 0), or finds it over.
         /// </summary>
         public static int Run()
         {
@@ -40,20 +42,28 @@ namespace Zaltanix.Host
                 return 1;
             }
             var fsm = tutorial.GetComponent<PlayMakerFSM>();
-            string state = null;
-            float since = 0f;
-            bool waits = BattleScene.Play(() =>
+            // The tutorial's controller starts it, or finds it over.
+            PlayerLoop.RunFrame(BattleScene.FrameTime);
+            if (!fsm.enabled)
             {
-                if (fsm.ActiveStateName != state)
-                {
-                    state = fsm.ActiveStateName;
-                    since = 0f;
-                }
-                since += BattleScene.FrameTime;
-                return since >= WaitingTime;
-            }, 120f);
-            Console.WriteLine(state == null ? "#host# the tutorial is off" : "#host# the tutorial waits for the player in state " + state);
-            return waits ? 0 : 1;
+                Console.WriteLine("#host# the tutorial is over");
+                return 0;
+            }
+            Play(tutorial);
+            bool ended = BattleScene.Play(() => fsm.ActiveStateName == "End", MaxTime);
+            Console.WriteLine(ended ? "#host# the tutorial is played to its end" : "#host# the tutorial stays in state " + fsm.ActiveStateName);
+            return ended ? 0 : 1;
+        }
+
+        /// <summary>
+        /// The player of the tutorial, in the game's scene.
+        /// </summary>
+        public static TutorialPlayer Play(KillshowTutorialController tutorial)
+        {
+            var player = new GameObject("TutorialPlayer").AddComponent<TutorialPlayer>();
+            player.tutorial = tutorial;
+            Object.FindObjectOfType<SceneContext>().Container.InjectGameObject(player.gameObject);
+            return player;
         }
 
         /// <summary>
@@ -109,16 +119,24 @@ namespace Zaltanix.Host
                 }
             }).ToArray();
 
-            var ulti = new GameObject("UltiJoystick");
-            ulti.transform.SetParent(game.battleCanvasRect, false);
-            Handler(ulti, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON);
-
             foreach (Component part in new Component[] { tutorial, tutorial.ingameController, tutorial.maskFilterController, tutorial.inputModule })
             {
                 context.Container.InjectGameObject(part.gameObject);
             }
             var menus = context.Container.Resolve<MenuProvider>();
-            tutorial.ingameController.battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
+            BattleMenu battleMenu = tutorial.ingameController.battleMenu = menus.GetMenuNow<BattleMenu>("BattleMenu");
+            // The battle menu's prefab: the joysticks' objects that the tutorial hides and shows, and on
+            // the ultimate's control the tutorial's handler and mask beside the trigger that presses it.
+            battleMenu.hiddenObjects = new List<BattleMenu.JoystickGameObject>
+            {
+                new BattleMenu.JoystickGameObject { typeJoystick = TYPE_JOYSTICK_TUTORIAL.MOVEMENT, go = battleMenu.fakeMoveJoystick },
+                new BattleMenu.JoystickGameObject { typeJoystick = TYPE_JOYSTICK_TUTORIAL.AIM, go = battleMenu.weaponSkillWidget.gameObject },
+                new BattleMenu.JoystickGameObject { typeJoystick = TYPE_JOYSTICK_TUTORIAL.ULTI, go = battleMenu.ultimateSkillWidget.gameObject }
+            };
+            BattleSkillWidget ulti = battleMenu.ultimateSkillWidget;
+            Handler(ulti.gameObject, TYPE_JOYSTICK_TUTORIAL.ULTI, TYPE_MASKED_WIDGET.ULTI_BUTTON);
+            Trigger(ulti.gameObject, EventTriggerType.PointerDown, ulti.OnButtonPointerDown);
+            Trigger(ulti.gameObject, EventTriggerType.PointerUp, data => ulti.OnButtonPointerUp());
             Wire(menus.GetMenuNow<DialogTutorialPopup>("DialogTutorialPopup"));
             foreach (FsmState state in fsm.Fsm.States)
             {
@@ -142,6 +160,13 @@ namespace Zaltanix.Host
             }
             widget.blackMaskEnable = true;
             widget.doAnimation = true;
+        }
+
+        private static void Trigger(GameObject target, EventTriggerType type, UnityAction<BaseEventData> call)
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(call);
+            (target.GetComponent<EventTrigger>() ?? target.AddComponent<EventTrigger>()).triggers.Add(entry);
         }
 
         /// <summary>
