@@ -190,7 +190,7 @@ namespace Zaltanix.Host
             gameController.openGachaMenuCameraWidget = Prefabs.Build<OpenGachaMenuCameraWidget>("OpenGachaMenuCamera");
             gameController.openGachaMenuCameraWidget.transform.SetParent(gameController.transform, false);
             gameController.characterPreviewMenuCameraWidgets = new[] { CharacterPreviewCameras(gameController) };
-            BattleLoadingScreen(gameController);
+            LoadingScreens(gameController);
             var widgetPool = new GameObject("WidgetPool").AddComponent<WidgetPool>();
             widgetPool.canvas = gameController.battleCanvasRect;
 
@@ -239,10 +239,10 @@ namespace Zaltanix.Host
         }
 
         /// <summary>
-        /// The screens the kernel shows while it enters the battle's map, hidden: as it shows, the
-        /// battle's one shows the battle's loading menu.
+        /// The screens shown while the kernel changes the main scene, hidden: the battle's, which
+        /// shows the battle's loading menu as it shows, and the plain one of the tutorial's end.
         /// </summary>
-        private static void BattleLoadingScreen(GameController gameController)
+        private static void LoadingScreens(GameController gameController)
         {
             GameObject go = Child(gameController, "BattleLoadingScreen");
             var element = go.AddComponent<UIElement>();
@@ -250,7 +250,6 @@ namespace Zaltanix.Host
             element.onInAnimationsStart.AddListener(go.AddComponent<BattleLoadingScreen>().OnBattleInAnimationStart);
             element.Hide();
 
-            // The plain one, which the tutorial's end takes.
             GameObject empty = Child(gameController, "EmptyLoadingScreen");
             empty.AddComponent<zaltanix.corebase.LoadingScreen>();
             var emptyElement = empty.AddComponent<UIElement>();

@@ -84,8 +84,8 @@ namespace Zaltanix.Host
         /// <summary>
         /// The tutorial's object in the game's scene, injected by its context, and what it refers
         /// to: the in-game controller (with the battle's menu), the mask, the touch input and, on
-        /// the joysticks, the tutorial's handlers and masks; the dialog's animation events wired
-        /// and the machine's actions injected.
+        /// the joysticks and the battle menu's ultimate button, the tutorial's handlers and masks;
+        /// the dialog's animation events wired and the machine's actions injected.
         /// </summary>
         public static KillshowTutorialController Add(SceneContext context, Action<Fsm> states = null)
         {

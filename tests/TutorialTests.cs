@@ -68,8 +68,13 @@ namespace Zaltanix.Tests
             }
         }
 
+        /// <summary>
+        /// From the ultimate's lesson on the host's player plays it: the ultimate, cast, kills the
+        /// wave (the tutorial stays in WaitUlti while it casts, in KillWave while a drone lives),
+        /// the supply drop is walked onto, the battle ends in the lobby and the nick is chosen.
+        /// </summary>
         [Fact]
-        public void AfterTheMoveLessonDronesComeInAndTheBattleGoesOnOnceTheyAreDead()
+        public void AfterTheMoveLessonDronesComeInAndTheUltimateOnTheWaveLeadsToTheEnd()
         {
             using (new ServerSandbox())
             {
@@ -95,6 +100,13 @@ namespace Zaltanix.Tests
                     Get<HealthSystem>().RequestDieEntity(drone.id);
                 }
                 Assert.True(Play(() => fsm.ActiveStateName == "UltiLesson"));
+
+                List<string> steps = Steps(fsm);
+                TutorialScene.Play(fsm.GetComponent<KillshowTutorialController>());
+                Assert.True(Play(() => fsm.ActiveStateName == "End", 60f));
+                Assert.Equal(new[] { "WaitUlti", "KillWave", "SupplyDrop", "EndBattle", "Lobby", "CheckNick", "NickLesson", "ChangeNick", "End" }, steps.Distinct());
+                Assert.True(Menus.GetMenuNow<BasicMenu>("MainMenu").isVisible);
+                Assert.NotEqual(UIUtil.GUEST_NICK, ProjectContext.Instance.Container.Resolve<zaltanix.corebase.user.UserModel>("localplayer").nick.Value);
             }
         }
 
