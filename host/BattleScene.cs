@@ -191,6 +191,8 @@ namespace Zaltanix.Host
             gameController.openGachaMenuCameraWidget.transform.SetParent(gameController.transform, false);
             gameController.characterPreviewMenuCameraWidgets = new[] { CharacterPreviewCameras(gameController) };
             BattleLoadingScreen(gameController);
+            // The UI's event system, as a scene with UI holds one (EventSystem.current).
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             var widgetPool = new GameObject("WidgetPool").AddComponent<WidgetPool>();
             widgetPool.canvas = gameController.battleCanvasRect;
 

@@ -39,10 +39,25 @@ namespace Zaltanix.Host
                     menu.AddComponent<RectTransform>();
                     menu.SetActive(false);
                     Fill(menu.AddComponent(type), Depth);
+                    string back;
+                    if (BackTo.TryGetValue(type.Name, out back))
+                    {
+                        menu.GetComponent<zaltanix.killshow.KillShowBasicMenu>().backToMenu = back;
+                    }
                     Engine.RegisterResource(type.Name, menu);
                 }
             }
         }
+
+        /// <summary>
+        /// The menu that back returns to from a menu (its prefab's backToMenu): the one it is
+        /// opened from. A menu not listed is a root, whose back asks to quit.
+        /// </summary>
+        private static readonly Dictionary<string, string> BackTo = new Dictionary<string, string>
+        {
+            { "ChatMenu", "MainMenu" }, { "PlayMenu", "MainMenu" }, { "ChallengesMenu", "MainMenu" },
+            { "ShopMenu", "MainMenu" }, { "CollectionMenu", "MainMenu" }, { "CharacterInfoMenu", "CollectionMenu" },
+        };
 
         /// <summary>
         /// An object of the scene built from its script, as a menu's prefab is.

@@ -78,6 +78,8 @@ namespace Zaltanix.GameServer
         public class Friend
         {
             public string Nick;
+            public string Avatar;
+            public int Level;
             public int elo;
         }
 

@@ -6,9 +6,9 @@ namespace zaltanix.killshow
     /// <summary>
     /// A battle on its map: InitializeBattle builds it (the game mode's spawn points, obstacles,
     /// pickups, death area, supply drops and, from the master client, the players' characters),
-    /// StartBattle runs it, and once the local player's result is known the battle's end goes to
-    /// the server and the reply, kept in finishBattleMenuModel, is shown on the finish screen. EndBattle
-    /// takes it all down.
+    /// StartBattle runs it (the player's friends see it playing), and once the local player's
+    /// result is known the battle's end goes to the server and the reply, kept in
+    /// finishBattleMenuModel, is shown on the finish screen. EndBattle takes it all down.
     /// </summary>
     public class BattleController : MonoBehaviour
     {
@@ -68,6 +68,8 @@ namespace zaltanix.killshow
         private zaltanix.ui.MenuProvider _menuProvider;
         [Inject]
         private zaltanix.ui.MenuController _menuController;
+        [Inject]
+        private zaltanix.core.game.chat.ChatController _chatController;
 
         public MapController mapController;
         public SmoothFollowing smoothFollow;
@@ -129,6 +131,7 @@ namespace zaltanix.killshow
         public void StartBattle()
         {
             isBattleRunning = true;
+            _chatController.SetStatus((int)zaltanix.core.game.chat.ChatController.ChatStatus.PLAYING);
             _networkSystem.Enable();
             _masterClientSystem.Enable();
             _inputSystem.Enable();

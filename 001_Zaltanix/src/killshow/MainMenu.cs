@@ -39,6 +39,9 @@ namespace zaltanix.killshow
         [Inject]
         private core.game.chat.ChatController _chatController;
 
+        [Inject]
+        private LobbySystem _lobbySystem;
+
         private const string KEY_IS_NEWS_SHOWN = "isNewsShown0.43";
 
         /// <summary>
@@ -47,6 +50,9 @@ namespace zaltanix.killshow
         /// </summary>
         public void OnInAnimationStart()
         {
+            // In the lobby the player is online to its friends, or in its party.
+            _chatController.SetStatus((int)(_lobbySystem.model.partyPlayers.Count == 0 ? core.game.chat.ChatController.ChatStatus.CONNECTED : core.game.chat.ChatController.ChatStatus.IN_PARTY));
+
             SideWidgetBar sideWidgetBar = _menuProvider.GetMenuNow<SideWidgetBar>("SideWidgetBar");
             sideWidgetBar.SelectButton(SideWidgetBar.eButtonType.BATTLE);
             sideWidgetBar.Show();

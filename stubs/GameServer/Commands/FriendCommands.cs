@@ -15,6 +15,7 @@ namespace Zaltanix.GameServer.Commands
     {
         public const int MaxFriends = 50;
         public const int Suggestions = 5;
+        public const string DefaultAvatar = "defaultAvatar";
 
         public static void AddTo(Dictionary<string, Handler> commands)
         {
@@ -104,7 +105,7 @@ namespace Zaltanix.GameServer.Commands
                     && !mine.FriendIds.Contains(other.Id) && !mine.InvitedIds.Contains(other.Id) && !mine.InvitationIds.Contains(other.Id))
                 .OrderBy(other => Math.Abs(other.Elo - me.Elo))
                 .Take(Suggestions)
-                .ToDictionary(other => other.Nick, View);
+                .ToDictionary(other => other.Nick, other => View(request, other));
             return Reply(request, me);
         }
 
@@ -141,9 +142,16 @@ namespace Zaltanix.GameServer.Commands
             return request.State.Players[account.Id];
         }
 
-        private static PlayerData.Friend View(Account account)
+        /// <summary>
+        /// The player as its friends see it: its avatar (a player has none of its own, so the
+        /// lobby's default one) and its main character's level.
+        /// </summary>
+        private static PlayerData.Friend View(Request request, Account account)
         {
-            return new PlayerData.Friend { Nick = account.Nick, elo = account.Elo };
+            PlayerData data = Data(request, account);
+            PlayerData.Character main;
+            data.characters.TryGetValue(data.main_player_id ?? string.Empty, out main);
+            return new PlayerData.Friend { Nick = account.Nick, Avatar = DefaultAvatar, Level = main == null ? 0 : main.level, elo = account.Elo };
         }
 
         /// <summary>
@@ -153,7 +161,7 @@ namespace Zaltanix.GameServer.Commands
         {
             PlayerData data = Data(request, account);
             Func<HashSet<string>, Dictionary<string, PlayerData.Friend>> byNick =
-                ids => ids.Select(id => request.State.Accounts[id]).ToDictionary(friend => friend.Nick, View);
+                ids => ids.Select(id => request.State.Accounts[id]).ToDictionary(friend => friend.Nick, friend => View(request, friend));
             data.friends = new PlayerData.FriendList
             {
                 friends = byNick(data.FriendIds),
