@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -11,12 +12,19 @@ using zaltanix.core.game.chat;
 using zaltanix.core.game.chat.events;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
+using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.chat;
+using zaltanix.coreserver.calls.friends;
+using zaltanix.coreserver.calls.user;
+using zaltanix.coreserver.controllers;
 using zaltanix.coreserver.friends;
 using zaltanix.killshow;
 using zaltanix.ui;
 using zaltanix.taskmanager;
 using ChatStatus = zaltanix.core.game.chat.ChatController.ChatStatus;
 using CommandType = zaltanix.killshow.ChatCommandController.ChatCommandType;
+using Object = UnityEngine.Object;
 
 namespace Zaltanix.Tests
 {
@@ -111,28 +119,40 @@ namespace Zaltanix.Tests
             Assert.Equal("PASS TestChatMessagesFactory", results.Single().ToString());
         }
 
+        /// <summary>
+        /// The lobby's player, named, opens the chat screen from the main menu, types a message and
+        /// presses send; the other player gets it and answers privately; back returns to the main
+        /// menu.
+        /// </summary>
         [Fact]
-        public void TwoPlayersExchangeARegionMessageAndAPrivateMessage()
+        public void TwoPlayersExchangeARegionMessageFromTheChatScreenAndAPrivateMessage()
         {
             using (var sandbox = new ServerSandbox())
             {
-                ChatController guest = Boot();
-                Assert.Equal("English", guest.chatRegion);
-                ChatController bob = SecondPlayer(Bob, guest.chatRegion);
+                DiContainer guest = Lobby();
+                TakeNick(guest, "Alice");
+                ChatController chat = guest.Resolve<ChatController>();
+                Assert.Equal("English", chat.chatRegion);
+                ChatController bob = SecondPlayer(Bob, chat.chatRegion);
+                ChatMenu menu = OpenChat(guest);
 
-                guest.PublishMessage("hello");
+                Send(menu, "hello");
                 Assert.True(Loop.RunUntil(() => bob.GetMessages().Count == 1, 5f));
                 IChatMessage received = bob.GetMessages()[0].Message;
-                int level = Object.FindObjectOfType<SceneContext>().Container.Resolve<IGameDynamicModel>("localplayer").GetMainCharacter().level;
-                Assert.Equal(new object[] { "guest", "hello", level }, new object[] { received.SenderId, received.MessageText, received.Level });
-                Assert.Equal(new[] { "hello" }, Texts(guest.GetMessages()));
+                int level = guest.Resolve<IGameDynamicModel>("localplayer").GetMainCharacter().level;
+                Assert.Equal(new object[] { Nick(guest), "hello", level }, new object[] { received.SenderId, received.MessageText, received.Level });
+                Assert.Equal(new[] { "hello" }, Texts(chat.GetMessages()));
+                Assert.Equal("", menu.messageInputField.text);
                 Assert.True(Loop.RunUntil(() => sandbox.Server.State.ChatHistory.ContainsKey("English"), 5f));
 
-                bob.PublishPrivateMessage("guest", "psst");
-                Assert.True(Loop.RunUntil(() => guest.GetChannelMessages(Bob).Count == 1, 5f));
-                Assert.Equal("psst", guest.GetChannelMessages(Bob)[0].Message.MessageText);
-                Assert.Equal(new[] { "hello" }, Texts(guest.GetMessages()));
-                Assert.Contains(_guestEvents, e => e is ChatMessageReceivedEvent r && r.Senders.SequenceEqual(new[] { Bob }));
+                bob.PublishPrivateMessage(Nick(guest), "psst");
+                Assert.True(Loop.RunUntil(() => chat.GetChannelMessages(Bob).Count == 1, 5f));
+                Assert.Equal("psst", chat.GetChannelMessages(Bob)[0].Message.MessageText);
+                Assert.Equal(new[] { "hello" }, Texts(chat.GetMessages()));
+
+                BattleScene.Press(guest.Resolve<MenuProvider>().GetMenuNow<TopWidgetBar>("TopWidgetBar"), "OnBackButtonClick");
+                Assert.Equal("MainMenu", guest.Resolve<MenuController>().currentMenu.name);
+                Assert.False(menu.isVisible);
             }
         }
 
@@ -194,6 +214,130 @@ namespace Zaltanix.Tests
             return lobby.Container;
         }
 
+        /// <summary>
+        /// Another player of the lobby with an account of its own: registered through the game's
+        /// calls (its session, data, filled in its warehouses, and static data its own), with its
+        /// friends' calls, chat, party and screens; in its lobby (its main menu shown), it takes a
+        /// nick in the nick popup.
+        /// </summary>
+        private static DiContainer LobbyPlayer(DiContainer lobby, string nick)
+        {
+            var container = new DiContainer(lobby);
+            var user = new GameObject(nick);
+            var userController = user.AddComponent<UserController>();
+            userController.InitialView = user.AddComponent<UserView>();
+            container.Bind<UserController>().FromInstance(userController).AsSingle();
+            container.Bind<UserModel>().WithId("localplayer").FromInstance(userController.View.Model).AsCached();
+            GameDynamicModel data = lobby.Resolve<GameDynamicModel.Factory>().Create();
+            container.Bind<GameDynamicModel>().WithId("localplayer").FromInstance(data).AsCached();
+            container.Bind<IGameDynamicModel>().WithId("localplayer").FromInstance(data).AsCached();
+            container.Bind<IGameStaticModel>().To<GameStaticModel>().AsSingle();
+            var settings = ScriptableObject.CreateInstance<CoreServerSettings>();
+            settings.serverUrl = Scenes.ServerUrl;
+            container.Bind<CoreServerSettings>().FromInstance(settings).AsSingle();
+            container.BindAllInterfacesAndSelf<MessageBus>().To<MessageBus>().AsSingle();
+            container.Bind<CallFactory>().AsSingle();
+            container.BindFactory<CallUserRegister, CallUserRegister.Factory>();
+            container.BindFactory<CallUserChangeNick, CallUserChangeNick.Factory>();
+            container.BindFactory<CallAddMessage, CallAddMessage.Factory>();
+            container.BindFactory<CallGetHistory, CallGetHistory.Factory>();
+            container.BindFactory<CallInvite, CallInvite.Factory>();
+            container.BindFactory<CallRemove, CallRemove.Factory>();
+            container.BindFactory<CallRefresh, CallRefresh.Factory>();
+            foreach (Type factory in new[] { typeof(CallUserRegister.Factory), typeof(CallUserChangeNick.Factory), typeof(CallAddMessage.Factory),
+                typeof(CallGetHistory.Factory), typeof(CallInvite.Factory), typeof(CallRemove.Factory), typeof(CallRefresh.Factory) })
+            {
+                container.Resolve(factory, null);
+            }
+            container.BindAllInterfacesAndSelf<CallUserController>().To<CallUserController>().AsSingle();
+            container.Bind<FriendsSystem>().AsSingle();
+            user.AddComponent<PhotonView>();
+            container.Bind<LobbySystem>().FromInstance(user.AddComponent<LobbySystem>()).AsSingle();
+            container.BindAllInterfacesAndSelf<ChatCommandController>().To<ChatCommandController>().AsSingle();
+            var chat = user.AddComponent<ChatController>();
+            container.Bind<ChatController>().FromInstance(chat).AsSingle();
+            var ui = new GameObject(nick + "UI");
+            container.Bind<MenuProvider>().FromInstance(ui.AddComponent<MenuProvider>()).AsSingle();
+            container.Bind<MenuController>().FromInstance(ui.AddComponent<MenuController>()).AsSingle();
+            container.InjectGameObject(user);
+            container.InjectGameObject(ui);
+            container.Resolve<ChatCommandController>().Initialize();
+
+            bool registered = false;
+            container.Resolve<CallUserController>().Register(() => registered = true, (result, code) => { }, null);
+            Assert.True(Loop.RunUntil(() => registered, 10f));
+            data.Init();
+            chat.Initialize();
+            chat.chatRegion = lobby.Resolve<ChatController>().chatRegion;
+            chat.Connect();
+            Assert.True(Loop.RunUntil(() => chat.GetChannel(chat.chatRegion) != null, 5f));
+            var menus = container.Resolve<MenuProvider>();
+            container.Resolve<MenuController>().ShowMainMenu(menus.GetMenuNow<MainMenu>("MainMenu"), true);
+            TakeNick(container, nick);
+            return container;
+        }
+
+        /// <summary>
+        /// The player types its nick in the nick popup and presses accept; the server makes it
+        /// unique and the chat connects again under it.
+        /// </summary>
+        private static void TakeNick(DiContainer player, string nick)
+        {
+            var popup = player.Resolve<MenuProvider>().GetMenuNow<NickPopup>("NickPopup");
+            popup.Show();
+            popup.inputField.text = nick;
+            BattleScene.Press(popup, "OnAcceptButtonClick");
+            var chat = player.Resolve<ChatController>();
+            Assert.True(Loop.RunUntil(() => Nick(player).StartsWith(nick + "#") && chat.IsConnected && chat.GetChannel(chat.chatRegion) != null, 10f));
+        }
+
+        private static string Nick(DiContainer player)
+        {
+            return player.Resolve<UserController>().GetNick();
+        }
+
+        /// <summary>
+        /// The chat screen, opened as a player opens it: the main menu's chat preview pressed.
+        /// </summary>
+        private static ChatMenu OpenChat(DiContainer player)
+        {
+            var provider = player.Resolve<MenuProvider>();
+            BattleScene.Press(provider.GetMenuNow<MainMenu>("MainMenu").chatPreviewWidget, "OnButtonClick");
+            ChatMenu menu = provider.GetMenuNow<ChatMenu>("ChatMenu");
+            Assert.True(menu.isVisible);
+            return menu;
+        }
+
+        /// <summary>
+        /// A message typed in the chat screen's input and sent with its button.
+        /// </summary>
+        private static void Send(ChatMenu menu, string text)
+        {
+            menu.messageInputField.text = text;
+            BattleScene.Press(menu, "OnSendMessageButtonClick");
+        }
+
+        /// <summary>
+        /// The two players ask each other to be friends through their friends' systems, as the
+        /// chat screen does, and follow each other's status on the chat.
+        /// </summary>
+        private static void Befriend(DiContainer one, DiContainer other)
+        {
+            foreach (var (asker, asked) in new[] { (one, other), (other, one) })
+            {
+                bool invited = false;
+                asker.Resolve<FriendsSystem>().InviteFriend(Nick(asked), () => invited = true, null);
+                Assert.True(Loop.RunUntil(() => invited, 10f));
+                asker.Resolve<ChatController>().AddFriend(Nick(asked), false);
+            }
+            foreach (DiContainer player in new[] { one, other })
+            {
+                bool refreshed = false;
+                player.Resolve<FriendsSystem>().RefreshFriends(() => refreshed = true, null);
+                Assert.True(Loop.RunUntil(() => refreshed, 10f));
+            }
+        }
+
         private static List<(PartyPlayerModel, CommandType)> Heard(DiContainer player)
         {
             var heard = new List<(PartyPlayerModel, CommandType)>();
@@ -206,44 +350,51 @@ namespace Zaltanix.Tests
             return player.Resolve<LobbySystem>().model.partyPlayers.Select(p => p.friendModel.Nick + (p.isJoinConfirmed ? "" : "?")).ToArray();
         }
 
+        /// <summary>
+        /// The host presses the play screen's team slot and picks its friend in the friend picker;
+        /// the friend's invite pop-up shows the host, its avatar and the time left, and its accept
+        /// puts the friend into the host's slot, until the host leaves.
+        /// </summary>
         [Fact]
         public void APartyInviteReachesTheInvitedPlayerWhoJoinsTheHostsPartyUntilTheHostLeaves()
         {
             using (new ServerSandbox())
             {
                 DiContainer guest = Lobby();
-                var guestHeard = Heard(guest);
-                DiContainer bob = Player(Bob, guest.Resolve<ChatController>().chatRegion, true);
-                var bobHeard = Heard(bob);
-                var guestLobby = guest.Resolve<LobbySystem>();
-                var bobLobby = bob.Resolve<LobbySystem>();
+                TakeNick(guest, "Alice");
+                DiContainer bob = LobbyPlayer(guest, "Bobby");
+                Befriend(guest, bob);
+                var provider = guest.Resolve<MenuProvider>();
+                BattleScene.Press(provider.GetMenuNow<MainMenu>("MainMenu").playSectionWidget, "OnPlayButtonClick");
+                var play = provider.GetMenuNow<PlayMenu>("PlayMenu");
+                PlayTeamPlayerWidget slot = play.playTeamPlayerWidgets[0];
+                BattleScene.Press(slot, "OnButtonClick");
+                EnhancedUI.EnhancedScroller.EnhancedScroller rows = provider.GetMenuNow<FriendListMenu>("FriendListMenu").chatFriendScroller.enhancedScroller;
+                Assert.True(Loop.RunUntil(() => rows.activeCellViews.Count == 1, 5f));
+                BattleScene.Press((ChatFriendButton)rows.activeCellViews[0], "OnButtonClick");
+                Assert.Equal(new[] { Nick(bob) + "?" }, Party(guest));
+                Assert.Equal(new object[] { Nick(bob), false }, new object[] { slot.nameLabel.text, slot.levelWidgetObject.activeSelf });
 
-                var invited = new PartyPlayerModel(null, new Friend { Nick = Bob, Level = 3 });
-                guest.Resolve<ChatCommandController>().SendPartyInvite(invited);
-                Assert.Equal(new[] { "bob?" }, Party(guest));
-                Assert.True(guestLobby.IsPartyHost() && !guestLobby.model.AreAllPartyJoinConfirmed());
-                Assert.True(Loop.RunUntil(() => bobHeard.Count == 1, 5f));
-                (PartyPlayerModel host, CommandType invite) = bobHeard[0];
-                Assert.Equal(new object[] { CommandType.NEW_PARTY_INVITE, "guest" }, new object[] { invite, host.friendModel.Nick });
-                Assert.Empty(Party(bob));
                 var popup = bob.Resolve<MenuProvider>().GetMenuNow<PartyInviteNotificationMenu>("PartyInviteNotificationMenu");
-                Assert.Same(host, popup.partyInviteModel.senderPlayerModel);
-
-                bob.Resolve<ChatCommandController>().AcceptPartyInvite(host);
-                Assert.Equal(new[] { "guest" }, Party(bob));
-                Assert.False(bobLobby.IsPartyHost());
-                Assert.True(Loop.RunUntil(() => guestHeard.Count == 1, 5f));
-                Assert.Equal((invited, CommandType.PARTY_INVITE_ACCEPT), guestHeard[0]);
-                Assert.True(guestLobby.model.AreAllPartyJoinConfirmed());
-                Assert.Equal(ChatStatus.IN_PARTY, bob.Resolve<ChatController>().chatStatus);
-                Assert.Null(bob.Resolve<ChatController>().GetMessageHistory("guest"));
-
-                guest.Resolve<ChatCommandController>().LeaveParty();
-                Assert.True(Loop.RunUntil(() => bobHeard.Count == 2, 5f));
-                Assert.Equal((host, CommandType.PARTY_LEAVE), bobHeard[1]);
+                Assert.True(Loop.RunUntil(() => popup.isVisible && popup.timeLeftLabel.text != "", 5f));
+                Assert.Equal(new[] { Nick(guest), "defaultAvatar" }, new[] { popup.playerNameLabel.text, popup.avatarIcon.sprite.name });
+                Assert.Matches("^(30|29)s$", popup.timeLeftLabel.text);
                 Assert.Empty(Party(bob));
-                Assert.True(bobLobby.IsPartyHost());
+
+                BattleScene.Press(popup, "OnAcceptButtonClick");
+                Assert.Equal(new[] { Nick(guest) }, Party(bob));
+                Assert.Equal("PlayMenu", bob.Resolve<MenuController>().currentMenu.name);
+                Assert.Equal(ChatStatus.IN_PARTY, bob.Resolve<ChatController>().chatStatus);
+                Assert.True(Loop.RunUntil(() => slot.levelWidgetObject.activeSelf, 5f));
+                string level = (guest.Resolve<IGameDynamicModel>("localplayer").GetFriends().GetFriendByNick(Nick(bob)).Level).ToString();
+                Assert.Equal(new[] { Nick(bob), level }, new[] { slot.nameLabel.text, slot.levelLabel.text });
+                Assert.True(guest.Resolve<LobbySystem>().model.AreAllPartyJoinConfirmed());
+
+                BattleScene.Press(play, "OnLeavePartyButtonClick");
+                Assert.True(Loop.RunUntil(() => Party(bob).Length == 0, 5f));
+                Assert.True(bob.Resolve<LobbySystem>().IsPartyHost());
                 Assert.Equal(ChatStatus.CONNECTED, bob.Resolve<ChatController>().chatStatus);
+                Assert.False(slot.nameLabel.gameObject.activeSelf);
             }
         }
 
@@ -293,28 +444,47 @@ namespace Zaltanix.Tests
         }
 
         /// <summary>
-        /// A friend who accepted the player tells it over the chat (the friends' refresh command);
-        /// the player's friends come again from the server and the new friend is announced.
+        /// Two players of the lobby add each other from each other's message on the chat screen:
+        /// the server makes them friends, each tells the other over the chat, and each shows the
+        /// other in its friend list as online; one deletes the other through the confirmation.
         /// </summary>
         [Fact]
-        public void AFriendsRefreshCommandBringsTheNewFriendFromTheServer()
+        public void TwoPlayersAddEachOtherFromTheirMessagesAndOneDeletesTheOther()
         {
-            using (var sandbox = new ServerSandbox())
+            using (new ServerSandbox())
             {
                 DiContainer guest = Lobby();
-                var other = sandbox.Post("User/Register", new NameValueCollection { { "device", "other" } });
-                string otherNick = sandbox.Server.State.Accounts[(string)other["player"]["id_user"]].Nick = "Other#" + other["player"]["id_user"];
-                bool invited = false;
-                guest.Resolve<FriendsSystem>().InviteFriend(otherNick, () => invited = true, null);
-                Assert.True(Loop.RunUntil(() => invited, 10f));
-                sandbox.Post("Friends/Accept", new NameValueCollection { { "session", (string)other["session"] }, { "nick", "guest" } });
-                var announced = new List<(Friend, bool)>();
-                guest.Resolve<ChatCommandController>().OnRefreshFriendsSuccess += (friend, isAdded) => announced.Add((friend, isAdded));
+                TakeNick(guest, "Alice");
+                DiContainer bob = LobbyPlayer(guest, "Bobby");
+                ChatMenu guestMenu = OpenChat(guest), bobMenu = OpenChat(bob);
+                Send(guestMenu, "hi");
+                Send(bobMenu, "hey");
+                foreach (var (player, menu, other) in new[] { (guest, guestMenu, bob), (bob, bobMenu, guest) })
+                {
+                    EnhancedUI.EnhancedScroller.EnhancedScroller messages = menu.chatMessagesScroller.enhancedScroller;
+                    Func<ChatMessageCellView> message = () => messages.activeCellViews.Cast<ChatMessageCellView>().FirstOrDefault(cell => cell.message.SenderId == Nick(other));
+                    Assert.True(Loop.RunUntil(() => message() != null, 5f));
+                    BattleScene.Press(message(), "OnButtonClick");
+                    Assert.True(menu.chatSelectedPlayerWidget.addFriendButton.gameObject.activeSelf);
+                    BattleScene.Press(menu, "OnAddFriendButtonClick");
+                }
 
-                Player(otherNick, guest.Resolve<ChatController>().chatRegion, false).Resolve<ChatController>().RefreshFriends("guest", true);
-                Assert.True(Loop.RunUntil(() => announced.Count == 1, 10f));
-                Assert.Equal((otherNick, true), (announced[0].Item1.Nick, announced[0].Item2));
-                Assert.Same(announced[0].Item1, guest.Resolve<IGameDynamicModel>("localplayer").GetFriends().GetFriendByNick(otherNick));
+                foreach (var (player, menu, other) in new[] { (guest, guestMenu, bob), (bob, bobMenu, guest) })
+                {
+                    Friend friend = null;
+                    Assert.True(Loop.RunUntil(() => (friend = player.Resolve<IGameDynamicModel>("localplayer").GetFriends().GetFriendByNick(Nick(other))) != null, 10f));
+                    Assert.Equal("defaultAvatar", friend.Avatar);
+                    Assert.True(Loop.RunUntil(() => menu.chatFriendListWidget.chatFriendScroller.friendAmountLabel.text == "1/1", 5f));
+                }
+                var rows = guestMenu.chatFriendListWidget.chatFriendScroller.enhancedScroller;
+                var row = (ChatFriendButton)rows.activeCellViews.Single();
+                Assert.Equal(new[] { Nick(bob), "Online" }, new[] { row.friend.Nick, row.status.text });
+
+                BattleScene.Press(row, "OnDeleteButtonClick");
+                BattleScene.Press(guest.Resolve<MenuProvider>().GetMenuNow<ConfirmationPopup>("ConfirmationPopup"), "OnAcceptButtonClick");
+                Assert.True(Loop.RunUntil(() => bob.Resolve<IGameDynamicModel>("localplayer").GetFriends().friends.Count == 0, 10f));
+                Assert.Empty(guest.Resolve<IGameDynamicModel>("localplayer").GetFriends().friends);
+                Assert.Equal("0/0", guestMenu.chatFriendListWidget.chatFriendScroller.friendAmountLabel.text);
             }
         }
 
@@ -329,22 +499,19 @@ namespace Zaltanix.Tests
             using (new ServerSandbox())
             {
                 DiContainer guest = Lobby();
-                const string bobNick = "Bob#2";
-                var data = guest.Resolve<GameDynamicModel>("localplayer");
-                data.friends = new FriendModel();
-                data.friends.friends[bobNick] = new Friend { Nick = bobNick, Avatar = "avatar_bob" };
-                guest.Resolve<ChatController>().AddFriend(bobNick, false);
-                ChatController bob = Player(bobNick, guest.Resolve<ChatController>().chatRegion, false).Resolve<ChatController>();
+                TakeNick(guest, "Alice");
+                DiContainer bobPlayer = LobbyPlayer(guest, "Bobby");
+                Befriend(guest, bobPlayer);
+                ChatController bob = bobPlayer.Resolve<ChatController>();
+                bob.SetStatus((int)ChatStatus.IN_PARTY);
                 var provider = guest.Resolve<MenuProvider>();
                 var picker = provider.GetMenuNow<FriendListMenu>("FriendListMenu");
                 ChatFriendButton chosen = null;
                 picker.SetFriendSelectedCallback(button => chosen = button);
                 picker.Show();
                 EnhancedUI.EnhancedScroller.EnhancedScroller rows = picker.chatFriendScroller.enhancedScroller;
-                Assert.Empty(rows.activeCellViews);
 
-                bob.SetStatus((int)ChatStatus.IN_PARTY);
-                Assert.True(Loop.RunUntil(() => rows.activeCellViews.Count == 1, 5f));
+                Assert.True(Loop.RunUntil(() => rows.activeCellViews.Count == 1 && ((ChatFriendButton)rows.activeCellViews[0]).status.text == "In party", 5f));
                 var row = (ChatFriendButton)rows.activeCellViews[0];
                 Assert.Equal(new[] { "1/1", "In party" }, new[] { picker.chatFriendScroller.friendAmountLabel.text, row.status.text });
                 row.OnButtonClick();
