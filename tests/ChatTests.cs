@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.Linq;
 using ExitGames.Client.Photon.Chat.StandIn;
 using UnityEngine;
@@ -237,18 +236,13 @@ namespace Zaltanix.Tests
             container.Bind<CoreServerSettings>().FromInstance(settings).AsSingle();
             container.BindAllInterfacesAndSelf<MessageBus>().To<MessageBus>().AsSingle();
             container.Bind<CallFactory>().AsSingle();
-            container.BindFactory<CallUserRegister, CallUserRegister.Factory>();
-            container.BindFactory<CallUserChangeNick, CallUserChangeNick.Factory>();
-            container.BindFactory<CallAddMessage, CallAddMessage.Factory>();
-            container.BindFactory<CallGetHistory, CallGetHistory.Factory>();
-            container.BindFactory<CallInvite, CallInvite.Factory>();
-            container.BindFactory<CallRemove, CallRemove.Factory>();
-            container.BindFactory<CallRefresh, CallRefresh.Factory>();
-            foreach (Type factory in new[] { typeof(CallUserRegister.Factory), typeof(CallUserChangeNick.Factory), typeof(CallAddMessage.Factory),
-                typeof(CallGetHistory.Factory), typeof(CallInvite.Factory), typeof(CallRemove.Factory), typeof(CallRefresh.Factory) })
-            {
-                container.Resolve(factory, null);
-            }
+            BindCall<CallUserRegister, CallUserRegister.Factory>(container);
+            BindCall<CallUserChangeNick, CallUserChangeNick.Factory>(container);
+            BindCall<CallAddMessage, CallAddMessage.Factory>(container);
+            BindCall<CallGetHistory, CallGetHistory.Factory>(container);
+            BindCall<CallInvite, CallInvite.Factory>(container);
+            BindCall<CallRemove, CallRemove.Factory>(container);
+            BindCall<CallRefresh, CallRefresh.Factory>(container);
             container.BindAllInterfacesAndSelf<CallUserController>().To<CallUserController>().AsSingle();
             container.Bind<FriendsSystem>().AsSingle();
             user.AddComponent<PhotonView>();
@@ -275,6 +269,16 @@ namespace Zaltanix.Tests
             container.Resolve<MenuController>().ShowMainMenu(menus.GetMenuNow<MainMenu>("MainMenu"), true);
             TakeNick(container, nick);
             return container;
+        }
+
+        /// <summary>
+        /// The call's factory in the player's container, where it registers the call in the
+        /// player's CallFactory.
+        /// </summary>
+        private static void BindCall<TCall, TFactory>(DiContainer container) where TFactory : Factory<TCall>
+        {
+            container.BindFactory<TCall, TFactory>();
+            container.Resolve<TFactory>();
         }
 
         /// <summary>
