@@ -69,10 +69,13 @@ namespace Zaltanix.Host
 
         private static Component Build(Type type, string name, Transform parent, int depth)
         {
+            // Filled before it wakes, as a prefab's copy is.
             var gameObject = new GameObject(name);
+            gameObject.SetActive(false);
             gameObject.AddComponent<RectTransform>().SetParent(parent, false);
             Component component = typeof(Transform).IsAssignableFrom(type) ? gameObject.transform : gameObject.AddComponent(type);
             Fill(component, depth);
+            gameObject.SetActive(true);
             return component;
         }
 
@@ -245,6 +248,9 @@ namespace Zaltanix.Host
             { "BoxInfoPopup.rewardWidgets", 2 },
             { "BoxInfoPopup.contentWidgets", 3 },
             { "BoxInfoPopup.contentHeroesWidgets", 3 },
+            { "BoxShopInfoPopup.rewardWidgets", 2 },
+            { "BoxShopInfoPopup.contentWidgets", 3 },
+            { "BoxShopInfoPopup.contentHeroesWidgets", 3 },
             { "SaleChestWidget.rewardWidgets", 2 },
             { "SaleChestWidget.contentWidgets", 2 },
             { "OpenGachaMenu.prizeContainers", 2 },
