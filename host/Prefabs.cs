@@ -270,6 +270,7 @@ namespace Zaltanix.Host
             { "VictoryBoxPopup.markerWidgets", 4 },
             { "VictoryBoxPopup.rewardInfoWidgets", 4 },
             { "VictoryBoxPopup.progressMarkerBars", 3 },
+            { "VictoryBoxWidget.steps", 3 },
         };
 
         /// <summary>

@@ -81,6 +81,12 @@ namespace Zaltanix.Tests
                 }
                 Assert.True(menus.GetMenuNow<MainMenu>("MainMenu").isVisible);
                 Assert.True(menus.GetMenuNow<VictoryBoxPopup>("VictoryBoxPopup").isVisible);
+                // Short of the quest's three wins, its steps show the wins so far.
+                VictoryBoxProgressStep[] steps = menus.GetMenuNow<MainMenu>("MainMenu").victoryBoxWidget.steps;
+                Assert.InRange(server.Counted("PVP_WIN"), 1, 2);
+                Assert.Equal(server.Counted("PVP_WIN"), steps.Count(step => step.bar.fillAmount == 1f));
+                var quest = Get<Zaltanix.Frameworks.Quests.Warehouses.QuestsGroupsWarehouse>().Find("DAILY_VICTORY").Quests.Values.Single();
+                Assert.Equal(server.Counted("PVP_WIN") + "/3", quest.Data.visual_progress[0]);
                 // The battle counts in the player's statistics, which the lobby's screens read.
                 Assert.Equal(1, data.statisticsWarehouse.Find("PVP_PLAYED").Data.int_value);
             }

@@ -196,24 +196,33 @@ namespace Zaltanix.Tests
                 PlayerData server = sandbox.Server.State.Players.Values.Single();
                 int gems = server.Held("gems");
                 int gold = server.Held("gold");
-                var offer = (zaltanix.killshow.InGameStaticModel)lobby.Resolve<GameStaticModel>().GetInGame("WOOD_PACK_1");
-                var shop = lobby.Resolve<InGameSystem>();
-                bool ended = false;
-
-                shop.Purchase(offer, "Shop", call => ended = true);
-
-                Assert.True(Loop.RunUntil(() => ended, 5f));
-                Assert.Equal(PURCHASE_RESULT.SUCCESS, shop.LastPurchaseResult);
-                Assert.Equal(gems - 10, server.Held("gems"));
-                Assert.Equal(gold + 100, server.Held("gold"));
-                Assert.Equal(gold + 100, lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("gold"));
-
-                // The chest offer, pressed in the shop's screen: its popup's buy opens the chest.
                 var menus = lobby.Resolve<MenuProvider>();
+                var thrown = new List<string>();
+                Application.LogCallback record = (message, trace, type) =>
+                {
+                    if (type == LogType.Exception) thrown.Add(message + trace);
+                };
+                Application.logMessageReceived += record;
                 Scenes.ShowLobby();
                 BattleScene.Press(menus.GetMenuNow<SideWidgetBar>("SideWidgetBar"), "OnShopButtonClick");
                 var shopMenu = menus.GetMenuNow<ShopMenu>("ShopMenu");
+                // The gem pack, an in-app the store has no price for, shows the price in the data.
+                BattleScene.Press(shopMenu.shopCategoryButtons[2], "OnButtonClick");
+                Assert.Equal("$ 5", shopMenu.GetComponentsInChildren<ShopItemWidget>().Single(w => w.inAppModel != null).buyInAppButton.label.text);
+
+                // The wood pack, pressed: its popup shows what it gives for what, and its buy pays.
                 BattleScene.Press(shopMenu.shopCategoryButtons[1], "OnButtonClick");
+                BattleScene.Press(shopMenu.GetComponentsInChildren<ShopItemWidget>().Single(w => w.inGameModel != null && w.inGameModel.id == "WOOD_PACK_1"), "OnBuyButtonClick");
+                Loop.RunUntil(() => false, 0.2f);
+                var info = menus.GetMenuNow<IngameShopInfoPopup>("IngameShopInfoPopup");
+                Assert.Equal("100", info.boxNameLabel.text);
+                Assert.Equal("10", info.openNowButton.label.text);
+                BattleScene.Press(info, "OnBuyClick");
+                Assert.True(Loop.RunUntil(() => server.Held("gold") == gold + 100, 5f));
+                Assert.Equal(gems - 10, server.Held("gems"));
+                Assert.True(Loop.RunUntil(() => lobby.Resolve<zaltanix.corebase.user.UserController>().GetResourceAmount("gold") == gold + 100, 5f));
+
+                // The chest offer, pressed in the shop's screen: its popup's buy opens the chest.
                 ShopItemWidget chestOffer = shopMenu.GetComponentsInChildren<ShopItemWidget>().Single(w => w.inGameModel != null && w.inGameModel.chest_id != null);
                 BattleScene.Press(chestOffer, "OnBuyButtonClick");
                 Loop.RunUntil(() => false, 0.2f);
@@ -224,19 +233,22 @@ namespace Zaltanix.Tests
                 string fragment = server.items.Values.Single().templateId;
                 var items = ProjectContext.Instance.Container.Resolve<GameDynamicModel>("localplayer").itemWarehouse;
                 Assert.True(Loop.RunUntil(() => items.Any(item => item.TemplateId == fragment), 5f));
+                Application.logMessageReceived -= record;
+                Assert.Empty(thrown);
             }
         }
 
         /// <summary>
-        /// A player holding a loot box sees the gacha menu's open button once the free box's
-        /// prizes show; pressed, it spends the box and shows the prizes of the arena's chest.
+        /// A player with the day's three wins claims a loot box from the victory box, then sees the
+        /// gacha menu's open button once the free box's prizes show; pressed, it spends the box
+        /// and shows the prizes of the arena's chest.
         /// </summary>
         [Fact]
         public void AHeldLootBoxOpensInTheGachaMenu()
         {
             using (var sandbox = new ServerSandbox())
             {
-                Lobby(sandbox, data => data.Give("chest", 1));
+                Lobby(sandbox, data => data.Count("PVP_WIN", 3));
                 PlayerLoop.Reset();
                 DiContainer lobby = Lobby(sandbox, data => { });
                 PlayerData server = sandbox.Server.State.Players.Values.Single();
@@ -249,12 +261,24 @@ namespace Zaltanix.Tests
                 Application.logMessageReceived += record;
                 Scenes.ShowLobby();
                 Loop.RunUntil(() => false, 0.2f);
+                int gold = server.Held("gold");
+                // The day's third win: the victory box, pressed, claims its quest's gold and box.
+                var victoryBox = Object.FindObjectOfType<VictoryBoxWidget>();
+                Assert.Equal(3, victoryBox.steps.Count(step => step.bar.fillAmount == 1f));
+                BattleScene.Press(victoryBox, "OnClickWidget");
+                Assert.True(Loop.RunUntil(() => server.Held("chest") == 1, 5f));
+                Assert.Equal(gold + 300, server.Held("gold"));
+                BattleScene.Press(victoryBox, "OnClickWidget");
+                var popup = menus.GetMenuNow<VictoryBoxPopup>("VictoryBoxPopup");
+                Assert.True(popup.isVisible && popup.rewardInfoWidgets[3].isClaimed);
+                BattleScene.Press(popup, "OnCloseButtonClick");
                 BattleScene.Press(Object.FindObjectOfType<FreeBoxWidget>(), "OnButtonClick");
                 var gacha = menus.GetMenuNow<OpenGachaMenu>("OpenGachaMenu");
                 Func<bool> shown = () => gacha.resourcePrizeWidgets[0].prize != null && gacha.closeButton.gameObject.activeSelf;
                 Assert.True(Loop.RunUntil(shown, 5f));
                 Assert.True(gacha.openButtonObject.activeSelf);
-                int gold = server.Held("gold");
+                Assert.Equal("1 box owned", gacha.lootBoxesOwnedLabel.text);
+                gold = server.Held("gold");
 
                 BattleScene.Press(gacha, "OnOpenButtonClick");
 

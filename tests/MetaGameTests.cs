@@ -37,7 +37,6 @@ namespace Zaltanix.Tests
         private const int QuestsAlreadyClaimed = 1103;
         private const int InBoxMessageNotFound = 1201;
         private const int SaleNotFound = 1302;
-        private const int FriendsUserNotPending = 1504;
         private const int FriendsNotFriends = 1506;
 
         [Theory]
@@ -255,6 +254,8 @@ namespace Zaltanix.Tests
                 BattleScene.Press(Object.FindObjectOfType<zaltanix.killshow.GalleryBannerWidget>(), "OpenSale");
                 var popup = menus.GetMenuNow<zaltanix.killshow.SalesPopup>("SalesPopup");
                 Assert.True(Loop.RunUntil(() => popup.isVisible, 5f));
+                // The store has no price for it: the price in the data shows.
+                Assert.Equal("$ 10", popup.priceLabel.text);
 
                 BattleScene.Press(popup, "OnBuySaleClick");
 
@@ -340,18 +341,16 @@ namespace Zaltanix.Tests
                 friends.InviteFriend(otherNick.ToUpper(), () => done++, errors.Add);
                 Assert.True(Loop.RunUntil(() => done == 1, 10f));
                 Assert.True(container.Resolve<IGameDynamicModel>("localplayer").GetFriends().invited.ContainsKey(otherNick));
-                friends.AcceptFriend(otherNick, null, errors.Add);
-                Assert.True(Loop.RunUntil(() => errors.Count == 1, 10f));
-                var accept = sandbox.Post("Friends/Accept", new NameValueCollection { { "session", (string)other["session"] }, { "nick", "guest" } });
+                // The other player asks back, which makes the two friends.
+                var askedBack = sandbox.Post("Friends/Invite", new NameValueCollection { { "session", (string)other["session"] }, { "nick", "guest" } });
                 friends.RefreshFriends(() => done++, null);
                 Assert.True(Loop.RunUntil(() => done == 2, 10f));
                 Assert.True(container.Resolve<IGameDynamicModel>("localplayer").GetFriends().friends.ContainsKey(otherNick));
                 friends.DeleteFriends(new[] { otherNick, otherNick }, null, errors.Add);
-                Assert.True(Loop.RunUntil(() => errors.Count == 2, 10f));
+                Assert.True(Loop.RunUntil(() => errors.Count == 1, 10f));
 
-                Assert.Equal(FriendsUserNotPending, errors[0]);
-                Assert.Equal(1, (int)accept["result"]);
-                Assert.Equal(FriendsNotFriends, errors[1]);
+                Assert.Equal(1, (int)askedBack["result"]);
+                Assert.Equal(FriendsNotFriends, errors.Single());
                 Assert.Empty(sandbox.Server.State.Players.Values.First().FriendIds);
             }
         }

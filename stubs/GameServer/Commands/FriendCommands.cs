@@ -1,5 +1,5 @@
 // Stand-in for the game server: friends, found by nick in any case. Asking a player who had
-// already asked makes the two friends; otherwise the request waits for that player to accept it
+// already asked makes the two friends; otherwise the request waits for that player to ask back
 // or for the asker to withdraw it. A player has at most MaxFriends friends. Removing a list of
 // friends stops at the first nick that is no friend. The suggestions are the players nearest in
 // elo who are neither friends nor asked.
@@ -20,7 +20,6 @@ namespace Zaltanix.GameServer.Commands
         public static void AddTo(Dictionary<string, Handler> commands)
         {
             commands["Friends/Invite"] = Invite;
-            commands["Friends/Accept"] = Accept;
             commands["Friends/Cancel"] = Cancel;
             commands["Friends/Remove"] = Remove;
             commands["Friends/Refresh"] = Refresh;
@@ -52,19 +51,6 @@ namespace Zaltanix.GameServer.Commands
                 mine.InvitedIds.Add(other.Id);
                 theirs.InvitationIds.Add(me.Id);
             }
-            return Reply(request, me, other);
-        }
-
-        private static Dictionary<string, object> Accept(Request request)
-        {
-            Account me = request.SessionAccount();
-            Account other = Find(request, request.Get("nick"));
-            PlayerData mine = Data(request, me), theirs = Data(request, other);
-            if (!mine.InvitationIds.Contains(other.Id))
-            {
-                throw new CallError(ECallServerError.FriendsUserNotPending);
-            }
-            BecomeFriends(me, mine, other, theirs);
             return Reply(request, me, other);
         }
 

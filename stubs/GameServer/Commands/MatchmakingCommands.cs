@@ -9,8 +9,8 @@
 // gacha has a view for the arena's variant (or a lower one), in the first free of the player's four
 // chest slots (none when they are full). Each level gained opens a chest of that template at once:
 // its prizes come in the reply. The player's statistics count the battle (PVP_PLAYED, PVP_WIN or
-// PVP_LOSE, PVP_KILL, HIGHEST_ELO_ACHIEVED). Kills count as far as they were reported. The reply
-// holds the player, the rankings and the game data that changed.
+// PVP_LOSE, PVP_KILL, HIGHEST_ELO_ACHIEVED), and the quests' progress follows. Kills count as far as
+// they were reported. The reply holds the player, the rankings and the game data that changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,6 +122,7 @@ namespace Zaltanix.GameServer.Commands
                 victoryChest = Enumerable.Range(1, ChestSlots).Select(slot => slot.ToString()).First(slot => !data.playerChests.ContainsKey(slot));
                 chests[victoryChest] = data.playerChests[victoryChest] = new PlayerData.Chest { id = victoryChest, templateId = template, arena = arena.Key };
             }
+            QuestCommands.Progress(data, request.State.Static);
             List<PlayerData.Prize> prizes = null;
             for (int level = levelBefore + 1; level <= main.level && template != null; level++)
             {
@@ -150,6 +151,7 @@ namespace Zaltanix.GameServer.Commands
                         { "characters", new Dictionary<string, object> { { main.id, main } } },
                         { "items", data.items },
                         { "statistics", data.statistics },
+                        { "quests", data.quests },
                         { "playerChests", chests }
                     }
                 }

@@ -18,11 +18,6 @@ namespace zaltanix.corebase
             Send<CallInvite>(call => call.nick = nick, onOk, onError);
         }
 
-        public void AcceptFriend(string nick, Action onOk, Action<int> onError)
-        {
-            Send<CallAccept>(call => call.nick = nick, onOk, onError);
-        }
-
         public void DeleteFriends(string[] nicks, Action onOk, Action<int> onError)
         {
             Send<CallRemove>(call => call.nicks = nicks, onOk, onError);

@@ -98,21 +98,21 @@ namespace zaltanix.corebase
             set => _jsonSystem.PopulateDictionary(_progress, value);
         }
 
-        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public Dictionary<string, TQuest> quests
         {
             get => _quests;
             set => _jsonSystem.PopulateDictionary(_quests, value);
         }
 
-        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public Dictionary<string, TQuestGroup> questsGroups
         {
             get => _questsGroups;
             set => _jsonSystem.PopulateDictionary(_questsGroups, value);
         }
 
-        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Reuse)]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public Dictionary<string, TStatistics> statistics
         {
             get => _statistics;

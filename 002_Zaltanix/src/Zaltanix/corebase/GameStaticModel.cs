@@ -199,8 +199,12 @@ namespace zaltanix.corebase
 
         private static T Get<T>(Dictionary<string, T> models, string id)
         {
-            T model;
-            models.TryGetValue(id, out model);
+            // A null id finds nothing, as an unknown one does.
+            T model = default(T);
+            if (id != null)
+            {
+                models.TryGetValue(id, out model);
+            }
             return model;
         }
     }

@@ -14,8 +14,8 @@ namespace zaltanix.json
         /// </summary>
         void PopulateObject(string json, object target);
         /// <summary>
-        /// Copies every entry of source into target, replacing entries of the same key and keeping
-        /// the others.
+        /// Copies every entry of source into target, keeping the others; an object already held
+        /// under an entry's key takes the entry's values in place.
         /// </summary>
         void PopulateDictionary<TKey, TValue>(Dictionary<TKey, TValue> target, Dictionary<TKey, TValue> source);
     }

@@ -28,6 +28,13 @@ namespace zaltanix.json
             }
             foreach (KeyValuePair<TKey, TValue> entry in source)
             {
+                // An object already held takes the new values in place, so what refers to it sees them.
+                TValue held;
+                if (target.TryGetValue(entry.Key, out held) && held != null && entry.Value != null && !typeof(TValue).IsValueType && typeof(TValue) != typeof(string))
+                {
+                    JsonConvert.PopulateObject(JsonConvert.SerializeObject(entry.Value), held, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+                    continue;
+                }
                 target[entry.Key] = entry.Value;
             }
         }
