@@ -197,12 +197,7 @@ namespace Zaltanix.Tests
                 int gems = server.Held("gems");
                 int gold = server.Held("gold");
                 var menus = lobby.Resolve<MenuProvider>();
-                var thrown = new List<string>();
-                Application.LogCallback record = (message, trace, type) =>
-                {
-                    if (type == LogType.Exception) thrown.Add(message + trace);
-                };
-                Application.logMessageReceived += record;
+                var thrown = new Thrown();
                 Scenes.ShowLobby();
                 BattleScene.Press(menus.GetMenuNow<SideWidgetBar>("SideWidgetBar"), "OnShopButtonClick");
                 var shopMenu = menus.GetMenuNow<ShopMenu>("ShopMenu");
@@ -233,7 +228,7 @@ namespace Zaltanix.Tests
                 string fragment = server.items.Values.Single().templateId;
                 var items = ProjectContext.Instance.Container.Resolve<GameDynamicModel>("localplayer").itemWarehouse;
                 Assert.True(Loop.RunUntil(() => items.Any(item => item.TemplateId == fragment), 5f));
-                Application.logMessageReceived -= record;
+                thrown.Dispose();
                 Assert.Empty(thrown);
             }
         }
@@ -253,12 +248,7 @@ namespace Zaltanix.Tests
                 DiContainer lobby = Lobby(sandbox, data => { });
                 PlayerData server = sandbox.Server.State.Players.Values.Single();
                 var menus = lobby.Resolve<MenuProvider>();
-                var thrown = new List<string>();
-                Application.LogCallback record = (message, trace, type) =>
-                {
-                    if (type == LogType.Exception) thrown.Add(message + trace);
-                };
-                Application.logMessageReceived += record;
+                var thrown = new Thrown();
                 Scenes.ShowLobby();
                 Loop.RunUntil(() => false, 0.2f);
                 int gold = server.Held("gold");
@@ -283,7 +273,7 @@ namespace Zaltanix.Tests
                 BattleScene.Press(gacha, "OnOpenButtonClick");
 
                 Assert.True(Loop.RunUntil(shown, 5f));
-                Application.logMessageReceived -= record;
+                thrown.Dispose();
                 Assert.Empty(thrown);
                 Assert.False(gacha.openButtonObject.activeSelf);
                 Assert.Equal(0, server.Held("chest"));
@@ -439,12 +429,7 @@ namespace Zaltanix.Tests
                 Lobby(sandbox, data => data.playerChests["1"] = new PlayerData.Chest { id = "1", templateId = "WOODEN_CHEST", arena = "ARENA_1" });
                 PlayerLoop.Reset();
                 Lobby(sandbox, data => { });
-                var thrown = new List<string>();
-                Application.LogCallback record = (message, trace, type) =>
-                {
-                    if (type == LogType.Exception) thrown.Add(message + trace);
-                };
-                Application.logMessageReceived += record;
+                var thrown = new Thrown();
                 var opened = new HashSet<string>();
                 for (int i = 0; ; i++)
                 {
@@ -461,7 +446,7 @@ namespace Zaltanix.Tests
                     Loop.RunUntil(() => false, 0.2f);
                     opened.UnionWith(Visible().Except(before).Select(m => m.name));
                 }
-                Application.logMessageReceived -= record;
+                thrown.Dispose();
 
                 Assert.Empty(thrown);
                 Assert.Subset(opened, new HashSet<string> { "PlayMenu", "SeasonRewardsInfoPopup", "ShopMenu", "CollectionMenu",
@@ -493,6 +478,27 @@ namespace Zaltanix.Tests
         };
 
         private const int ErrorCodesChestsInvalidState = zaltanix.ErrorCodes.ChestsInvalidState;
+
+        /// <summary>
+        /// The exceptions logged from its making until it is disposed.
+        /// </summary>
+        private sealed class Thrown : List<string>, IDisposable
+        {
+            public Thrown()
+            {
+                Application.logMessageReceived += Record;
+            }
+
+            private void Record(string message, string trace, LogType type)
+            {
+                if (type == LogType.Exception) Add(message + trace);
+            }
+
+            public void Dispose()
+            {
+                Application.logMessageReceived -= Record;
+            }
+        }
 
         /// <summary>
         /// Boots, gives the server's player what the test needs, and enters the lobby's scene.

@@ -52,10 +52,6 @@ namespace zaltanix.killshow
         /// </summary>
         void Refresh()
         {
-            if (_questsGroupsWarehouse == null)
-            {
-                return;
-            }
             var quest = Quest(_questsGroupsWarehouse.Find("DAILY_VICTORY"));
             var goal = quest != null ? quest.GetTargetValue(0) : steps.Length;
             var wins = goal;

@@ -30,7 +30,7 @@ namespace zaltanix.json
             {
                 // An object already held takes the new values in place, so what refers to it sees them.
                 TValue held;
-                if (target.TryGetValue(entry.Key, out held) && held != null && entry.Value != null && !typeof(TValue).IsValueType && typeof(TValue) != typeof(string))
+                if (target.TryGetValue(entry.Key, out held) && held != null && entry.Value != null)
                 {
                     JsonConvert.PopulateObject(JsonConvert.SerializeObject(entry.Value), held, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
                     continue;
