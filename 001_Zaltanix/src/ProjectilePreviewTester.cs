@@ -17,8 +17,11 @@ public class ProjectilePreviewTester : MonoBehaviour {
 
     private void Awake()
     {
-        if(_instance != null)
-            Destroy(_instance.gameObject);
+        if(_instance != null && _instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         else
             _instance = this;
 
