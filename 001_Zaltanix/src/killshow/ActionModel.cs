@@ -104,10 +104,12 @@ namespace zaltanix.killshow
                 {
                     GameObjectEventModel model = action.gameObjectEvents[j];
 
-                    // Unlike the other lookups, this dereferences the result, so a name that is no
-                    // longer found throws instead of leaving the field null.
+                    // Like the other lookups, a name that is no longer found leaves the field null.
                     if (!string.IsNullOrEmpty(model.gameObjectName))
-                        model.gameObject = origin.FindDeepChild(model.gameObjectName).gameObject;
+                    {
+                        Transform found = origin.FindDeepChild(model.gameObjectName);
+                        model.gameObject = found != null ? found.gameObject : null;
+                    }
                     else model.gameObject = null;
                 }
 
