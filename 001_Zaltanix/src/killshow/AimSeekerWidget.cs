@@ -102,8 +102,9 @@ namespace zaltanix.killshow
                 }
                 else
                 {
-                    // When the target is lost the effect stays on the old parent, stopped and
+                    // When the target is lost the effect is detached from the old parent, stopped and
                     // cleared.
+                    _fxTransform.SetParent(null);
                     _fx.effect.Stop();
                     _fx.effect.Clear();
                 }
