@@ -132,7 +132,7 @@ namespace zaltanix.killshow
       var maskedTutorialWidget = GetComponent<MaskedTutorialWidget>();
       if (maskedTutorialWidget != null)
       {
-        Destroy(maskedTutorialWidget);
+        DestroyImmediate(maskedTutorialWidget);
       }
       gameObject.SetActive(true);
 
