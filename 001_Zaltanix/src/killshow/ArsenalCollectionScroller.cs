@@ -49,7 +49,7 @@ namespace zaltanix.killshow
       {
         _cardModels = new List<CardModel>(_gameDynamicModel.cards.Count);
         // This is only a capacity hint. The lists are cleared and refilled on every Show.
-        _cardStaticModels = new List<CardStaticModel>(_gameStaticModel.arsenal.Count - _gameDynamicModel.cards.Count);
+        _cardStaticModels = new List<CardStaticModel>(System.Math.Max(0, _gameStaticModel.arsenal.Count - _gameDynamicModel.cards.Count));
       }
       _cardModels.Clear();
       _cardStaticModels.Clear();
