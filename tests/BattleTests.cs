@@ -190,6 +190,9 @@ namespace Zaltanix.Tests
             using (new ServerSandbox())
             {
                 EntityModel local = StartMatch("explosive_grenade", "damage_buff");
+                // Each card's frame is full while the card holds all its charges (2 and 1).
+                BattleSkillWidget[] cards = Object.FindObjectOfType<zaltanix.ui.MenuProvider>().GetMenuNow<BattleMenu>("BattleMenu").arsenalCardWidgets;
+                Assert.Equal(new[] { 1f, 1f }, cards.Select(card => card.fullFrame.fillAmount));
                 EntityModel enemy = Enemies(local).First();
                 var grenade = (ExplosiveGrenadeCard)Get<SkillSystem>().GetInitializedSkillUse(Skill(local, "explosive_grenade"));
                 var point = new Vector3(0f, 0f, 16f);
@@ -198,6 +201,7 @@ namespace Zaltanix.Tests
                 float unbuffed = Damage(enemy, () => grenade.Impact(point));
                 Get<SkillSystem>().UseSkill(Skill(local, "damage_buff"), Vector3.zero);
                 Assert.True(BattleScene.Play(() => local.state.GetActive(EEntityState.DamageBuff), 1f));
+                Assert.Equal(new[] { 1f, 0f }, cards.Select(card => card.fullFrame.fillAmount));
                 float buffed = Damage(enemy, () => grenade.Impact(point));
                 enemy.state.SetActive(EEntityState.Immune, true);
                 float immune = Damage(enemy, () => grenade.Impact(point));

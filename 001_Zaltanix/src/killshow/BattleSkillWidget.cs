@@ -211,9 +211,8 @@ namespace zaltanix.killshow {
         }
 
         private void RefreshArsenalCharges () {
-            int totalNumberOfCharges = fullFrameSpriteNames.Length;
-            // Divides by the largest supported charge count, 6, not by the skill's own charge
-            // count. Two charges left gives a fill of 2 / 6, about 0.33.
+            int totalNumberOfCharges = skillModel.staticModel.charges;
+            // Divides by the skill's own charge count. Two of two charges left gives a full fill.
             float amount = (float)_chargesLeft/(float)totalNumberOfCharges;
 
             fullFrame.fillAmount = amount;
