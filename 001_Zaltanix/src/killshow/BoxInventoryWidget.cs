@@ -118,9 +118,12 @@ namespace zaltanix.killshow
 			{
 				currentOpeningBoxIndex = boxWidgetIndex;
 			}
-			else if (wasOpened && currentOpeningBoxIndex == boxWidgetIndex)
+			else if (wasOpened)
 			{
-				currentOpeningBoxIndex = -1;
+				if (currentOpeningBoxIndex == boxWidgetIndex)
+				{
+					currentOpeningBoxIndex = -1;
+				}
 				boxWidget.SetChestModel(null, -1);
 			}
 						
