@@ -251,12 +251,20 @@ namespace Zaltanix.Tests
             }
         }
 
+        /// <summary>
+        /// A burn refused on a dead enemy first: the buff the power-up gets next starts clean.
+        /// </summary>
         [Fact]
         public void ASpeedPowerUpSpeedsItsTakerUpForItsDurationOnly()
         {
             using (new ServerSandbox())
             {
                 EntityModel local = StartMatch();
+                EntityModel dead = Enemies(local).First();
+                dead.state.SetActive(EEntityState.Dead, true);
+                BuffModel burn = Get<BuffSystem>().GetOrCreateBuff(local.id, dead, 3f, EEntityState.Burned);
+                burn.tick = 0.5f;
+                Assert.False(Get<BuffSystem>().AddBuff(burn));
                 SpeedPowerUpController powerUp = Get<PowerUpSystem>().powerUps.OfType<SpeedPowerUpController>().Single();
                 float speed = local.GetStatValue(KillShowStatType.MOVE_SPEED);
                 Assert.True(BattleScene.Play(() => powerUp.boxCollider.enabled, 10f));

@@ -51,6 +51,7 @@ namespace zaltanix.killshow
             if (buffModel.IsInvalid ())
             {
                 RemoveBuff(buffModel);
+                buffModel.Clear ();
                 return false;
             }
 
@@ -203,6 +204,12 @@ namespace zaltanix.killshow
                 if (buffModel.tick > 0f)
                 {
                     float durationLapsed = buffModel.durationLeft >= 0f ? buffModel.lastApplyDurationLeft - buffModel.durationLeft : Time.deltaTime;
+
+                    if (buffModel.durationLeft < 0f)
+                    {
+                        // Unlimited buffs do not count down, so elapsed time is accumulated here.
+                        buffModel.lastApplyDurationLeft += Time.deltaTime;
+                    }
                 
                     // Fires once for each whole tick elapsed since the last apply. Each ApplyBuff
                     // lowers lastApplyDurationLeft by one tick, so this loop ends. Example: last
