@@ -120,9 +120,8 @@ namespace zaltanix.killshow
 
         protected override void OnTerminatedOk()
         {
-            // Sends null prizes, unlike the level-up calls, which only notify when prizes is not
-            // null.
-            _messageBus.Notify(new EventGachaCallSuccessful(null));
+            // Sends the battle's prizes, or null when it gave none.
+            _messageBus.Notify(new EventGachaCallSuccessful(prizes));
             base.OnTerminatedOk();
         }
     }
