@@ -624,7 +624,7 @@ namespace zaltanix.killshow
 
                           menu.SetPreviousMenu(OpenGachaMenu.ePreviousMenu.CHARACTER_INFO_MENU);
 
-                          menu.SetCharacterModel(model);
+                          menu.SetCharacterModel(characterModel);
 
                           menu.SetPrizes(call.prizes);
                           _menuController.ShowMainMenu(menu, true);
@@ -726,6 +726,12 @@ namespace zaltanix.killshow
             // their skills are swapped instead of duplicated.
             if (index >= 0)
             {
+                for (int i = model.arsenalCards.Count; i < arsenalLoadoutButtons.Length; i++)
+                {
+                    model.arsenalCards.Add(null);
+                    model.dynamicModel.arsenal.Add(null);
+                }
+
                 CardModel tempModel = model.arsenalCards[1];
                 model.arsenalCards[1] = model.arsenalCards[0];
                 model.arsenalCards[0] = tempModel;
@@ -738,7 +744,8 @@ namespace zaltanix.killshow
                 _entityModel.skillModels[indexOffset + 1] = _entityModel.skillModels[indexOffset];
                 _entityModel.skillModels[indexOffset] = tempSkillModel;
                 _entityModel.skillModels[indexOffset + 1].SetSkillIndex(indexOffset + 1);
-                tempSkillModel.SetSkillIndex(indexOffset);
+                if (tempSkillModel != null)
+                    tempSkillModel.SetSkillIndex(indexOffset);
 
                 for (int i = 0; i < arsenalLoadoutButtons.Length; i++)
                 {
