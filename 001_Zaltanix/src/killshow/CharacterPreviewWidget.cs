@@ -138,6 +138,7 @@ namespace zaltanix.killshow
             }
 
             // Get camera to look at character.
+            _characterPreviewMenuCamerasWidget.Show();
             this._characterPreviewCameraWidget = _characterPreviewMenuCamerasWidget.GetCameraWidget(characterModel.TemplateId);
             EnableCharacterPreviewCamera();
 
