@@ -131,10 +131,11 @@ namespace zaltanix.killshow
         {
             _onMessageReceiveEvent = ( e ) =>
             {
-                var chatMessageReceivedEvent = (ChatMessageReceivedEvent)e;
-                // Takes the last message in the batch. There is no channel filter here, so
-                // messages from any channel update the preview.
-                _lastMessage = chatMessageReceivedEvent.Messages[chatMessageReceivedEvent.Messages.Length - 1] as ChatMessage;
+                // The event is not filtered by channel, so the newest message is read again from
+                // this widget's own channel.
+                var channelName = ChatMessagesScroller.GetChannelForMode( this._chatController, this._chatSettings, this._userController, this.menuMode );
+                var channelMessages = _chatController.GetChannelMessages( channelName );
+                _lastMessage = channelMessages.Count > 0 ? channelMessages[0].Message as ChatMessage : null;
                 ShowMessage();
             };
 
