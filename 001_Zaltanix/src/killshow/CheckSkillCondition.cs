@@ -151,7 +151,7 @@ namespace zaltanix.killshow
                         // Converts the percentage into a float and take the square into account
                         float percentageAsFloat = _skillRange * _skillRange * percentOfRange * 0.01f;
 
-                        if (percentageAsFloat != 0.0f && _distanceFromTarget.sqrMagnitude <= percentageAsFloat)
+                        if (percentOfRange == 0 || (percentageAsFloat != 0.0f && _distanceFromTarget.sqrMagnitude <= percentageAsFloat))
                             return true;
                         return false;
                     }
@@ -161,7 +161,7 @@ namespace zaltanix.killshow
                     // Converts the percentage into a float and take the square into account
                     float percentageAsFloat = _skillRange * _skillRange * percentOfRange * 0.01f;
 
-                    if (percentageAsFloat != 0.0f && _distanceFromTarget.sqrMagnitude <= percentageAsFloat)
+                    if (percentOfRange == 0 || (percentageAsFloat != 0.0f && _distanceFromTarget.sqrMagnitude <= percentageAsFloat))
                         return true;
                     return false;
 
