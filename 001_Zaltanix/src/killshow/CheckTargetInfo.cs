@@ -123,8 +123,12 @@ namespace zaltanix.killshow
 		TaskStatus CheckCurrentState()
 		{
 
-			// Succeeds if any one listed state is active on the target. An empty list fails. The
-			// target is not null-checked here.
+			// Succeeds if any one listed state is active on the target. An empty list fails, as
+			// does an unset target.
+			if (targetEntity == null || targetEntity.Value == null)
+			{
+				return TaskStatus.Failure;
+			}
 			for(int i = 0; i < currentState.Count; i ++)
 			{
 
