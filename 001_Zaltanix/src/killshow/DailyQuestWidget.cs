@@ -198,9 +198,9 @@ namespace zaltanix.killshow
             string spriteName = questCompleted ? checkCompleteIconName : checkIncompleteIconName;
             checkIcon.sprite = _assetProvider.ProvideResourceByName<Sprite>(spriteName);
 
-            // The goal value is read only when a token reward array exists. Quests that reward
-            // plain resources format their title and description with 0.
-            int _goalValue = quest.Template.token_reward != null ? quest.Template.goal_value[0] : 0;
+            // The goal value is read only when a goal value array exists. Quests without one
+            // format their title and description with 0.
+            int _goalValue = quest.Template.goal_value != null ? quest.Template.goal_value[0] : 0;
 
             string _title = string.Format(Language.Get(quest.Template.id, "QUESTS"), _goalValue.ToString());
             string _description = string.Format(Language.Get(quest.Template.description, "QUESTS"), _goalValue.ToString());
