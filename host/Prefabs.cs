@@ -243,6 +243,7 @@ namespace Zaltanix.Host
             { "CharacterInfoMenu.skillInfoButtons", 3 },
             { "CharacterInfoMenu.arsenalLoadoutButtons", 3 },
             { "DailyQuestWidget.resources", 2 },
+            { "DailyRewardCollectionWidget.widgets", 2 },
             { "BoxInventoryWidget.boxWidgets", 4 },
             { "ChatMenu.chatChannelButtons", 2 },
             { "BoxInfoPopup.rewardWidgets", 2 },

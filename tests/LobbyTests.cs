@@ -451,7 +451,9 @@ namespace Zaltanix.Tests
                 Assert.Empty(thrown);
                 Assert.Subset(opened, new HashSet<string> { "PlayMenu", "SeasonRewardsInfoPopup", "ShopMenu", "CollectionMenu",
                     "ChallengesMenu", "ChatMenu", "RankingMenu", "SettingsPopup", "OpenGachaMenu", "VictoryBoxPopup", "BoxInfoPopup" });
-                // The season popup showed the rewards of the player's arena.
+                // The challenges' daily reward showed what it gives, and the season popup the
+                // rewards of the player's arena.
+                Assert.Equal("100", Object.FindObjectOfType<MenuProvider>().GetMenuNow<ChallengesMenu>("ChallengesMenu").dailyRewards.widgets[0].quantityLabel.text);
                 var season = Object.FindObjectOfType<MenuProvider>().GetMenuNow<SeasonRewardsInfoPopup>("SeasonRewardsInfoPopup");
                 Assert.Equal(new[] { "500", "10", "20", "1", "5" },
                     season.arenaChestRewardWidgets.Concat(season.guaranteedArenaChestRewardWidgets).Select(w => w.quantityLabel.text));

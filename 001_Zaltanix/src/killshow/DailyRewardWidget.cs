@@ -115,10 +115,9 @@ namespace zaltanix.killshow
 
         private void CheckResources(QuestStaticModel _template)
         {
-            // Resource values are read only when token_reward is non-null, so a resource-only
-            // quest with a null token array shows nothing here.
-            string resource = _template.token_reward != null ? _template.reward_resource[0] : string.Empty;
-            int _rewardQuantitytoBonus = _template.token_reward != null ? _template.reward_amount[0] : 0;
+            // Resource values are read only when the resource reward arrays are non-null.
+            string resource = _template.reward_resource != null ? _template.reward_resource[0] : string.Empty;
+            int _rewardQuantitytoBonus = _template.reward_amount != null ? _template.reward_amount[0] : 0;
             if (string.IsNullOrEmpty(resource) || resource.Equals("none"))
             {
                 return;
