@@ -170,6 +170,11 @@ namespace zaltanix.killshow
                 {
                     if (position != TYPE_SIDE_DIALOG.CENTER)
                     {
+                        if (currentUiElement.isVisible)
+                        {
+                            StartRobotShowing();
+                        }
+
                         currentUiElement.Show();
                     }
                     else
