@@ -109,7 +109,7 @@ namespace zaltanix.killshow
             // and text.
             if (experience > 0)
             {
-                achievementFrame.gameObject.SetActive(false);
+                achievementFrame.gameObject.SetActive(true);
                 achievementLabel.text = Language.Get("BU_NEW_BEST", "BUILDER");
                 achievementLabel.color = _finishBattleStatAchievementLabelDefaultColor;
                 achievementFrame.color = _finishBattleStatAchievementFrameDefaultColor;
