@@ -125,10 +125,10 @@ namespace zaltanix.killshow
                         _skillObjectsToFree.Add(effectGo2);
 
                         // Normalised by hand to get the dash direction. If the hit position equals
-                        // the spawn point, dist is 0 and the divide produces NaN.
+                        // the spawn point, dist is 0 and the current look direction is kept.
                         Vector3 disp = hitModel.hitPosition - skillSpawn;
                         float dist = disp.magnitude;
-                        disp /= dist;
+                        disp = dist > 0f ? disp / dist : attackModel.moveModel.lookDirection;
 
                         // Puts the caster straight at the dash end. The infinite speed this frame
                         // makes the move an instant jump rather than a walk.
