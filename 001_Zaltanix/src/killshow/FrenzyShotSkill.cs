@@ -110,7 +110,7 @@ namespace zaltanix.killshow
 
         /// <summary>
         /// The trigger list is rebuilt every physics step, so Impact only sees enemies that touched
-        /// the trigger in the latest step, and an entity can appear more than once.
+        /// the trigger in the latest step, and each entity appears at most once.
         /// </summary>
         public override void FixedUpdateSkill()
         {
@@ -198,7 +198,7 @@ namespace zaltanix.killshow
             physicsTriggerStay.triggerStayCallback = (Collider otherCollider) =>
             {
                 HealthController receiver = otherCollider.GetComponent<HealthController>();
-                if (receiver != null && receiver.teamId != this.entityController.model.teamId)
+                if (receiver != null && receiver.teamId != this.entityController.model.teamId && !this._entitiesOnRange.Contains(receiver))
                 {
                     this._entitiesOnRange.Add(receiver);
                 }
@@ -266,8 +266,8 @@ namespace zaltanix.killshow
 						bool hasObstacle = SkillUtil.HasObstacleOrShield(receiver.cachedTransform.position, skillSpawn, entityModel.teamId, receiver.model.id, wallLayerMask, out Transform latestCover);
 						if (!hasObstacle)
 						{
-							// The tick is read anew each time, so an entity listed twice in the
-							// same step takes the hit twice.
+							// Each entity is listed at most once per step, so it takes one hit
+							// per tick.
 							float damageTaken = receiver.ReceiveDamage(entityModel.id, damage, skillModel.staticModel.destroy_obstacles);
 
 							GameObject impactObject = GameObjectPool.instance.getObject("FX_DuskImpactBullet");
