@@ -533,7 +533,7 @@ namespace zaltanix.killshow
                 
                 model.Init(sm, dm);
             }
-            _cardWarehouse.ResolvePending();
+            _incrementalFlashSalesWarehouse.ResolvePending();
         }
 
         /// <summary>
