@@ -221,6 +221,7 @@ namespace zaltanix.killshow
             ChestModel chestModel = null;
             
             if(chestDynamicModel != null) chestModel = _gameDynamicModel.chestWarehouse.Find(chestDynamicModel.id);
+            if (chestModel == null) return false;
             DateTime local = _serverTime.GetServerTime();
             TimeSpan ts = chestModel.data.finishOpenTime - local;
             if (chestModel.data.isOpening && ts.TotalSeconds > 0)
@@ -265,14 +266,14 @@ namespace zaltanix.killshow
             tutorialMapAssets.pathArrowsParticle.startLifetime = newLifetime;
 
             ParticleSystem.Particle[] particles = new ParticleSystem.Particle[tutorialMapAssets.pathArrowsParticle.maxParticles];
-            tutorialMapAssets.pathArrowsParticle.GetParticles(particles);
+            int aliveCount = tutorialMapAssets.pathArrowsParticle.GetParticles(particles);
 
-            for (int i = 0; i < particles.Length; i++)
+            for (int i = 0; i < aliveCount; i++)
             {
                 particles[i].remainingLifetime += newLifetime - lastLifeTime;
             }
 
-            tutorialMapAssets.pathArrowsParticle.SetParticles(particles, particles.Length);
+            tutorialMapAssets.pathArrowsParticle.SetParticles(particles, aliveCount);
 
         }
 
@@ -371,9 +372,9 @@ namespace zaltanix.killshow
                 while (timeElapsed <= timeIntroCamAnimation)
                 {
                     float t = timeElapsed / (timeIntroCamAnimation);
-                    // A cosine curve runs t from 1 down to 0, so the camera starts at
-                    // finalDistance and moves toward startDistance.
-                    t = Mathf.Cos(t * Mathf.PI * 0.5f);
+                    // An inverted cosine curve eases in, running t from 0 up to 1, so the camera
+                    // starts at startDistance and moves toward finalDistance.
+                    t = 1f - Mathf.Cos(t * Mathf.PI * 0.5f);
                     battleController.smoothFollow.distanceToTarget = Mathf.Lerp(startDistance, finalDistance, t);
 
                     timeElapsed += Time.deltaTime;
