@@ -536,9 +536,9 @@ namespace zaltanix.killshow
 
             //Wait until received battleStartData
             var battleConfig = zaltanix.injection.InjectionSystem.Zenject.Resolve<BattleConfig>();
-            // NONE means the data is still on its way; any result other than SUCCESS is treated as
-            // an error.
-            while (battleConfig.battleStartDataReceived == BattleConfig.eDataStatus.NONE)
+            // NONE or WAITING means the data is still on its way; any result other than SUCCESS is
+            // treated as an error.
+            while (battleConfig.battleStartDataReceived == BattleConfig.eDataStatus.NONE || battleConfig.battleStartDataReceived == BattleConfig.eDataStatus.WAITING)
                 yield return null;
 
             if (battleConfig.battleStartDataReceived == BattleConfig.eDataStatus.SUCCESS)
