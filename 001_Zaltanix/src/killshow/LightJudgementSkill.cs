@@ -66,6 +66,7 @@ namespace zaltanix.killshow
 		protected override void DoUseSkill(float deltaTime)
 		{
 			running = true;
+			currentMode = eMode.CASTING;
 
 			SetNetworkTimeLapsed(deltaTime);
 			StartCastingAction();
