@@ -383,6 +383,11 @@ namespace zaltanix.killshow
                         continue;
                     }
                 }
+                else
+                {
+                    ShowProjectilVisual(rpcHitModel);
+                    continue;
+                }
 
                 //hit
                 int usageId = this.attackModel.id;
