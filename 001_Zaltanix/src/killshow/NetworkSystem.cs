@@ -47,7 +47,7 @@ namespace zaltanix.killshow {
 		private float _viewSyncTimeLeft;
 		private float _viewSyncDelay;
 
-		private float _timeDifference;
+		private double _timeDifference;
 
 		private List<NetTimeLine<NetDataCharacter, NetDataCharacterCalculator>> _characterInterpolations 
 			= new List<NetTimeLine<NetDataCharacter, NetDataCharacterCalculator>>();
@@ -95,7 +95,7 @@ namespace zaltanix.killshow {
 
 			// Offset from local time to Photon server time, so sample times and the read clock
 			// share one base.
-			this._timeDifference = (float)PhotonNetwork.time - Time.realtimeSinceStartup;
+			this._timeDifference = PhotonNetwork.time - Time.realtimeSinceStartup;
 		}
 
 		public void Clear() {
