@@ -50,9 +50,8 @@ namespace zaltanix.killshow
 
         public void Refresh()
         {
-			// Only a positive timer counts down, so a timer that starts at 0 never enables the
-			// pickup.
-			if (_model.timeToRespawn <= 0)
+			// Nothing to do once the timer has run out and the pickup is already enabled.
+			if (_model.timeToRespawn <= 0 && boxCollider.enabled)
 			{
 				return;
 			}
