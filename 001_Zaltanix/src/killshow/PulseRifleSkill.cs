@@ -289,6 +289,12 @@ namespace zaltanix.killshow
                         }
                     }
 
+                    if (targetHealthController == null)
+                    {
+                        ProjectileHitDestroy(rpcHitModel);
+                        continue;
+                    }
+
                     //hit
                     int usageId = this.attackModel.id;
                     float damage = GetStatValue(eStat.DAMAGE);
