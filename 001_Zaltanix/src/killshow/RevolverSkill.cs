@@ -289,6 +289,11 @@ namespace zaltanix.killshow
                             continue;
                         }
                     }
+                    else
+                    {
+                        ProjectileHitDestroy(rpcHitModel);
+                        continue;
+                    }
 
                     //hit
                     int usageId = this.attackModel.id;
