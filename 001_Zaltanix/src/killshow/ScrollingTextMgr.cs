@@ -47,7 +47,7 @@ public class ScrollingTextMgr : MonoBehaviour
 
     System.Collections.IEnumerator Animate()
     {                  
-		float width = _textRectTransform.rect.width;
+		float width = _textRectTransform.rect.height;
 
 		// save start position
         var startPosition = _textRectTransform.localPosition;
@@ -61,15 +61,15 @@ public class ScrollingTextMgr : MonoBehaviour
             // frame.
             if(_hasTextChanged)
             {                
-                width = _textRectTransform.rect.width;
+                width = _textRectTransform.rect.height;
 
             	cloneTextObj.text = TextMeshProComponent.text;
             }            
 
             // animate
             _textRectTransform.localPosition = new Vector3(startPosition.x, -scrollPosition, startPosition.z);
-            // The modulo wraps the offset back to 0 at one text height; a zero height gives NaN.
-            scrollPosition = (scrollPosition + ScrollSpeed * Time.deltaTime) % width;
+            // The modulo wraps the offset back to 0 at one text height; a zero height keeps it at 0.
+            scrollPosition = width > 0 ? (scrollPosition + ScrollSpeed * Time.deltaTime) % width : 0;
             yield return null;
         }
 
