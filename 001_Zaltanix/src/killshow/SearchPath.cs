@@ -6,7 +6,7 @@ using UnityEngine.Events;
 namespace zaltanix.killshow
 {
     /// <summary>
-    /// Requests a path toward the target's transform when the shared variable exists, otherwise
+    /// Requests a path toward the target's transform when the shared variable holds an entity, otherwise
     /// toward targetPosition. It always reports Success.
     /// </summary>
     [TaskCategory("Killshow")]
@@ -28,8 +28,8 @@ namespace zaltanix.killshow
        
         public override TaskStatus OnUpdate()
         {
-            // This tests the shared variable itself, not its Value.
-            if (targetEntity != null)
+            // This tests the shared variable and its Value.
+            if (targetEntity != null && targetEntity.Value != null)
             {
                 Transform                 pathDestiny          = targetEntity.Value.realEntityTransform;
                 _followPathController.followPathSystem.SearchPath(_followPathController.model, pathDestiny);
