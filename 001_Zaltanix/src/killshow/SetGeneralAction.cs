@@ -50,10 +50,11 @@ namespace zaltanix.killshow
                     _aiController.LookingForHelp(true);
                     break;
                 case TYPE_ACTION.GET_HELP_TARGET:
-                    // Replaces the task's shared variable object itself rather than setting its
-                    // Value, so the tree's bound variable does not receive the result.
-                    target = (SharedEntityController)_aiController.GetClosestFriendsHelpSignal();
-                    if (target == null) return TaskStatus.Failure;
+                    // Copies the result into the Value of the task's shared variable, so the
+                    // tree's bound variable receives it.
+                    SharedEntityController helpTarget = (SharedEntityController)_aiController.GetClosestFriendsHelpSignal();
+                    if (helpTarget == null) return TaskStatus.Failure;
+                    target.Value = helpTarget.Value;
                     break;
                 case TYPE_ACTION.SET_AIM:
                     AIModel model = _aiController.model;
