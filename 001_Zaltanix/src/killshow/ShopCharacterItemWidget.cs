@@ -138,8 +138,8 @@ namespace zaltanix.killshow {
                 }
             }
 
-            // Clears any earlier countdown before the content is refreshed. The coroutine itself
-            // is started from OnEnable, not here.
+            // Clears any earlier countdown before the content is refreshed. The coroutine is
+            // started again below once _endDate is read, or from OnEnable.
             if (_refreshTimeLeftCoroutine != null) {
                 StopCoroutine(_refreshTimeLeftCoroutine);
                 _refreshTimeLeftCoroutine = null;
@@ -151,6 +151,9 @@ namespace zaltanix.killshow {
                 // Read before the object is enabled by its parent, because OnEnable starts the
                 // countdown against _endDate.
                 _endDate = saleModel.GetEndDate();
+                if (gameObject.activeInHierarchy) {
+                    _refreshTimeLeftCoroutine = StartCoroutine(RefreshTimeLeft());
+                }
 
                 notAvailableLabel.gameObject.SetActive(false);
                 container.SetActive(true);
@@ -232,14 +235,16 @@ namespace zaltanix.killshow {
 
             var call = _zenject.Resolve<CallIncrementalFlashSalesPurchase>();
 
-            call.saleId = saleModel.templateId;
-            call.characterId = characterStaticModel.id;
+            var saleId = saleModel.templateId;
+            var characterId = characterStaticModel.id;
+            call.saleId = saleId;
+            call.characterId = characterId;
             call.Call(delegate (CallBase callObject) { 
                 HideWaitPopup();
 
-                // The success callback reads saleModel and characterStaticModel at reply time, not
-                // at click time. If Hide runs before the reply, both are null.
-                _inGameSystem.SendEvents(saleModel.templateId + "_" + characterStaticModel.id, characterCost, resourceId);
+                // The success callback uses the sale and character ids read at click time, so a
+                // Hide before the reply does not affect it.
+                _inGameSystem.SendEvents(saleId + "_" + characterId, characterCost, resourceId);
 
                 OpenGacha(call.prizes);
             }, delegate (CallBase callObject) {
