@@ -160,6 +160,8 @@ namespace zaltanix.killshow
 
             ConfigurationStaticModel configuration = (ConfigurationStaticModel)this._gameStaticModel.GetConfiguration();
             _latencyRanges = configuration.latency_ranges;
+            StopUpdateLatency();
+            _updateLatencyCoroutine = StartCoroutine(UpdateLatency());
 
             ResourceBar resourceBar = resourceBars[0];
             resourceBar.Hide();
@@ -230,6 +232,7 @@ namespace zaltanix.killshow
             // Disposing here stops the level, xp and elo callbacks from writing to the labels
             // while the bar is hidden.
             this.ClearSubscriptions();
+            StopUpdateLatency();
 
             this._backButtonMenu = null;
         }
