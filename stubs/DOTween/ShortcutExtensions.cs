@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the tweens of a Transform the game starts (scale, local
-// position) and DOComplete, which sends a component's tweens to their end.
+// position), DOComplete, which sends a component's tweens to their end, and DOKill, which stops them.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -68,6 +68,17 @@ namespace DG.Tweening
             foreach (Tween tween in tweens)
             {
                 tween.Complete();
+            }
+            return tweens.Count;
+        }
+
+        /// <summary>Kills the tweens playing on their own that animate target; returns how many.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            var tweens = DOTween.TweensOf(target);
+            foreach (Tween tween in tweens)
+            {
+                tween.Kill(complete);
             }
             return tweens.Count;
         }

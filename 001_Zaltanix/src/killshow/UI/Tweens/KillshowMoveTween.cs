@@ -98,6 +98,7 @@ namespace Zaltanix.Killshow.UI.Tweens
         {
             StopAllCoroutines();
 
+            transform.DOKill();
             transform.localPosition = startPosition;
         }
 
