@@ -177,6 +177,7 @@ namespace zaltanix.killshow
 				// space, scaled by a fixed factor.
 				var newBarWidth = (currentPosition.x - referencePosition.x) * 1.148f;
 				
+				this.progressBar.gameObject.SetActive(true);
 				this.progressBar.sizeDelta = new Vector2(newBarWidth, this.progressBar.sizeDelta.y);
 				// The bar is shifted by half the width change, which keeps its left edge in place.
 				this.progressBar.anchoredPosition = new Vector2((newBarWidth - _originalProgressBarWidth) / 2, this.progressBar.anchoredPosition.y);
