@@ -54,7 +54,7 @@ namespace zaltanix.killshow.actions {
 
         public override void OnUpdate() {
 			// With activeMenuClosed off the action finishes on its first update, so the callback
-			// only counts if it fires before then.
+			// only counts while the state lasts; it is cleared when the state is left.
 			if (!activeMenuClosed.Value) {
 				Finish();
 				return;
@@ -90,6 +90,20 @@ namespace zaltanix.killshow.actions {
 			}
             
         }
+
+		public override void OnExit() {
+			switch(action) {
+				case CHECK_SERVER_ACTIONS.BOX_INFOPOPUP:
+					boxInfoPopup.SetTutorialCallback(null);
+				break;
+				case CHECK_SERVER_ACTIONS.CARD_INFOPOPUP:
+					cardInfoMenu.SetTutorialCallback(null);
+				break;
+				case CHECK_SERVER_ACTIONS.BOX_WIDGET:
+					boxWidget.SetTutorialCallback(null);
+				break;
+			}
+		}
 
         private void CallbackResult(bool _result) {
 
