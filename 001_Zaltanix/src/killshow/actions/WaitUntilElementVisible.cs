@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using HutongGames.PlayMaker;
 using DoozyUI;
@@ -17,10 +18,18 @@ namespace zaltanix.killshow.actions {
 
 		public override void OnEnter() {
             // Only index zero is used, so any other elements sharing the name are ignored.
-            _element = UIManager.GetUiElements(elementName.Value)[0];
+            _element = FindElement();
 		}
 
+        private UIElement FindElement() {
+            var elements = UIManager.GetUiElements(elementName.Value);
+            return elements == null ? null : elements.FirstOrDefault();
+        }
+
         public override void OnUpdate() {
+            if (_element == null) {
+                _element = FindElement();
+            }
 
 			// The null check keeps the action waiting instead of throwing while no element is
 			// stored.
