@@ -148,7 +148,7 @@ namespace FMOD
         public int[] buffernumchannels;                /* Out: Array of buffernumchannels entries.  Contains integer number of channels for each mixbuffer. */
         [MarshalAs(UnmanagedType.ByValArray, ArraySubType = UnmanagedType.U4, SizeConst = 32)]
         public CHANNELMASK[] bufferchannelmask;               /* Out: Array of bufferchannelmask entries.  Contains channel masks for each mixbuffer. */
-        [MarshalAs(UnmanagedType.ByValArray, ArraySubType = UnmanagedType.U8, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValArray, ArraySubType = UnmanagedType.SysInt, SizeConst = 32)]
         public IntPtr[] buffers;                /* Out: Array of buffers. */
         public SPEAKERMODE speakermode;            /* Out: Speaker mode for all buffers in the buffers parameter. */
     }
