@@ -326,13 +326,13 @@ namespace Zaltanix.Core.Game.Base.System
         }
 
         /// <summary>
-        /// The season ends at 00:00 of the month's last day, not at the start of the next month, so
-        /// in a 30-day month it spans 29 days.
+        /// The season ends at 00:00 of the first day of the next month, so in a 30-day month it
+        /// spans 30 days.
         /// </summary>
         private static int CalculateEndTimeForMonthlySeason()
         {
             var now = new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, 1);
-            var date = now.AddMonths(1).AddDays(-1);
+            var date = now.AddMonths(1);
             return date.ToTimestamp();
         }
     }
