@@ -108,9 +108,8 @@ namespace Zaltanix.Tests
         }
 
         /// <summary>
-        /// The progress shown of a LOCAL goal is what was gained since the quest started, while
-        /// completion compares the whole value with the target; a quest resolved at the server
-        /// is completed only by its flag.
+        /// The progress shown of a LOCAL goal, and its completion, count what was gained since
+        /// the quest started; a quest resolved at the server is completed only by its flag.
         /// </summary>
         [Fact]
         public void ALocalGoalShowsWhatWasGainedSinceTheQuestStarted()
@@ -134,6 +133,8 @@ namespace Zaltanix.Tests
 
                 Assert.Equal(2, quests.GetCurrentProgress("CHECK_STATISTIC", Quest.EContext.LOCAL, "KILLS", 4));
                 Assert.Equal(6, quests.GetCurrentProgress("CHECK_STATISTIC", Quest.EContext.GLOBAL, "KILLS", 4));
+                Assert.False(quests.CheckQuestCompletion(quest));
+                container.Resolve<Zaltanix.Frameworks.Statistics.StatisticsSystem>().AddProgress("KILLS", 1);
                 Assert.True(quests.CheckQuestCompletion(quest));
                 Assert.False(quests.CheckQuestCompletion(harder));
                 Assert.False(quests.CheckQuestCompletion(serverQuest));

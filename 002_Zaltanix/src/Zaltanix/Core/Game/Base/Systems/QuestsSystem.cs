@@ -614,9 +614,9 @@ namespace Zaltanix.Core.Game.Base.Systems
         
         private bool CheckValue(int initialValue, int currentValue, int targetValue)
         {
-            // Gives the same result as currentValue >= targetValue unless a subtraction overflows.
-            // For example, initial 3, current 7 and target 5 give 4 >= 2.
-            return currentValue - initialValue >= targetValue - initialValue;
+            // Counts only what was gained since tracking began, as GetCurrentProgress does.
+            // For example, initial 3, current 7 and target 5 give 4 >= 5.
+            return currentValue - initialValue >= targetValue;
         }
 
         #endregion
