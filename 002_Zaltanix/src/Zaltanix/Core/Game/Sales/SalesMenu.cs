@@ -61,13 +61,13 @@ namespace Zaltanix.Core.Game.Sales
 				// Reset after reuse from the pool, before parenting into the layout.
 				saleButton.transform.localScale = Vector3.one;
 				saleButton.AssociateWith(sale.Id);
-				saleButton.transform.SetParent(_salesContainer.transform);
+				saleButton.transform.SetParent(_salesContainer.transform, false);
 				_buttons.Add(saleButton);
 			}
 		}
 		
 		void OnSalePurchased (IMessageBusEvent eventData) {
-			RefreshSalesButtons(false);
+			RefreshSalesButtons(true);
 		}
 	}
 }
