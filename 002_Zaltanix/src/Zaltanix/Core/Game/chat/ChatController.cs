@@ -661,6 +661,7 @@ namespace zaltanix.core.game.chat
             if (_firstMessageLoadDone)
             {
                 var localMessages = new List<IChatMessage>(messages.Length);
+                var localSenders = new List<string>(messages.Length);
                 for (int i = 0; i < senders.Length; i++)
                 {
                     // Our own messages were already added to history when published.
@@ -671,15 +672,16 @@ namespace zaltanix.core.game.chat
                     var encodedMessage = (string)messages[i];
                     IChatMessage message = DecodeMessage(encodedMessage);
                     localMessages.Add(message);
+                    localSenders.Add(senders[i]);
                     AddMessageToHistory(channelName, encodedMessage, message);
                 }
 
                 IChatMessage[] decodedMessages = localMessages.ToArray();
                 if (decodedMessages.Length > 0)
                 {
-                    // The full senders array is passed, so after skipping our own messages it may
-                    // not line up by index with decodedMessages.
-                    _messageBus.Notify<ChatMessageReceivedEvent>(new ChatMessageReceivedEvent(channelName, senders, decodedMessages));
+                    // Only the senders of the kept messages are passed, so they line up by index
+                    // with decodedMessages.
+                    _messageBus.Notify<ChatMessageReceivedEvent>(new ChatMessageReceivedEvent(channelName, localSenders.ToArray(), decodedMessages));
                 }
             }
             else
@@ -749,9 +751,10 @@ namespace zaltanix.core.game.chat
 
         public void SetStatus(int status)
         {
-            // This records the status even when the new value equals the current one, so a repeat
-            // call can lose the older status.
-            previousStatus = (int)chatStatus;
+            // The status is only recorded when the new value differs from the current one, so a
+            // repeat call keeps the older status.
+            if ((int)chatStatus != status)
+                previousStatus = (int)chatStatus;
             chatStatus = (ChatStatus)status;
             if (_chatClient != null)
             {
