@@ -38,8 +38,9 @@ namespace zaltanix.core.game.chat
             Level = level;
             ClanId = clanId;
             TimeStamp = time;
-            // Only Type is set here, not TypeValue, which is what is serialized and read back.
+            // Type is set here along with TypeValue, which is what is serialized and read back.
             Type = (ChatType)typeValue;
+            TypeValue = typeValue;
             CommandValue = commandValue;
         }
 
