@@ -17,7 +17,7 @@ namespace Zaltanix.RPG.Stats
 
         /// <summary>
         /// Maps each caller's modifier to its clamped substitutes; unchanged modifiers are not
-        /// recorded, so DeleteModifier ignores them.
+        /// recorded, so DeleteModifier passes them to the wrapped stat.
         /// </summary>
         private Dictionary<StatModifier, List<StatModifier>> modifiers = new Dictionary<StatModifier, List<StatModifier>>();
 
@@ -89,6 +89,7 @@ namespace Zaltanix.RPG.Stats
 
                 this.modifiers.Remove(modifier);
             }
+            else statBase.DeleteModifier(modifier);
         }
 
         public float GetValue(EStatValueType valueType)
