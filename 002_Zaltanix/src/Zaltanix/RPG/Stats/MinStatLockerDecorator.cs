@@ -16,13 +16,13 @@ namespace Zaltanix.RPG.Stats
         private IStat statBase;
         private float minValue;
         /// <summary>
-        /// Used to build the clamping amount below.
+        /// Absolute value of minValue.
         /// </summary>
         private float absMinValue;
 
         /// <summary>
         /// Maps each caller's modifier to its substitutes; unchanged modifiers are not recorded, so
-        /// DeleteModifier ignores them.
+        /// DeleteModifier passes them to the wrapped stat.
         /// </summary>
         private Dictionary<StatModifier, List<StatModifier>> modifiers = new Dictionary<StatModifier, List<StatModifier>>();
 
@@ -44,9 +44,9 @@ namespace Zaltanix.RPG.Stats
             else
             {
                 StatModifier localModifierWithOldLimits = modifier;
-                // The substitute below subtracts current plus |minValue|. Example: minValue -10
+                // The substitute below subtracts current minus minValue. Example: minValue -10
                 // and current 20 give -30, landing on -10; with minValue 0 it lands on 0.
-                float currentVal = this.statBase.GetCurrentValue() + absMinValue;
+                float currentVal = this.statBase.GetCurrentValue() - minValue;
 
                 if (modifier is AddStatModifier)
                 {
@@ -95,6 +95,7 @@ namespace Zaltanix.RPG.Stats
 
                 this.modifiers.Remove(modifier);
             }
+            else statBase.DeleteModifier(modifier);
         }
 
         public float GetValue(EStatValueType valueType)
