@@ -220,7 +220,7 @@ namespace Zaltanix.RPG.Stats {
 		public void ClearModifiers(EStatValueType valueType) {
 			var modifiersList = GetModifiers(valueType);
 			modifiersList.Clear();
-			CalculateValue(valueType);
+			CalculateValue(valueType == EStatValueType.Equipped ? EStatValueType.Character : EStatValueType.Equipped);
 		}
 
 		/// <summary>
