@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Zaltanix.RPG.Stats{
 	public class StatModifierFactory {
 		public StatModifierFactory() {
@@ -44,7 +46,7 @@ namespace Zaltanix.RPG.Stats{
 			}
 
 			float val;
-			if(float.TryParse(value, out val) ) {
+			if(float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out val) ) {
 				// Percentage modifiers always target the Modified layer, ignoring the valueType
 				// argument.
 				if (sing.Equals("%") && !round) {
