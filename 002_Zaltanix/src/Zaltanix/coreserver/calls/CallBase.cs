@@ -165,14 +165,14 @@ namespace zaltanix.coreserver.calls {
 					if (errorCode == ErrorCodes.ServerUnderMaintenance) {
 						this._messageBus.Notify<OnCallMaintenanceError>(new OnCallMaintenanceError (this));
 						
-						this._analyticsProvider.SendEvent (new ErrorEvent ("RESULT 2 MAINTENANCE", ErrorEvent.ESeverity.Warning, Newtonsoft.Json.JsonConvert.ToString(parameters)));
+						this._analyticsProvider.SendEvent (new ErrorEvent ("RESULT 2 MAINTENANCE", ErrorEvent.ESeverity.Warning, Newtonsoft.Json.JsonConvert.SerializeObject(parameters)));
 					} else if (errorCode == ErrorCodes.ResultSessionAnotherDevice) {
 						blockInvalidSessionCondition = false;
 						this._messageBus.Notify<OnCallAnotherDeviceError>(new OnCallAnotherDeviceError(this));
 						
-						this._analyticsProvider.SendEvent (new ErrorEvent ("RESULT 2 ANOTHER DEVICE SESSION", ErrorEvent.ESeverity.Warning, Newtonsoft.Json.JsonConvert.ToString(parameters)));
+						this._analyticsProvider.SendEvent (new ErrorEvent ("RESULT 2 ANOTHER DEVICE SESSION", ErrorEvent.ESeverity.Warning, Newtonsoft.Json.JsonConvert.SerializeObject(parameters)));
 					} else {
-						this._analyticsProvider.SendEvent (new ErrorEvent ("RESULT 2 ON CALL " + this.command, ErrorEvent.ESeverity.Warning, Newtonsoft.Json.JsonConvert.ToString(parameters)));
+						this._analyticsProvider.SendEvent (new ErrorEvent ("RESULT 2 ON CALL " + this.command, ErrorEvent.ESeverity.Warning, Newtonsoft.Json.JsonConvert.SerializeObject(parameters)));
 					}
 				} catch (Exception) {
 					
