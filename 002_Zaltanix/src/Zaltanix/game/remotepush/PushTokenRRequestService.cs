@@ -96,21 +96,33 @@ namespace zaltanix.game.remotepush
             PlayerPrefs.SetFloat(LAST_TOKEN_VERSION, _gameSettings.APP_VERSION);
             // Handlers are attached before register so a result raised during that call still
             // reaches them.
-            GoogleCloudMessagingManager.registrationSucceededEvent += delegate (string regId)
-            {
-                Debug.Log("TOKEN SENDTOKENTOSERVER");
-                StartCoroutine(SendTokenToServer(regId));
-                Debug.Log("TOKEN ------(received)-------");
-            };
+            GoogleCloudMessagingManager.registrationSucceededEvent -= OnRegistrationSucceeded;
+            GoogleCloudMessagingManager.registrationSucceededEvent += OnRegistrationSucceeded;
 
-            GoogleCloudMessagingManager.registrationFailedEvent += delegate (string regId)
-            {
-                Debug.Log("TOKEN FAIL");
-            };
+            GoogleCloudMessagingManager.registrationFailedEvent -= OnRegistrationFailed;
+            GoogleCloudMessagingManager.registrationFailedEvent += OnRegistrationFailed;
 
             Debug.Log("TOKEN PREREGISTER");
             GoogleCloudMessaging.register(_gameSettings.GOOGLE_SENDER_ID);
             Debug.Log("TOKEN POSTREGISTER");
+        }
+
+        private void OnRegistrationSucceeded(string regId)
+        {
+            Debug.Log("TOKEN SENDTOKENTOSERVER");
+            StartCoroutine(SendTokenToServer(regId));
+            Debug.Log("TOKEN ------(received)-------");
+        }
+
+        private void OnRegistrationFailed(string regId)
+        {
+            Debug.Log("TOKEN FAIL");
+        }
+
+        private void OnDestroy()
+        {
+            GoogleCloudMessagingManager.registrationSucceededEvent -= OnRegistrationSucceeded;
+            GoogleCloudMessagingManager.registrationFailedEvent -= OnRegistrationFailed;
         }
     }
 
