@@ -199,7 +199,7 @@ namespace zaltanix.killshow
             }
             var call = _container.Resolve<CallBattleStart>();
             call.battleId = PhotonNetwork.room.Name;
-            call.time = Mathf.FloorToInt((float)PhotonNetwork.time);
+            call.time = (int)PhotonNetwork.time;
             call.waitTime = Mathf.FloorToInt(_battleConfig.waitTime);
             call.teams = teams;
             call.Call(ok =>
