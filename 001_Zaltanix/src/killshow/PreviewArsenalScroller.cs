@@ -42,7 +42,7 @@ namespace zaltanix.killshow
             {
                 _cardModels = new List<CardModel>(_gameDynamicModel.cards.Count);
                 // The lists are allocated once and reused; each Show refills them.
-                _cardStaticModels = new List<CardStaticModel>(_gameStaticModel.arsenal.Count - _gameDynamicModel.cards.Count);
+                _cardStaticModels = new List<CardStaticModel>(System.Math.Max(0, _gameStaticModel.arsenal.Count - _gameDynamicModel.cards.Count));
             }
 
             _cardModels.Clear();
