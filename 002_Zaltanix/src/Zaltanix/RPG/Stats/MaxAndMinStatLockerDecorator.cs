@@ -87,7 +87,7 @@ namespace Zaltanix.RPG.Stats
                 }
 
                 // In-range modifiers are added unchanged and are absent from the map, so
-                // DeleteModifier does nothing for them.
+                // DeleteModifier passes them to the wrapped stat.
                 this.statBase.AddModifier(localModifierWithOldLimits);            
             }
         }
@@ -109,6 +109,7 @@ namespace Zaltanix.RPG.Stats
 
                 this.modifiers.Remove(modifier);
             }
+            else statBase.DeleteModifier(modifier);
         }
 
         public float GetBaseValue()
