@@ -47,7 +47,7 @@ public class ScrollingTextMgr : MonoBehaviour
 
     System.Collections.IEnumerator Animate()
     {                  
-		float width = _textRectTransform.rect.height;
+		float height = _textRectTransform.rect.height;
 
 		// save start position
         var startPosition = _textRectTransform.localPosition;
@@ -57,11 +57,11 @@ public class ScrollingTextMgr : MonoBehaviour
 
         while (true)
         {
-            // The flag is never cleared, so once set, the width and clone are refreshed every
+            // The flag is never cleared, so once set, the height and clone are refreshed every
             // frame.
             if(_hasTextChanged)
             {                
-                width = _textRectTransform.rect.height;
+                height = _textRectTransform.rect.height;
 
             	cloneTextObj.text = TextMeshProComponent.text;
             }            
@@ -69,7 +69,7 @@ public class ScrollingTextMgr : MonoBehaviour
             // animate
             _textRectTransform.localPosition = new Vector3(startPosition.x, -scrollPosition, startPosition.z);
             // The modulo wraps the offset back to 0 at one text height; a zero height keeps it at 0.
-            scrollPosition = width > 0 ? (scrollPosition + ScrollSpeed * Time.deltaTime) % width : 0;
+            scrollPosition = height > 0 ? (scrollPosition + ScrollSpeed * Time.deltaTime) % height : 0;
             yield return null;
         }
 
