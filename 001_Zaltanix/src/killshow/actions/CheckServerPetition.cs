@@ -92,38 +92,14 @@ namespace zaltanix.killshow.actions {
         }
 
 		public override void OnExit() {
-			switch(action) {
-				case CHECK_SERVER_ACTIONS.BOX_INFOPOPUP:
-					boxInfoPopup.SetTutorialCallback(null);
-				break;
-				case CHECK_SERVER_ACTIONS.CARD_INFOPOPUP:
-					cardInfoMenu.SetTutorialCallback(null);
-				break;
-				case CHECK_SERVER_ACTIONS.BOX_WIDGET:
-					boxWidget.SetTutorialCallback(null);
-				break;
-			}
+			ClearTutorialCallback();
 		}
 
         private void CallbackResult(bool _result) {
 
 			// Clears the callback before sending the event, so a late second reply cannot raise
 			// another transition.
-			switch(action) {
-
-				case CHECK_SERVER_ACTIONS.BOX_INFOPOPUP:
-					
-					boxInfoPopup.SetTutorialCallback(null);
-					break;
-				case CHECK_SERVER_ACTIONS.CARD_INFOPOPUP:
-					
-					cardInfoMenu.SetTutorialCallback(null);
-					break;
-				case CHECK_SERVER_ACTIONS.BOX_WIDGET:
-					
-					boxWidget.SetTutorialCallback(null);
-					break;
-			}
+			ClearTutorialCallback();
 
 			if (_result) {
 
@@ -132,6 +108,24 @@ namespace zaltanix.killshow.actions {
 			else {
 				
 				Fsm.Event("NotAcomplished");
+			}
+		}
+
+		private void ClearTutorialCallback() {
+			switch(action) {
+
+				case CHECK_SERVER_ACTIONS.BOX_INFOPOPUP:
+					
+					boxInfoPopup.SetTutorialCallback(null);
+					break;
+				case CHECK_SERVER_ACTIONS.CARD_INFOPOPUP:
+					
+					cardInfoMenu.SetTutorialCallback(null);
+					break;
+				case CHECK_SERVER_ACTIONS.BOX_WIDGET:
+					
+					boxWidget.SetTutorialCallback(null);
+					break;
 			}
 		}
 

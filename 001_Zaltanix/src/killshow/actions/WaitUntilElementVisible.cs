@@ -22,8 +22,7 @@ namespace zaltanix.killshow.actions {
 		}
 
         private UIElement FindElement() {
-            var elements = UIManager.GetUiElements(elementName.Value);
-            return elements == null ? null : elements.FirstOrDefault();
+            return UIManager.GetUiElements(elementName.Value).FirstOrDefault();
         }
 
         public override void OnUpdate() {
