@@ -37,7 +37,7 @@ namespace zaltanix.killshow
 
         public new bool ResolveReferences(Character model)
         {
-            return base.ResolveReferences(model as CharacterModel);
+            return ((Zaltanix.Core.Game.Base.Warehouses.IWarehouse<CharacterModel>)this).ResolveReferences(model as CharacterModel);
         }
 
         /// <summary>
