@@ -450,7 +450,8 @@ namespace Zaltanix.Tests
         /// <summary>
         /// Two players of the lobby add each other from each other's message on the chat screen:
         /// the server makes them friends, each tells the other over the chat, and each shows the
-        /// other in its friend list as online; one deletes the other through the confirmation.
+        /// other in its friend list as online; one deletes the other through the confirmation, which
+        /// the back button dismisses.
         /// </summary>
         [Fact]
         public void TwoPlayersAddEachOtherFromTheirMessagesAndOneDeletesTheOther()
@@ -484,6 +485,10 @@ namespace Zaltanix.Tests
                 var row = (ChatFriendButton)rows.activeCellViews.Single();
                 Assert.Equal(new[] { Nick(bob), "Online" }, new[] { row.friend.Nick, row.status.text });
 
+                // The platform's back button dismisses the confirmation and keeps the friend.
+                BattleScene.Press(row, "OnDeleteButtonClick");
+                guest.Resolve<MenuProvider>().GetMenuNow<ConfirmationPopup>("ConfirmationPopup").OnNativeBackButtonClick();
+                Assert.False(Loop.RunUntil(() => bob.Resolve<IGameDynamicModel>("localplayer").GetFriends().friends.Count == 0, 3f));
                 BattleScene.Press(row, "OnDeleteButtonClick");
                 BattleScene.Press(guest.Resolve<MenuProvider>().GetMenuNow<ConfirmationPopup>("ConfirmationPopup"), "OnAcceptButtonClick");
                 Assert.True(Loop.RunUntil(() => bob.Resolve<IGameDynamicModel>("localplayer").GetFriends().friends.Count == 0, 10f));

@@ -202,8 +202,7 @@ namespace zaltanix.killshow
             confirmationPopup.SetCancelButtonText(Language.Get("BU_CANCEL", "BUILDER"));
             confirmationPopup.SetCancelButtonCallback(null);
 
-            // The platform back button is mapped to accept here, not cancel.
-            confirmationPopup.SetAcceptAsNativeBackButton();
+            confirmationPopup.SetCancelAsNativeBackButton();
 
             confirmationPopup.Show();
         }
