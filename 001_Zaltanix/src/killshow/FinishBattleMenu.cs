@@ -791,8 +791,8 @@ namespace zaltanix.killshow
                     // shown.
                     _finishBattleMenuModel.previousExperience = Mathf.CeilToInt(_animatedExperience);
                     _finishBattleMenuModel.previousLevel = _animatedLevel;
-                    // Without prizes the menu only stops animating. It does not navigate, so no
-                    // continue button appears.
+                    // Without prizes the menu does not navigate and animates on to its continue
+                    // button.
                     if (_finishBattleMenuModel.callBattleEnd.prizes != null)
                     {
                         _menuProvider.GetMenu<LevelUpMenu>("LevelUpMenu", (menu) =>
@@ -806,11 +806,11 @@ namespace zaltanix.killshow
                             menu.SetPrizes(_finishBattleMenuModel.callBattleEnd.prizes);
                             _menuController.ShowMainMenu(menu);
                         });
+                        // This also stops the outer AnimateMenu and AnimateResult chain, and not
+                        // just this loop.
+                        StopAllCoroutines();
+                        yield break;
                     }
-                    // This also stops the outer AnimateMenu and AnimateResult chain, and not just
-                    // this loop.
-                    StopAllCoroutines();
-                    yield break;
                 }
                 _experienceTimeLapsed += Time.deltaTime;
                 float animationCurveTime = _experienceTimeLapsed / EXPERIENCE_ANIMATION_DURATION;
