@@ -170,10 +170,9 @@ namespace zaltanix.killshow
 
         public void RemoveItemQuantity(string templateId, int amount)
         {
-            // Counts matching entries, not their quantities. With amount 2 and three entries of
-            // this template holding 5 each, the first two entries are removed whatever they hold.
-            // With fewer matches than amount, all matches go. Amount 0 removes nothing. A negative
-            // amount never matches the count, so every match goes.
+            // Takes units from the matching entries in order, and removes an entry once it holds
+            // none. With amount 2 and entries of this template holding 5 each, the first entry
+            // keeps 3. With fewer units than amount, all matches go. Amount 0 removes nothing.
             int _amount = 0;
             List<string> _itemsToRemove = new List<string>();
             foreach (var itemId in Items)
@@ -182,14 +181,16 @@ namespace zaltanix.killshow
                 ItemDynamicModel item = items[itemId];
                 if (item.templateId == templateId)
                 {
-                    _itemsToRemove.Add(item.id);
-                    _amount += 1;
+                    int taken = Mathf.Min(item.quantity, amount - _amount);
+                    item.quantity -= taken;
+                    if (item.quantity == 0) _itemsToRemove.Add(item.id);
+                    _amount += taken;
                 }
             }
 
             // Ids are gathered first and removed after the loop, so the item collection is not
             // changed while it is being enumerated.
-            for(int i = 0; i < _amount; i++)
+            for(int i = 0; i < _itemsToRemove.Count; i++)
             {
                 RemoveItem(_itemsToRemove[i]);
             }
