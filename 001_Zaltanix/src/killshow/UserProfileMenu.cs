@@ -78,26 +78,26 @@ namespace zaltanix.killshow
             userExperienceLabel.text = ((int)characterDynamicModel.xp).ToDotSeparated() + "/" + maxExperience.ToDotSeparated();
 
             int valueStat = this._statisticsSystem.GetProgressValue("Victories", 0);
-            victoriesWidget.SetName(valueStat.ToDotSeparated());
+            victoriesWidget.SetValue(valueStat.ToDotSeparated());
 
             valueStat = this._statisticsSystem.GetProgressValue("MaxTrophies", 0);
-            maxTrophiesWidget.SetName(valueStat.ToDotSeparated());
+            maxTrophiesWidget.SetValue(valueStat.ToDotSeparated());
 
             // One entry is left out of both the total and the owned champion counts. An empty list
             // would give -1.
             int totalChampions = this._staticModel.characters.Count - 1;
             int myChampions = this._dynamicModel.characters.Count - 1;
-            championsWidget.SetName(myChampions.ToDotSeparated() + "/" + totalChampions.ToDotSeparated());
+            championsWidget.SetValue(myChampions.ToDotSeparated() + "/" + totalChampions.ToDotSeparated());
 
             int totalCards = this._staticModel.arsenal.Count;
             int myCards = this._dynamicModel.cards.Count;
-            arsenalWidget.SetName(myCards.ToDotSeparated() + "/" + totalCards.ToDotSeparated());
+            arsenalWidget.SetValue(myCards.ToDotSeparated() + "/" + totalCards.ToDotSeparated());
 
             valueStat = this._statisticsSystem.GetProgressValue("MatchesPlayed", 0);
-            matchesPlayedWidget.SetName(valueStat.ToDotSeparated());
+            matchesPlayedWidget.SetValue(valueStat.ToDotSeparated());
 
             valueStat = this._statisticsSystem.GetProgressValue("Donations", 0);
-            totalDonationsWidget.SetName(valueStat.ToDotSeparated());
+            totalDonationsWidget.SetValue(valueStat.ToDotSeparated());
         }
     }
 }
