@@ -764,14 +764,15 @@ namespace zaltanix.core.game.chat
         }
 
         /// <summary>
-        /// Returns every friend with a cached status, including those reported OFFLINE.
+        /// Returns every friend whose cached status counts as connected.
         /// </summary>
         public List<string> GetFriendsConnected()
         {
             var friendsOnline = new List<string>();
             foreach (string friend in _friendsStatus.Keys)
             {
-                friendsOnline.Add(friend);
+                if (IsConnectedStatus(_friendsStatus[friend]))
+                    friendsOnline.Add(friend);
             }
             return friendsOnline;
         }
