@@ -68,9 +68,8 @@ namespace zaltanix.killshow
             CharacterStaticModel characterStaticModel = (CharacterStaticModel)this._staticModel.GetCharacter(this._dynamicModel.main_player_id);
 
             int level = characterDynamicModel.level;
-            // This shows the stored zero-based level, while the top bar shows the same level plus
-            // one.
-            userLevelLabel.text = level.ToString();
+            // The stored level is zero-based, so it is displayed plus one, as the top bar does.
+            userLevelLabel.text = (level + 1).ToString();
 
             int experienceIndex = Mathf.Min(level, characterStaticModel.ExperienceRequired.Length - 1);
             int maxExperience = Mathf.FloorToInt(characterStaticModel.ExperienceRequired[experienceIndex]);
