@@ -769,8 +769,8 @@ namespace zaltanix.killshow
                     }
                     _animatedTotalExperienceEarned = callBattleEnd.xpDelta;
                 }
-                // On a level-up this menu hands off to LevelUpMenu and stops every coroutine, so
-                // the rewards and continue button are never reached here. The progress reached so
+                // On a level-up with prizes this menu hands off to LevelUpMenu and stops every
+                // coroutine, so the rewards and continue button are never reached here. The progress reached so
                 // far is written back into the shared model, so the next time this menu opens it
                 // starts from the new level. The remaining categories then animate from that point
                 // and showResultAnimation is already false.
